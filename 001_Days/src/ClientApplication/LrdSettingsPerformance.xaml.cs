@@ -1,0 +1,45 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using Days.LrdGlobalDataName;
+
+namespace Days.ClientApplication
+{
+    public partial class PerformancePage : UserControl
+    {
+        private LrdGlobalData GD = LrdGlobalData.GetInstance();
+
+        public PerformancePage()
+        {
+            InitializeComponent();
+            Initialize();
+        }
+
+        private void Initialize()
+        {
+            // The box keeps its default state when no settings object is stored.
+            if (GD[LrdConstant.LrdGlobalConst.GCSet] != null)
+            {
+                QSVCheckbox.IsChecked = ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.GCSet]).UseHardware;
+            }
+        }
+
+        /// <summary>
+        /// Assumes the settings object exists; a missing entry throws here. Stores the choice in
+        /// memory and persists it through the user setting.
+        /// </summary>
+        private void Button_Checked_HW(object sender, RoutedEventArgs e)
+        {
+            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.GCSet]).UseHardware = true;
+            // Setting IsChecked in Initialize also raises this handler, so opening the page writes
+            // the stored value back.
+            MainWindow.state.SetQSVFlag(true);
+        }
+
+        private void Button_Unchecked_HW(object sender, RoutedEventArgs e)
+        {
+            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.GCSet]).UseHardware = false;
+            MainWindow.state.SetQSVFlag(false);
+        }
+    }
+}

@@ -1,0 +1,730 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Threading;
+using Microsoft.Win32;
+using Days.LrdAnnotation;
+using Days.JalveRio;
+using Days.LrdConstant;
+using Days.LrdGlobalDataName;
+using Days.LrdImageItem;
+using Days.LrdServiceHelperName;
+using Days.LrdUIImageWindow;
+using Days.LrdUtility;
+using Days.ViewItem;
+using GalsaVia;
+using Microsoft.WindowsAPICodePack.Shell;
+
+using LrdCommonTag = System.Collections.Generic.List<Days.LrdServiceHelperName.Criteria>;
+using LrdCommonTagCableList = System.Collections.Generic.List<System.Collections.Generic.List<Days.LrdServiceHelperName.Criteria>>;
+using System.Windows.Controls.Ribbon;
+using System.Windows.Media.Effects;
+
+
+namespace Days.ClientApplication
+{
+    /// <summary>
+    /// MainWindow.xaml の相互作用ロジック
+    /// </summary>
+
+    public partial class MainWindow : Window, IDisposable, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    {
+        private async void ImportDevice(object sender, EventArgs e)
+        {
+            try
+            {
+
+                MainWindow window = sender as MainWindow;
+                if (null == window)
+                {
+                    return;
+                }
+
+                if (null == window.Sidebinding.treeview)
+                {
+                    return;
+                }
+
+                // A new import is ignored while any loading marker is showing, which prevents
+                // overlapping imports.
+                if (this.LoadingMarker.IsShowed
+                 || this.SizeLoadingMarker.IsShowed
+                 || this.SizeLoadingMarker2.IsShowed)
+                {
+                    return;
+                }
+
+                var item = window.Sidebinding.treeview.Tree.SelectedItem;
+
+                if (null == item)
+                {
+                    return;
+                }
+
+                JalveRio.FolderTreeViewModel.TreeNode selected = item as JalveRio.FolderTreeViewModel.TreeNode;
+
+                if (null == selected)
+                {
+                    return;
+                }
+
+                var SelectDevice = selected.device;
+
+                if (null == SelectDevice) // ドライブ選択でもDLはできない
+                {
+                    return;
+                }
+
+
+                var selectedNode = selected.thisNode;
+                bool exec_status = false;
+
+                this.LoadingMarker.Begin();
+
+                try
+                {
+                    bool contains_dir_tag = true;
+                    using (var cmd = selectedNode.GetCommand(LrdMediaDeviceCommandID.LRD_MEDIA_COMMAND_ID_CONTAINS_DIR_TAG, LrdMediaDeviceCommandSource.LRD_MEDIA_COMMAND_SOURCE_INTERNAL))
+                    {
+                        // A return here still runs the outer finally, so the loading marker that
+                        // was already begun is always finished.
+                        if (null == cmd)
+                        {
+                            return;
+                        }
+
+                        using (var _param = new ILrdMediaDeviceNodeVector())
+                        {
+                            _param.Add(selectedNode);
+                            cmd.SetTarget(_param);
+                        }
+
+                        contains_dir_tag = cmd.CanExecute();
+                        if (contains_dir_tag)
+                        {
+                            // The command runs on a worker thread inside a database transaction. A
+                            // core exception rolls the transaction back and leaves ret false,
+                            // which later shows the failure message.
+                            var task = await GD.TaskStart(Task.Factory.StartNew(() =>
+                            {
+                                bool ret = false;
+                                try
+                                {
+                                    GD.DB.BeginTransaction();
+                                    ret = cmd.Execute(false);
+                                    GD.DB.Commit();
+                                }
+                                catch (ILrdCoreException)
+                                {
+                                    GD.DB.RollBack();
+                                }
+                                return ret;
+                            }), System.Reflection.MethodBase.GetCurrentMethod().Name);
+                            // Item1 true from TaskStart ends the import without showing the
+                            // failure message.
+                            if (task.Item1)
+                            {
+                                return;
+                            }
+                            exec_status = task.Item2;
+                        }
+                    }
+                }
+                catch (ILrdCoreException)
+                {
+                }
+                finally
+                {
+                    this.LoadingMarker.Finish();
+                }
+
+                // exec_status stays false when the directory-tag command cannot execute, when it
+                // fails, or when a core exception is caught. All of these cases show the same
+                // message.
+                if (false == exec_status)
+                {
+                    LrdCreateMessagebox.createMessagebox(LrdConstant.LrdCreateMessage.DirTag_ImportBarLabel, null);
+                }
+            }
+            catch (NullReferenceException)
+            {
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+
+        private async void BulkImportDevice(ILrdMediaDeviceCommand cmd, FolderTreeViewModel.TreeNode node)
+        {
+            // The previous bulk import size is cleared even when cmd is null, so a source without
+            // bulk import shows no stale size.
+            this.importInfoParam.ClearBulkImportSize();
+            if (null != cmd)
+            {
+                this.SizeLoadingMarker2.Begin(true);
+                this.SizeLoadingMarker2.Visibility = Visibility.Visible;
+                using (var _param = new ILrdMediaDeviceNodeVector())
+                {
+                    _param.Add(node.thisNode);
+                    cmd.SetTarget(_param);
+                }
+
+                // The command was bound to the node's device before starting. The size marker
+                // stays visible until ExecuteBulkImport finishes.
+                await GD.TaskStart(Task.Factory.StartNew(ExecuteBulkImport, cmd), "");
+
+                this.SizeLoadingMarker2.Finish(true);
+                this.SizeLoadingMarker2.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// ソースの表示を切り替える
+        /// </summary>
+        /// <param name="node"></param>
+        private async void ChangeSidebarSource(Days.JalveRio.FolderTreeViewModel.TreeNode node)
+        {
+            try
+            {
+                // Any running operation task that can be cancelled is stopped first, so it does
+                // not keep working against the database of the source being left.
+                var operation_task = GD[LrdGlobalConst.LRD_OP_TASK] as LrdOperationTask;
+                if (operation_task.CanCancel()) 
+                {
+                    operation_task.Cancel();
+                }
+
+                var sbData = (LayoutSetting)GD[LrdGlobalConst.LRD_LAYOUT_SETTINGS];
+                if (null != sbData)
+                {
+                    sbData.LastOpenFolder = node.OpenNode.ToArray();
+                }
+
+                Checked_ImportBar();
+                ChageCheckAllMode();
+                Import.IsEnable = false;
+
+                CheckToNeedClearPreview(LrdConstant.LrdCurrentSideBar.LRD_CUR_SIDEBAR_PATH);
+                CheckOrderParameter();
+
+                var device = node.thisNode;
+
+                // A node without a device, or one whose reference count is zero, only gets the
+                // reset steps above. No database is opened or switched for it.
+                if (null == device || 0 == node.nodeRefCount)
+                {
+                    return;
+                }
+
+                var nodeList = GD[LrdGlobalConst.LRD_PROG_OT_progressDataList]    as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                var key = device.GetURI();
+
+                // ノードがprogressDataListに存在したらそのノードをDBにする
+                shared_ref<ILrdContentDB> shared_db = null;
+                bool is_new_db = true;
+                if (null != nodeList) 
+                {
+                    // FirstOrDefault returns a default KeyValuePair when no entry matches, so the
+                    // result is compared with default to tell "not found" apart from a real entry.
+                    // Without that comparison, a miss would reach the Value.Item5 access as a null
+                    // tuple.
+                    var content = nodeList.FirstOrDefault(p => p.Key == key);
+                    if (!content.Equals(default(KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>)))
+                    {
+                        var info = nodeList.FirstOrDefault(p => p.Key == key).Value;
+                        // The progress entry keeps its own database reference. A shared copy is
+                        // taken so this view holds a separate reference to that same database
+                        // rather than sharing the entry's handle.
+                        shared_db = info.Item5.shared_copy();
+                        is_new_db = false;
+                    }
+                }
+
+                await this.PrepareNewSidebarItem(node, false);
+
+                this.SearchMenuButton.IsEnabled = false;
+                // サイドバーを変えたら、表示部分をクリアする
+                ClearPreview(true);
+                ResetViewScrollPosition();
+
+                // Switching back to the node whose shared reference is already stored under the
+                // backup key returns here, after the preview has been cleared but before the bulk
+                // import button, the source label or the current DB are touched. That means
+                // reselecting the same node keeps the existing database and import state.
+                if (GD[Days.LrdConstant.LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] != null && device != null && device.GetHashCode() == (GD[Days.LrdConstant.LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] as shared_ref<ILrdMediaDeviceNode>).get.GetHashCode())
+                {
+                    return;
+                }
+
+                // The node is recorded here so a later call for the same device returns early at
+                // the hash check above.
+                GD[Days.LrdConstant.LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] = node.SharedNode;
+                var cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LRD_MEDIA_COMMAND_ID_BULK_IMPORT_EXECUTE, LrdMediaDeviceCommandSource.LRD_MEDIA_COMMAND_SOURCE_INTERNAL);
+
+                if (null == cmd)
+                {
+                    this.BulkImport.IsEnable = false;
+                }
+                else
+                {
+                    this.BulkImport.IsEnable = true;
+                }
+
+                // バルクインポート
+                CalTotalSize(cmd, node);
+
+                // When an existing progress entry was found, its stored source text (Item3) and
+                // importing state (Item4) are restored instead of rebuilding the source label and
+                // opening a new database.
+                if (!is_new_db) 
+                {
+                    var content = nodeList.FirstOrDefault(p => p.Key == key).Value;
+                    this.ImportSourceText.Tag = content.Item3;
+                    this.ImportingLabel(content.Item4);
+                }
+                else
+                {
+                    this.ImportSourceText.Children.Clear();
+                    var a = new JalveRio.LrdAlbumTextBlock();
+
+                    // 取り込み元を表示
+                    this.ImportSourceText.Tag = node.thisNode.GetDisplayName();
+                    var image_source = LrdGUIHelper.GetFolderIcon(node.thisNode);
+                    if (null == image_source)
+                    {
+                        a.Img = GalsaVia.LrdIconResources.LrdFolderImagePath;
+                    } else {
+                        a.SetBitmap(image_source);
+                    }
+                    a.Tex = node.Label;
+                    a.ToolTip = node.Label;
+
+                    a.RemoveItemVisible = System.Windows.Visibility.Collapsed;
+                    a.RearButtonWidth = new System.Windows.GridLength(5, System.Windows.GridUnitType.Pixel);
+
+                    a.IsEnabled = false;
+                    // A new in-memory database is only created when no progress entry exists for
+                    // this URI. It is queued in db_queue so that the window keeps a reference to
+                    // it after the view moves on to another source.
+                    shared_db = shared_ref<ILrdContentDB>.shared_reference(DaysCore.LrdCreateContentDB());
+                    this.db_queue.Enqueue(shared_db);
+
+                    shared_db.@get.OpenInMemory(node.thisNode.GetURI());
+
+                    this.ImportSourceText.Children.Add(a);
+
+                    this.TransferProgressGrid.Visibility = Visibility.Hidden;
+                    this.TransferGrid.Visibility = Visibility.Visible;
+                }
+
+                this.SetCurrentDB(shared_db);
+
+                // 開いているnodeを記録しておく
+                GD[Days.LrdConstant.LrdGlobalConst.LRD_PRE_OPEN_NODE] = node;
+
+                // This uses the database chosen above, whether shared or newly created. is_new_db
+                // tells the register step which of the two cases applies.
+                MemoryDBRegister(shared_db, node, is_new_db, GD.PL);
+
+            }
+            // 例外が発生した場合は何もしない
+            catch (System.NullReferenceException)
+            {
+            }
+            catch (System.AggregateException)
+            {
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+
+        private async void UpdateThumbnail(object arg, CancellationToken ct)
+        {
+            try
+            {
+                var args = arg as Tuple<ILrdAssetCriteria, ILrdContentDB, bool>;
+                // nullが入ることがある
+                if (null == args.Item2)
+                {
+                    return;
+                }
+
+                if (null != this.CurrentViewCriteria)
+                {
+                    // The previous criteria are disposed before being replaced. When args.Item1 is
+                    // null, CurrentViewCriteria keeps pointing at the disposed instance.
+                    this.CurrentViewCriteria.Dispose();
+                }
+                if (null != args.Item1)
+                {
+                    // A copy is stored because args.Item1 is owned by the caller and passed on to
+                    // MakeAssetView.
+                    this.CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(args.Item1.CreateCopy());
+                }
+
+                bool isClearScroll = true;
+                {
+                    bool lockTaken = false;
+
+                    try
+                    {
+                        // The asset view is rebuilt while holding dblockobj. lockTaken makes sure
+                        // the lock is released only if Enter actually acquired it, even when
+                        // MakeAssetView throws.
+                        Monitor.Enter(this.dblockobj, ref lockTaken);
+                        this.MakeAssetView(args.Item1, ct, args.Item2, true, isClearScroll, false, false);
+                    }
+                    finally
+                    {
+                        if (lockTaken)
+                        {
+                            Monitor.Exit(this.dblockobj);
+                        }
+                    }
+                }
+
+                UpDateViewEvent.Set();
+
+                // When Item3 is false, the saved check flags are copied back onto every item. When
+                // it is true, all check states in the database are cleared instead.
+                if (false == args.Item3)
+                {
+                    // チェック状態の反映
+                    ImageFile[] vec = GD.PL.getArray();
+                    foreach (ImageFile f in vec)
+                    {
+                        f.checkItem = f.bCheckItem;
+                        // The loop stops partway if the window is closing or the update is
+                        // cancelled. In that case OnThumbnailViewUpdated is not called.
+                        if (bClosing || ct.IsCancellationRequested)
+                        {
+                            return;
+                        }
+                    }
+                }
+                else
+                {
+                    GD.DB.ClearCheckState();
+                }
+
+                if (isClearScroll && null != Application.Current)
+                {
+                    // The completion callback runs on the UI thread through a synchronous Invoke.
+                    // Application.Current can be null during shutdown.
+                    Application.Current.Dispatcher.Invoke(new Action<CancellationToken, bool>(this.OnThumbnailViewUpdated), ct, args.Item3);
+                }
+            }
+
+            catch (ApplicationException) { }
+        }
+
+        /// <summary>
+        /// 全体の項目数を計算する
+        /// </summary>
+        private async void SetAllItemCount(ILrdAssetCriteria cri, ILrdContentDB DB)
+        {
+            if (null != this.Sidebinding && null != this.Sidebinding.allmenu)
+            {
+                var task = await GD.TaskStart(SetNumberTF.StartNew(() =>
+                {
+                    uint count = 0;
+                    try
+                    {
+                        count = DB.GetCountOfAsset(cri);
+                    }
+                    finally
+                    {
+                        // The page number is refreshed in finally so that it still runs when the
+                        // count throws. cri is disposed here because this method takes ownership
+                        // of it.
+                        if (this.CurrentSideBarItem == LrdCurrentSideBar.LRD_CUR_SIDEBAR_FILE)
+                        {
+                            ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
+                        }
+
+                        if (null != cri)
+                        {
+                            cri.Dispose();
+                        }
+                    }
+
+                    return count;
+                }), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                this.Sidebinding.allmenu.SetCount(task.Item2);
+            }
+        }
+
+        /// <summary>
+        /// お気に入りの項目数を計算する
+        /// </summary>
+        private async void SetFavoriteItemCount()
+        {
+            try
+            {
+                if (null != this.Sidebinding && null != this.Sidebinding.favo)
+                {
+                    var DB = this.GD.DB;
+                    // cri is created only so it can be disposed in finally. The count itself uses
+                    // a separate ChangeNonDispCriteria(false) result.
+                    var cri = ChangeNonDispCriteria(true);
+
+                    var task = await GD.TaskStart(SetNumberTF.StartNew(() =>
+                    {
+                        uint count = 0;
+
+                        try
+                        {
+                            using (var criteria_creator = DB.GetAssetCriteriaCreator())
+                            {
+                                using (var c1 = criteria_creator.Favorite(1, true))
+                                using (var c2 = criteria_creator.And(c1, ChangeNonDispCriteria(false)))
+                                {
+                                    count = DB.GetCountOfAsset(c2);
+                                }
+                            }
+                        }
+                        finally
+                        {
+                            if (this.CurrentSideBarItem == LrdCurrentSideBar.LRD_CUR_SIDEBAR_FAVOITE)
+                            {
+                                ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
+                            }
+                            if (null != cri)
+                            {
+                                cri.Dispose();
+                            }
+                        }
+
+                        return count;
+                    }), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                    Days.JalveRio.Favorite menu = this.Sidebinding.favo;
+                    if (null != menu)
+                    {
+                        menu.SetCount(task.Item2);
+                    }
+                }
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// フローティングアイテム数を計算する
+        /// </summary>
+        private async void SetFloatingItemCount()
+        {
+            try
+            {
+                if (null != this.Sidebinding && null != this.Sidebinding.float_image)
+                {
+                    var DB = this.GD.DB;
+                    var cri = ChangeNonDispCriteria(true);
+                    var task = await GD.TaskStart(SetNumberTF.StartNew(() =>
+                    {
+                        uint count = 0;
+                        try
+                        {
+                            // Floating items are counted with no criteria and the FLOATING_ONLY
+                            // state filter. Unlike the other counters, this one does not apply the
+                            // display filter.
+                            count = DB.GetCountOfAsset(null, ILrdContentDB.AssetStateFilter.FLOATING_ONLY);
+                        }
+                        finally
+                        {
+                            if (this.CurrentSideBarItem == LrdCurrentSideBar.LRD_CUR_SIDEBAR_PC_FLOATING)
+                            {
+                                ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, true, this.TmpCTS.Token, DB);
+                            }
+
+                            if (null != cri)
+                            {
+                                cri.Dispose();
+                            }
+                        }
+
+                        return count;
+                    }), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                    Days.JalveRio.Floating menu = this.Sidebinding.float_image;
+                    if (null != menu)
+                    {
+                        menu.SetCount(task.Item2);
+                    }
+                }
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+
+        void AlbumAddMediaItems_AlbumUp(object m_Album, List<LrdAssetID> list, uint num, uint allSameAlbumNum)
+        {
+            try
+            {
+                if (null != this.AlbumtreeView)
+                {
+                    var DB = this.GD.DB;
+
+                    using (var cri = ChangeNonDispCriteria(true))
+                    using (var criteria = DB.GetAssetCriteriaCreator())
+                    {
+                        // The task is not awaited. Reading task.Result blocks the UI thread until
+                        // the count is done, which keeps cri and criteria alive until their using
+                        // blocks end.
+                        var task = GD.TaskStart(SetNumberTF.StartNew((arg) =>
+                        {
+                            uint count = 0;
+                            LrdAlbumID id = arg as LrdAlbumID;
+                            using (var base_criteria = criteria.AlbumID(id))
+                            using (var c = criteria.And(base_criteria, cri))
+                            {
+                                count = DB.GetCountOfAsset(c);
+                            }
+
+                            if (null != GD[LrdGlobalConst.LRD_OPEN_ALBUM_ID])
+                            {
+                                LrdAlbumID open_id = (LrdAlbumID)GD[LrdGlobalConst.LRD_OPEN_ALBUM_ID];
+                                // The thumbnail page number is refreshed only when the album being
+                                // counted is the one currently open.
+                                if (id == open_id)
+                                {
+                                    ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
+                                }
+                            }
+                            return count;
+                        }, m_Album), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                        TreeItemBase treeitem = (this.AlbumtreeView.items as PrepareAlbumCollection).GetAlbumitem((LrdAlbumID)m_Album);
+                        if (null != treeitem)
+                        {
+                            treeitem.CountNumber = task.Result.Item2;
+                        }
+                    }
+
+                    this.AlbumtreeView.RefreshSelect();
+                }
+                return;
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// スマートカタログの数を計算する
+        /// </summary>
+        private void SetSmartCatalogItemCount(object m_Album, List<LrdAssetID> list, uint num = 1)
+        {
+            try
+            {
+                if (null != this.SearchListView)
+                {
+                    var DB = this.GD.DB;
+
+                    using (var cri = ChangeNonDispCriteria(true))
+                    using (var criteria = DB.GetAssetCriteriaCreator())
+                    {
+                        var task = GD.TaskStart(SetNumberTF.StartNew((arg) =>
+                        {
+                            uint count = 0;
+                            LrdSmartCatalogID m_SmartCatalog_id = arg as LrdSmartCatalogID;
+                            using (ILrdAssetSmartCatalog SmartCatalog = GD.DB.GetSmartCatalog(m_SmartCatalog_id))
+                            using (var base_criteria = SmartCatalog.GetAssetCriteria())
+                            using (var c = criteria.And(base_criteria, cri))
+                            {
+                                count = DB.GetCountOfAsset(c);
+                            }
+
+                            if (GD[LrdGlobalConst.LRD_OPEN_SMART_CATALOG_ID] != null)
+                            {
+                                LrdSmartCatalogID smartid = GD[LrdGlobalConst.LRD_OPEN_SMART_CATALOG_ID] as LrdSmartCatalogID;
+                                // The thumbnail page number is refreshed only when the catalog
+                                // being counted is the one currently open.
+                                if (m_SmartCatalog_id == smartid)
+                                {
+                                    ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
+                                }
+                            }
+                            return count;
+                        }, m_Album), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                        TreeItemBase treeitem = (this.SearchListView.items as PrepareSearchCatalogCollection).GetSearchCatalogitem(m_Album as LrdSmartCatalogID);
+                        if (null != treeitem)
+                        {
+                            treeitem.CountNumber = task.Result.Item2;
+                        }
+                    }
+
+                    this.SearchListView.RefreshSelect();
+                }
+                return;
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// 顔人物の数を計算する
+        /// </summary>
+        private void SetFacePeopleItemCount(object m_Album, List<LrdAssetID> list, uint num = 1)
+        {
+            try
+            {
+                if (null != this.FaceTreeView)
+                {
+                    var DB = this.GD.DB;
+
+                    var task = GD.TaskStart(SetNumberTF.StartNew(() =>
+                    {
+                        uint count = 0;
+                        using (var criteria_creator = DB.GetAssetCriteriaCreator())
+                        using (var criteria = new ILrdAssetIDVector())
+                        {
+                            foreach (var item in list)
+                            {
+                                criteria.Add(item);
+                            }
+                            using (var c = criteria_creator.AssetIDs(criteria))
+                            {
+                                // People are counted from the given asset IDs using the ALL state
+                                // filter. An empty list produces an empty ID vector for the
+                                // criteria.
+                                count = DB.GetCountOfAsset(c, ILrdContentDB.AssetStateFilter.ALL);
+                            }
+                        }
+                        return count;
+                    }), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                    TreeItemBase treeitem = (this.FaceTreeView.items as PrepareFaceCatalogCollection).GetPeopleitem(m_Album as LrdReferenceID);
+                    if (null != treeitem)
+                    {
+                        // task.Result blocks until the worker returns. The count is assigned only
+                        // if the person item is found in the face tree.
+                        treeitem.CountNumber = task.Result.Item2;
+                    }
+                }
+                return;
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,195 @@
+using LrdImageClass;
+using LrdImageControl;
+using LrdTreeView;
+using LrdTreeViewItem;
+using Days.JalveRio;
+using Days.LrdCustomControl;
+using Days.LrdFindWindow;
+using Days.LrdGlobalDataName;
+using Days.LrdPopup;
+using Days.LrdTask;
+using Days.Properties;
+using Days.Sample;
+using Days.TasksWindow;
+using Days.VideoPlayer;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using Days.LrdConstant;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+
+
+
+namespace Days.ClientApplication
+{
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// Counts run on SetNumberTF off the UI thread. SetCount is applied only when bUpdate is
+        /// true, and the counts are still returned either way. Returns null when the smart sidebar
+        /// is not built or when the task reports a failure.
+        /// </summary>
+        private async Task<Dictionary<LrdAlbumEditBox, ulong>> sSetAlbumCount(bool bUpdate)
+        {
+            if (Sidebinding == null || Sidebinding.smart == null)
+            {
+                return null;
+            }
+
+            // The item list is taken on the calling thread and passed in as the task state, so the
+            // worker only uses this snapshot.
+            List<LrdAlbumEditBox> items = Sidebinding.smart.INItems();
+
+            var xtr = await GD.TaskStart(SetNumberTF.StartNew(
+                o =>
+            {
+                List<LrdAlbumEditBox> ebList = o as List<LrdAlbumEditBox>;
+                Dictionary<LrdAlbumEditBox, ulong> result = new Dictionary<LrdAlbumEditBox, ulong>();
+                foreach (LrdAlbumEditBox box in ebList)
+                {
+                    // A box with no tree item, or a tree item with no Tag, is skipped and gets no
+                    // entry in the result, so callers must not expect one key per box.
+                    if (box.Tag == null) continue;
+                    var xt = ((LrdCustomTreeViewItem)box.Tag).Tag;
+                    if (xt == null) continue;
+                    var count = ((LrdCustomTreeViewItem)box.Tag).GetAlbumCount(GD);
+                    result[box] = count;
+                }
+                return result;
+            }, items), MethodBase.GetCurrentMethod().Name);
+
+            // Item1 set means the task did not yield a usable result, so no count is applied.
+            if( xtr.Item1)
+            {
+                return null;
+            }
+            var counts = xtr.Item2;
+            if(bUpdate)
+            {
+                // This runs after the await, so SetCount runs on the captured context, normally
+                // the UI thread.
+                foreach( var item in counts)
+                {
+                    item.Key.SetCount(item.Value);
+                }
+            }
+
+            return counts;
+        }
+
+        private string GetText(ILrdAssetAlbum album)
+        {
+            return album.GetName();
+        }
+        private string GetText(ILrdAssetSmartCatalog album)
+        {
+            return album.GetName();
+        }
+
+        private async void RefreshAll_Language(CultureInfo cutl)
+        {
+            try
+            {
+                if (Sidebinding.allmenu != null)
+                {
+                    Sidebinding.allmenu.UpdateString();
+                }
+
+                if (Sidebinding.favoritemenu != null)
+                {
+                    Sidebinding.favoritemenu.UpdateString();
+                }
+                if (Sidebinding.trashmenu != null)
+                {
+                    Sidebinding.trashmenu.UpdateString();
+                }
+                if(Sidebinding.offline != null)
+                {
+                    Sidebinding.offline.UpdateString();
+                }
+                if(Sidebinding.duplicate != null)
+                {
+                    Sidebinding.duplicate.UpdateString();
+                }
+
+                // The pmain culture is set before the core language change is awaited, so pmain
+                // shows the new culture while the core still uses the old one.
+                this.pmain.SetCulture(cutl);
+
+                // If the smart search bar is open, the search menu handler is called, the same as
+                // a user click.
+                if (CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSearchMenu))
+                {
+                    this.Button_Click_SearchMenu(null, null);
+                }
+
+                // The core language switch runs off the UI thread and must finish before the
+                // folder tree is rebuilt, so the rebuilt nodes get the new names.
+                await GD.TaskStart(Task.Run(() =>
+                {
+                    DaysCore.LrdCoreChangeLanguage(cutl.ToString());
+                }), String.Empty);
+
+                if (Sidebinding.treeview != null)
+                {
+                    // The old tree is cleared and disposed first, so makeSystemFolderStructure
+                    // builds into an empty tree.
+                    Sidebinding.treeview.ClearDispose();
+
+                    makeSystemFolderStructure();
+                }
+
+                if ((LrdViewMode)GD[LrdGlobalConst.LV] == LrdViewMode.ViewMode_Map)
+                {
+                    if (GD.PL != null)
+                        GD.PL.NotifyMediaType();
+                }
+
+                var ids = GetCurrentSelectedAssetIDs();
+                if (ids != null)
+                {
+                    // Reapplying the thumbnail properties reloads the property labels for the
+                    // current selection in the new language.
+                    this.ClickedThumbnailProp(GetCurrentListBox(), null);                
+                }
+                if( oTask != null )
+                {
+                    var lrdop = oTask.PeekLrdOperation();
+                    if (lrdop != null)
+                    {
+                        lrdop.SetOperaionName(Properties.Resources.RES_v03_strRegister);
+                    }
+                }
+                // On the initial culture setup, the sidebar selection returns to AllMenu and the
+                // thumbnails are rebuilt.
+                if (ap.bInitCulture)
+                {
+                    GD[LrdGlobalConst.LG] = LrdCurrentSideBar.AllMenu;
+                    UpdateThumbnail.Update();
+                }
+            }
+            catch (AggregateException)
+            {
+            }
+            catch (ApplicationException)
+            {
+            }
+            catch (NullReferenceException)
+            {
+            }
+            catch (AccessViolationException)
+            {
+            }
+            catch (ArgumentException)
+            {
+            }
+            catch
+            {
+            }
+        }        
+    }    
+}

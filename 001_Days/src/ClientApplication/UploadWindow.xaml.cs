@@ -1,0 +1,30 @@
+using System.Security.Cryptography;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Web;
+using Days.ClientData;
+using Days.Xml;
+using Days.JsonInfo;
+using Days.LrdImageItem;
+using Days.Constant;
+using Days.WebService;
+using Days.GlobalFunctionNCmdHandler;
+
+namespace Days.ClientApplication
+{
+    /// <summary>
+    /// Declares no content or behaviour of its own.
+    /// </summary>
+    public class UploadWindow : Window
+    {
+        /// <summary>
+        /// Holds the text "upload" from construction.
+        /// </summary>
+        public string Upstring = "upload";
+        public UploadWindow()
+        {
+        }
+    }
+
+}

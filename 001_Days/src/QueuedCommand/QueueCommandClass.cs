@@ -1,0 +1,512 @@
+using Days.ClientApplication;
+using Days.JalveRio;
+using Days.GarsavelConstant;
+using Days.GarsavelGlobalDataName;
+using Days.GarsavelImageClass;
+using Days.Properties;
+using Days.QueuedCommand;
+using Days.SearchFuncUI;
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media.Imaging;
+
+using System.Windows.Threading;
+
+
+namespace Days.QueuedCommand
+{
+    public class GarsavelFileCopyClass : IGarsavelCopyNotifier, Days.ClientApplication.IGarsavelOperation {
+        public void Open() {
+            if (null != status) {
+                status.Visibility = Visibility.Visible;
+            }
+        }
+
+        #region IGarsavelOperation interface region
+
+        #region event
+        public event Days.ClientApplication.UIUpdateHandler UIUpdate;
+        public event Days.ClientApplication.UIBeginHandler UIBegin;
+        public event Days.ClientApplication.UIEndHander UIEnd;
+        #endregion
+
+        // global data mananger
+        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+
+        string stored_path = string.Empty;
+        string opeName = string.Empty;
+        object lockObj = new object();
+        object tag = new object();
+
+        public GarsavelFileCopyClass(string str,IGarsavelContentDB _db, object info = null)
+        {
+            this.opeName = str;
+            this.UserInfo = info;
+            this.db = _db;
+
+            // status window 열기
+            this.status = new GarsavelStatusControl();
+
+            // status window 초기 설정
+            this.status.UpThumbanil.Width = 120;
+            this.status.UpThumbanil.Height = 67.5;
+
+
+            this.status.TitleDesc = Resources.RES_strCopy;
+
+            this.status.CancelClicked += UserCancel;            
+        }
+        public void SetStoreFolder(string path) { this.stored_path = path; }
+
+        public string GetOperationPath() { return null; }
+
+        public bool IsCancel() { return bCancel; }
+
+        public void SetObject(object obj) { this.tag = obj; }
+
+        public object GetObject() { return this.tag; }
+
+        string name = string.Empty;
+        public void Do(object arg) {
+            GarsavelAssetID[] arr = arg as GarsavelAssetID[];
+            if (null == arr) {
+                ulong[] ids = arg as ulong[];
+                arr = ids.Select(p => new GarsavelAssetID(p)).ToArray();
+            }            
+            int cnt = arr.Count();
+            if (cnt == 0) return;
+            if (null != this.UIBegin) {
+                UIBegin(this.UserInfo, null);
+            }
+
+            ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_CopyStart, stored_path);
+            IGarsavelCopyExecuteResult xx = null;
+            this.vec = new IGarsavelMediaVector();
+            try {
+                IGarsavelThumbnailManager tm = GD[GarsavelGlobalConst.THUMBNAILMGR] as IGarsavelThumbnailManager;
+
+                foreach (GarsavelAssetID id in arr) {
+                    IGarsavelAsset asset = GD.DB.GetAsset(id);
+                    IGarsavelMedia media = DaysCore.CreateMedia(asset, tm);
+                    vec.Add(media);
+                }
+                exe = DaysCore.GetMediaCopyExecuter(vec, this.stored_path) as IGarsavelCopyExecuter;
+                exe.SetProgressUpdater(this);
+                // 취소
+                if (bCancel) return;
+                xx = exe.Execute();
+                
+                Application.Current.Dispatcher.BeginInvoke(new Action(()=> {
+                    this.status.Close();
+                    
+                }));
+                
+                // copy 끝난 것을 notify
+                if( null != this.UIEnd) {  UIEnd(xx, null);  }
+            }
+            catch (IGarsavelCoreException)
+            {
+
+            }
+            finally {
+                
+                // dispose
+                if(null != this.vec) {
+                    foreach(IGarsavelMedia media in this.vec) { media.Dispose(); }
+                    this.vec.Dispose();
+                }
+                lock (this.lockObj) {
+                    if (null != this.exe) {
+                        this.exe.Dispose();
+                        this.exe = null;
+                    }
+
+                }
+                if (bCancel) {
+                    ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_CopyCancel, stored_path);
+                }
+                else if (null != xx) {
+                    ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_Copiedinfo, new Tuple<string, ulong, ulong>(this.stored_path, xx.GetNumberOfFailedFile(), xx.GetNumberOfFile())); }
+                if( null != xx) { xx.Dispose(); }
+                if (null != arr) { foreach (GarsavelAssetID each in arr) { each.Dispose(); } }
+            }
+        }
+        async private void GetSetStatusWindow()
+        {
+            int i = 0;
+            lock(this.lockObj) {
+                if (null != this.exe) {
+                    i = (int)this.exe.GetNumberOfProcessedFile();
+                }
+                else { return; }
+            }
+
+            // 미디어가 없으면 hide
+            if (vec.Count <= i) {
+                 await Application.Current.Dispatcher.BeginInvoke(new Action(this.CloseStatus));
+
+                return;
+            }
+
+            // 이미지 뷰
+            IGarsavelMedia m = vec[i];
+
+            if (i != this.preIndex) {
+                try {
+                    bip = m.GetThumbnailPix(Int32.MinValue, GarsavelImageClass.DaysCore.GarsavelThumbnailSizeS, (int)(GarsavelImageClass.DaysCore.GarsavelThumbnailSizeS * 9 / 16), true);
+                    if( null != bip) {
+                        bip.Freeze();
+                    }
+                    else { bip = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelAudioThumbPath)); }
+                }
+                catch(IGarsavelCoreException){ }
+            }
+
+
+            // 스레드 기다리지 않는다.
+            await Application.Current.Dispatcher.BeginInvoke(new Action<BitmapSource, string, int>((arg1, arg2, arg3) => {
+                try { 
+                    if (null == this.status) return;
+
+                    this.status.Thumbanil = arg1;
+                    this.status.Description = string.Format(Resources.RES_v03_strCopyFileDesc, arg2);
+
+                    lock (this.lockObj) {
+                        if( null != exe) {
+                            this.status.SetTotalCount = exe.GetFileSize();
+                            this.status.SetCurrentCount = exe.GetCopiedFileSize();
+                            this.status.Progress = ((double)exe.GetCopiedFileSize() / (double)exe.GetFileSize() * 100).ToString("0.0") + " %";
+                        }
+                    }
+
+
+                    // 화면 보이기
+                    if (i != this.preIndex  && i == 0) {
+                        ++cnt;
+                        if ( cnt < 2) { return ; }
+                        if (null == Application.Current) return;
+                        var mm = Application.Current.MainWindow;
+                        var s = GarsavelUtility.ScreenClass.CurrentScreen(mm);
+                        var d = s.WorkingArea;
+                        var hPtr = new WindowInteropHelper(Application.Current.MainWindow);
+                        var g = System.Drawing.Graphics.FromHwnd(hPtr.Handle);
+                        var scale = 1.0;
+                        if (0 != g.DpiX) {
+                            scale = g.DpiX / 96.0;
+                        }
+                        this.cnt = 0;
+                        this.status.Topmost = true;
+                        this.status.Show();
+                        this.status.Top = d.Top / scale + (d.Height / scale - this.status.ActualHeight - 40 / scale);
+                        this.status.Left = d.Left / scale + (d.Width / scale - this.status.ActualWidth - 20 / scale);
+                        this.status.Visibility = Visibility.Visible;
+
+                        this.preIndex = i;
+                    }
+                }
+                catch(IGarsavelCoreException) { }                
+            }), this.bip, this.exe.GetCurrentCopiedFileName(),i);
+        }
+
+        public void Cancel() {
+            lock (this.lockObj) {
+                if (null != this.exe) {
+                    this.exe.Cancel();
+                }
+                this.bCancel = true;
+                this.exe = null;
+            }
+        }
+
+        // status window에서 발생시키는 cancel eventHandler
+        protected void UserCancel(object sender, RoutedEventArgs e) {
+            this.Cancel();
+            this.status.Close();
+        }
+
+        #region IGarsavelOPeration Interface
+        public void SetOperaionName(string str) { this.opeName = str; }
+
+        // operation 이름을 반환하는 fct
+        public string GetOperationName() { return this.opeName; }
+
+        IGarsavelCopyExecuter exe;
+
+        object UserInfo;
+        IGarsavelContentDB db;
+
+        bool bCancel = false;
+
+        GarsavelStatusControl status;
+        IGarsavelMediaVector vec;
+        int cnt = 0;
+        BitmapSource bip;
+
+        // 진행 과정을 알려주는 fct
+        public override void Update() {
+            try {
+                if( null != this.UIUpdate) { this.UIUpdate(new Tuple<string, IGarsavelCopyExecuter>(this.opeName, this.exe), null); }
+                GetSetStatusWindow();
+            }
+            catch(IGarsavelCoreException) { }
+            catch(ApplicationException) { }
+        }
+
+        // 일이 끝낫을 때 알려주는 fct
+        public override void CopyFinished(string str) {
+            if( null != this.UIEnd) { this.UIEnd(null, null); }
+            
+        }
+
+        private int preIndex = -1;
+
+        #endregion
+
+        #region Private Method
+        private void CloseStatus() {
+            this.status.Close();
+        }
+        #endregion
+
+        #endregion
+    }    
+    public class LrddDeviceRefreshCommand : IGarsavelMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
+
+        #region IGarsavelOperation interface region
+
+        #region event
+        public event Days.ClientApplication.UIUpdateHandler UIUpdate;
+        public event Days.ClientApplication.UIBeginHandler UIBegin;
+        public event Days.ClientApplication.UIEndHander UIEnd;
+        #endregion
+
+        // global data mananger
+        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+
+        object lockObj = new object();
+        object tag = new object();
+
+
+
+        FolderTreeViewModel.TreeNode in_node;
+        public LrddDeviceRefreshCommand(JalveRio.FolderTreeViewModel.TreeNode node) {
+            this.in_node = node;
+        }
+
+        public string GetOperationPath() { return null; }
+
+        public bool IsCancel() { return bCancel; }
+
+        public void SetObject(object obj) { this.tag = obj; }
+
+        public object GetObject() { return this.tag; }
+
+        public void Do(object arg) {
+            if (null != this.UIBegin) {    UIBegin(null, null); }
+            try {
+                IGarsavelMediaDeviceNode device = in_node.thisNode;
+                lock(this.lockObj) {
+                    this.cmd = device.GetCommand(GarsavelMediaDeviceCommandID.GARSAVEL_MEDIADEVICECMD_REFRESH_ENTIRE_SUBTREE, GarsavelMediaDeviceCommandSource.GARSAVEL_MEDIADEVICECMDSRC_USER);
+                }
+                if (cmd.CanExecute() && false == this.bCancel) {
+                    this.cmd.Execute(this);
+                }
+            }
+            catch (NullReferenceException)
+            {
+            }
+            catch(IGarsavelCoreException)
+            {
+            }
+            finally {
+                lock(this.lockObj) {
+                    if (null != cmd) { this.cmd.Dispose(); }
+                    this.cmd = null;
+                }                
+            }            
+            if( null != this.UIEnd) { UIEnd(this.in_node, null); };
+        }
+
+        bool bCancel = false;
+        public void Cancel() {
+            lock (this.lockObj) {
+                if (null != this.cmd) {
+                    this.cmd.Cancel();
+                }
+                this.bCancel = true;
+            }
+        }
+        #region IGarsavelOPeration Interface
+        public void SetOperaionName(string str) { ; }
+
+        // operation 이름을 반환하는 fct
+        public string GetOperationName() { return null; }
+
+        IGarsavelMediaDeviceCommand cmd;
+
+        // 진행 과정을 알려주는 fct
+        public override void OnProgressChanged(GarsavelMediaDeviceCommandProgressType type, uint current, uint total, uint remainig_time, string msg) {
+
+            try {
+                if( null != this.UIUpdate ) {
+                    UIUpdate(null, null);
+                }                
+            }
+            catch {
+            }
+        }
+        #endregion
+        #endregion
+    }
+    public class LrddDevicePlayerOpenCommand : IGarsavelMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
+        object UIImageObject;
+
+        #region IGarsavelOperation interface region
+
+        #region event
+        public event Days.ClientApplication.UIUpdateHandler UIUpdate;
+        public event Days.ClientApplication.UIBeginHandler UIBegin;
+        public event Days.ClientApplication.UIEndHander UIEnd;
+        #endregion
+
+        // global data mananger
+        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+
+        object lockObj = new object();
+        object tag = new object();
+
+
+
+        FolderTreeViewModel.TreeNode in_node;
+        public LrddDevicePlayerOpenCommand(bool bF, FolderTreeViewModel.TreeNode node, object im) {
+            in_node = node;            
+            this.bForce = bF;
+            this.UIImageObject = im;            
+        }
+
+        public string GetOperationPath() { return null; }
+
+        public bool IsCancel() { return bCancel; }
+
+        public void SetObject(object obj) { this.tag = obj; }
+
+        public object GetObject() { return this.tag; }
+        bool bForce = false;
+        public void Do(object arg) {
+            bool bSetTarget = false;
+            if(bCancel) {
+                return;
+            }
+            string str_Uri = arg as string;
+            try {
+                IGarsavelMediaDeviceNode device = in_node.thisNode;
+                                
+                lock(this.lockObj) {
+                    if (bCancel) {
+                        return;
+                    }
+                    var zz = device.GetCommand(GarsavelMediaDeviceCommandID.GARSAVEL_MEDIADEVICECMD_OPEN_PLAYER, GarsavelMediaDeviceCommandSource.GARSAVEL_MEDIADEVICECMDSRC_PLAYLIST);
+                    try {
+                        cmd = DaysCore.QueryOpenPlayerCommandInterface(zz);
+                    }
+                    finally {
+                        if( null != zz) { zz.Dispose();}
+                    }
+                    if(null != UIBegin) {
+                        UIBegin(this.cmd, null);
+                    }
+                    if (null == cmd) return ;
+                }
+
+                using(var targetMediaSource = new IGarsavelMediaAssetVector())
+                {
+                    using (var mediaAsset = GarsavelMediaSourceResolver.CreateSource(str_Uri))
+                        {
+                            targetMediaSource.Add(mediaAsset);
+                            // set uri
+                            this.OpeUri = str_Uri;
+                            
+                            // set target
+                            this.cmd.SetTarget(targetMediaSource);
+                        }
+                    
+                }
+                // execute
+                if (cmd.CanExecute()) {
+                    if (false == bCancel) {
+                        bSetTarget = this.cmd.Execute(this);
+                    }
+                }
+                else {
+                    return;                    
+                }    
+            }
+            catch (NullReferenceException)
+            {
+            }
+            catch (IGarsavelCoreException)
+            {
+            }
+            finally {
+                if( null != this.UIEnd) {
+                    if (true == bSetTarget) {
+                        if (null == this.UIImageObject) {
+                            UIEnd(new Tuple<IGarsavelMediaAsset, Object>(GetMediaSourceUri(), (object)bForce), null);
+                        }
+                        else {
+                            UIEnd(new Tuple<IGarsavelMediaAsset, Object>(GetMediaSourceUri(), UIImageObject), null);
+                        }
+                    }
+                }
+                lock(this.lockObj) {
+                    if (null != cmd) {
+                        this.cmd.Dispose();
+                    }
+                    this.cmd = null;
+                }
+            }            
+        }
+        string OpeUri = string.Empty;
+        bool bCancel = false;
+        public void Cancel() {
+            lock (this.lockObj) {
+                if (null != this.cmd) {
+                    this.cmd.Cancel();
+                }
+                this.bCancel = true;
+            }
+        }
+
+        public IGarsavelMediaAsset GetMediaSourceUri() {
+            if (false == this.bCancel) {
+                var msbUri = cmd.GetResult();                
+                return msbUri;                
+            }
+            return null;
+        }
+        
+
+        #region IGarsavelOPeration Interface
+        public void SetOperaionName(string str) { ; }
+
+        // operation 이름을 반환하는 fct
+        public string GetOperationName() { return null; }
+
+        IGarsavelMediaDeviceOpenPlayerCommand cmd;
+
+        // 진행 과정을 알려주는 fct
+        public override void OnProgressChanged(GarsavelMediaDeviceCommandProgressType type, uint current, uint total, uint remainig_time, string msg) {
+
+            try {
+                if (null != this.UIUpdate) { UIUpdate(null, null); }
+            }
+            catch {
+            }
+        }
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace Days.LrdConstant
+{
+  /// <summary>
+  /// A whole frame, or just the even or odd field.
+  /// </summary>
+  public enum CaptureField
+  {
+    CaptureFieldFrame,
+    CaptureFieldEven,
+    CaptureFieldOdd
+  }
+}

@@ -1,0 +1,11 @@
+namespace Days.LrdConstant
+{
+  /// <summary>
+  /// Tags is 0 and Favorites is 1.
+  /// </summary>
+  public enum LrdImportTag
+  {
+    Tags,
+    Favorites
+  }
+}

@@ -1,0 +1,13 @@
+namespace Days.LrdConstant
+{
+  /// <summary>
+  /// Implied values 0 to 3. modeThumbnail is the default.
+  /// </summary>
+  public enum LrdViewMode
+  {
+    modeThumbnail,
+    modeThumbnailDetail,
+    modeTimeline,
+    modeCalendar
+  }
+}

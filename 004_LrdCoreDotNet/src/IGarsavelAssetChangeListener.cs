@@ -1,0 +1,85 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Wraps a native asset-change listener. Subclass it and override OnChangeListener to receive
+/// native callbacks.
+/// </summary>
+public class IGarsavelAssetChangeListener : IDisposable {
+  private HandleRef swigCPtr;
+  private bool swigCMemOwnBase;
+
+  internal IGarsavelAssetChangeListener(IntPtr cPtr, bool cMemoryOwn) {
+    swigCMemOwnBase = cMemoryOwn;
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  internal static HandleRef getCPtr(IGarsavelAssetChangeListener obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+
+  ~IGarsavelAssetChangeListener() {
+    Dispose();
+  }
+
+  public virtual void Dispose() {
+      lock(this) {
+        if(swigCPtr.Handle != IntPtr.Zero) {
+          if (swigCMemOwnBase) {
+            swigCMemOwnBase = false;
+            DaysCorePINVOKE.delete_IGarsavelAssetChangeListener(swigCPtr);
+          }
+          swigCPtr = new HandleRef(null, IntPtr.Zero);
+        }
+        GC.SuppressFinalize(this);
+      }
+  }
+
+  /// <summary>
+  /// These go to native code as int, so the values must keep this numbering.
+  /// </summary>
+  public enum ChangeType {
+    Delete = 0,
+    Remove = 1,
+    Restore = 2,
+    Update = 3,
+    Create = 4
+  }
+
+    public IGarsavelAssetChangeListener() : this(DaysCorePINVOKE.new_IGarsavelAssetChangeListener(), true) {
+    // This runs after the chained constructor has stored the handle, which the director hookup
+    // needs.
+    SwigDirectorConnect();
+  }
+
+    public virtual void OnChangeListener(IGarsavelAssetChangeListener.ChangeType type, IGarsavelAssetIDVector assetIDs) {
+      DaysCorePINVOKE.IGarsavelAssetChangeListener_OnChangeListener(swigCPtr, (int)type, IGarsavelAssetIDVector.getCPtr(assetIDs));
+      if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    }
+
+    private void SwigDirectorConnect() {
+    if (SwigDerivedClassHasMethod("OnChangeListener", swigMethodTypes0))
+      swigDelegate0 = new SwigDelegateIGarsavelAssetChangeListener_0(SwigDirectorOnChangeListener);
+    DaysCorePINVOKE.IGarsavelAssetChangeListener_director_connect(swigCPtr, swigDelegate0);
+  }
+
+  private bool SwigDerivedClassHasMethod(string methodName, Type[] methodTypes) {
+    System.Reflection.MethodInfo methodInfo = this.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, methodTypes, null);
+    bool hasDerivedMethod = methodInfo.DeclaringType.IsSubclassOf(typeof(IGarsavelAssetChangeListener));
+    return hasDerivedMethod;
+  }
+
+  private void SwigDirectorOnChangeListener(int type, IntPtr assetIDs) {
+    // This wrapper does not own the vector, so the native ID memory is never freed from here.
+    OnChangeListener((ChangeType)type, new IGarsavelAssetIDVector(assetIDs, false));
+  }
+
+    public delegate void SwigDelegateIGarsavelAssetChangeListener_0(int type, IntPtr assetIDs);
+
+    /// <summary>
+    /// The field keeps the delegate reachable for as long as native code may call it.
+    /// </summary>
+    private SwigDelegateIGarsavelAssetChangeListener_0 swigDelegate0;
+
+    private static Type[] swigMethodTypes0 = new Type[]{ typeof(IGarsavelAssetChangeListener.ChangeType), typeof(IGarsavelAssetIDVector) };
+}
