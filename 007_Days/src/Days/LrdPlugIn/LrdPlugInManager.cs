@@ -76,24 +76,24 @@ namespace Days.LrdPlugIn
 
                                 Dictionary<LrdPluginEnum, object> DictionaryValueList = new Dictionary<LrdPluginEnum, object>();
                                 LrdPlugInType plugInType = (LrdPlugInType)(obj.GetPlugInType());
-                                DictionaryValueList.Add(LrdPluginEnum.fullName, file.FullName);          // 경로
-                                DictionaryValueList.Add(LrdPluginEnum.matchtedName, name);  // 실행 process Name
+                                DictionaryValueList.Add(LrdPluginEnum.DllName, file.FullName);          // 경로
+                                DictionaryValueList.Add(LrdPluginEnum.Match, name);  // 실행 process Name
                                 // This stores the handler's Type rather than the object, so
                                 // callers must create their own instance.
-                                DictionaryValueList.Add(LrdPluginEnum.instance, type);        // instance
-                                DictionaryValueList.Add(LrdPluginEnum.pluginname, obj.GetPlugInName());   // get PlugInName
-                                DictionaryValueList.Add(LrdPluginEnum.plugintype, plugInType);            // get PlugInType
-                                DictionaryValueList.Add(LrdPluginEnum.pluginDesc, obj.GetPlugInDescription());   // get PlugInDescription
-                                DictionaryValueList.Add(LrdPluginEnum.iconSource, obj.GetPlugInIconSource());   // get PlugInIconSource
-                                DictionaryValueList.Add(LrdPluginEnum.pluginVendor, obj.GetPlugInVenderName());   // get PlugInVenderName
-                                DictionaryValueList.Add(LrdPluginEnum.pluginVersion, obj.GetPlugInVersionInfo());   // get PlugInVersionInfo
-                                DictionaryValueList.Add(LrdPluginEnum.capabilities, obj.GetCapabilities());   // get Capabilities
+                                DictionaryValueList.Add(LrdPluginEnum.Type, type);        // instance
+                                DictionaryValueList.Add(LrdPluginEnum.Name, obj.GetPlugInName());   // get PlugInName
+                                DictionaryValueList.Add(LrdPluginEnum.PlugInType, plugInType);            // get PlugInType
+                                DictionaryValueList.Add(LrdPluginEnum.Descript, obj.GetPlugInDescription());   // get PlugInDescription
+                                DictionaryValueList.Add(LrdPluginEnum.Icon, obj.GetPlugInIconSource());   // get PlugInIconSource
+                                DictionaryValueList.Add(LrdPluginEnum.Vender, obj.GetPlugInVenderName());   // get PlugInVenderName
+                                DictionaryValueList.Add(LrdPluginEnum.Version, obj.GetPlugInVersionInfo());   // get PlugInVersionInfo
+                                DictionaryValueList.Add(LrdPluginEnum.Capabilities, obj.GetCapabilities());   // get Capabilities
 
-                                if (plugInType == LrdPlugInType.MediaService)
+                                if (plugInType == LrdPlugInType.UpLoader)
                                 {
                                     // Only MediaService entries carry this key, and its value is
                                     // the string "false", not a bool.
-                                    DictionaryValueList.Add(LrdPluginEnum.hasDeleteMethod, "false");
+                                    DictionaryValueList.Add(LrdPluginEnum.IsDownLoad, "false");
                                 }
                                 // A handler whose matched name is empty is never stored, so it
                                 // cannot be found by type or by name.
@@ -127,7 +127,7 @@ namespace Days.LrdPlugIn
         {
             // The query is deferred, so it reads the list each time it is enumerated.
             var query = from j in PlugInList
-                        where (LrdPlugInType)j.Value[LrdPluginEnum.plugintype] == type
+                        where (LrdPlugInType)j.Value[LrdPluginEnum.PlugInType] == type
                         select j.Value;
             return query;
         }
