@@ -3,6 +3,6 @@
 /// changes those numbers.
 /// </summary>
 public enum LrdArrayOperatorType {
-  LrdArrayOperatorAnd,
-  LrdArrayOperatorOr
+  OperatorAnd,
+  OperatorOr
 }

@@ -37,22 +37,22 @@ public class SIZE : IDisposable {
     }
   }
 
-  public int width {
+  public int cx {
     set {
-      DaysCorePINVOKE.SIZE_width_set(swigCPtr, value);
+      DaysCorePINVOKE.SIZE_cx_set(swigCPtr, value);
     } 
     get {
-      int ret = DaysCorePINVOKE.SIZE_width_get(swigCPtr);
+      int ret = DaysCorePINVOKE.SIZE_cx_get(swigCPtr);
       return ret;
     } 
   }
 
-  public int height {
+  public int cy {
     set {
-      DaysCorePINVOKE.SIZE_height_set(swigCPtr, value);
+      DaysCorePINVOKE.SIZE_cy_set(swigCPtr, value);
     } 
     get {
-      int ret = DaysCorePINVOKE.SIZE_height_get(swigCPtr);
+      int ret = DaysCorePINVOKE.SIZE_cy_get(swigCPtr);
       return ret;
     } 
   }

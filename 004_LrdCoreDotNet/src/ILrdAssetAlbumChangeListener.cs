@@ -5,20 +5,20 @@ using System.Runtime.InteropServices;
 /// Wraps a native album-change listener. Subclass it and override OnChangeListener to receive
 /// native callbacks.
 /// </summary>
-public class IGarsavelAssetAlbumChangeListener : IDisposable {
+public class ILrdAssetAlbumChangeListener : IDisposable {
   private HandleRef swigCPtr;
   private bool swigCMemOwnBase;
 
-  internal IGarsavelAssetAlbumChangeListener(IntPtr cPtr, bool cMemoryOwn) {
+  internal ILrdAssetAlbumChangeListener(IntPtr cPtr, bool cMemoryOwn) {
     swigCMemOwnBase = cMemoryOwn;
     swigCPtr = new HandleRef(this, cPtr);
   }
 
-  internal static HandleRef getCPtr(IGarsavelAssetAlbumChangeListener obj) {
+  internal static HandleRef getCPtr(ILrdAssetAlbumChangeListener obj) {
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
   }
 
-  ~IGarsavelAssetAlbumChangeListener() {
+  ~ILrdAssetAlbumChangeListener() {
     Dispose();
   }
 
@@ -29,7 +29,7 @@ public class IGarsavelAssetAlbumChangeListener : IDisposable {
         if(swigCPtr.Handle != IntPtr.Zero) {
           if (swigCMemOwnBase) {
             swigCMemOwnBase = false;
-            DaysCorePINVOKE.delete_IGarsavelAssetAlbumChangeListener(swigCPtr);
+            DaysCorePINVOKE.delete_ILrdAssetAlbumChangeListener(swigCPtr);
           }
           swigCPtr = new HandleRef(null, IntPtr.Zero);
         }
@@ -46,37 +46,37 @@ public class IGarsavelAssetAlbumChangeListener : IDisposable {
     Create = 2
   }
 
-    public IGarsavelAssetAlbumChangeListener() : this(DaysCorePINVOKE.new_IGarsavelAssetAlbumChangeListener(), true) {
+    public ILrdAssetAlbumChangeListener() : this(DaysCorePINVOKE.new_ILrdAssetAlbumChangeListener(), true) {
     SwigDirectorConnect();
   }
 
-    public virtual void OnChangeListener(IGarsavelAssetAlbumChangeListener.ChangeType type, IGarsavelAlbumIDVector albumIDs) {
-      DaysCorePINVOKE.IGarsavelAssetAlbumChangeListener_OnChangeListener(swigCPtr, (int)type, IGarsavelAlbumIDVector.getCPtr(albumIDs));
+    public virtual void OnChangeListener(ILrdAssetAlbumChangeListener.ChangeType type, ILrdAlbumIDVector albumIDs) {
+      DaysCorePINVOKE.ILrdAssetAlbumChangeListener_OnChangeListener(swigCPtr, (int)type, ILrdAlbumIDVector.getCPtr(albumIDs));
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     }
 
     private void SwigDirectorConnect() {
     // Only overridden methods get a delegate; the others are passed as null.
     if (SwigDerivedClassHasMethod("OnChangeListener", swigMethodTypes0))
-      swigDelegate0 = new SwigDelegateIGarsavelAssetAlbumChangeListener_0(SwigDirectorOnChangeListener);
-    DaysCorePINVOKE.IGarsavelAssetAlbumChangeListener_director_connect(swigCPtr, swigDelegate0);
+      swigDelegate0 = new SwigDelegateILrdAssetAlbumChangeListener_0(SwigDirectorOnChangeListener);
+    DaysCorePINVOKE.ILrdAssetAlbumChangeListener_director_connect(swigCPtr, swigDelegate0);
   }
 
   private bool SwigDerivedClassHasMethod(string methodName, Type[] methodTypes) {
     System.Reflection.MethodInfo methodInfo = this.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, methodTypes, null);
     // Without an override the declaring type is this class itself, and IsSubclassOf rejects it.
-    bool hasDerivedMethod = methodInfo.DeclaringType.IsSubclassOf(typeof(IGarsavelAssetAlbumChangeListener));
+    bool hasDerivedMethod = methodInfo.DeclaringType.IsSubclassOf(typeof(ILrdAssetAlbumChangeListener));
     return hasDerivedMethod;
   }
 
   private void SwigDirectorOnChangeListener(int type, IntPtr albumIDs) {
     // This wrapper does not own the vector, so disposing it never frees native memory.
-    OnChangeListener((ChangeType)type, new IGarsavelAlbumIDVector(albumIDs, false));
+    OnChangeListener((ChangeType)type, new ILrdAlbumIDVector(albumIDs, false));
   }
 
-    public delegate void SwigDelegateIGarsavelAssetAlbumChangeListener_0(int type, IntPtr albumIDs);
+    public delegate void SwigDelegateILrdAssetAlbumChangeListener_0(int type, IntPtr albumIDs);
 
-    private SwigDelegateIGarsavelAssetAlbumChangeListener_0 swigDelegate0;
+    private SwigDelegateILrdAssetAlbumChangeListener_0 swigDelegate0;
 
-    private static Type[] swigMethodTypes0 = new Type[]{ typeof(IGarsavelAssetAlbumChangeListener.ChangeType), typeof(IGarsavelAlbumIDVector) };
+    private static Type[] swigMethodTypes0 = new Type[]{ typeof(ILrdAssetAlbumChangeListener.ChangeType), typeof(ILrdAlbumIDVector) };
 }

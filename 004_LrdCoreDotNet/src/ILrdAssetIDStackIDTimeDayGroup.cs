@@ -4,20 +4,20 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Wraps a native day group of asset entries.
 /// </summary>
-public class IGarsavelAssetIDStackIDTimeDayGroup : IDisposable {
+public class ILrdAssetIDStackIDTimeDayGroup : IDisposable {
   private HandleRef swigCPtr;
   private bool swigCMemOwnBase;
 
-  internal IGarsavelAssetIDStackIDTimeDayGroup(IntPtr cPtr, bool cMemoryOwn) {
+  internal ILrdAssetIDStackIDTimeDayGroup(IntPtr cPtr, bool cMemoryOwn) {
     swigCMemOwnBase = cMemoryOwn;
     swigCPtr = new HandleRef(this, cPtr);
   }
 
-  internal static HandleRef getCPtr(IGarsavelAssetIDStackIDTimeDayGroup obj) {
+  internal static HandleRef getCPtr(ILrdAssetIDStackIDTimeDayGroup obj) {
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
   }
 
-  ~IGarsavelAssetIDStackIDTimeDayGroup() {
+  ~ILrdAssetIDStackIDTimeDayGroup() {
     Dispose();
   }
 
@@ -27,7 +27,7 @@ public class IGarsavelAssetIDStackIDTimeDayGroup : IDisposable {
         if(swigCPtr.Handle != IntPtr.Zero) {
           if (swigCMemOwnBase) {
             swigCMemOwnBase = false;
-            DaysCorePINVOKE.delete_IGarsavelAssetIDStackIDTimeDayGroup(swigCPtr);
+            DaysCorePINVOKE.delete_ILrdAssetIDStackIDTimeDayGroup(swigCPtr);
           }
           swigCPtr = new HandleRef(null, IntPtr.Zero);
         }
@@ -39,14 +39,14 @@ public class IGarsavelAssetIDStackIDTimeDayGroup : IDisposable {
     /// Any pending native exception is rethrown before the count is returned.
     /// </summary>
     public virtual uint GetCountOfDayAsset() {
-      uint ret = DaysCorePINVOKE.IGarsavelAssetIDStackIDTimeDayGroup_GetCountOfDayAsset(swigCPtr);
+      uint ret = DaysCorePINVOKE.ILrdAssetIDStackIDTimeDayGroup_GetCountOfDayAsset(swigCPtr);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
       return ret;
     }
 
-    public virtual IGarsavelAssetIDStackIDTimeVector GetAssetIDStackIDTimes() {
+    public virtual ILrdAssetIDStackIDTimeVector GetAssetIDStackIDTimes() {
       // Each call returns a new owning wrapper. Dispose it to free the native vector promptly.
-      IGarsavelAssetIDStackIDTimeVector ret = new IGarsavelAssetIDStackIDTimeVector(DaysCorePINVOKE.IGarsavelAssetIDStackIDTimeDayGroup_GetAssetIDStackIDTimes(swigCPtr), true);
+      ILrdAssetIDStackIDTimeVector ret = new ILrdAssetIDStackIDTimeVector(DaysCorePINVOKE.ILrdAssetIDStackIDTimeDayGroup_GetAssetIDStackIDTimes(swigCPtr), true);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
       return ret;
     }

@@ -5,20 +5,20 @@ using System.Runtime.InteropServices;
 /// Wraps a native logger that tracks changes to a filtered, ordered list of assets between Start
 /// and Stop.
 /// </summary>
-public class IGarsavelAssetChangeLogger : IDisposable {
+public class ILrdAssetChangeLogger : IDisposable {
   private HandleRef swigCPtr;
   private bool swigCMemOwnBase;
 
-  internal IGarsavelAssetChangeLogger(IntPtr cPtr, bool cMemoryOwn) {
+  internal ILrdAssetChangeLogger(IntPtr cPtr, bool cMemoryOwn) {
     swigCMemOwnBase = cMemoryOwn;
     swigCPtr = new HandleRef(this, cPtr);
   }
 
-  internal static HandleRef getCPtr(IGarsavelAssetChangeLogger obj) {
+  internal static HandleRef getCPtr(ILrdAssetChangeLogger obj) {
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
   }
 
-  ~IGarsavelAssetChangeLogger() {
+  ~ILrdAssetChangeLogger() {
     Dispose();
   }
 
@@ -27,7 +27,7 @@ public class IGarsavelAssetChangeLogger : IDisposable {
         if(swigCPtr.Handle != IntPtr.Zero) {
           if (swigCMemOwnBase) {
             swigCMemOwnBase = false;
-            DaysCorePINVOKE.delete_IGarsavelAssetChangeLogger(swigCPtr);
+            DaysCorePINVOKE.delete_ILrdAssetChangeLogger(swigCPtr);
           }
           swigCPtr = new HandleRef(null, IntPtr.Zero);
         }
@@ -38,9 +38,9 @@ public class IGarsavelAssetChangeLogger : IDisposable {
     /// <summary>
     /// The returned vector is owned by its wrapper, which deletes it on Dispose or finalization.
     /// </summary>
-    public virtual IGarsavelAssetIDTimeVector Start(uint offset, uint limit, IGarsavelAssetCriteria pIGarsavelAssetCriteria, IGarsavelContentDB.AssetStateFilter filter, GarsavelAssetOrderSetting orderSetting) {
+    public virtual ILrdAssetIDTimeVector Start(uint offset, uint limit, ILrdAssetCriteria pILrdAssetCriteria, ILrdContentDB.AssetStateFilter filter, Days.LrdConstant.LrdAssetOrderSetting orderSetting) {
       // The enum arguments go to native code as int.
-      IGarsavelAssetIDTimeVector ret = new IGarsavelAssetIDTimeVector(DaysCorePINVOKE.IGarsavelAssetChangeLogger_Start__SWIG_0(swigCPtr, offset, limit, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), (int)filter, (int)orderSetting), true);
+      ILrdAssetIDTimeVector ret = new ILrdAssetIDTimeVector(DaysCorePINVOKE.ILrdAssetChangeLogger_Start__SWIG_0(swigCPtr, offset, limit, ILrdAssetCriteria.getCPtr(pILrdAssetCriteria), (int)filter, (int)orderSetting), true);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
       return ret;
     }
@@ -49,20 +49,20 @@ public class IGarsavelAssetChangeLogger : IDisposable {
     /// Each shorter overload calls its own native entry point, not the longer overload. Overriding
     /// one overload therefore leaves the others unchanged.
     /// </summary>
-    public virtual IGarsavelAssetIDTimeVector Start(uint offset, uint limit, IGarsavelAssetCriteria pIGarsavelAssetCriteria, IGarsavelContentDB.AssetStateFilter filter) {
-      IGarsavelAssetIDTimeVector ret = new IGarsavelAssetIDTimeVector(DaysCorePINVOKE.IGarsavelAssetChangeLogger_Start__SWIG_1(swigCPtr, offset, limit, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), (int)filter), true);
+    public virtual ILrdAssetIDTimeVector Start(uint offset, uint limit, ILrdAssetCriteria pILrdAssetCriteria, ILrdContentDB.AssetStateFilter filter) {
+      ILrdAssetIDTimeVector ret = new ILrdAssetIDTimeVector(DaysCorePINVOKE.ILrdAssetChangeLogger_Start__SWIG_1(swigCPtr, offset, limit, ILrdAssetCriteria.getCPtr(pILrdAssetCriteria), (int)filter), true);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
       return ret;
     }
 
-    public virtual IGarsavelAssetIDTimeVector Start(uint offset, uint limit, IGarsavelAssetCriteria pIGarsavelAssetCriteria) {
-      IGarsavelAssetIDTimeVector ret = new IGarsavelAssetIDTimeVector(DaysCorePINVOKE.IGarsavelAssetChangeLogger_Start__SWIG_2(swigCPtr, offset, limit, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria)), true);
+    public virtual ILrdAssetIDTimeVector Start(uint offset, uint limit, ILrdAssetCriteria pILrdAssetCriteria) {
+      ILrdAssetIDTimeVector ret = new ILrdAssetIDTimeVector(DaysCorePINVOKE.ILrdAssetChangeLogger_Start__SWIG_2(swigCPtr, offset, limit, ILrdAssetCriteria.getCPtr(pILrdAssetCriteria)), true);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
       return ret;
     }
 
-    public virtual IGarsavelAssetIDTimeVector Start(uint offset, uint limit) {
-      IGarsavelAssetIDTimeVector ret = new IGarsavelAssetIDTimeVector(DaysCorePINVOKE.IGarsavelAssetChangeLogger_Start__SWIG_3(swigCPtr, offset, limit), true);
+    public virtual ILrdAssetIDTimeVector Start(uint offset, uint limit) {
+      ILrdAssetIDTimeVector ret = new ILrdAssetIDTimeVector(DaysCorePINVOKE.ILrdAssetChangeLogger_Start__SWIG_3(swigCPtr, offset, limit), true);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
       return ret;
     }
@@ -71,7 +71,7 @@ public class IGarsavelAssetChangeLogger : IDisposable {
     /// A native exception raised while stopping is rethrown here as a managed one.
     /// </summary>
     public virtual void Stop() {
-      DaysCorePINVOKE.IGarsavelAssetChangeLogger_Stop(swigCPtr);
+      DaysCorePINVOKE.ILrdAssetChangeLogger_Stop(swigCPtr);
       if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     }
 
