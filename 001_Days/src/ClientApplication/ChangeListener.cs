@@ -75,7 +75,7 @@ namespace Days.ClientApplication
                                                         // This overwrites the ids parameter with the visible
                                                         // assets that are currently in GD.PL, and that set
                                                         // is what the duplicate view recalculates from.
-                                                        ids = GD.DB.GetAssetIDs(_criteria, ILrdContentDB.AssetStateFilter.kLrdAssetStateFilter_Visible);
+                                                        ids = GD.DB.GetAssetIDs(_criteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                                                         main.dupInfoParam.ChangeSelectedItem(GD.DB, ids, _dupIdVec);
                                                     }
                                                 }
@@ -338,7 +338,7 @@ namespace Days.ClientApplication
                 using (ILrdAssetCriteria srcCriteria = smartCatalog.GetAssetCriteria())
                 using (ILrdAssetCriteria IDsCriteria = creator.AssetIDs(ll))
                 using (ILrdAssetCriteria criteria = creator.And(srcCriteria, IDsCriteria))
-                using (ILrdAssetIDVector result = GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.kLrdAssetStateFilter_Visible))
+                using (ILrdAssetIDVector result = GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                 {
                     if (result.Count != 0)
                     {

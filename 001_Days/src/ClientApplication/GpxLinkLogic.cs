@@ -489,7 +489,7 @@ namespace Days.ClientApplication
 								}
 							}
 
-							var assetIDs = GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.NoCare);
+							var assetIDs = GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.NormalMask);
 							try
 							{
 								foreach (LrdAssetID id in assetIDs)

@@ -248,7 +248,7 @@ namespace Days.ClientApplication
 
                         // A single sequence clip reuses the same button as "cancel"; header and
                         // parameter are set right before adding so create and cancel never mix.
-                        if (asset.GetClipType() == LrdClipType.LrdSequenceClip)
+                        if (asset.GetClipType() == LrdClipType.ClipType_Still_Sequence)
                         {
                             SequenceClipButton.Header = Properties.Resources.RES_v07_strCancelSequence;
                             SequenceClipButton.CommandParameter = "cancel";
@@ -423,7 +423,7 @@ namespace Days.ClientApplication
                 var op = param.Item2 ? LrdArrayOperatorType.OperatorAnd : LrdArrayOperatorType.OperatorOr;
                 var result = DB_.GetTagIDs(DB_.GetTagCriteriaCreator().And(
                     DB_.GetTagCriteriaCreator().AssetIDs(param.Item1, op),
-                    DB_.GetTagCriteriaCreator().RepresentType(ILrdAssetTag.LrdAssetTagRepresentTypeID.LrdAssetTagRepresentTypeIDPrimary)));
+                    DB_.GetTagCriteriaCreator().RepresentType(ILrdAssetTag.LrdAssetTagRepresentTypeID.Normal)));
 
                 return result;
             }, arg), System.Reflection.MethodBase.GetCurrentMethod().Name);

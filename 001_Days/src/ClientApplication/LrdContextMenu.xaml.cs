@@ -53,7 +53,7 @@ namespace Days.ClientApplication
                     if (assetCriteria == null)
                         return;
 
-                    using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AsActive))
+                    using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                     {
                         CallCopyCommand(vec);
                     }
@@ -114,7 +114,7 @@ namespace Days.ClientApplication
                     if (assetCriteria == null)
                         return;
 
-                    using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AsActive))
+                    using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                     {
                         CallCopyCommand(vec);
                     }
@@ -135,7 +135,7 @@ namespace Days.ClientApplication
             {
                 using (ILrdAssetCriteria assetCriteria = assetCreator.ImportLogID(importHist))
                 {
-                    using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AsActive))
+                    using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                     {
                         CallCopyCommand(vec);
                     }
@@ -278,7 +278,7 @@ namespace Days.ClientApplication
                         {
                             if (assetCriteria == null)
                                 return false;
-                            using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AsActive))
+                            using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                             {
                                 if (vec.Count == 0)
                                     return false;
@@ -428,7 +428,7 @@ namespace Days.ClientApplication
                         {
                             if (assetCriteria == null)
                                 return false;
-                            using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AsActive))
+                            using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs((ILrdAssetCriteria)assetCriteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                             {
                                 if (vec.Count == 0)
                                     return false;

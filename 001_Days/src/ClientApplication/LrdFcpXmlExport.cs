@@ -368,7 +368,7 @@ namespace Days.ClientApplication
                     }
 
                     // 指定アルバムからアセットID一覧（裏に移行中含まず）取得
-                    using (ILrdAssetIDVector idList = this.GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.RETRIEVE_ONLINE))
+                    using (ILrdAssetIDVector idList = this.GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                     {
                         foreach (LrdAssetID Id in idList)
                         {
@@ -458,7 +458,7 @@ namespace Days.ClientApplication
 
                     Dictionary<string, string> file_exist = new Dictionary<string, string>();
                     // 指定アルバムからアセットID一覧（裏に移行中含まず）取得
-                    using (ILrdAssetIDVector idList = this.GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.RETRIEVE_ONLINE))
+                    using (ILrdAssetIDVector idList = this.GD.DB.GetAssetIDs(criteria, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY))
                     {
                         foreach (LrdAssetID Id in idList)
                         {
@@ -502,7 +502,7 @@ namespace Days.ClientApplication
 
                                             // Stills and non-normal clip types keep the fallback
                                             // length.
-                                            if (cType != LrdAssetType.STILL && lrdAssetReader.GetClipType() == LrdClipType.NORMAL)
+                                            if (cType != LrdAssetType.Image && lrdAssetReader.GetClipType() == LrdClipType.NORMAL)
                                             {
                                                 using (ILrdMediaAsset movie = LrdMediaSourceResolver.CreateSource(DaysCore.ConvertFilePathToURI(path)))
                                                 {
@@ -516,7 +516,7 @@ namespace Days.ClientApplication
 
                                                         switch (cType)
                                                         {
-                                                            case LrdAssetType.VIDEO:
+                                                            case LrdAssetType.Video:
                                                                 {
                                                                     using (ICtsVideoInfo info2 = source.GetVideoInfo())
                                                                     {

@@ -879,10 +879,10 @@ namespace Days.ClientApplication
                     ILrdAssetSmartCatalogCriteria cri_sc = scCreather.DataSizeRange(SizeFrom, SizeTo);
                     SmartCatalogCriteriaSave(cri_sc);
                     using (ILrdAssetCriteria cri_from = creator.DataSize(SizeFrom, 
-                        AssetCompareFlag.AssetCompareFlag_GreaterThanOrEquals))
+                        LrdCoreDotNet.AssetCompareFlag.AssetCompareFlag_NotLess))
                     {
                         using (ILrdAssetCriteria cri_to = creator.DataSize(SizeTo, 
-                            AssetCompareFlag.AssetCompareFlag_LessThanOrEquals))
+                            LrdCoreDotNet.AssetCompareFlag.AssetCompareFlag_NotGreater))
                         {
                             using (ILrdAssetCriteria cri_all = creator.And(cri_from, cri_to))
                             {
@@ -1027,10 +1027,10 @@ namespace Days.ClientApplication
                     ILrdAssetSmartCatalogCriteria cri_sc = scCreather.DurationSecRange(DurFrom, DurTo);
                     SmartCatalogCriteriaSave(cri_sc);
                     using (ILrdAssetCriteria cri_from = creator.DurationSec(DurFrom,
-                        AssetCompareFlag.AssetCompareFlag_GreaterThanOrEquals))
+                        LrdCoreDotNet.AssetCompareFlag.AssetCompareFlag_NotLess))
                     {
                         using (ILrdAssetCriteria cri_to = creator.DurationSec(DurTo,
-                            AssetCompareFlag.AssetCompareFlag_LessThanOrEquals))
+                            LrdCoreDotNet.AssetCompareFlag.AssetCompareFlag_NotGreater))
                         {
                             using (ILrdAssetCriteria cri_all = creator.And(cri_from, cri_to))
                             {
@@ -1303,10 +1303,10 @@ namespace Days.ClientApplication
 
                             // Import history searches assets in every state. Otherwise the search
                             // is restricted to trashed or normal assets, following the sidebar.
-                            var filter = ILrdContentDB.AssetStateFilter.AssetStateFilter_All;
+                            var filter = ILrdContentDB.AssetStateFilter.NormalMask;
                             if (!bImportlog)
                             {
-                                filter = bTrash ? ILrdContentDB.AssetStateFilter.AssetStateFilter_Trash : ILrdContentDB.AssetStateFilter.AssetStateFilter_Normal;
+                                filter = bTrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY;
                             }
 
                             //自分より前の条件を絞り込み条件にする
@@ -1757,14 +1757,14 @@ namespace Days.ClientApplication
                                     {
                                         // TagID 0 gives video, 1 gives image, and any other value
                                         // gives audio.
-                                        var at = LrdAssetType.AssetType_AudioClip;
+                                        var at = LrdAssetType.AUDIO;
                                         if (item.TagID == 0)
                                         {
-                                            at = LrdAssetType.AssetType_VideoClip;
+                                            at = LrdAssetType.Video;
                                         }
                                         else if (item.TagID == 1)
                                         {
-                                            at = LrdAssetType.AssetType_Image;
+                                            at = LrdAssetType.Image;
                                         }
                                         vec.Add(at);
                                         if (last_criteria == null)
@@ -2957,15 +2957,15 @@ namespace Days.ClientApplication
                     var tags = item.TagList.SelectedItems.OfType<TagClass>();
                     foreach (var tag in tags)
                     {
-                        if (tag.TagID == (ulong)LrdAssetType.AssetType_VideoClip)
+                        if (tag.TagID == (ulong)LrdAssetType.Video)
                         {
                             ret |= 2;
                         }
-                        else if (tag.TagID == (ulong)LrdAssetType.AssetType_Image)
+                        else if (tag.TagID == (ulong)LrdAssetType.Image)
                         {
                             ret |= 1;
                         }
-                        else if (tag.TagID == (ulong)LrdAssetType.AssetType_AudioClip)
+                        else if (tag.TagID == (ulong)LrdAssetType.AUDIO)
                         {
                             ret |= 4;
                         }

@@ -19,7 +19,7 @@ using Days.LrdCallbackThreadDispatcher;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdContainerDialogBox;
-using Days.LrdCoreException;
+using Days.ILrdCoreException;
 using Days.LrdDragImage;
 using Days.LrdGlobalDataName;
 using Days.LrdIME;

@@ -71,17 +71,17 @@ namespace Days.ClientApplication
 				ILrdAssetCriteria movie_criteria = null;
 				ILrdAssetCriteria audio_criteria = null;
 				if((show_flag & 2) > 0) {
-					photo_criteria = creator.AssetType(LrdAssetType.STILL);
+					photo_criteria = creator.AssetType(LrdAssetType.Image);
 				}
 				if((show_flag & 1) > 0) {
-					movie_criteria = creator.AssetType(LrdAssetType.VIDEO);
+					movie_criteria = creator.AssetType(LrdAssetType.Video);
 				}
 				if((show_flag & 4) > 0) {
 					audio_criteria = creator.AssetType(LrdAssetType.AUDIO);
 				}
 				if(photo_criteria == null && movie_criteria == null && audio_criteria == null) {
-					photo_criteria = creator.AssetType(LrdAssetType.STILL);
-					movie_criteria = creator.AssetType(LrdAssetType.VIDEO);
+					photo_criteria = creator.AssetType(LrdAssetType.Image);
+					movie_criteria = creator.AssetType(LrdAssetType.Video);
 					return creator.And(photo_criteria, movie_criteria);
 				}
 

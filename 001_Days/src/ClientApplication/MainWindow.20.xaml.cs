@@ -706,7 +706,7 @@ namespace Days.ClientApplication
                                 // People are counted from the given asset IDs using the ALL state
                                 // filter. An empty list produces an empty ID vector for the
                                 // criteria.
-                                count = DB.GetCountOfAsset(c, ILrdContentDB.AssetStateFilter.ALL);
+                                count = DB.GetCountOfAsset(c, ILrdContentDB.AssetStateFilter.NormalMask);
                             }
                         }
                         return count;

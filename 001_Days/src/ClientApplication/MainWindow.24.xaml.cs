@@ -141,10 +141,10 @@ namespace Days.ClientApplication
                                 // The bit order here, movie then photo then audio, decides the
                                 // order in which types are added to the vector.
                                 if ((current_show_state & 2) > 0) {
-                                    type.Add(LrdAssetType.MOVIE);
+                                    type.Add(LrdAssetType.Video);
                                 }
                                 if ((current_show_state & 1) > 0) {
-                                    type.Add(LrdAssetType.PHOTO);
+                                    type.Add(LrdAssetType.Image);
                                 }
                                 if ((current_show_state & 4) > 0) {
                                     type.Add(LrdAssetType.AUDIO);
@@ -204,10 +204,10 @@ namespace Days.ClientApplication
                             LrdSmartSearchControl smartSearchType = new LrdSmartSearchControl(this.SmartSearch, Days.Properties.Resources.RES_v03_strType, id.id);
                             using (LrdAssetTypeVector type = new LrdAssetTypeVector()) {
                                 if ((current_show_state & 2) > 0) {
-                                    type.Add(LrdAssetType.MOVIE);
+                                    type.Add(LrdAssetType.Video);
                                 }
                                 if ((current_show_state & 1) > 0) {
-                                    type.Add(LrdAssetType.PHOTO);
+                                    type.Add(LrdAssetType.Image);
                                 }
                                 if ((current_show_state & 4) > 0) {
                                     type.Add(LrdAssetType.AUDIO);

@@ -614,7 +614,7 @@ namespace Days.ClientApplication
             if (IsTrashCleaning)
                 return;
 
-            uint trash_cnt = GD.DB.GetCountOfAsset(null, ILrdContentDB.AssetStateFilter.Removed);
+            uint trash_cnt = GD.DB.GetCountOfAsset(null, ILrdContentDB.AssetStateFilter.TrashOnly);
 
             if (trash_cnt == 0)
                 e.CanExecute = false;
@@ -711,7 +711,7 @@ namespace Days.ClientApplication
                     ILrdAsset asset = image.GetAsset();
                     if (asset != null)
                     {
-                        string filePath = asset.GetPath(ILrdAsset.PathType.Original);
+                        string filePath = asset.GetPath(ILrdAsset.PathType.kTypeOriginal);
                         if (!(string.IsNullOrEmpty(filePath)))
                         {
                             System.Diagnostics.Process.Start(filePath);

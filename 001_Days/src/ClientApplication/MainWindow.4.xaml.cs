@@ -415,7 +415,7 @@ namespace Days.ClientApplication
             ILrdContentDB.AssetStateFilter stateFilter = ILrdContentDB.AssetStateFilter.NormalMask;
             if (!bImportLog)
             {
-                stateFilter = btrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.ActiveOnly;
+                stateFilter = btrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY;
             }
             // TotalCount is set on this worker thread, but the hit text is posted to the UI
             // thread. That text reads TotalCount later, so it may show a newer value.
@@ -449,7 +449,7 @@ namespace Days.ClientApplication
             ILrdContentDB.AssetStateFilter stateFilter = ILrdContentDB.AssetStateFilter.NormalMask;
             if (!bImportLog)
             {
-                stateFilter = btrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.ActiveOnly;
+                stateFilter = btrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY;
             }
             TotalCount = db.GetCountOfAsset(cri, stateFilter);
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -493,7 +493,7 @@ namespace Days.ClientApplication
                 try
                 {
                     if (_cri != null)
-                        TotalCount = db.GetCountOfAsset(_cri.@get, btrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.ActiveOnly);
+                        TotalCount = db.GetCountOfAsset(_cri.@get, btrash ? ILrdContentDB.AssetStateFilter.TrashOnly : ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                 }
                 catch (ILrdCoreException)
                 {
@@ -824,7 +824,7 @@ namespace Days.ClientApplication
             ILrdAssetCriteria currentViewCriteria = getCurrentCriteria();
             try
             {
-                ILrdContentDB.AssetStateFilter stateFilter = ILrdContentDB.AssetStateFilter.ActiveOnly;
+                ILrdContentDB.AssetStateFilter stateFilter = ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY;
                 LrdCurrentSideBar sb = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                 if (sb == LrdCurrentSideBar.TrashBoxSideBar)
                 {

@@ -795,7 +795,7 @@ namespace Days.ClientApplication
                             using (LrdSearchCondition cond = new LrdSearchCondition())
                             {
                                 cond.SetIncludedFolder(dirInfo.Parent.FullName);
-                                using (LrdAssetIDVector avec = ui.Search(cond))
+                                using (ILrdAssetIDVector avec = ui.Search(cond))
                                 {
                                     db.ReflectSearch(avec);
                                 }
@@ -1086,9 +1086,9 @@ namespace Days.ClientApplication
 
             LrdSmartSearchInfo cui;
             LrdAssetSmartSearch search;
-            LrdAssetIDVector Aidv;
-            LrdAssetIDVector Aidv_save;
-            LrdAssetIDVector AidvFinal;
+            ILrdAssetIDVector Aidv;
+            ILrdAssetIDVector Aidv_save;
+            ILrdAssetIDVector AidvFinal;
 
 
             ILrdAssetSmartCatalog sc = GD.DB.GetSmartCatalog(id);
@@ -1114,8 +1114,8 @@ namespace Days.ClientApplication
             MediaCategory MC; if (FindBeforeMC == MediaCategory.InvalidValue) MC = MediaCategory.LargeMovieMode; else { MC = FindBeforeMC; }
 
             Swmr_ValueWrapper<LrdSmartSearchInfoDataChange> sync_swmr = InitializeSmartSearchListSWMR();
-            using (LrdAssetIDVector al1 = new LrdAssetIDVector())
-            using (LrdAssetIDVector al2 = new LrdAssetIDVector())
+            using (ILrdAssetIDVector al1 = new ILrdAssetIDVector())
+            using (ILrdAssetIDVector al2 = new ILrdAssetIDVector())
             {
                 foreach (var li in lFindAssetID) al1.Add(li);
                 foreach (var li in lFindAssetID2) al2.Add(li);

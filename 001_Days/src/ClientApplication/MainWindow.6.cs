@@ -234,7 +234,7 @@ namespace Days.ClientApplication
         {
             // Only still photos are handled; any other asset type in the selection is ignored.
             IEnumerable<ImageFile> vecEnumerabe = GetCurrentSelectionItems().OfType<ImageFile>();
-            vecEnumerabe = vecEnumerabe.Where(p => p.AssetType == LrdAssetType.KEStill);
+            vecEnumerabe = vecEnumerabe.Where(p => p.AssetType == LrdAssetType.Image);
 
             int iCount = vecEnumerabe.Count();
             // A single still photo has its GPX data deleted directly, with no background task and

@@ -341,7 +341,7 @@ namespace Days.ClientApplication
             using( var cri0 = creator.TREENODE( new ILrdTreeNodePath( item.thisNode.GetURI() ) ) )
             using( var cri1 = creator.ASSETKIND( LrdAssetKind.Image ) )
             using( var criAnd = creator.And( cri0, cri1 ) )
-            using( var ids = db.GetAssetIDs( criAnd, ILrdContentDB.AssetStateFilter.NotTrashed ) )
+            using( var ids = db.GetAssetIDs( criAnd, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY ) )
             {
                 foreach( var id in ids )
                 {
@@ -462,7 +462,7 @@ namespace Days.ClientApplication
                     // Check thumbnail exists or not.
                     using( var creator = dat.GetAssetCriteriaCreator() )
                     using( var cri = creator.URI( filePath ) )
-                    using( var ids = dat.GetAssetIDs( cri, ILrdContentDB.AssetStateFilter.NotTrashed ) )
+                    using( var ids = dat.GetAssetIDs( cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY ) )
                     {
                         // Files not yet found in the database are skipped; nothing is retried
                         // later.

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
-using ShowTask = System.Tuple<IGarsavelAssetCriteria, IGarsavelAssetCriteria>;
-using ShowTaskB = System.Tuple<IGarsavelAssetCriteria, IGarsavelAssetCriteria, bool>;
+using ShowTask = System.Tuple<ILrdAssetCriteria, ILrdAssetCriteria>;
+using ShowTaskB = System.Tuple<ILrdAssetCriteria, ILrdAssetCriteria, bool>;
 using System.Windows;
 using Days.GarsavelImageItem;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using Days.GarsavelConstant;
 using Days.JalveRio;
 using Days.GarsavelUtility;
 using System.Linq;
-using ShowTaskClear = System.Tuple<bool, IGarsavelAssetCriteria, IGarsavelAssetCriteria>;
+using ShowTaskClear = System.Tuple<bool, ILrdAssetCriteria, ILrdAssetCriteria>;
 using System.Windows.Controls;
 using Days.Properties;
 using System.Windows.Controls.Primitives;
@@ -41,7 +41,7 @@ namespace Days.ClientApplication
                     {
                         CurrentViewCriteria.Dispose();
                     }
-                    CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                    CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
 
                     MakeAssetView(viewCri, ct, GD.DB);
                     SetSpecifiedAsset(ct);
@@ -67,7 +67,7 @@ namespace Days.ClientApplication
                     {
                         CurrentViewCriteria.Dispose();
                     }
-                    CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                    CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
 
                     MakeAssetView(viewCri, ct, GD.DB);
 
@@ -83,12 +83,12 @@ namespace Days.ClientApplication
 
         private void ShowThumbnail_Trash(object args, CancellationToken ct)
         {
-            IGarsavelAssetCriteria arg = args as IGarsavelAssetCriteria;
+            ILrdAssetCriteria arg = args as ILrdAssetCriteria;
             try
             {
                 using (var cri = GD.DB.GetAssetCriteriaCreator())
-                using (var c1 = cri.NonDisplayFilter(IGarsavelAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_VOLUME_DELETED))
-                using (var c2 = cri.NonDisplayFilter(IGarsavelAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_PHYSICALLY_DELETED))
+                using (var c1 = cri.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_VOLUME_DELETED))
+                using (var c2 = cri.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_PHYSICALLY_DELETED))
                 using (var c12 = cri.Or(c2, c1))
                 using (var viewCri = cri.And(c12, arg))
                 {
@@ -96,7 +96,7 @@ namespace Days.ClientApplication
                     {
                         CurrentViewCriteria.Dispose();
                     }
-                    CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                    CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
 
                     MakeAssetView(viewCri, ct, GD.DB, false, false, true);
                     UpDateViewEvent.Set();
@@ -114,14 +114,14 @@ namespace Days.ClientApplication
             {
                 ShowTask arg = args as ShowTask;
 
-                GarsavelAlbumID album_id = (GarsavelAlbumID)GD[GarsavelGlobalConst.GD_ALBUM_ID];
+                LrdAlbumID album_id = (LrdAlbumID)GD[GarsavelGlobalConst.GD_ALBUM_ID];
                 using (var viewCri = AlbumMakeCriteria(arg, album_id))
                 {
                     if (CurrentViewCriteria != null)
                     {
                         CurrentViewCriteria.Dispose();
                     }
-                    CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                    CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
 
                     MakeAssetView(viewCri, ct, GD.DB);
                     SetSpecifiedAsset(ct);
@@ -149,7 +149,7 @@ namespace Days.ClientApplication
                 {
                     return;
                 }
-                List<GarsavelAssetID> assetList = offNotify.GetOfflineList();
+                List<LrdAssetID> assetList = offNotify.GetOfflineList();
 
                 using (var viewCri = AssetItemsMakeCriteria(assetList, arg))
                 {
@@ -159,13 +159,13 @@ namespace Days.ClientApplication
                     {
                         CurrentViewCriteria.Dispose();
                     }
-                    CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                    CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
                 }
             }
             catch (NullReferenceException)
             {
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
             }
         }
@@ -179,13 +179,13 @@ namespace Days.ClientApplication
                 {
                     return;
                 }
-                List<GarsavelAssetID> assetList = new List<GarsavelAssetID>();
+                List<LrdAssetID> assetList = new List<LrdAssetID>();
                 if (DupSearchWindow != null)
                 {
                     Dupsearch_Notify dupNoti = DupSearchWindow.Notify;
                     assetList = dupNoti.DuplicateList;
                 }
-                using(var viewCri = AssetItemsMakeCriteria(assetList, new Tuple<IGarsavelAssetCriteria, IGarsavelAssetCriteria>(arg.Item1, arg.Item2)))
+                using(var viewCri = AssetItemsMakeCriteria(assetList, new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(arg.Item1, arg.Item2)))
                 {
                     MakeAssetView(viewCri, ct, GD.DB);
 
@@ -208,9 +208,9 @@ namespace Days.ClientApplication
                     }
 
                     // 選択アイテムを変更する。
-                    GarsavelAssetID[] assetlist = GD.PL.getArray().Where(p => p.Guid != null && p.Guid != 0ul).Select(p => p.Guid).ToArray();
-                    using(var assetIDList = new IGarsavelAssetIDVector(assetlist))
-                    using (var sdList = new IGarsavelAssetIDVector())
+                    LrdAssetID[] assetlist = GD.PL.getArray().Where(p => p.Guid != null && p.Guid != 0ul).Select(p => p.Guid).ToArray();
+                    using(var assetIDList = new ILrdAssetIDVector(assetlist))
+                    using (var sdList = new ILrdAssetIDVector())
                     {
                         dupInfoParam.ChangeSelectedItem(GD.DB, assetIDList, sdList); 
                     } 
@@ -218,7 +218,7 @@ namespace Days.ClientApplication
                     {
                         CurrentViewCriteria.Dispose();
                     }
-                    CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                    CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
                 }
             }
             catch (ArgumentException)
@@ -227,7 +227,7 @@ namespace Days.ClientApplication
             catch (InvalidOperationException)
             {
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
             }
             catch (NullReferenceException)
@@ -252,7 +252,7 @@ namespace Days.ClientApplication
                         {
                             CurrentViewCriteria.Dispose();
                         }
-                        CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                        CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
 
                         MakeAssetView(viewCri, ct, GD.DB);
 
@@ -261,7 +261,7 @@ namespace Days.ClientApplication
                 }
                 else
                 {
-                    GarsavelSmartCatalogID smartAlbumId = GD[GarsavelGlobalConst.GD_SMART_CATALOG_ID] as GarsavelSmartCatalogID;
+                    LrdSmartCatalogID smartAlbumId = GD[GarsavelGlobalConst.GD_SMART_CATALOG_ID] as LrdSmartCatalogID;
 
                     if (smartAlbumId != null)
                     {
@@ -271,7 +271,7 @@ namespace Days.ClientApplication
                             {
                                 CurrentViewCriteria.Dispose();
                             }
-                            CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                            CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
 
                             MakeAssetView(viewCri, ct, GD.DB);
 
@@ -293,7 +293,7 @@ namespace Days.ClientApplication
             try
             {
 
-                GarsavelImportLogID logIndex = GD[GarsavelGlobalConst.GD_IMPORTLOG_IMPORT_ID] as GarsavelImportLogID;
+                LrdImportLogID logIndex = GD[GarsavelGlobalConst.GD_IMPORTLOG_IMPORT_ID] as LrdImportLogID;
                 if (logIndex != null)
                 {
                     var arg = args as ShowTask;
@@ -307,7 +307,7 @@ namespace Days.ClientApplication
                         {
                             CurrentViewCriteria.Dispose();
                         }
-                        CurrentViewCriteria = shared_ref<IGarsavelAssetCriteria>.make_shared(viewCri.CreateCopy());
+                        CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(viewCri.CreateCopy());
                     }
 
                 }
@@ -319,7 +319,7 @@ namespace Days.ClientApplication
 
         private void ShowThumbnail_System(object arg, CancellationToken ct)
         {
-            var cri = arg as shared_ref<IGarsavelAssetCriteria>;
+            var cri = arg as shared_ref<ILrdAssetCriteria>;
             if (cri == null || ct.IsCancellationRequested)
             {
                 return;
@@ -332,7 +332,7 @@ namespace Days.ClientApplication
         }
 
         #region CalendarView
-        private void MakeAssetView(IGarsavelAssetCriteria cri, CancellationToken ct, IGarsavelContentDB db, bool bSystem = false, bool bFromImportDevice = false, bool bTrash = false, bool bImportLog = false)
+        private void MakeAssetView(ILrdAssetCriteria cri, CancellationToken ct, ILrdContentDB db, bool bSystem = false, bool bFromImportDevice = false, bool bTrash = false, bool bImportLog = false)
         {
             BeginInvokeMethod(() => LoadingMarker.Begin());
             try
@@ -364,28 +364,28 @@ namespace Days.ClientApplication
                 else
                 {
                     // Calendar View
-                    var stateFilter = bImportLog ? IGarsavelContentDB.AssetStateFilter.AI_FILTER_ALL :
-                                      bTrash ? IGarsavelContentDB.AssetStateFilter.AI_FILTER_NONDISP_ONLY :
-                                               IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY;
+                    var stateFilter = bImportLog ? ILrdContentDB.AssetStateFilter.NormalMask :
+                                      bTrash ? ILrdContentDB.AssetStateFilter.TrashOnly :
+                                               ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY;
 
                     var totalCount = db.GetCountOfAsset(cri, stateFilter);
                     BeginInvokeMethod(() => HitCount.Text = totalCount.ToString(CultureInfo.CurrentCulture));
 
-                    using (IGarsavelAssetCalendarDayVector list = db.GetCalendarDay(cri, stateFilter))
-                    using (IGarsavelAssetIDTimeVector repIdList = new IGarsavelAssetIDTimeVector(list.Count))
+                    using (ILrdAssetCalendarDayVector list = db.GetCalendarDay(cri, stateFilter))
+                    using (ILrdAssetIDTimeVector repIdList = new ILrdAssetIDTimeVector(list.Count))
                     {
                         foreach (var day in list)
                         {
-                            IGarsavelAssetIDTime repId = DaysCore.GetRepresentativeAsset(day);
+                            ILrdAssetIDTime repId = DaysCore.GetRepresentativeAsset(day);
                             repIdList.Add(repId);
                         }
 
                         ViewItemInfo.SelectedItemInfo info = ViewItemInfo.GetSelectedItemInfo();
                         if (info != null && info.posInfo != null && info.posInfo.id != ulong.MaxValue)
                         {
-                            using (var idVector = new IGarsavelAssetIDVector())
+                            using (var idVector = new ILrdAssetIDVector())
                             {
-                                idVector.Add(new GarsavelAssetID(info.posInfo.id));
+                                idVector.Add(new LrdAssetID(info.posInfo.id));
                                 using (var creator = db.GetAssetCriteriaCreator())
                                 using (var idCri = creator.AssetIDs(idVector))
                                 using (var activeAsset = creator.And(idCri, cri))
@@ -419,13 +419,13 @@ namespace Days.ClientApplication
 
         #region internal method
 
-        internal void CalRefreshAsync(IGarsavelAssetIDTimeVector assetIDVec, CancellationToken ct, IGarsavelContentDB db, bool bSystem = false, bool bFromImportDevice = false, bool bClearNotify = false)
+        internal void CalRefreshAsync(ILrdAssetIDTimeVector assetIDVec, CancellationToken ct, ILrdContentDB db, bool bSystem = false, bool bFromImportDevice = false, bool bClearNotify = false)
         {
             try
             {
                 GD.PL.RefreshAsync(assetIDVec, ct, db, Application.Current.Dispatcher, bClearNotify, bSystem, bFromImportDevice);
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
             }
             catch (NullReferenceException)
@@ -434,13 +434,13 @@ namespace Days.ClientApplication
             }
         }
 
-        internal void CalRefreshAsync(IGarsavelAssetIDTimeDayGroupVector list, CancellationToken ct, IGarsavelContentDB db, bool bSystem = false, bool bFromImportDevice = false, bool bClearNotify = false)
+        internal void CalRefreshAsync(ILrdAssetIDTimeDayGroupVector list, CancellationToken ct, ILrdContentDB db, bool bSystem = false, bool bFromImportDevice = false, bool bClearNotify = false)
         {
             try
             {
                 GD.PL.RefreshAsync(list, ct, db, Application.Current.Dispatcher, bClearNotify, bSystem, bFromImportDevice);
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
             }
             catch (NullReferenceException)
@@ -449,7 +449,7 @@ namespace Days.ClientApplication
             }
         }
 
-        internal void CalRefreshDeviceAsync<T>(T list, CancellationToken ct, IGarsavelContentDB db, bool bClearNotify = false)
+        internal void CalRefreshDeviceAsync<T>(T list, CancellationToken ct, ILrdContentDB db, bool bClearNotify = false)
         {
             GD.PL.DeviceReadingProcess += ReadingProgress;
             CancellationTokenSource source = new CancellationTokenSource();
@@ -489,7 +489,7 @@ namespace Days.ClientApplication
                                 GD.PL.ListUpdate();
                             }));
                         }
-                        catch (IGarsavelCoreException)
+                        catch (ILrdCoreException)
                         {
                         }
                         finally
@@ -514,7 +514,7 @@ namespace Days.ClientApplication
                     progBar.ShowPDialog();
                 }));
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
             }
             finally
@@ -613,11 +613,11 @@ namespace Days.ClientApplication
         // Count numbers of assets
         internal void SetNumberOfAsset(uint UpdateFlag = uint.MaxValue)
         {
-            Action<IGarsavelAssetCriteria, IGarsavelContentDB>[] updateCountFunc = new Action<IGarsavelAssetCriteria, IGarsavelContentDB>[]
+            Action<ILrdAssetCriteria, ILrdContentDB>[] updateCountFunc = new Action<ILrdAssetCriteria, ILrdContentDB>[]
             {
                 async (cri, DB) =>
                 {
-                    var assetCount = await DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
+                    var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     {
                         this.txtTotalCountAll.Text = assetCount.ToString(); 
@@ -626,7 +626,7 @@ namespace Days.ClientApplication
                 },
                 async (cri, DB) =>
                 {
-                    var assetCount = await DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
+                    var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     { 
                         this.Sidebinding.favo.txtTotalCountAll.Text = assetCount.ToString(); 
@@ -635,7 +635,7 @@ namespace Days.ClientApplication
                 },
                 async (cri, DB) =>
                 {
-                    var assetCount = await DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_NONDISP_ONLY);
+                    var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.TrashOnly);
                     BeginInvokeMethod(() =>
                     {
                         this.Sidebinding.trash.TotalItemCount = assetCount;
@@ -643,7 +643,7 @@ namespace Days.ClientApplication
                 },
                 async (cri, DB) =>
                 {
-                    var assetCount = await DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
+                    var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     { 
                         this.Sidebinding.album.txtTotalCountAll.Text = assetCount.ToString();
@@ -652,12 +652,12 @@ namespace Days.ClientApplication
                 },
                 async (cri, DB) =>
                 {
-                    GarsavelAlbumID albumID = GD[GarsavelGlobalConst.GD_ALBUM_ID] as GarsavelAlbumID;
+                    LrdAlbumID albumID = GD[GarsavelGlobalConst.GD_ALBUM_ID] as LrdAlbumID;
                     SetNumberOfAssetAlbumFromItem(albumID);
                 },
                 async(cri, DB) =>
                 {
-                    var count = await DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
+                    var count = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     {
                         this.Sidebinding.ivxt.count_label.Content = Days.Properties.Resources.lblInteVertest + "[" + count.ToString() + "]";
@@ -706,26 +706,26 @@ namespace Days.ClientApplication
             }
         }
 
-        internal async void SetNumberOfAssetAlbumFromItem(GarsavelAlbumID _id)
+        internal async void SetNumberOfAssetAlbumFromItem(LrdAlbumID _id)
         {
             using (var cri = AlbumMakeCriteria(from: null,album_id: _id))
             {
-                var assetCount = await GD.DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
+                var assetCount = await GD.DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
 
                 BeginInvokeMethod(() => {  if (Sidebinding != null && Sidebinding.album != null) { Sidebinding.album.txtTotalCountAll.Text = assetCount.ToString(); } } );
             }
         }
 
-        internal void SetNumberOfAssetImportHistory(GarsavelImportLogID id, GarsavelAlbumEditBox box)
+        internal void SetNumberOfAssetImportHistory(LrdImportLogID id, GarsavelAlbumEditBox box)
         {
             GD.TaskStart(smartTF.StartNew((arg) => 
             {
                 var argment = arg as Tuple<ulong, GarsavelAlbumEditBox>;
                 using (var cri = DB.GetAssetCriteriaCreator())
-                using (var logId = new GarsavelImportLogID(argment.Item1))
+                using (var logId = new LrdImportLogID(argment.Item1))
                 using (var viewCri = cri.ImportLogID(logId))
                 {
-                    var assetCount = GD.DB.GetCountOfAsset(viewCri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_ALL);
+                    var assetCount = GD.DB.GetCountOfAsset(viewCri, ILrdContentDB.AssetStateFilter.NormalMask);
                     var result = new Tuple<uint, GarsavelAlbumEditBox>(assetCount, argment.Item2);
                     Application.Current.Dispatcher.BeginInvoke(new Action<Tuple<uint, GarsavelAlbumEditBox>>((a) =>
                     {
@@ -752,9 +752,9 @@ namespace Days.ClientApplication
         }
         internal async Task SetNumberOfAssetSmart(ulong id)
         {
-            using (var cri = SmartAlbumMakeCriteria(null, new GarsavelSmartCatalogID(id)))
+            using (var cri = SmartAlbumMakeCriteria(null, new LrdSmartCatalogID(id)))
             {
-                var count = await GD.DB.GetCountOfAssetAsync(cri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
+                var count = await GD.DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
 
                 BeginInvokeMethod(() =>
                 {
@@ -762,7 +762,7 @@ namespace Days.ClientApplication
                     {
                         foreach (var smartBox in Sidebinding.smart.INItems())
                         {
-                            var smartId = smartBox.Tag as GarsavelSmartCatalogID;
+                            var smartId = smartBox.Tag as LrdSmartCatalogID;
                             if (smartId != null && smartId.id == id)
                             {
                                 smartBox.SetCount(count);
@@ -773,14 +773,14 @@ namespace Days.ClientApplication
             }
         }
 
-        private async Task<string> GetAlbumName(IGarsavelAssetAlbum album)
+        private async Task<string> GetAlbumName(ILrdAssetAlbum album)
         {
             string name;
             using (var cri = DB.GetAssetCriteriaCreator())
             using (album)
             using (var viewCri = cri.AssetAlbum(album))
             {
-                IGarsavelStringVector resVec = await DB.GetAssetAlbumNameFilterByCriteriaAsync(viewCri);
+                ILrdStringVector resVec = await DB.GetAssetAlbumNameFilterByCriteriaAsync(viewCri);
                 name = string.Join(Environment.NewLine, resVec); ;
             }
             return name;

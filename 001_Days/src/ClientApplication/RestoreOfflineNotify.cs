@@ -27,7 +27,7 @@ namespace Days.ClientApplication
             this.OfflineClass = cls;
         }
 
-        public override void SetRestoreNotifier(LrdImageItem.LrdAssetID id)
+        public override void SetRestoreNotifier(LrdAssetID id)
         {
 
             if (OfflineClass == null)
@@ -94,7 +94,7 @@ namespace Days.ClientApplication
             }), nce, newpath, itemchk.bExist);
         }
 
-        public override void ExecuteNotifier(LrdImageItem.LrdAssetID id, uint countOfExecutedItems, uint countOfTotalItems)
+        public override void ExecuteNotifier(LrdAssetID id, uint countOfExecutedItems, uint countOfTotalItems)
         {
             if (OfflineClass == null)
             {

@@ -208,12 +208,12 @@ namespace Days.ClientApplication
                        let bCount = (totalCnt == 1) ?
                           ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportImageReady) > 0) && cntArray[(int)LrdAssetType.Image] == 1) ||
                           ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportWmvMpgReady) > 0) && cntArray[(int)LrdAssetType.Video] == 1) ||
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) && cntArray[(int)LrdAssetType.Audio] == 1)
+                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) && cntArray[(int)LrdAssetType.AUDIO] == 1)
                           :
                           true &&
                           ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportImageReady) > 0) || !(cntArray[(int)LrdAssetType.Image] > 0)) &&
                           ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportWmvMpgReady) > 0) || !(cntArray[(int)LrdAssetType.Video] > 0)) &&
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) || !(cntArray[(int)LrdAssetType.Audio] > 0))
+                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) || !(cntArray[(int)LrdAssetType.AUDIO] > 0))
                        where match && bType && bCount
                            && bPath
                        select ((p) as Dictionary<LrdPluginEnum, Object>)).FirstOrDefault();
@@ -246,9 +246,9 @@ namespace Days.ClientApplication
                     {
                         assetCntArray[(int)LrdAssetType.Video]++;
                     }
-                    else if (typeAsset == LrdAssetType.Audio)
+                    else if (typeAsset == LrdAssetType.AUDIO)
                     {
-                        assetCntArray[(int)LrdAssetType.Audio]++;
+                        assetCntArray[(int)LrdAssetType.AUDIO]++;
                     }
 
                     using (ILrdMedia media = DaysCore.CreateMedia(asset))

@@ -211,7 +211,7 @@ namespace Days.ClientApplication
                                 // Without a rendered thumbnail, a built-in icon is chosen by asset
                                 // type; anything neither sound nor video gets the still-image
                                 // icon.
-                                if (((ILrdAssetReader)asset).GetAssetType() == LrdAssetType.Sound) // 音声
+                                if (((ILrdAssetReader)asset).GetAssetType() == LrdAssetType.AUDIO) // 音声
                                 {
                                     bs = defaudio;
                                 }
@@ -576,7 +576,7 @@ namespace Days.ClientApplication
                                     }
                                     else
                                     {
-                                        if (((ILrdAssetReader)asset).GetAssetType() == LrdAssetType.Sound) // 音声
+                                        if (((ILrdAssetReader)asset).GetAssetType() == LrdAssetType.AUDIO) // 音声
                                         {
                                             bs = defaudio;
                                         }

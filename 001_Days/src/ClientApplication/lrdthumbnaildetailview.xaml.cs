@@ -1016,80 +1016,80 @@ namespace Days.ClientApplication
 				LrdAssetOrderSetting order = GetOrderSetting();
 				switch (order)
 				{
-					case LrdAssetOrderSetting.CaptureDate_Ascending:
-					case LrdAssetOrderSetting.CaptureDate_Descending:
+					case LrdAssetOrderSetting.ORDER_DATE:
+					case LrdAssetOrderSetting.ORDER_USER_DATE:
 						return LrdDetailColumnID.TakenData;
-					case LrdAssetOrderSetting.RegisteredDate_Ascending:
-					case LrdAssetOrderSetting.RegisteredDate_Descending:
+					case LrdAssetOrderSetting.ORDER_REG_DATE:
+					case LrdAssetOrderSetting.ORDER_USER_REG_DATE:
 						return LrdDetailColumnID.RegisteredDate;
-					case LrdAssetOrderSetting.FileName_Ascending:
-					case LrdAssetOrderSetting.FileName_Descending:
+					case LrdAssetOrderSetting.ORDER_FILENAME:
+					case LrdAssetOrderSetting.ORDER_USER_FILENAME:
 						return LrdDetailColumnID.FileName;
-					case LrdAssetOrderSetting.DeleteDate_Descending:
-					case LrdAssetOrderSetting.DeleteDate_Ascending:
+					case LrdAssetOrderSetting.ORDER_USER_DELETE_DATE:
+					case LrdAssetOrderSetting.ORDER_DELETE_DATE:
 						return LrdDetailColumnID.DeletedDate;
-					case LrdAssetOrderSetting.Comment_Ascending:
-					case LrdAssetOrderSetting.Comment_Descending:
+					case LrdAssetOrderSetting.ORDER_COMMENT:
+					case LrdAssetOrderSetting.ORDER_USER_COMMENT:
 						return LrdDetailColumnID.Comment;
-					case LrdAssetOrderSetting.CreatorName_Ascending:
-					case LrdAssetOrderSetting.CreatorName_Descending:
+					case LrdAssetOrderSetting.ORDER_CREATOR:
+					case LrdAssetOrderSetting.ORDER_USER_CREATOR:
 						return LrdDetailColumnID.Creator;
-					case LrdAssetOrderSetting.Duration_Ascending:
-					case LrdAssetOrderSetting.Duration_Descending:
+					case LrdAssetOrderSetting.ORDER_DURATION:
+					case LrdAssetOrderSetting.ORDER_USER_DURATION:
 						return LrdDetailColumnID.Duration;
-					case LrdAssetOrderSetting.Extension_Ascending:
-					case LrdAssetOrderSetting.Extension_Descending:
+					case LrdAssetOrderSetting.ORDER_EXT:
+					case LrdAssetOrderSetting.ORDER_USER_EXT:
 						return LrdDetailColumnID.Extension;
-					case LrdAssetOrderSetting.Favorite_Ascending:
-					case LrdAssetOrderSetting.Favorite_Descending:
+					case LrdAssetOrderSetting.ORDER_FAVORITE:
+					case LrdAssetOrderSetting.ORDER_USER_FAVORITE:
 						return LrdDetailColumnID.Favorite;
-					case LrdAssetOrderSetting.FilePath_Ascending:
-					case LrdAssetOrderSetting.FilePath_Descending:
+					case LrdAssetOrderSetting.ORDER_PATH:
+					case LrdAssetOrderSetting.ORDER_USER_PATH:
 						return LrdDetailColumnID.FilePath;
-					case LrdAssetOrderSetting.FileSize_Ascending:
-					case LrdAssetOrderSetting.FileSize_Descending:
+					case LrdAssetOrderSetting.ORDER_SIZE:
+					case LrdAssetOrderSetting.ORDER_USER_SIZE:
 						return LrdDetailColumnID.Size;
-					case LrdAssetOrderSetting.FileType_Ascending:
-					case LrdAssetOrderSetting.FileType_Descending:
+					case LrdAssetOrderSetting.ORDER_FILE_TYPE:
+					case LrdAssetOrderSetting.ORDER_USER_FILE_TYPE:
 						return LrdDetailColumnID.FileType;
-					case LrdAssetOrderSetting.FrameSize_Ascending:
-					case LrdAssetOrderSetting.FrameSize_Descending:
+					case LrdAssetOrderSetting.ORDER_FRAME_SIZE:
+					case LrdAssetOrderSetting.ORDER_USER_FRAME_SIZE:
 						return LrdDetailColumnID.FrameSize;
-					case LrdAssetOrderSetting.MakerName_Ascending:
-					case LrdAssetOrderSetting.MakerName_Descending:
+					case LrdAssetOrderSetting.ORDER_MAKER:
+					case LrdAssetOrderSetting.ORDER_USER_MAKER:
 						return LrdDetailColumnID.Maker;
-					case LrdAssetOrderSetting.ModelName_Ascending:
-					case LrdAssetOrderSetting.ModelName_Descending:
+					case LrdAssetOrderSetting.ORDER_MODEL:
+					case LrdAssetOrderSetting.ORDER_USER_MODEL:
 						return LrdDetailColumnID.Model;
-					case LrdAssetOrderSetting.GPSStatus_Ascending:
-					case LrdAssetOrderSetting.GPSStatus_Descending:
+					case LrdAssetOrderSetting.ORDER_GPS:
+					case LrdAssetOrderSetting.ORDER_USER_GPS:
 						return LrdDetailColumnID.GPSInfo;
-					case LrdAssetOrderSetting.FrameRate_Ascending:
-					case LrdAssetOrderSetting.FrameRate_Descending:
+					case LrdAssetOrderSetting.ORDER_FRAME_RATE:
+					case LrdAssetOrderSetting.ORDER_USER_FRAME_RATE:
 						return LrdDetailColumnID.FrameRate;
-					case LrdAssetOrderSetting.ImportedName_Ascending:
-					case LrdAssetOrderSetting.ImportedName_Descending:
+					case LrdAssetOrderSetting.ORDER_INAME:
+					case LrdAssetOrderSetting.ORDER_USER_INAME:
 						return LrdDetailColumnID.ImportedName;
-					case LrdAssetOrderSetting.ImportedDate_Ascending:
-					case LrdAssetOrderSetting.ImportedDate_Descending:
+					case LrdAssetOrderSetting.ORDER_IDATE:
+					case LrdAssetOrderSetting.ORDER_USER_IDATE:
 						return LrdDetailColumnID.ImportedDate;
-					case LrdAssetOrderSetting.RemoveDate_Ascending:
-					case LrdAssetOrderSetting.RemoveDate_Descending:
+					case LrdAssetOrderSetting.ORDER_DELETED_DATE:
+					case LrdAssetOrderSetting.ORDER_USER_DELETED_DATE:
 						return LrdDetailColumnID.RemoveDate;
-					case LrdAssetOrderSetting.Audio_ChannelCnt_Ascending:
-					case LrdAssetOrderSetting.Audio_ChannelCnt_Descending:
+					case LrdAssetOrderSetting.ORDER_CHANNELS:
+					case LrdAssetOrderSetting.ORDER_USER_CHANNELS:
 						return LrdDetailColumnID.Channel;
-					case LrdAssetOrderSetting.Audio_SamplingRate_Ascending:
-					case LrdAssetOrderSetting.Audio_SamplingRate_Descending:
+					case LrdAssetOrderSetting.ORDER_SAMPLING:
+					case LrdAssetOrderSetting.ORDER_USER_SAMPLING:
 						return LrdDetailColumnID.SamplingRate;
-					case LrdAssetOrderSetting.StartTimeCode_Ascending:
-					case LrdAssetOrderSetting.StartTimeCode_Descending:
+					case LrdAssetOrderSetting.ORDER_TC_START:
+					case LrdAssetOrderSetting.ORDER_USER_TC_START:
 						return LrdDetailColumnID.StartTimeCode;
-					case LrdAssetOrderSetting.DupID_Ascending:
-					case LrdAssetOrderSetting.DupID_Descending:
+					case LrdAssetOrderSetting.ORDER_DUPGROUPID:
+					case LrdAssetOrderSetting.ORDER_USER_DUPGROUPID:
 						return LrdDetailColumnID.DupID;
-					case LrdAssetOrderSetting.Hidden_Ascending:
-					case LrdAssetOrderSetting.Hidden_Descending:
+					case LrdAssetOrderSetting.ORDER_HIDDEN_CLIP:
+					case LrdAssetOrderSetting.ORDER_USER_HIDDEN_CLIP:
 						return LrdDetailColumnID.HiddenItem;
 				}
 			}

@@ -892,7 +892,7 @@ namespace Days.Commnad
 		/// </summary>
 		internal void TrashCleanCommand()
 		{
-			var contentIDs = GD.DB.GetAssetIDs(null, ILrdContentDB.AssetStateFilter.Trashed);
+			var contentIDs = GD.DB.GetAssetIDs(null, ILrdContentDB.AssetStateFilter.TrashOnly);
 			TrashCleanCommand(contentIDs, Days.Properties.Resources.RES_v03_strTrashBoxClean, Days.Properties.Resources.RES_v03_strTrashBoxCleanDesc);
 		}
 

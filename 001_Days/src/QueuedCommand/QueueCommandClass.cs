@@ -41,7 +41,7 @@ namespace Days.QueuedCommand
         object lockObj = new object();
         object tag = new object();
 
-        public GarsavelFileCopyClass(string str,IGarsavelContentDB _db, object info = null)
+        public GarsavelFileCopyClass(string str,ILrdContentDB _db, object info = null)
         {
             this.opeName = str;
             this.UserInfo = info;
@@ -71,10 +71,10 @@ namespace Days.QueuedCommand
 
         string name = string.Empty;
         public void Do(object arg) {
-            GarsavelAssetID[] arr = arg as GarsavelAssetID[];
+            LrdAssetID[] arr = arg as LrdAssetID[];
             if (null == arr) {
                 ulong[] ids = arg as ulong[];
-                arr = ids.Select(p => new GarsavelAssetID(p)).ToArray();
+                arr = ids.Select(p => new LrdAssetID(p)).ToArray();
             }            
             int cnt = arr.Count();
             if (cnt == 0) return;
@@ -88,8 +88,8 @@ namespace Days.QueuedCommand
             try {
                 IGarsavelThumbnailManager tm = GD[GarsavelGlobalConst.THUMBNAILMGR] as IGarsavelThumbnailManager;
 
-                foreach (GarsavelAssetID id in arr) {
-                    IGarsavelAsset asset = GD.DB.GetAsset(id);
+                foreach (LrdAssetID id in arr) {
+                    ILrdAsset asset = GD.DB.GetAsset(id);
                     IGarsavelMedia media = DaysCore.CreateMedia(asset, tm);
                     vec.Add(media);
                 }
@@ -107,7 +107,7 @@ namespace Days.QueuedCommand
                 // copy 끝난 것을 notify
                 if( null != this.UIEnd) {  UIEnd(xx, null);  }
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
 
             }
@@ -131,7 +131,7 @@ namespace Days.QueuedCommand
                 else if (null != xx) {
                     ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_Copiedinfo, new Tuple<string, ulong, ulong>(this.stored_path, xx.GetNumberOfFailedFile(), xx.GetNumberOfFile())); }
                 if( null != xx) { xx.Dispose(); }
-                if (null != arr) { foreach (GarsavelAssetID each in arr) { each.Dispose(); } }
+                if (null != arr) { foreach (LrdAssetID each in arr) { each.Dispose(); } }
             }
         }
         async private void GetSetStatusWindow()
@@ -162,7 +162,7 @@ namespace Days.QueuedCommand
                     }
                     else { bip = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelAudioThumbPath)); }
                 }
-                catch(IGarsavelCoreException){ }
+                catch(ILrdCoreException){ }
             }
 
 
@@ -207,7 +207,7 @@ namespace Days.QueuedCommand
                         this.preIndex = i;
                     }
                 }
-                catch(IGarsavelCoreException) { }                
+                catch(ILrdCoreException) { }                
             }), this.bip, this.exe.GetCurrentCopiedFileName(),i);
         }
 
@@ -236,7 +236,7 @@ namespace Days.QueuedCommand
         IGarsavelCopyExecuter exe;
 
         object UserInfo;
-        IGarsavelContentDB db;
+        ILrdContentDB db;
 
         bool bCancel = false;
 
@@ -251,7 +251,7 @@ namespace Days.QueuedCommand
                 if( null != this.UIUpdate) { this.UIUpdate(new Tuple<string, IGarsavelCopyExecuter>(this.opeName, this.exe), null); }
                 GetSetStatusWindow();
             }
-            catch(IGarsavelCoreException) { }
+            catch(ILrdCoreException) { }
             catch(ApplicationException) { }
         }
 
@@ -318,7 +318,7 @@ namespace Days.QueuedCommand
             catch (NullReferenceException)
             {
             }
-            catch(IGarsavelCoreException)
+            catch(ILrdCoreException)
             {
             }
             finally {
@@ -447,7 +447,7 @@ namespace Days.QueuedCommand
             catch (NullReferenceException)
             {
             }
-            catch (IGarsavelCoreException)
+            catch (ILrdCoreException)
             {
             }
             finally {

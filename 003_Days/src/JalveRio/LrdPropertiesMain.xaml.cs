@@ -542,14 +542,14 @@ namespace Days.JalveRio
                             ILrdAsset asset = arg as ILrdAsset;
                             ILrdAssetReader reader = asset as ILrdAssetReader;
                             LrdAssetType assetType = reader.GetAssetType();
-                            if (assetType == LrdAssetType.Audio)
+                            if (assetType == LrdAssetType.AUDIO)
                                 dat.Img = audioImg;
                             else if (assetType == LrdAssetType.Video)
                                 dat.Img = videoImg;
                             else
                                 dat.Img = stillImg;
 
-                            if (reader.GetClipType() == LrdClipType.Sequence)
+                            if (reader.GetClipType() == LrdClipType.ClipType_Still_Sequence)
                                 dat.bSequence = Visibility.Visible;
                             else
                                 dat.bSequence = Visibility.Collapsed;
@@ -2639,7 +2639,7 @@ namespace Days.JalveRio
                 Days.LrdUtility.TouchKeyborad.ShowKeyboard();
             }
         }
-        public void UpdateAssetListener(ILrdMediaControllerChangeListener.AssetChangeType type, ILrdAssetIDVector vec)
+        public void UpdateAssetListener(AssetChangeType type, ILrdAssetIDVector vec)
         {
             if ((vec == null) || (vec.Count == 0))
             {
@@ -2649,10 +2649,10 @@ namespace Days.JalveRio
             {
                 return;
             }
-            ILrdMediaControllerChangeListener.AssetChangeType assetChangeType = type;
+            AssetChangeType assetChangeType = type;
             // Only LoadedVideoInfo events refresh the duration, and only for a single selected
             // asset.
-            if (assetChangeType != ILrdMediaControllerChangeListener.AssetChangeType.LoadedVideoInfo)
+            if (assetChangeType != AssetChangeType.kLrsdMACTAssetDuration)
             {
                 return;
             }

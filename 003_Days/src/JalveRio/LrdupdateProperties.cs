@@ -44,8 +44,8 @@ namespace Days.JalveRio
         // メタ情報ではないので、Forignタグで
         PropBase propTag = new PropBase();
 
-        IGarsavelTagIDVector _vecTags = null;
-        IGarsavelTagIDVector _vecCommonTags = null;
+        ILrdTagIDVector _vecTags = null;
+        ILrdTagIDVector _vecCommonTags = null;
 
         /// <summary>
         /// コンストラクタ
@@ -279,14 +279,14 @@ namespace Days.JalveRio
             AutoCompleteBox box = tagLabel.GetTextBox();
 
             // 入力候補生成
-            IGarsavelContentDB db = GD.DB;
-            IGarsavelTagIDVector tagIds = db.GetTagIDs();
+            ILrdContentDB db = GD.DB;
+            ILrdTagIDVector tagIds = db.GetTagIDs();
             SortedSet<string> set = new SortedSet<string>();
-            foreach(GarsavelTagID tagId in tagIds)
+            foreach(LrdTagID tagId in tagIds)
             {
                 try
                 {
-                    IGarsavelAssetTag tag = db.GetTag(tagId);
+                    ILrdAssetTag tag = db.GetTag(tagId);
                     string name = String.Empty;
                     // Only tags without a category give their value. Tags with a category add the
                     // empty string, and a SortedSet holds it just once.
@@ -297,7 +297,7 @@ namespace Days.JalveRio
                         continue;
                     set.Add(name);
                 }
-                catch (IGarsavelCoreException)
+                catch (ILrdCoreException)
                 {
                     // A tag the DB fails to read is left out of the suggestions.
                     continue;
@@ -352,11 +352,11 @@ namespace Days.JalveRio
                 {
                 }
 
-                GarsavelTagID tag = label.Tag as GarsavelTagID;
+                LrdTagID tag = label.Tag as LrdTagID;
                 if (tag != null)
                 {
-                    IGarsavelContentDB db = GD.DB;
-                    IGarsavelAssetTag newTag = db.GetTag(tag);
+                    ILrdContentDB db = GD.DB;
+                    ILrdAssetTag newTag = db.GetTag(tag);
                     if (newTag == null)
                     {
                         // This exits before the label is put back, so the panel no longer shows
@@ -403,24 +403,24 @@ namespace Days.JalveRio
         /// </summary>
         /// <param name="tags"></param>
         /// <param name="sync"></param>
-        public void SetTags(IGarsavelTagIDVector tags, IGarsavelTagIDVector commonTags)
+        public void SetTags(ILrdTagIDVector tags, ILrdTagIDVector commonTags)
         {
             // New vectors are built from the arguments, and Undo rebuilds the panel from these
             // stored ones.
-            _vecTags = new IGarsavelTagIDVector(tags);
-            _vecCommonTags = new IGarsavelTagIDVector(commonTags);
+            _vecTags = new ILrdTagIDVector(tags);
+            _vecCommonTags = new ILrdTagIDVector(commonTags);
 
-            IGarsavelContentDB db = GD.DB;
+            ILrdContentDB db = GD.DB;
             TagWrapPanel.Children.Clear();
 
             // まず共通タグから設定していかないと
             // 見た目上、ややこしいことになってしまう
-            IGarsavelTagIDVector[] vecTagVec = new IGarsavelTagIDVector[] { commonTags, tags };
-            foreach (IGarsavelTagIDVector t in vecTagVec)
+            ILrdTagIDVector[] vecTagVec = new ILrdTagIDVector[] { commonTags, tags };
+            foreach (ILrdTagIDVector t in vecTagVec)
             {
-                foreach (GarsavelTagID id in t)
+                foreach (LrdTagID id in t)
                 {
-                    IGarsavelAssetTag tag = db.GetTag(id);
+                    ILrdAssetTag tag = db.GetTag(id);
                     if (tag == null)
                     {
                         continue;
@@ -430,7 +430,7 @@ namespace Days.JalveRio
                     string key = tag.GetValue();
 
                     GarsavelTagLabel tagLabel = new GarsavelTagLabel(key, TagWrapPanel, 3);
-                    tagLabel.Tag = new GarsavelTagID(tagid);
+                    tagLabel.Tag = new LrdTagID(tagid);
                     tagLabel.EndOfTextChange = EndOfTagTextChange;
 
                     // Labels from tags, the tags held by only some items, get the dashed outline.
@@ -478,17 +478,17 @@ namespace Days.JalveRio
                 //   もしくは②から該当IDを削除する。
                 //   ③－２：それ以外はそのまま追加して終わり
                 // ④②で残った宇増を順次テーブル番号で取り出して、③のコピペをする
-                IGarsavelTagIDVector[] vecTagVec = new IGarsavelTagIDVector[] { _vecCommonTags, _vecTags };
+                ILrdTagIDVector[] vecTagVec = new ILrdTagIDVector[] { _vecCommonTags, _vecTags };
                 SortedSet<UInt64> vecLabelTagID = new SortedSet<UInt64>();
-                foreach (IGarsavelTagIDVector tags in vecTagVec)
+                foreach (ILrdTagIDVector tags in vecTagVec)
                 {
-                    foreach (GarsavelTagID id in tags)
+                    foreach (LrdTagID id in tags)
                     {
                         vecLabelTagID.Add(id.id);
                     }
                 }
 
-                IGarsavelContentDB db = GD.DB;
+                ILrdContentDB db = GD.DB;
                 foreach (object child in TagWrapPanel.Children)
                 {
                     GarsavelTagLabel label = child as GarsavelTagLabel;
@@ -497,18 +497,18 @@ namespace Days.JalveRio
                         continue;
                     }
 
-                    GarsavelTagID tagid = label.Tag as GarsavelTagID;
+                    LrdTagID tagid = label.Tag as LrdTagID;
                     if (tagid == null)
                     {
                         newTags.Add(label);
                         continue;
                     }
 
-                    foreach (IGarsavelTagIDVector tags in vecTagVec)
+                    foreach (ILrdTagIDVector tags in vecTagVec)
                     {
                         if (tags.Contains(tagid))
                         {
-                            IGarsavelAssetTag tag = db.GetTag(tagid);
+                            ILrdAssetTag tag = db.GetTag(tagid);
                             string val = tag.GetValue();
 
                             // Any ID still on the panel is taken out of the set, so the IDs left
@@ -527,7 +527,7 @@ namespace Days.JalveRio
                 foreach (UInt64 tagIdVal in vecLabelTagID)
                 {
                     GarsavelTagLabel label = new GarsavelTagLabel();
-                    label.Tag = new GarsavelTagID(tagIdVal);
+                    label.Tag = new LrdTagID(tagIdVal);
                     newTags.Add(label);
                 }
             }
@@ -622,7 +622,7 @@ namespace Days.JalveRio
         /// </summary>
         /// <param name="id"></param>
         /// <param name="val"></param>
-        public void SetValue(CtsMetaDataId id, IGarsavelTagIDVector vecTag)
+        public void SetValue(CtsMetaDataId id, ILrdTagIDVector vecTag)
         {
             String val = string.Empty;
             bool IsMultipleValue = false;
@@ -638,7 +638,7 @@ namespace Days.JalveRio
                 }
                 else
                 {
-                    IGarsavelContentDB db = GD.DB;
+                    ILrdContentDB db = GD.DB;
                     // 単体タグを持つケース
                     val = GetTagString(db, vecTag.First());
                 }
@@ -722,7 +722,7 @@ namespace Days.JalveRio
             return str1 != null && str1 == str2;
         }
 
-        private string GetTagString(IGarsavelContentDB db, GarsavelTagID id)
+        private string GetTagString(ILrdContentDB db, LrdTagID id)
         {
             string val = string.Empty;
 
@@ -730,7 +730,7 @@ namespace Days.JalveRio
             // DB doesn't return also gives the empty string.
             if (0 < id.id)
             {
-                IGarsavelAssetTag tag = db.GetTag(id);
+                ILrdAssetTag tag = db.GetTag(id);
 
                 if (tag != null)
                 {
