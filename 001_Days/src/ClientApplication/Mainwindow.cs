@@ -173,7 +173,7 @@ namespace Days.ClientApplication
                         bool b = CDB.Branch();
                         if (b)
                         {
-                            GD.SDIRI.AddAsset(LrdConstant.LrdAssetType.Image, thumbnaillist);
+                            GD.SDIRI.AddAsset(LrdAssetType.Image, thumbnaillist);
                         }
                         ///exifなど削除を呼び出し
                         await DeleteInfoExclude(thumbnaillist, false);
@@ -220,7 +220,7 @@ namespace Days.ClientApplication
                         bool b = CDB.Branch();
                         if (b)
                         {
-                            GD.SDIRI.AddAsset(LrdConstant.LrdAssetType.Image, thumbnaillist2);
+                            GD.SDIRI.AddAsset(LrdAssetType.Image, thumbnaillist2);
                         }
                     }
                     else // 入力ファイル

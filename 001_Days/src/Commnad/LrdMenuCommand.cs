@@ -2154,7 +2154,7 @@ namespace Days.Commnad
                                 {
                                     var ids = main.GetAssetIDsWithCurrentViewCriteria();
                                     var hits = ids.Select((item, index) => new KeyValuePair<int, LrdAssetID>(index, item))
-                                        .Where(p => p.Value == (ulong)arg).ToList();
+                                        .Where(p => p.Value.id == (ulong)arg).ToList();
                                     if (hits != null && hits.Count > 0)
                                         return hits[0];
                                 }
