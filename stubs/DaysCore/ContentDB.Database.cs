@@ -134,7 +134,13 @@ internal partial class DaysCorePINVOKE {
     static Id IdOf(Asset a) { return new Id(a.id); }
     static IDTime IdTime(Asset a) { return new IDTime { id = IdOf(a), time = new Time(a.shoot) }; }
 
-    public Asset GetAsset(Id id) { lock (this) { Asset a; return assets.TryGetValue(id.id, out a) ? a : null; } }
+    /// <summary>An ID that names nothing in the database is the core's error, as for a native lookup.</summary>
+    static T Must<T>(T found, string what) where T : class {
+      if (found == null) throw Error(unchecked((int)0x80004005), what + " not found in the content database");
+      return found;
+    }
+
+    public Asset GetAsset(Id id) { lock (this) { Asset a; return Must(assets.TryGetValue(id.id, out a) ? a : null, "asset"); } }
     public Asset GetAssetReader(Id id) { return GetAsset(id); }
     public Vec GetAssetIDs(Criteria c = null, Filter f = Filter.AI_FILTER_DISP_ONLY, LrdAssetOrderSetting o = LrdAssetOrderSetting.ORDER_NONE) {
       return new Vec(Sort(Query(c, f), o).Select(IdOf));
@@ -218,7 +224,7 @@ internal partial class DaysCorePINVOKE {
 
     // Albums.
 
-    public Album GetAlbum(Id id) { return Find(albums, id.id); }
+    public Album GetAlbum(Id id) { return Must(Find(albums, id.id), "album"); }
     public Vec GetAlbumIDs() { lock (this) return IdVec(albums.Select(a => a.id)); }
     public Id CreateAlbum(Vec ids, string name) {
       var al = new Album { db = this, id = NewId(), name = name };
@@ -247,7 +253,7 @@ internal partial class DaysCorePINVOKE {
     internal bool HasTagOf(Asset a, string category) {
       return tags.Any(t => t.category == category && t.assets.Contains(a.id));
     }
-    public Tag GetTag(Id id) { return Find(tags, id.id); }
+    public Tag GetTag(Id id) { return Must(Find(tags, id.id), "tag"); }
     public Vec GetTagIDs(Criteria c = null) { lock (this) return IdVec(tags.Where(t => Criteria.Pass(c, t)).Select(t => t.id)); }
     public Id CreateTag(string value, Vec ids) { return CreateTag("", value, ids); }
 
@@ -271,7 +277,7 @@ internal partial class DaysCorePINVOKE {
 
     // Smart catalogs.
 
-    public SmartCatalog GetSmartCatalog(Id id) { return Find(catalogs, id.id); }
+    public SmartCatalog GetSmartCatalog(Id id) { return Must(Find(catalogs, id.id), "smart catalog"); }
     public Vec GetSmartCatalogIDs() { lock (this) return IdVec(catalogs.Select(c => c.id)); }
     public Vec FindSmartCatalogs() { return GetSmartCatalogIDs(); }
     public Id CreateSmartCatalog(string name) {
@@ -283,8 +289,7 @@ internal partial class DaysCorePINVOKE {
     public void RemoveSmartCatalog(Id id) { DeleteSmartCatalog(id); }
     public void SetSmartCatalogOrder(Vec ids) { Reorder(catalogs, ids); }
     public Vec GetLinkedAssetIDToSmartCatalog(Id id) {
-      SmartCatalog sc = GetSmartCatalog(id);
-      return sc == null ? new Vec() : GetAssetIDs(sc.GetAssetCriteria());
+      return GetAssetIDs(GetSmartCatalog(id).GetAssetCriteria());
     }
 
     public Vec GetAssetAlbumNameFilterByCriteria(Criteria c) {
@@ -294,7 +299,7 @@ internal partial class DaysCorePINVOKE {
 
     // Import logs.
 
-    public ImportLog GetImportLog(Id id) { return Find(logs, id.id); }
+    public ImportLog GetImportLog(Id id) { return Must(Find(logs, id.id), "import log"); }
     public Vec GetImportLogIDs(Criteria c) {
       lock (this) return IdVec(logs.Where(l => Criteria.Pass(c, l)).OrderByDescending(l => l.date).Select(l => l.id));
     }
