@@ -892,7 +892,7 @@ namespace Days.Commnad
 		/// </summary>
 		internal void TrashCleanCommand()
 		{
-			var contentIDs = GD.DB.GetAssetIDs(null, ILrdContentDB.AssetStateFilter.Trashed);
+			var contentIDs = GD.DB.GetAssetIDs(null, ILrdContentDB.AssetStateFilter.TrashOnly);
 			TrashCleanCommand(contentIDs, Days.Properties.Resources.RES_v03_strTrashBoxClean, Days.Properties.Resources.RES_v03_strTrashBoxCleanDesc);
 		}
 
@@ -2154,7 +2154,7 @@ namespace Days.Commnad
                                 {
                                     var ids = main.GetAssetIDsWithCurrentViewCriteria();
                                     var hits = ids.Select((item, index) => new KeyValuePair<int, LrdAssetID>(index, item))
-                                        .Where(p => p.Value == (ulong)arg).ToList();
+                                        .Where(p => p.Value.id == (ulong)arg).ToList();
                                     if (hits != null && hits.Count > 0)
                                         return hits[0];
                                 }
