@@ -1,0 +1,39 @@
+// Stand-in for Microsoft.WindowsAPICodePack.Dialogs.Controls (Windows API Code Pack): the extra
+// controls a caller adds to a save dialog. The framework's dialogs can't show them, so each one only
+// keeps the values the caller set and reads back.
+using System.Collections.ObjectModel;
+
+namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
+{
+    public abstract class CommonFileDialogControl
+    {
+        public string Text { get; set; }
+    }
+
+    public class CommonFileDialogCheckBox : CommonFileDialogControl
+    {
+        public CommonFileDialogCheckBox(string text) { Text = text; }
+
+        public bool IsChecked { get; set; }
+    }
+
+    public class CommonFileDialogLabel : CommonFileDialogControl
+    {
+    }
+
+    public class CommonFileDialogComboBoxItem
+    {
+        public CommonFileDialogComboBoxItem(string text) { Text = text; }
+
+        public string Text { get; set; }
+    }
+
+    public class CommonFileDialogComboBox : CommonFileDialogControl
+    {
+        private readonly Collection<CommonFileDialogComboBoxItem> items = new Collection<CommonFileDialogComboBoxItem>();
+
+        public Collection<CommonFileDialogComboBoxItem> Items { get { return items; } }
+
+        public int SelectedIndex { get; set; }
+    }
+}
