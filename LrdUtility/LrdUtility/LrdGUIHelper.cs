@@ -1,0 +1,56 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Input;
+
+namespace Days.LrdUtility
+{
+    /// <summary>Texts made for the screen.</summary>
+    public static class LrdGUIHelper
+    {
+        /// <summary>The text with each of chars replaced by replacement.</summary>
+        public static string ReplaceChars(string text, char[] chars, string replacement)
+        {
+            if (text == null) return null;
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in text)
+            {
+                if (chars.Contains(c)) sb.Append(replacement);
+                else sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>The text without the characters a file name can't hold.</summary>
+        public static string RemoveInvalidFileNameChars(string name)
+        {
+            return ReplaceChars(name, Path.GetInvalidFileNameChars(), string.Empty);
+        }
+
+        /// <summary>The month's name in the culture, for example "December".</summary>
+        public static string MakeMonthString(System.DateTime date, CultureInfo culture)
+        {
+            return date.ToString("MMMM", culture);
+        }
+
+        /// <summary>The year in the culture's digits, for example "2016".</summary>
+        public static string MakeYearString(System.DateTime date, CultureInfo culture)
+        {
+            return date.ToString("yyyy", culture);
+        }
+
+        /// <summary>A shortcut as a menu shows it, for example "Ctrl+Shift+N"; no key gives an empty text.</summary>
+        public static string MakeShortcutKeyString(Key key, ModifierKeys modifiers)
+        {
+            if (key == Key.None) return string.Empty;
+            StringBuilder sb = new StringBuilder();
+            if ((modifiers & ModifierKeys.Control) != 0) sb.Append("Ctrl+");
+            if ((modifiers & ModifierKeys.Shift) != 0) sb.Append("Shift+");
+            if ((modifiers & ModifierKeys.Alt) != 0) sb.Append("Alt+");
+            if ((modifiers & ModifierKeys.Windows) != 0) sb.Append("Win+");
+            sb.Append(new KeyConverter().ConvertToString(null, CultureInfo.CurrentCulture, key));
+            return sb.ToString();
+        }
+    }
+}
