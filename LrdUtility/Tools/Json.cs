@@ -21,9 +21,14 @@ namespace Days.Tools
             this.obj = obj;
         }
 
+        /// <summary>Texts stay texts: a value that looks like a date is not turned into one.</summary>
         public static dynamic Parse(string json)
         {
-            return new Json(JObject.Parse(json));
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(json)))
+            {
+                reader.DateParseHandling = DateParseHandling.None;
+                return new Json(JObject.Load(reader));
+            }
         }
 
         public static dynamic Parse(Stream stream)
