@@ -15,6 +15,12 @@ namespace Days.LrdUtility
             return Screen.FromHandle(new WindowInteropHelper(window).Handle);
         }
 
+        /// <summary>The monitor that holds the point (screen pixels).</summary>
+        public static Screen CurrentScreen(POINT point)
+        {
+            return Screen.FromPoint(new System.Drawing.Point(point.X, point.Y));
+        }
+
         /// <summary>The top-left corner of each monitor, in the order Windows lists them.</summary>
         public static List<Point> ListUpScreen()
         {
