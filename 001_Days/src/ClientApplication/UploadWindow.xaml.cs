@@ -3,13 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Web;
-using Days.ClientData;
-using Days.Xml;
-using Days.JsonInfo;
-using Days.LrdImageItem;
-using Days.Constant;
-using Days.WebService;
-using Days.GlobalFunctionNCmdHandler;
 
 namespace Days.ClientApplication
 {
