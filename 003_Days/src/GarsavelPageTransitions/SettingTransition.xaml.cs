@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Days;
 using System;
-namespace Days.GarsavelPageTransitions
+namespace Days.LrdPageTransitions
 {
     /// <summary>
     /// SettingTransition.xaml 的互動邏輯
