@@ -27,7 +27,7 @@ namespace Days.ClientApplication
         private LrdGlobalData                   GD              = LrdGlobalData.GetInstance();
         internal PhotoList                      ImageLists      = new PhotoList(LrdGlobalData.GetInstance().DB);
         private MainWindow                      main            = null;
-        private LrdVirtualizingTilePanelEx      _panel          = null;
+        private GarsavelVirtualizingTilePanelEx      _panel          = null;
         private ScrollViewer                    _scrollViewer   = null;
         private const string                    key_TopItemInfo = "ThumbnailView_TopItemInfo";
         /// <summary>
@@ -148,7 +148,7 @@ namespace Days.ClientApplication
 
         public bool ScrollIntoView(ImageFile ifile)
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel == null)
             {
                 return false;
@@ -186,7 +186,7 @@ namespace Days.ClientApplication
 
         private bool ScrollToAsset(ulong assetID, double offset = 0.0, bool bSelect = false)
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null && ImageLists != null)
             {
                 ImageFile ifile = null;
@@ -224,7 +224,7 @@ namespace Days.ClientApplication
 
         public List<ListBoxItem> GetViewedList()
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null && panel.VisualItems != null)
             {
                 return panel.VisualItems.Cast<ListBoxItem>().ToList();
@@ -259,11 +259,11 @@ namespace Days.ClientApplication
             }
         }
 
-        private LrdVirtualizingTilePanelEx GetPanel()
+        private GarsavelVirtualizingTilePanelEx GetPanel()
         {
             if (_panel == null)
             {
-                _panel = VirtualTreeTools.FindVisualChild<LrdVirtualizingTilePanelEx>(ThumbnailListbox);
+                _panel = VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(ThumbnailListbox);
             }
             return _panel;
         }
@@ -290,7 +290,7 @@ namespace Days.ClientApplication
             if (e.ViewportHeightChange != 0.0) return;
             if (e.ViewportWidthChange != 0.0) return;
 
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             ScaleTransform scaleTransform = panel != null ? panel.LayoutTransform as ScaleTransform : null;
             double zoom = scaleTransform != null ? scaleTransform.ScaleX : 0.0;
 
@@ -336,7 +336,7 @@ namespace Days.ClientApplication
                 ImageFile ifile = ThumbnailListbox.Items.GetItemAt(ItemIndex) as ImageFile;
                 if (ifile != null && ifile.Guid != null)
                 {
-                    LrdVirtualizingTilePanelEx panel = GetPanel();
+                    GarsavelVirtualizingTilePanelEx panel = GetPanel();
                     if (panel != null)
                     {
                         Rect rc = panel.GetItemRect(ItemIndex);
@@ -381,7 +381,7 @@ namespace Days.ClientApplication
         {
             ViewItemInfoHelper.ItemPosInfo info = null;
 
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null && panel.VisualItems != null && panel.VisualItems.Count > 0)
             {
                 // 見えている領域のアイテムを読み込んで、有効領域から一番上にあ特定高さ以上があるアイテムを取る
@@ -531,7 +531,7 @@ namespace Days.ClientApplication
                     // runconcurrencyionscheduerにあたって、UIスレッドから呼び出すように設定
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        LrdVirtualizingTilePanelEx panel = GetPanel();
+                        GarsavelVirtualizingTilePanelEx panel = GetPanel();
                         ScaleTransform scaleTransform = panel.LayoutTransform as ScaleTransform;
                         if (scaleTransform != null)
                         {
@@ -658,7 +658,7 @@ namespace Days.ClientApplication
                 }
                 {
                     // 属性更新
-                    LrdVirtualizingTilePanelEx panel = GetPanel();
+                    GarsavelVirtualizingTilePanelEx panel = GetPanel();
                     List<ImageFile> tclist = new List<ImageFile>();
                     if (panel != null && panel.VisualItems != null)
                     {
@@ -688,7 +688,7 @@ namespace Days.ClientApplication
             {
                 // The handler is detached here and reattached in View_loaded, so reloads do not
                 // stack subscriptions.
-                panel.UpdateContainEvent -= new LrdVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
+                panel.UpdateContainEvent -= new GarsavelVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
             }
             try
             {
@@ -708,10 +708,10 @@ namespace Days.ClientApplication
                 LoadedThumbNailWindow();
             }
 
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null)
             {
-                panel.UpdateContainEvent += new LrdVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
+                panel.UpdateContainEvent += new GarsavelVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
             }
             
             List<RepeatButton> lstBtns = new List<RepeatButton>();

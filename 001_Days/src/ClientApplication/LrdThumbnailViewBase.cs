@@ -232,9 +232,9 @@ namespace Days.ClientApplication
         /// </summary>
         /// <param name="box">リストボックス</param>
         /// <returns>見つかったVirtualizingTilePanelを戻す.</returns>
-        private LrdVirtualizingTilePanelEx GetPanel(ListBox box)
+        private GarsavelVirtualizingTilePanelEx GetPanel(ListBox box)
         {
-            return VirtualTreeTools.FindVisualChild<LrdVirtualizingTilePanelEx>(box);
+            return VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(box);
         }
 
 

@@ -75,7 +75,7 @@ namespace Days.ClientApplication
 
             foreach (var item in switchViewBar.Children)
             {
-                var rb = item as LrdRadioButton;
+                var rb = item as GarsavelRadioButton;
                 if (rb != null)
                 {
                     rb.TextVisible = textVisible;

@@ -466,7 +466,7 @@ namespace Days.ClientApplication
                         GD.PL.Clear();
                     }
 
-                    progBar = new GarsavelProgress(Days.Properties.Resources.Culture, () =>
+                    progBar = new LrdProgress(Days.Properties.Resources.Culture, () =>
                     {
                         var bgList = GD.PL.RefreshDevice<T>(list, source.Token, db, GD.DB, Application.Current.Dispatcher);
                         try
@@ -716,24 +716,24 @@ namespace Days.ClientApplication
             }
         }
 
-        internal void SetNumberOfAssetImportHistory(GarsavelImportLogID id, GarsavelAlbumEditBox box)
+        internal void SetNumberOfAssetImportHistory(GarsavelImportLogID id, LrdAlbumEditBox box)
         {
             GD.TaskStart(smartTF.StartNew((arg) => 
             {
-                var argment = arg as Tuple<ulong, GarsavelAlbumEditBox>;
+                var argment = arg as Tuple<ulong, LrdAlbumEditBox>;
                 using (var cri = DB.GetAssetCriteriaCreator())
                 using (var logId = new GarsavelImportLogID(argment.Item1))
                 using (var viewCri = cri.ImportLogID(logId))
                 {
                     var assetCount = GD.DB.GetCountOfAsset(viewCri, IGarsavelContentDB.AssetStateFilter.AI_FILTER_ALL);
-                    var result = new Tuple<uint, GarsavelAlbumEditBox>(assetCount, argment.Item2);
-                    Application.Current.Dispatcher.BeginInvoke(new Action<Tuple<uint, GarsavelAlbumEditBox>>((a) =>
+                    var result = new Tuple<uint, LrdAlbumEditBox>(assetCount, argment.Item2);
+                    Application.Current.Dispatcher.BeginInvoke(new Action<Tuple<uint, LrdAlbumEditBox>>((a) =>
                     {
                         var smartBox = a.Item2;
                         smartBox.SetCount(a.Item1);
                     }),result);
                 }
-            },new Tuple<ulong,GarsavelAlbumEditBox>(id.id, box)),MethodBase.GetCurrentMethod().Name);
+            },new Tuple<ulong,LrdAlbumEditBox>(id.id, box)),MethodBase.GetCurrentMethod().Name);
         }
 
         internal void SetUpdatingStringinSmartCatalogCountArea()

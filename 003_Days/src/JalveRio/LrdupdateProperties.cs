@@ -275,7 +275,7 @@ namespace Days.JalveRio
                 return;
             }
 
-            GarsavelTagLabel tagLabel = new GarsavelTagLabel("", sender, 3);
+            LrdTagLabel tagLabel = new LrdTagLabel("", sender, 3);
             AutoCompleteBox box = tagLabel.GetTextBox();
 
             // 入力候補生成
@@ -320,7 +320,7 @@ namespace Days.JalveRio
         /// <param name="textBox"></param>
         /// <param name="label"></param>
         /// <param name="bContain"></param>
-        private void EndOfTagTextChange(AutoCompleteBox textBox, GarsavelTagLabel label, bool bContain, bool bNext)
+        private void EndOfTagTextChange(AutoCompleteBox textBox, LrdTagLabel label, bool bContain, bool bNext)
         {
             AutoCompleteBox editBox = null;
             WrapPanel wrapPanel = this.TagWrapPanel;
@@ -429,7 +429,7 @@ namespace Days.JalveRio
                     ulong tagid = tag.GetID().id;
                     string key = tag.GetValue();
 
-                    GarsavelTagLabel tagLabel = new GarsavelTagLabel(key, TagWrapPanel, 3);
+                    LrdTagLabel tagLabel = new LrdTagLabel(key, TagWrapPanel, 3);
                     tagLabel.Tag = new GarsavelTagID(tagid);
                     tagLabel.EndOfTextChange = EndOfTagTextChange;
 
@@ -459,10 +459,10 @@ namespace Days.JalveRio
         /// 新規に入力された共有タグを取得する。
         /// </summary>
         /// <returns></returns>
-        public List<GarsavelTagLabel> GetChangedTags()
+        public List<LrdTagLabel> GetChangedTags()
         {
             // タグをセットする
-            List<GarsavelTagLabel> newTags = new List<GarsavelTagLabel>();
+            List<LrdTagLabel> newTags = new List<LrdTagLabel>();
             // With no tag change the list is empty. The result holds three kinds of label: ones
             // with a null Tag (newly typed), ones whose Tex differs from the stored value, and
             // bare labels that carry only a Tag for IDs no longer on the panel. Example: common
@@ -491,7 +491,7 @@ namespace Days.JalveRio
                 IGarsavelContentDB db = GD.DB;
                 foreach (object child in TagWrapPanel.Children)
                 {
-                    GarsavelTagLabel label = child as GarsavelTagLabel;
+                    LrdTagLabel label = child as LrdTagLabel;
                     if (label == null)
                     {
                         continue;
@@ -526,7 +526,7 @@ namespace Days.JalveRio
                 // IDから引っ張ったタグを作成する。
                 foreach (UInt64 tagIdVal in vecLabelTagID)
                 {
-                    GarsavelTagLabel label = new GarsavelTagLabel();
+                    LrdTagLabel label = new LrdTagLabel();
                     label.Tag = new GarsavelTagID(tagIdVal);
                     newTags.Add(label);
                 }
