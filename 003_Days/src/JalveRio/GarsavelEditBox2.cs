@@ -5,7 +5,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Data;
-using Days.GarsavelUtility;
+using Days.LrdUtility;
 
 namespace Days.JalveRio
 {
@@ -71,7 +71,7 @@ namespace Days.JalveRio
 
             txt.BorderThickness = new Thickness(1);
             DynamicResourceExtension rex = (new DynamicResourceExtension("Brush-Adorner"));
-            txt.SetValue(TextBox.BackgroundProperty, rex.ProvideValue(new GarsavelUtility.ServiceProvider()));
+            txt.SetValue(TextBox.BackgroundProperty, rex.ProvideValue(new LrdUtility.ServiceProvider()));
             txt.VerticalContentAlignment = VerticalAlignment.Center;
             txt.Opacity = 1;
             this._adorner = new EditBoxAdorner(textBlockPart, this._textBox);
@@ -249,7 +249,7 @@ namespace Days.JalveRio
             if (Application.Current != null &&
                 Application.Current.Resources["bool_touchOpenKeybord_exist"] != null && (bool)Application.Current.Resources["bool_touchOpenKeybord_exist"])
             {
-                GarsavelUtility.TouchKeyborad.ShowKeyboard();
+                LrdUtility.TouchKeyborad.ShowKeyboard();
             }
         }
 

@@ -1,6 +1,6 @@
 using Days.JalveRio;
-using Days.GarsavelGlobalDataName;
-using Days.GarsavelUtility;
+using Days.LrdGlobalDataName;
+using Days.LrdUtility;
 
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ namespace Days.JalveRio
         /// </summary>
         public SetAutoCompleteItemsSourceHandler SetAutoCompleteItemsSource;
 
-        Days.GarsavelGlobalDataName.GarsavelGlobalData GD = Days.GarsavelGlobalDataName.GarsavelGlobalData.GetInstance();
+        Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
 
 
         Prop<string> propMaker = new Prop<string>();
