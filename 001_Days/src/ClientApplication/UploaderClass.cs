@@ -10,7 +10,7 @@ using System.IO;
 using System.Windows.Interop;
 using System.Windows.Forms;
 
-using Lib = Days.LrdUtility.LrdMessageBox;
+using Lib = Days.JalveRio.LrdMessageBox;
 
 namespace Days.ClientApplication
 {
@@ -30,7 +30,7 @@ namespace Days.ClientApplication
     using Image = System.Windows.Controls.Image;
     using ListBox = System.Windows.Controls.ListBox;
     using ListView = System.Windows.Controls.ListView;
-    using MessageBox = LrdUtility.LrdMessageBox;
+    using MessageBox = JalveRio.LrdMessageBox;
     using ListBoxItem = System.Windows.Controls.ListBoxItem;
     using ListViewItem = System.Windows.Controls.ListViewItem;
     using ContextMenu = System.Windows.Controls.ContextMenu;
