@@ -72,9 +72,9 @@ namespace Days.JalveRio
         /// </summary>
         private static Days.Tools.LimitedConcurrencyLevelTaskScheduler proptsche
             = new Days.Tools.LimitedConcurrencyLevelTaskScheduler(1);
-        private static BitmapFrame audioImg = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdAudioAssetPath));
-        private static BitmapFrame videoImg = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdPropVideoPath));
-        private static BitmapFrame stillImg = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdPropPhotoPath));
+        private static BitmapFrame audioImg = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelAudioAssetPath));
+        private static BitmapFrame videoImg = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelPropVideoPath));
+        private static BitmapFrame stillImg = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelPropPhotoPath));
 
         public void SetCulture(CultureInfo cultrue)
         {
@@ -1569,7 +1569,7 @@ namespace Days.JalveRio
                         double lat = tryRslt.Item1[0];
                         double ver = tryRslt.Item1[1];
                         FlatButton m_btn2 = new FlatButton();
-                        BitmapImage gpsImg = new BitmapImage(new System.Uri(GalsaVia.LrdIconResources.LrdPropGPSPath));
+                        BitmapImage gpsImg = new BitmapImage(new System.Uri(GalsaVia.GarsavelIconResources.GarsavelPropGPSPath));
                         m_btn2.SetButtonImage(gpsImg);
                         m_btn2.Margin = new Thickness(0, 0, 5, 0);
                         m_btn2.Clicked += new FlatButton.ClickedHandler(this.GPSbuttonClicked);
@@ -1723,7 +1723,7 @@ namespace Days.JalveRio
                 double dVer = lon;
                 if (m_btn2 == null)
                     m_btn2 = new FlatButton();
-                BitmapImage gpsImg = new BitmapImage(new System.Uri(GalsaVia.LrdIconResources.LrdPropGPSPath));
+                BitmapImage gpsImg = new BitmapImage(new System.Uri(GalsaVia.GarsavelIconResources.GarsavelPropGPSPath));
                 m_btn2.SetButtonImage(gpsImg);
                 m_btn2.Margin = new Thickness(0, 0, 5, 0);
                 // The handler is added again each time the existing button is reused, so repeated

@@ -34,7 +34,7 @@ namespace Days.JalveRio
 		/// One placeholder image is loaded once and shared by every instance. ClearItem puts it
 		/// back into Img.
 		/// </summary>
-		static BitmapFrame stillImg = BitmapFrame.Create(new System.Uri(GalsaVia.LrdIconResources.LrdNullAssetPath));
+		static BitmapFrame stillImg = BitmapFrame.Create(new System.Uri(GalsaVia.GarsavelIconResources.GarsavelNullAssetPath));
 		
 		private BitmapFrame _Img;
 		public	BitmapFrame Img
