@@ -156,7 +156,7 @@ namespace Days.ClientApplication
                         node.TreeViewItem.ContextMenu = menu;
                     }
                 }
-                else if (node.RootNodeType == LrdRootNodeType.Computer)
+                else if (node.RootNodeType == LrdRootNodeType.LrdRootNodeTypeComputer)
                 {
                     var menu = this.TryFindResource("FolderContextMenuForComputer") as ContextMenu;
                     if (node.TreeViewItem != null)
