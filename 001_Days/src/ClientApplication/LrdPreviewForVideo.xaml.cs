@@ -15,7 +15,7 @@ using Days.Tools;
 using Days.QueuedCommand;
 using static Days.QueuedCommand.LrdOperationTaskEx;
 using System.Collections.Generic;
-using Days.JalveRio.FolderTreeViewModel;
+using static Days.JalveRio.FolderTreeViewModel;
 using static Days.LrdGlobalDataName.LrdLogManager;
 
 

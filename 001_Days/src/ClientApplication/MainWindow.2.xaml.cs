@@ -28,7 +28,7 @@ using Days.GalsaVia.Tabs.SearchTabViewModel;
 using Days.JalveRio.Controls;
 using Days.JalveRio.UiControls;
 using Days.JalveRio.Dialog;
-using Days.JalveRio.FolderTreeViewModel;
+using static Days.JalveRio.FolderTreeViewModel;
 
 using Days.PlugInManager;
 using Days.WpfControlManager;

@@ -1,5 +1,5 @@
 using Days.JalveRio;
-using Days.JalveRio.FolderTreeViewModel;
+using static Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;

@@ -11,7 +11,7 @@ using System.Windows.Threading;
 
 using Days.Commnad;
 using Days.JalveRio;
-using Days.JalveRio.FolderTreeViewModel;
+using static Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;

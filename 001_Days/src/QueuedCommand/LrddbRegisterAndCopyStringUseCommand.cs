@@ -1,7 +1,7 @@
 using Days.ClientApplication;
 using Days.DBAccess;
 using Days.Interface.MediaDeviceItemCacheModule;
-using Days.JalveRio.FolderTreeViewModel;
+using static Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
