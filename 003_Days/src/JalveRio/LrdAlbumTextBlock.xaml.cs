@@ -155,7 +155,7 @@ namespace Days.JalveRio
             SetCount(count);
         }
 
-        private void LabelText_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void Entry_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (TextMouseLeftButtonDown != null)
                 TextMouseLeftButtonDown(this, e);

@@ -118,7 +118,11 @@ namespace Days.JalveRio
             args.RoutedEvent = e.RoutedEvent;
             args.Source = this;
             if (MouseLeftDownEvent(args))
+            {
                 IsEditing = true;
+                // Handled, so the list item around the box doesn't take the focus back.
+                e.Handled = true;
+            }
         }
 
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)

@@ -80,6 +80,8 @@ namespace Days.JalveRio
         public void Show(bool modal)
         {
             this.modal = modal;
+            if (Owner == null)
+                WindowStartupLocation = WindowStartupLocation.CenterScreen;
             if (modal)
                 ShowDialog();
             else
