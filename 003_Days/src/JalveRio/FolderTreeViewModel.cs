@@ -62,7 +62,7 @@ namespace Days.JalveRio
 
         private static ILrdMediaDeviceManager Manager
         {
-            get { return LrdGlobalData.GetInstance()[LrdGlobalConst.LrdGlobalConstMediaDeviceManager] as ILrdMediaDeviceManager; }
+            get { return LrdGlobalData.GetInstance()[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager; }
         }
 
         private void Register(TreeNode node)
