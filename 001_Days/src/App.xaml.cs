@@ -53,8 +53,8 @@ namespace Days
             // skipped.
             GD[LrdGlobalConst.LRD_GLOBAL_EXIT] = false;
 
-            GD[LrdGlobalConst.LRD_GLOBAL_VIEWMODE] = LrdViewMode.LrdMAINWINDOW;
-            GD[LrdGlobalConst.LRD_GLOBAL_SIDEBAR] = LrdCurrentSideBar.LrdEXPLORER;
+            GD[LrdGlobalConst.MAINVIEWMODE] = LrdViewMode.LrdMAINWINDOW;
+            GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.LrdEXPLORER;
 
             bool mutex = false;
             try
@@ -105,7 +105,7 @@ namespace Days
                             ILrdMediaController controller = cc.OpenThumnailDB(LrdFileOperation.GetDaysThumbNailPath());
                             // The controller is kept in GD; Dispose later disposes it and clears
                             // the entry.
-                            GD[LrdGlobalConst.LRD_GLOBAL_CONTROLLER] = controller;       // My Core Controller
+                            GD[LrdGlobalConst.MediaController] = controller;       // My Core Controller
                             GD.DB = controller.GetContentDB();                            // DB
                             GD.DB.SetManagedSoftwareName(Days.Properties.Resources.RES_strApplication);
                         }
@@ -150,9 +150,9 @@ namespace Days
                         // throw.
                         try
                         {
-                            ILrdMediaController cctrl = GD[LrdGlobalConst.LRD_GLOBAL_CONTROLLER] as ILrdMediaController;
-                            GD[LrdGlobalConst.LRD_GLOBAL_TM] = cctrl.GetThumbnailManager();
-                            this.Properties[Days.Properties.Resources.RES_strThumMan] = GD[LrdGlobalConst.LRD_GLOBAL_TM];
+                            ILrdMediaController cctrl = GD[LrdGlobalConst.MediaController] as ILrdMediaController;
+                            GD[LrdGlobalConst.ThumbmailManager] = cctrl.GetThumbnailManager();
+                            this.Properties[Days.Properties.Resources.RES_strThumMan] = GD[LrdGlobalConst.ThumbmailManager];
                             // The settings XML read that started before the database opened must
                             // finish here, because the culture passed to LrdCoreInitialize comes
                             // from it.
@@ -212,7 +212,7 @@ namespace Days
 
                 Action deviceTask = () =>
                 {
-                    this.deviceTask = Task.Run<dynamic>(() => { return GD[LrdGlobalConst.LRD_GLOBAL_MEDIA_DEVICE_MANAGER] = DaysCore.GetMediaDeviceManager(); });
+                    this.deviceTask = Task.Run<dynamic>(() => { return GD[LrdGlobalConst.DeviceManager] = DaysCore.GetMediaDeviceManager(); });
                     return;
                 };
 
@@ -284,7 +284,7 @@ namespace Days
                             {
                                 list.Add(string.Empty);
                             }
-                            sendObject.Command = LrdMessage.LrdDRAG_FROM_EDIUS;
+                            sendObject.Command = LrdMessage.CALL_SPECIFIED_SIDEBAR;
                             sendObject.SendList = list;
                             proxy.Send(sendObject);
                         }
@@ -313,7 +313,7 @@ namespace Days
                             IDaysService proxy = proxyFactory.CreateChannel();
                             SendObject sendObject = new SendObject();
                             List<string> list = new List<string>();
-                            sendObject.Command = LrdMessage.LrdOPEN_MAINWINDOW;
+                            sendObject.Command = LrdMessage.WAKEUP_CLIENT;
                             sendObject.SendList = list;
                             proxy.Send(sendObject);
                         }
@@ -357,25 +357,25 @@ namespace Days
                             pipEDIUS.Dispose();
                         }
                     }
-                    if (GD[LrdGlobalConst.LRD_GLOBAL_CONTROLLER] != null)
+                    if (GD[LrdGlobalConst.MediaController] != null)
                     {
-                        ILrdMediaController controller = GD[LrdGlobalConst.LRD_GLOBAL_CONTROLLER] as ILrdMediaController;
+                        ILrdMediaController controller = GD[LrdGlobalConst.MediaController] as ILrdMediaController;
                         if (controller != null)
                         {
                             controller.Dispose();
                         }
                         // Entries are cleared so later reads of GD see null and do not use
                         // disposed objects.
-                        GD[LrdGlobalConst.LRD_GLOBAL_CONTROLLER] = null;
+                        GD[LrdGlobalConst.MediaController] = null;
                     }
-                    if (GD[LrdGlobalConst.LRD_GLOBAL_TM] != null)
+                    if (GD[LrdGlobalConst.ThumbmailManager] != null)
                     {
-                        ILrdThumbnailManager tm = GD[LrdGlobalConst.LRD_GLOBAL_TM] as ILrdThumbnailManager;
+                        ILrdThumbnailManager tm = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
                         if (tm != null)
                         {
                             tm.Dispose();
                         }
-                        GD[LrdGlobalConst.LRD_GLOBAL_TM] = null;
+                        GD[LrdGlobalConst.ThumbmailManager] = null;
                     }
                     if (GD.DB != null)
                     {
@@ -422,12 +422,12 @@ namespace Days
         {
             // Returns null when no settings or language are loaded, and when the culture matches
             // the current resource culture, so callers skip the change.
-            if (GD[LrdGlobalConst.LRD_GLOBAL_INIT_O] != null && ((GenericPageDlg)GD[LrdGlobalConst.LRD_GLOBAL_INIT_O]).strLanguage != null)
+            if (GD[LrdGlobalConst.GenericPage] != null && ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).strLanguage != null)
             {
                 string culc = string.Empty;
                 if (GD[LrdGlobalConst.LRD_GLOBAL_TEST] == null)
                 {
-                    culc = ((GenericPageDlg)GD[LrdGlobalConst.LRD_GLOBAL_INIT_O]).strLanguage;
+                    culc = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).strLanguage;
                 }
                 else
                 {

@@ -41,7 +41,7 @@ using Days.LrdGlobalDataName;namespace Days.ClientApplication
 
             // In the favorites management side bar the album entry is removed from the search
             // choices.
-            if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.LrdSideBarRegistryKey] == LrdCurrentSideBar.FAV_MANAGE)
+            if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FAV_MANAGE)
             {
                 lsSelectSearch.Items.Remove(AlbumText);
             }

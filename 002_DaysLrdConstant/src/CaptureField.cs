@@ -7,6 +7,9 @@ namespace Days.LrdConstant
   {
     CaptureFieldFrame,
     CaptureFieldEven,
-    CaptureFieldOdd
+    CaptureFieldOdd,
+    Proxy,
+    Sensor,
+    SensorAndProxy
   }
 }

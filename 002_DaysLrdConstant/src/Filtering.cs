@@ -7,6 +7,8 @@ namespace Days.LrdConstant
   {
     FilteringNone,
     FilteringMotion,
-    FilteringAll
+    FilteringAll,
+    HighImage,
+    LowImage
   }
 }

@@ -23,6 +23,9 @@ namespace Days.LrdConstant
     FinishUploadMulti,
     BulkImport,
     CancelBulkImport,
-    CannotRegister
+    CannotRegister,
+    BULKIMPORT_COMPLETE,
+    FinishImportFile,
+    NameConflictImportFile
   }
 }

@@ -8,6 +8,12 @@ namespace Days.LrdConstant
     Image,
     Menu,
     Preview,
-    Other
+    Other,
+    Blank_Space,
+    Dragged_View,
+    EXECUTE_KEYBOARD_YOM,
+    GridView,
+    LeftMouseClick,
+    SearchClip
   }
 }

@@ -15,6 +15,26 @@ namespace Days.LrdConstant
     AssetID,
     ImportLogID,
     Canceled,
-    NewAssetID
+    NewAssetID,
+    AlbumIndex,
+    AppendIn,
+    CurrentTreeItem,
+    DestNode,
+    DuplicateArray,
+    ERROR_COPY,
+    FilePath,
+    FilterAllClear,
+    FOLDER_ITEM,
+    FolderId,
+    GeneratePreview,
+    kConvFromNLE,
+    KEAssetIDVector,
+    LocalPath,
+    LRD_COPY_PARAM_TYPE_DELATE_TOTAL_INDICATOR,
+    LRD_COPYPARAM_NORMALPATH,
+    LRD_COPYPARAM_SOURCE,
+    MediaId,
+    NodeOption,
+    SOURCE_NODE
   }
 }

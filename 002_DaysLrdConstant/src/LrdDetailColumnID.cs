@@ -43,6 +43,7 @@ namespace Days.LrdConstant
      ImportedPath,         //!< Path imported
      StartTimecode,	   //!< StartTimecode
      DupGroupID,	   //!< Duplicate Group ID
-     HiddenClip
+     HiddenClip,
+     DETAIL_COL_INHOUSE_ORDER
   }
 }

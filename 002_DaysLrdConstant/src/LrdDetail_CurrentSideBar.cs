@@ -8,6 +8,9 @@ namespace Days.LrdConstant
     unKnown,
     System,
     Library,
-    Duplicate = 4
+    Duplicate = 4,
+    IMPORT,
+    import_log,
+    MULTI_SELECTION
   }
 }

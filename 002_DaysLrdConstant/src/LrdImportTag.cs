@@ -6,6 +6,7 @@ namespace Days.LrdConstant
   public enum LrdImportTag
   {
     Tags,
-    Favorites
+    Favorites,
+    CREATE_KEYWORD_DATE
   }
 }

@@ -26,6 +26,12 @@ namespace Days.LrdConstant
     UpData,
     RegisterFiles,
     CopyCommand,
-    StartBrowser
+    StartBrowser,
+    CALL_IMAGE_AT_SELECTEDTHUM,
+    CALL_SPECIFIED_SIDEBAR,
+    GD_REFRESH,
+    LRD_CLIENT_WAKEUP,
+    LrdDEVICE_IMPORT,
+    WAKEUP_CLIENT
   }
 }

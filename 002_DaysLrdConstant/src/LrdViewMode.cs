@@ -8,6 +8,18 @@ namespace Days.LrdConstant
     modeThumbnail,
     modeThumbnailDetail,
     modeTimeline,
-    modeCalendar
+    modeCalendar,
+    Image,
+    KEDateView,
+    KEMapView,
+    KEObjectView,
+    List,
+    LrdMAINWINDOW,
+    LvwModeNonDisplayList,
+    OneYearPhotos,
+    Panel,
+    PhotoCutter,
+    VIEW_IMPORT,
+    WINDOW_ATTACH_MODE
   }
 }

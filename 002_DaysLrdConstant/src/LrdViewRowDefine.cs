@@ -9,6 +9,10 @@ namespace Days.LrdConstant
     ImportBar = 1,
     SmartSearchBar,
     ImportSearchBar,
-    DuplicateBar = 4
+    DuplicateBar = 4,
+    config_registered_keyword,
+    DETAIL,
+    RESULT,
+    STATUS
   }
 }

@@ -70,9 +70,9 @@ namespace Days.ClientApplication
                     }
 
 
-                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.ALBUM)
+                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Album)
                     {
-                        LrdAlbumID id = lrd_gd[LrdGlobalConst.SELECTED_ALBUM_ID] as LrdAlbumID;
+                        LrdAlbumID id = lrd_gd[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                         // The visible list is changed only while this same album is on screen; in
                         // that case the function returns early and skips the marker update below.
                         if (id == null || id != album_id) return true;
@@ -82,7 +82,7 @@ namespace Days.ClientApplication
                         lrdMenuCommand.removeFromListAction(lrd_gd.PL.FindItem(album_asset_vec), lrdMenuCommand, mw);
                     }
                     
-                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CURRENT_SIDEBAR] != LrdCurrentSideBar.FOLDER)
+                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.FileSystem)
                     {
                         List<LrdImageItem.ImageFile> lists = lrd_gd.PL.FindItem(add_assets);
                         // Album markers are hidden on the thumbnails of the removed assets; the
@@ -112,9 +112,9 @@ namespace Days.ClientApplication
                     }
                     
                     // 画像追加後
-                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.ALBUM)
+                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Album)
                     {
-                        LrdAlbumID id = lrd_gd[LrdGlobalConst.SELECTED_ALBUM_ID] as LrdAlbumID;
+                        LrdAlbumID id = lrd_gd[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                         if (id == null || id != album_id) return true;
                         Commnad.LrdMenuCommand lrdMenuCommand = new Commnad.LrdMenuCommand();
                         var mw = System.Windows.Application.Current.MainWindow as MainWindow;
@@ -123,7 +123,7 @@ namespace Days.ClientApplication
                         // show the re-added assets.
                         mw.UpdateThumbnailViewAddSearch();
                     }
-                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CURRENT_SIDEBAR] != LrdCurrentSideBar.FOLDER)
+                    if ((LrdCurrentSideBar)lrd_gd[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.FileSystem)
                     {
                         List<LrdImageItem.ImageFile> lists = lrd_gd.PL.FindItem(album_asset_vec);
                         lists.ForEach(p => p.HasAlbum = System.Windows.Visibility.Visible);

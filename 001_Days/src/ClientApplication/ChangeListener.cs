@@ -57,11 +57,11 @@ namespace Days.ClientApplication
                                     main.SetNumberOfAsset(223u);
 
                                     //!!!! update duplicate asset info
-                                    LrdCurrentSideBar currentSideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.kLrdGD_CurrentSideBar];
+                                    LrdCurrentSideBar currentSideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                                     // The duplicate info is recalculated only while the duplicate
                                     // sidebar is shown. The other views just get the asset count
                                     // updates.
-                                    if (currentSideBar == LrdCurrentSideBar.LrdDuplicateAsset)
+                                    if (currentSideBar == LrdCurrentSideBar.Duplicate)
                                     {
                                         LrdAssetID[] assetIdArray = GD.PL.getArray().Select(p => p.Guid).ToArray();
                                         using (ILrdAssetIDVector _dupIdVec = new ILrdAssetIDVector())
@@ -172,11 +172,11 @@ namespace Days.ClientApplication
                     if (main == null)
                         return;
 
-                    LrdCurrentSideBar currentSideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.kLrdGD_CurrentSideBar];
-                    if (currentSideBar != LrdCurrentSideBar.LrdFolderView)
+                    LrdCurrentSideBar currentSideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
+                    if (currentSideBar != LrdCurrentSideBar.FileSystem)
                         return;
 
-                    FolderTreeViewModel.TreeNode _node = GD[LrdGlobalConst.kLrdGD_CurrentSelectItem] as FolderTreeViewModel.TreeNode;
+                    FolderTreeViewModel.TreeNode _node = GD[LrdGlobalConst.CurrentItem] as FolderTreeViewModel.TreeNode;
                     if (_node == null)
                         return;
 
@@ -319,7 +319,7 @@ namespace Days.ClientApplication
         internal async void AssetUpdate_InsertAssetToSmartAlbum(ILrdAssetIDVector ll)
         {
             // With no smart album selected, or an empty ID list, there is nothing to filter.
-            if (GD[LrdGlobalConst.kLrdGD_SelectedAssetSmartCatalog] == null)
+            if (GD[LrdGlobalConst.SmartCatalogID] == null)
                 return;
 
             if (ll.Count == 0)
@@ -327,7 +327,7 @@ namespace Days.ClientApplication
 
             try
             {
-                LrdSmartCatalogID ID = GD[LrdGlobalConst.kLrdGD_SelectedAssetSmartCatalog] as LrdSmartCatalogID;
+                LrdSmartCatalogID ID = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                 if (ID == null)
                     return;
 
@@ -347,10 +347,10 @@ namespace Days.ClientApplication
                             // Each await lets the UI thread run, so the selected smart album can
                             // change partway through. It is read again for every ID, and the loop
                             // stops once the selection is cleared or no longer matches ID.
-                            if (GD[LrdGlobalConst.kLrdGD_SelectedAssetSmartCatalog] == null)
+                            if (GD[LrdGlobalConst.SmartCatalogID] == null)
                                 break;
 
-                            LrdSmartCatalogID smartAlbumID = GD[LrdGlobalConst.kLrdGD_SelectedAssetSmartCatalog] as LrdSmartCatalogID;
+                            LrdSmartCatalogID smartAlbumID = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                             if (smartAlbumID != null && ID.id == smartAlbumID.id)
                                 await AddCheckVideoOrStillInMain(id);
                             else

@@ -114,8 +114,8 @@ namespace Days.ClientApplication
 
                 // The import view is refreshed only while the import sidebar is shown; otherwise
                 // IDs are only stored.
-                if ((null != GD[LrdGlobalConst.LrdCurrentSideBar])
-                    && ((LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSideBar] == LrdCurrentSideBar.Import))
+                if ((null != GD[LrdGlobalConst.CurrentSideBar])
+                    && ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Import))
                 {
                     UpdateThumbnail.bUpdateEnd = false;
                     GD.TaskStart(UpdateThumbnail.updateThumbTF.StartNew(((arg) =>

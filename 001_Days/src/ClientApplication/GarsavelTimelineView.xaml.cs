@@ -104,7 +104,7 @@ namespace Days.ClientApplication
                 var ssi = ViewItemInfoHelper.GetSelectedItemInfo();
                 if (ssi != null && ssi.posInfo != null && ssi.posInfo.id != ulong.MaxValue)
                 {
-                    GD[GarsavelConstant.GarsavelGlobalConst.lrdglobal_ViewMarkedAssetID] = ssi.posInfo.id.ToString();
+                    GD[LrdConstant.LrdGlobalConst.lrdglobal_ViewMarkedAssetID] = ssi.posInfo.id.ToString();
                 }
             }
 

@@ -600,7 +600,7 @@ namespace Days.ClientApplication
         {
             // Overlay check marks mirror the view dialog's current zebra and audio meter state;
             // without that dialog they keep their old state.
-            ViewPageDlg view = (ViewPageDlg)GD[LrdGlobalConst.ViewPageDlg];
+            ViewPageDlg view = (ViewPageDlg)GD[LrdGlobalConst.ViewPage];
             if (view != null)
             {
                 this.MenuZebra.IsChecked = view.bShowZebra;

@@ -127,7 +127,7 @@ namespace Days.ClientApplication
         {
             // Import-history commands take the selected log from global data rather than from this
             // menu's Tag, so they act on whichever import log is currently stored under that key.
-            LrdImportLogID importHist = GD[LrdGlobalConst.LRD_ID_OPED_IMPORTLOG_ID] as LrdImportLogID;
+            LrdImportLogID importHist = GD[LrdGlobalConst.ImportLogID] as LrdImportLogID;
             if (importHist == null || importHist.id == 0)
                 return;
 
@@ -181,7 +181,7 @@ namespace Days.ClientApplication
         // インポート履歴からファイルを選択し、完全性チェック
         private void ImportHistory_BulkImportVerify(object sender, RoutedEventArgs e)
         {
-            LrdImportLogID importHist = GD[LrdGlobalConst.LRD_ID_OPED_IMPORTLOG_ID] as LrdImportLogID;
+            LrdImportLogID importHist = GD[LrdGlobalConst.ImportLogID] as LrdImportLogID;
             if (importHist == null || importHist.id == 0)
                 return;
 
@@ -192,7 +192,7 @@ namespace Days.ClientApplication
         // インポート履歴から対象ファイルを削除
         private void ImportHistory_BulkImportDelete(object sender, RoutedEventArgs e)
         {
-            LrdImportLogID importHist = GD[LrdGlobalConst.LRD_ID_OPED_IMPORTLOG_ID] as LrdImportLogID;
+            LrdImportLogID importHist = GD[LrdGlobalConst.ImportLogID] as LrdImportLogID;
             if (importHist == null || importHist.id == 0)
                 return;
             Days.Commnad.LrdMenuCommand command = new Days.Commnad.LrdMenuCommand();
@@ -456,7 +456,7 @@ namespace Days.ClientApplication
                     return;
                 // Editing is blocked while the smart search bar is already open, so only one edit
                 // session runs at a time.
-                bool SearchBarOpened = main.CheckOpenedSmartSearchBar(LrdViewRowDefine.heightSmartEdit);
+                bool SearchBarOpened = main.CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSearchBar);
                 if (SearchBarOpened)
                     EditSearch.IsEnabled = false;
                 else
@@ -864,18 +864,18 @@ namespace Days.ClientApplication
                         // NullReferenceException and is swallowed below.
                         MainWindow main = System.Windows.Application.Current.MainWindow as MainWindow;
 
-                        TreeViewItem item = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.User);
+                        TreeViewItem item = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.computer);
                         if (item == null)
                             return;
                         FolderTreeViewModel.TreeNode treeItem = item.DataContext as FolderTreeViewModel.TreeNode;
                         if (treeItem == null)
                             return;
-                        if (GD[LrdGlobalConst.LRD_MEDIADEVICE_MANAGER_ID] == null)
+                        if (GD[LrdGlobalConst.DeviceManager] == null)
                             return;
-                        ILrdMediaDeviceManager mm = GD[LrdGlobalConst.LRD_MEDIADEVICE_MANAGER_ID] as ILrdMediaDeviceManager;
+                        ILrdMediaDeviceManager mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                         if (mm == null)
                             return;
-                        LayoutSetting settings = (LayoutSetting)GD[LrdGlobalConst.LRD_LAYOUT_SETTING];
+                        LayoutSetting settings = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
                         if (settings == null)
                             return;
                         List<Tuple<string,string>> fvList = settings.FavoriteFolderItems;
@@ -926,17 +926,17 @@ namespace Days.ClientApplication
                 if (main == null || main.Sidebinding.treeview == null)
                     return;
 
-                TreeViewItem item = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.Computer);
+                TreeViewItem item = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.computer);
                 if (item == null)
                     return;
                 FolderTreeViewModel.TreeNode treeItem = item.DataContext as FolderTreeViewModel.TreeNode;
                 if (treeItem == null)
                     return;
 
-                if (GD[LrdGlobalConst.LRD_MEDIADEVICE_MANAGER_ID] == null)
+                if (GD[LrdGlobalConst.DeviceManager] == null)
                     return;
 
-                ILrdMediaDeviceManager mm = GD[LrdGlobalConst.LRD_MEDIADEVICE_MANAGER_ID] as ILrdMediaDeviceManager;
+                ILrdMediaDeviceManager mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                 if (mm == null)
                     return;
 

@@ -52,7 +52,7 @@ namespace Days.ClientApplication
             bool isLoading = false;
             switch (msg)
             {
-                case LrdCreateMessage.ConfirmRemoveAlbum:
+                case LrdCreateMessage.RemoveAlbumConfirm:
                     captionStrKey = Resources.RES_v03_strConfirm;
                     titleStrKey = Resources.RES_strRemoveAlbum;
                     descriptionFormatStrKey = Resources.RES_strRemoveAlbumDesc;
@@ -60,7 +60,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.YesNo;
                     break;
 
-                case LrdCreateMessage.ConfirmRemoveSmartAlbum:
+                case LrdCreateMessage.RemoveSmartcatalogConfirm:
                     captionStrKey = Resources.RES_v03_strConfirm;
                     titleStrKey = Resources.RES_strRemoveSmartAlbum;
                     descriptionFormatStrKey = Resources.RES_strRemoveSmartAlbumDesc;
@@ -68,7 +68,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.YesNo;
                     break;
 
-                case LrdCreateMessage.ErrorEjectFail:
+                case LrdCreateMessage.EjectError:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_v03_strEjectFail;
                     descriptionFormatStrKey = Resources.RES_v03_strEjectFailDesc;
@@ -76,7 +76,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ConfirmRemoveFile:
+                case LrdCreateMessage.RemoveAssetConfirm:
                     {
                         string warningDel = null;
                         // Only an exact, case-sensitive match with "needWarningDup" adds the
@@ -105,7 +105,7 @@ namespace Days.ClientApplication
                         break;
                     }
 
-                case LrdCreateMessage.ConfirmAddAccount:
+                case LrdCreateMessage.ImportNoSelectWarning:
                     captionStrKey = Resources.RES_strApplication;
                     titleStrKey = Resources.RES_strWarning;
                     descriptionFormatStrKey = Resources.RES_v02_strWaringNoImportItem;
@@ -113,7 +113,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ConfirmSmartTitle:
+                case LrdCreateMessage.SaveSmartSearchNoNameWarning:
                     captionStrKey = Resources.RES_strWarning;
                     titleStrKey = Resources.RES_v02_strWaringSmartName;
                     descriptionFormatStrKey = Resources.RES_v02_strWaringSmartNameDesc;
@@ -121,7 +121,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ConfirmRegister:
+                case LrdCreateMessage.CopyRegInformation:
                     captionStrKey = Resources.RES_strWarning;
                     titleStrKey = Resources.RES_v03_strCopyandReg;
                     descriptionFormatStrKey = Resources.RES_v03_strImportAndRegister_warningDialog;
@@ -129,7 +129,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.YesNo;
                     break;
 
-                case LrdCreateMessage.ErrRegister:
+                case LrdCreateMessage.RegisterError:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_v03_strCannotReg;
                     descriptionFormatStrKey = Resources.RES_v03_strCannotRegDesc;
@@ -137,7 +137,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorSave:
+                case LrdCreateMessage.FcpxmlSaveError:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strError;
                     descriptionFormatStrKey = Resources.RES_v03_strSaveError;
@@ -145,7 +145,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorMainWindowInit:
+                case LrdCreateMessage.WindowInitError:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strErrorMainWindowInit;
                     descriptionFormatStrKey = Resources.RES_strErrorMainWindowInitDesc;
@@ -153,7 +153,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ConfirmCreateAccount:
+                case LrdCreateMessage.CreateAccountIsNoSupportFileInforamtion:
                     captionStrKey = Resources.RES_strApplication;
                     titleStrKey = Resources.RES_strError;
                     descriptionFormatStrKey = Resources.RES_v03_strWarningCreateAccount;
@@ -161,7 +161,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorAddAccount:
+                case LrdCreateMessage.SameAccountWarning:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strWaring_addaccounttile;
                     descriptionFormatStrKey = Resources.RES_strWarning_addaccount;
@@ -169,7 +169,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.EndBulkImport:
+                case LrdCreateMessage.BulkImport:
                     {
                         // Updates the dialog kept from an earlier call instead of opening a new
                         // one. If nothing is kept, this does nothing and still returns null.
@@ -187,7 +187,7 @@ namespace Days.ClientApplication
                     }
                 // Same in-place update as EndBulkImport, but with the description for data that
                 // already exists.
-                case LrdCreateMessage.ImportOverwrite:
+                case LrdCreateMessage.BulkImportExistImage:
                     {
                         if (mbox != null)
                         {
@@ -200,7 +200,7 @@ namespace Days.ClientApplication
                         return null;
                     }
 
-                case LrdCreateMessage.ConfirmCancelBulkImport:
+                case LrdCreateMessage.CancelBulkImport:
                     captionStrKey = Resources.RES_v03_strConfirm;
                     titleStrKey = Resources.RES_v03_strCancelBulkImportCaption;
                     descriptionFormatStrKey = Resources.RES_v03_strCancelBulkImportDesc;
@@ -239,7 +239,7 @@ namespace Days.ClientApplication
                     canCloseButton = false;
                     break;
 
-                case LrdCreateMessage.ConfirmRemoveFileWithWarning:
+                case LrdCreateMessage.RemoveAssetConfirm_Imported:
                     {
                         string warningDel = null;
                         if (str == "needWarningDup")
@@ -263,7 +263,7 @@ namespace Days.ClientApplication
                         break;
                     }
 
-                case LrdCreateMessage.ConfirmOverwriteOfficialPath:
+                case LrdCreateMessage.RemoveAssetConfirm_ImportedandFavorite:
                     {
                         string warningDel = null;
                         if (str == "needWarningDup")
@@ -309,7 +309,7 @@ namespace Days.ClientApplication
                     isLoading = true;
                     break;
 
-                case LrdCreateMessage.ErrorDeleteBulkImport:
+                case LrdCreateMessage.ErrorBulkImportDelete:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_v03_strErrorDeleteBulkImport;
                     // str is appended after " :". A null str adds nothing, because string
@@ -319,7 +319,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorDeleteFile:
+                case LrdCreateMessage.ErrorDeleteFiles:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_v03_strErrorDeleteBulkImport;
                     descriptionFormatStrKey = Resources.RES_v03_strErrorDeleteFileDesc;
@@ -327,7 +327,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ConfirmShortcutBulkImport:
+                case LrdCreateMessage.ConfirmEndBrowser:
                     captionStrKey = Resources.RES_v03_strConfirm;
                     titleStrKey = Resources.RES_v03_strConfirm;
                     // The value passed in str appears on its own line between the executing text
@@ -345,7 +345,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.YesNo;
                     break;
 
-                case LrdCreateMessage.WarningWithMessage:
+                case LrdCreateMessage.Warning:
                     captionStrKey = Resources.RES_strWarning;
                     titleStrKey = Resources.RES_strWarning;
                     // The caller's text is used as the whole description, with no resource text
@@ -363,7 +363,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorGroupVideoDifferentFrameSizes:
+                case LrdCreateMessage.ErrorCreateSequenceNotSameSize:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strError;
                     descriptionFormatStrKey = Resources.RES_v07_strErrorNeedSameFrameSize;
@@ -371,7 +371,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorHDPlayerVideoInFile:
+                case LrdCreateMessage.ErrorCreateSequenceIncludeVideo:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strError;
                     descriptionFormatStrKey = Resources.RES_v07_strErrorIncludeVideo;
@@ -379,7 +379,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorUploadWithViedeo:
+                case LrdCreateMessage.ErrorNotSupportVideoUpload:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strError;
                     descriptionFormatStrKey = Resources.RES_v07_strCannotUploadFromat;
@@ -387,7 +387,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.WarningUsingGeoInExif:
+                case LrdCreateMessage.UsingEXIFGEOData:
                     captionStrKey = Resources.RES_strWarning;
                     titleStrKey = Resources.RES_strWarning;
                     descriptionFormatStrKey = Resources.RES_v07_strUsingGeoDataInExif;
@@ -395,7 +395,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.CompleteDeletedGpx:
+                case LrdCreateMessage.GPXDataDelete:
                     captionStrKey = Resources.RES_strApplication;
                     titleStrKey = Resources.RES_v07_strDletedGpxInfo;
                     // The title carries the whole message, so the description is left blank on
@@ -405,7 +405,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ErrorSameNameTag:
+                case LrdCreateMessage.ErrorSameTag:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strTags;
                     descriptionFormatStrKey = Resources.RES_v07_strThereSameNameTag;
@@ -413,7 +413,7 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.ConfirmRemoveFileWithWarningAll:
+                case LrdCreateMessage.RemoveAssetConfirm_Duplicate:
                     captionStrKey = Resources.RES_strWarning;
                     titleStrKey = Resources.RES_strRemoveFile;
                     // This always shows the duplicate warning, with no str check, followed by the

@@ -48,8 +48,8 @@ namespace Days.ClientApplication
                 CatalogRadio.IsEnabled = true;
                 // The catalog option applies only while the sidebar shows an album bin or album
                 // view; elsewhere it stays disabled.
-                if (((LrdCurrentSideBar)gd[LrdGlobalConst.LrdCurrentSideBar] != LrdCurrentSideBar.AlbumBin)
-                    && ((LrdCurrentSideBar)gd[LrdGlobalConst.LrdCurrentSideBar] != LrdCurrentSideBar.AlbumView))
+                if (((LrdCurrentSideBar)gd[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.AlbumBin)
+                    && ((LrdCurrentSideBar)gd[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.Album))
                 {
                     CatalogRadio.IsEnabled = false;
                 }
@@ -57,7 +57,7 @@ namespace Days.ClientApplication
                 LrdAlbumID albumid = null;
                 LrdSmartCatalogID smartcatalogid = null;
                 {
-                    albumid = gd[LrdGlobalConst.CurrentViewAlbumID] as LrdAlbumID;
+                    albumid = gd[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                     if (albumid != null)
                     {
                         using (var alb = gd.DB.GetAlbum(albumid))
@@ -72,7 +72,7 @@ namespace Days.ClientApplication
                             }
                         }
                     }
-                    smartcatalogid = gd[LrdGlobalConst.CurrentViewSmartCatalogID] as LrdSmartCatalogID;
+                    smartcatalogid = gd[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                     if (smartcatalogid != null)
                     {
                         using (var smartcatalog = gd.DB.GetSmartCatalog(smartcatalogid))
@@ -88,7 +88,7 @@ namespace Days.ClientApplication
 
 
                 {
-                    Days.LrdGlobalDataName.LayoutSetting l = LrdGlobalData.GetInstance()[LrdGlobalConst.DialogLayoutSettings] as LayoutSetting;
+                    Days.LrdGlobalDataName.LayoutSetting l = LrdGlobalData.GetInstance()[LrdGlobalConst.LayoutSetting] as LayoutSetting;
                     if (l != null)
                     {
                         int[] dupset = l.DuplicateClips;
@@ -266,7 +266,7 @@ namespace Days.ClientApplication
             {
                 using (var acc = gd.DB.GetAssetCriteriaCreator())
                 {
-                    var album = gd[LrdGlobalConst.CurrentViewAlbumID] as LrdAlbumID;
+                    var album = gd[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
 
                     // favb narrows the search to favourites or the current catalog and stays null
                     // for all clips; an album in view takes priority over a smart catalog.
@@ -282,7 +282,7 @@ namespace Days.ClientApplication
                         }
                         else
                         {
-                            var smartcatalogid = gd[LrdGlobalConst.CurrentViewSmartCatalogID] as LrdSmartCatalogID;
+                            var smartcatalogid = gd[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                             if (smartcatalogid != null)
                             {
                                 using (var smartcatalog = gd.DB.GetSmartCatalog(smartcatalogid))
@@ -342,7 +342,7 @@ namespace Days.ClientApplication
         {
             try
             {
-                Days.LrdGlobalDataName.LayoutSetting l = LrdGlobalData.GetInstance()[LrdGlobalConst.DialogLayoutSettings] as LayoutSetting;
+                Days.LrdGlobalDataName.LayoutSetting l = LrdGlobalData.GetInstance()[LrdGlobalConst.LayoutSetting] as LayoutSetting;
 
                 if (l != null)
                 {

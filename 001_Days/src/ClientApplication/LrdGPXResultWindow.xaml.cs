@@ -86,7 +86,7 @@ namespace Days.ClientApplication {
 
             // The saved window size is applied only when a LayoutSetting is present; otherwise the
             // XAML size of 800 by 500 is kept.
-            LayoutSetting d = LrdGlobalData.GetInstance()[LrdGlobalConst.kLrd_GLD_Layout] as LayoutSetting;
+            LayoutSetting d = LrdGlobalData.GetInstance()[LrdGlobalConst.LayoutSetting] as LayoutSetting;
             if (d != null) {
                 this.Width = d.GPXWindow_Width;
                 this.Height = d.GPXWindow_Height;
@@ -301,7 +301,7 @@ namespace Days.ClientApplication {
 
         private void win_Closed(object sender, EventArgs e) {
             // ウィンドウサイズ保存
-            LayoutSetting d = LrdGlobalData.GetInstance()[LrdGlobalConst.kLrd_GLD_Layout] as LayoutSetting;
+            LayoutSetting d = LrdGlobalData.GetInstance()[LrdGlobalConst.LayoutSetting] as LayoutSetting;
             if (d != null) {
                 d.GPXWindow_Width = this.Width;
                 d.GPXWindow_Height = this.Height;

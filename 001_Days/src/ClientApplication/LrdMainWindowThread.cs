@@ -119,19 +119,19 @@ namespace Days.ClientApplication
 				ShowItem = (int)showItem;
 			}
 
-			if (GD[LrdGlobalConst.LrdCurrentSideBar] == null)
+			if (GD[LrdGlobalConst.CurrentSideBar] == null)
 			{
 				return;
 			}
 
-			LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSideBar];
+			LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
 			if (update == "add")
 			{
 				switch (cur)
 				{
 					case LrdCurrentSideBar.OneYearPhotos:
-					case LrdCurrentSideBar.SmartCatalog:
-					case LrdCurrentSideBar.MyFavorites:
+					case LrdCurrentSideBar.Smart:
+					case LrdCurrentSideBar.Favorite:
 						InsertItem(guid, ShowItem);  //	 Addしても、テキストボックスは変化しないので、切り分ける必要がある
 
 						//	本スレッドに不利な使い方だが、登録処理はワーカースレッドで行われる
@@ -297,11 +297,11 @@ namespace Days.ClientApplication
 						}
 
 						//---- LRD_EDIT 2017.04.06  新規に取り込んだ、参照ピクチャーから 今後表示しないように設定されたフォルダ内のアセットがスケジュールで表示されない対応
-						if( GD[LrdGlobalConst.LrdGenericDlgToMain] == null )
+						if( GD[LrdGlobalConst.GenericPage] == null )
 						{
 							return;
 						}
-						if( ( (GenericPageDlg)GD[LrdGlobalConst.LrdGenericDlgToMain] ).bOnlyNonDisplay == true )
+						if( ( (GenericPageDlg)GD[LrdGlobalConst.GenericPage] ).bOnlyNonDisplay == true )
 						{
 							return;
 						}
@@ -311,15 +311,15 @@ namespace Days.ClientApplication
 						//	見えていないのに、スケジュールに登録した時、スケジュールは表示されるはず
 
 						//	----- LRD_EDIT 2016.07.15  アプリケーション起動の時にnullになって死ぬから
-						if ( GD[LrdGlobalConst.LrdCurrentSideBar] == null )
+						if ( GD[LrdGlobalConst.CurrentSideBar] == null )
 						{
 							return;
 						}
 
-						bool bTimeline = ((LrdViewMode)GD[LrdGlobalConst.LrdViewMode] == LrdViewMode.OneYearPhotos);
+						bool bTimeline = ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.OneYearPhotos);
 
-						LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSideBar];
-						if (cur == LrdCurrentSideBar.MyFavorites)
+						LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
+						if (cur == LrdCurrentSideBar.Favorite)
 						{
 							// In the favorites view, only assets with a favorite count above zero
 							// are added.
@@ -328,11 +328,11 @@ namespace Days.ClientApplication
 								return;
 							}
 						}
-						else if (cur == LrdCurrentSideBar.SmartCatalog)
+						else if (cur == LrdCurrentSideBar.Smart)
 						{
-							if (GD[LrdGlobalConst.SelectedSmartCatalog] != null)
+							if (GD[LrdGlobalConst.SmartCatalogID] != null)
 							{
-								LrdSmartCatalogID smtID = GD[LrdGlobalConst.SelectedSmartCatalog] as LrdSmartCatalogID;
+								LrdSmartCatalogID smtID = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
 								if( smtID == null )
 								{
 									return;
@@ -401,7 +401,7 @@ namespace Days.ClientApplication
 										AddCheckVideoOrStill(iFile, ShowItem, bTimeline);
 									}
 								}
-								else if (a_cur == LrdCurrentSideBar.MyFavorites || a_cur == LrdCurrentSideBar.SmartCatalog)
+								else if (a_cur == LrdCurrentSideBar.Favorite || a_cur == LrdCurrentSideBar.Smart)
 								{
 									AddCheckVideoOrStill(iFile, ShowItem, bTimeline);
 								}
@@ -557,12 +557,12 @@ namespace Days.ClientApplication
 				return;
 			}
 
-			if (GD[LrdGlobalConst.LrdCurrentSideBar] == null)
+			if (GD[LrdGlobalConst.CurrentSideBar] == null)
 			{
 				return;
 			}
 
-			LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSideBar];
+			LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
 
 			// Removal from the visible list happens only in the Trash view.
 			if (cur == LrdCurrentSideBar.Trash)

@@ -64,7 +64,7 @@ namespace Days.ClientApplication
             };
 
             OKButton.IsEnabled = false;
-            ILrdThumbnailManager thumbnailManager = GD[LrdGlobalConst.kThumbnailManager] as ILrdThumbnailManager;
+            ILrdThumbnailManager thumbnailManager = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
 
 
             // The executer is created from a vector wrapping assetIDs, and the vector is disposed
@@ -395,7 +395,7 @@ namespace Days.ClientApplication
 
                 if (bMessageBoxShown)
                 {
-                    bool? result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.C_kYesNo_Message_3_Offlin_Restore, null);
+                    bool? result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.OfflineRestoreWarning, null);
                     if (result == false)
                     {
                         return;

@@ -75,7 +75,7 @@ namespace Days.ClientApplication
                 }
 
                 //AudioMonitorPanel状態を復元
-                var conf = (ViewPageDlg)GD[LrdGlobalConst.ViewPageDlg];
+                var conf = (ViewPageDlg)GD[LrdGlobalConst.ViewPage];
                 // Without a stored ViewPageDlg the panel toggle keeps its XAML state.
                 if (conf != null)
                 {

@@ -14,7 +14,7 @@ namespace Days.ClientApplication
             result = new List<string>();
             try
             {
-                var manager = LrdGlobalDataName.LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.MediaManagement] as ILrdMediaDeviceManager;
+                var manager = LrdGlobalDataName.LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
 
                 if (manager == null)
                 {

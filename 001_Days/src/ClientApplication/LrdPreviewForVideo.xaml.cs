@@ -252,7 +252,7 @@ namespace Days.ClientApplication
 				// here, and everything below is skipped silently.
 				_playerControl.UpdateButtonState(Player.GetState());
 				MediaplyerView.SetPlayer(Player);
-				LrdGlobalDataName.ViewPageDlg viewpagedlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.kViewPageDlg];
+				LrdGlobalDataName.ViewPageDlg viewpagedlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
                 if (viewpagedlg != null)
                 {
                     MediaplyerView.SetZebraParam(
@@ -708,7 +708,7 @@ namespace Days.ClientApplication
             try
             {
                 bool bDeviceOpen = false;
-                if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.kCurrentSideBar] == LrdCurrentSideBar.kDevice)
+                if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
                 {
                     MainWindow mainwindow = System.Windows.Application.Current.MainWindow as MainWindow;
                     TreeNode currentNode = mainwindow.Sidebinding.treeview.Tree.SelectedItem as TreeNode;

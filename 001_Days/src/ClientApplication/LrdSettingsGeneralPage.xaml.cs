@@ -98,7 +98,7 @@ namespace Days.ClientApplication
             }
             cbLanguage.SelectionChanged += this.OnSelectionChangedLanguage;
 
-            GenericPageDlg gpDlg = GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL] as GenericPageDlg;
+            GenericPageDlg gpDlg = GD[LrdGlobalConst.GenericPage] as GenericPageDlg;
 
             bool bNonDisplay = gpDlg.bNonDisplay;
             string strLanguage = gpDlg.strLanguage;
@@ -137,9 +137,9 @@ namespace Days.ClientApplication
             cbLanguage.SelectedItem = strCurrentLanguage;
 
             LayoutSetting lsDlg;
-            if ((GD[LrdGlobalConst.LDS_SETTING_PAGE_LAYOUT] as Object) != null)
+            if ((GD[LrdGlobalConst.LayoutSetting] as Object) != null)
             {
-                lsDlg = GD[LrdGlobalConst.LDS_SETTING_PAGE_LAYOUT] as LayoutSetting;
+                lsDlg = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
                 // A null TabletMode means automatic; the indices follow the XAML order Auto,
                 // Desktop, Tablet.
                 if (lsDlg.TabletMode == null)
@@ -173,7 +173,7 @@ namespace Days.ClientApplication
                 int? tm = LrdTextBox.Parse2Int32(tb.Text);
                 if (tm.HasValue)
                 {
-                    GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+                    GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
                     gpDlg.nPosterFrame = tm.Value;
                 }
             }
@@ -184,7 +184,7 @@ namespace Days.ClientApplication
             var ck = sender as CheckBox;
             if ((Object)ck != null)
             {
-                GenericPageDlg gpdlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+                GenericPageDlg gpdlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
                 // IsChecked is cast directly, so this assumes the box is never in the
                 // indeterminate state.
                 gpdlg.bEnablePosterFrame = (bool)ck.IsChecked;
@@ -194,7 +194,7 @@ namespace Days.ClientApplication
         private void InitStillComboBoxes()
         {
             // サムネールのタイプを還元
-            var nPageData = GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL] as GenericPageDlg;
+            var nPageData = GD[LrdGlobalConst.GenericPage] as GenericPageDlg;
 
             LrdConstant.StillType stillType = nPageData.stillType;
             int stillQuality = nPageData.nStillQuality;
@@ -253,11 +253,11 @@ namespace Days.ClientApplication
         private void InitStillFormat(LrdConstant.StillType type)
         {
             var tuples = new[] {
-                new Tuple<StillType, String>(StillType.BMP, "Bitmap Files (*.bmp)"),
-                new Tuple<StillType, String>(StillType.JPEG, "JPEG Files (*.jpg)"),
-                new Tuple<StillType, String>(StillType.TIFF, "TIFF Files (*.tiff)"),
-                new Tuple<StillType, String>(StillType.GIF, "GIF Files (*.gif)"),
-                new Tuple<StillType, String>(StillType.PNG, "PNG Files (*.png)"),
+                new Tuple<StillType, String>(StillType.StillTypeBitmap, "Bitmap Files (*.bmp)"),
+                new Tuple<StillType, String>(StillType.StillTypeJpeg, "JPEG Files (*.jpg)"),
+                new Tuple<StillType, String>(StillType.StillTypeTiff, "TIFF Files (*.tiff)"),
+                new Tuple<StillType, String>(StillType.StillTypeGif, "GIF Files (*.gif)"),
+                new Tuple<StillType, String>(StillType.StillTypePng, "PNG Files (*.png)"),
             };
 
             this.InitStillComboBoxItems(cbExtention, type, tuples);
@@ -288,7 +288,7 @@ namespace Days.ClientApplication
                     slider.Value = closestTickValue;
                 }
 
-                GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+                GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
                 // The stored quality is written from the snapped value.
                 gpDlg.nStillQuality = (int)(slider.Value);
             }
@@ -296,9 +296,9 @@ namespace Days.ClientApplication
         private void InitCaptureField(LrdConstant.CaptureField field)
         {
             var tuples = new[] {
-                new Tuple<CaptureField, String>(CaptureField.Frame, Properties.Resources.RES_v05_strFrame),
-                new Tuple<CaptureField, String>(CaptureField.EvenField, Properties.Resources.RES_v05_strEvenField),
-                new Tuple<CaptureField, String>(CaptureField.OddField, Properties.Resources.RES_v05_strOddField),
+                new Tuple<CaptureField, String>(CaptureField.CaptureFieldFrame, Properties.Resources.RES_v05_strFrame),
+                new Tuple<CaptureField, String>(CaptureField.CaptureFieldEven, Properties.Resources.RES_v05_strEvenField),
+                new Tuple<CaptureField, String>(CaptureField.CaptureFieldOdd, Properties.Resources.RES_v05_strOddField),
             };
 
             this.InitStillComboBoxItems(cbCaptureField, field, tuples);
@@ -306,9 +306,9 @@ namespace Days.ClientApplication
         private void InitFiltering(LrdConstant.Filtering filter)
         {
             var tuples = new[] {
-                new Tuple<Filtering, String>(Filtering.None, Properties.Resources.RES_v05_strFilteringNone),
-                new Tuple<Filtering, String>(Filtering.Motion, Properties.Resources.RES_v05_strFilteringMotion),
-                new Tuple<Filtering, String>(Filtering.Median, Properties.Resources.RES_v05_strFilteringAll),
+                new Tuple<Filtering, String>(Filtering.FilteringNone, Properties.Resources.RES_v05_strFilteringNone),
+                new Tuple<Filtering, String>(Filtering.FilteringMotion, Properties.Resources.RES_v05_strFilteringMotion),
+                new Tuple<Filtering, String>(Filtering.FilteringAll, Properties.Resources.RES_v05_strFilteringAll),
             };
 
             this.InitStillComboBoxItems(cbFiltering, filter, tuples);
@@ -324,30 +324,30 @@ namespace Days.ClientApplication
                     if (boxItem.Key is LrdConstant.StillType)
                     {
                         StillType type = (StillType)(boxItem.Key);
-                        GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+                        GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
                         gpDlg.stillType = type;
 
                         // Quality applies only to JPEG, so the slider and its panel are disabled
                         // for every other format.
-                        var flag = type == StillType.JPEG;
+                        var flag = type == StillType.StillTypeJpeg;
                         this.slQuality.IsEnabled = flag;
                         this.spQuality.IsEnabled = flag;
                     }
                     else if (boxItem.Key is LrdConstant.CaptureField)
                     {
                         var field = (CaptureField)(boxItem.Key);
-                        GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+                        GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
                         gpDlg.stillCaptureField = field;
 
                         // Filtering applies only to single-field capture, so it is disabled when
                         // whole frames are captured.
-                        var flag = (field == CaptureField.Frame) ? false : true;
+                        var flag = (field == CaptureField.CaptureFieldFrame) ? false : true;
                         this.lbFiltering.IsEnabled = flag;
                         this.cbFiltering.IsEnabled = flag;
                     }
                     else if (boxItem.Key is LrdConstant.Filtering)
                     {
-                        GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+                        GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
                         gpDlg.stillFiltering = (Filtering)(boxItem.Key);
                     }
                 }
@@ -371,7 +371,7 @@ namespace Days.ClientApplication
             CultureResources.ChangeCulture(uiCultureInfo);
 
             // 変更した言語情報を globalData に反映
-            GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+            GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
             gpDlg.strLanguage = uiCultureName;
             // The still-image boxes are rebuilt so their resource labels appear in the new
             // language.
@@ -419,7 +419,7 @@ namespace Days.ClientApplication
         #region UI event handler
         private void Button_Checked_NonDisplay(object sender, RoutedEventArgs e)
         {
-            GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+            GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
             gpDlg.bNonDisplay = true;
             if ((Object)Application.Current != null)
             {
@@ -441,7 +441,7 @@ namespace Days.ClientApplication
 
         private void Button_Unchecked_NonDisplay(object sender, RoutedEventArgs e)
         {
-            GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.LDS_SETTING_PAGE_GENERAL];
+            GenericPageDlg gpDlg = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
             gpDlg.bNonDisplay = false;
             if ((Object)Application.Current != null)
             {
@@ -463,12 +463,12 @@ namespace Days.ClientApplication
 
         private void OnSelectionChangedDisplayMode(Object sender, SelectionChangedEventArgs e)
         {
-            if ((Object)Application.Current != null && (GD[LrdGlobalConst.LDS_SETTING_PAGE_LAYOUT] as Object) != null)
+            if ((Object)Application.Current != null && (GD[LrdGlobalConst.LayoutSetting] as Object) != null)
             {
                 MainWindow mw = Application.Current.MainWindow as MainWindow;
                 if ((Object)mw != null)
                 {
-                    LayoutSetting lsDlg = GD[LrdGlobalConst.LDS_SETTING_PAGE_LAYOUT] as LayoutSetting;
+                    LayoutSetting lsDlg = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
                     // Reset first; only automatic mode on a multi-touch device that is not in
                     // slate mode sets this back to true.
                     Application.Current.Resources["bool_touchOpenKeybord_exist"] = false;

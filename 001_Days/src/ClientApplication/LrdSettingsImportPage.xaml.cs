@@ -29,11 +29,11 @@ namespace Days.ClientApplication
         {
             // The page assumes the import settings object is already present in global data; the
             // cast throws if it is missing.
-            string strFolder = ((ImportPageDlg)(GD[LrdGlobalConst.LDS_SETTING_PAGE_IMPORT])).strImportFolder;
+            string strFolder = ((ImportPageDlg)(GD[LrdGlobalConst.ImportPage])).strImportFolder;
             
             textImportFolder.Text = strFolder;
 
-            bool bVerify = ((ImportPageDlg)(GD[LrdGlobalConst.LDS_SETTING_PAGE_IMPORT])).bVerifyData;
+            bool bVerify = ((ImportPageDlg)(GD[LrdGlobalConst.ImportPage])).bVerifyData;
             
             VerfyCheckbox.IsChecked = bVerify;
 
@@ -51,7 +51,7 @@ namespace Days.ClientApplication
                 ofd.IsFolderPicker = true;
                 ofd.AllowNonFileSystemItems = false;
 
-                string strInitialFolder = ((ImportPageDlg)(GD[LrdGlobalConst.LDS_SETTING_PAGE_IMPORT])).strImportFolder;
+                string strInitialFolder = ((ImportPageDlg)(GD[LrdGlobalConst.ImportPage])).strImportFolder;
                 // The current import folder is used both as the starting directory and as the
                 // preselected name.
                 ofd.DefaultFileName = strInitialFolder;
@@ -65,7 +65,7 @@ namespace Days.ClientApplication
                     string strFolder = ofd.FileName;
                     this.textImportFolder.Text = strFolder;
 
-                    ImportPageDlg ipDlg = (ImportPageDlg)(GD[LrdGlobalConst.LDS_SETTING_PAGE_IMPORT]);
+                    ImportPageDlg ipDlg = (ImportPageDlg)(GD[LrdGlobalConst.ImportPage]);
                     ipDlg.strImportFolder = strFolder;
 
                     // ユーザ定義 Days フォルダに最新のインポートフォルダ情報を付加
@@ -76,13 +76,13 @@ namespace Days.ClientApplication
 
         private void Button_Checked_Verify(object sender, RoutedEventArgs e)
         {
-            ImportPageDlg ipDlg = (ImportPageDlg)(GD[LrdGlobalConst.LDS_SETTING_PAGE_IMPORT]);
+            ImportPageDlg ipDlg = (ImportPageDlg)(GD[LrdGlobalConst.ImportPage]);
             ipDlg.bVerifyData = true;
         }
 
         private void Button_Unchecked_Verify(object sender, RoutedEventArgs e)
         {
-            ImportPageDlg ipDlg = (ImportPageDlg)(GD[LrdGlobalConst.LDS_SETTING_PAGE_IMPORT]);
+            ImportPageDlg ipDlg = (ImportPageDlg)(GD[LrdGlobalConst.ImportPage]);
             ipDlg.bVerifyData = false;
         }
         #endregion

@@ -18,9 +18,9 @@ namespace Days.ClientApplication
         private void Initialize()
         {
             // The box keeps its default state when no settings object is stored.
-            if (GD[LrdConstant.LrdGlobalConst.GCSet] != null)
+            if (GD[LrdConstant.LrdGlobalConst.PerformancePage] != null)
             {
-                QSVCheckbox.IsChecked = ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.GCSet]).UseHardware;
+                QSVCheckbox.IsChecked = ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware;
             }
         }
 
@@ -30,7 +30,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void Button_Checked_HW(object sender, RoutedEventArgs e)
         {
-            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.GCSet]).UseHardware = true;
+            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware = true;
             // Setting IsChecked in Initialize also raises this handler, so opening the page writes
             // the stored value back.
             MainWindow.state.SetQSVFlag(true);
@@ -38,7 +38,7 @@ namespace Days.ClientApplication
 
         private void Button_Unchecked_HW(object sender, RoutedEventArgs e)
         {
-            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.GCSet]).UseHardware = false;
+            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware = false;
             MainWindow.state.SetQSVFlag(false);
         }
     }

@@ -55,7 +55,7 @@ namespace Days.ClientApplication
         private ulong SizeTo = long.MaxValue;
         private ulong DurFrom = 0;
         private ulong DurTo = ulong.MaxValue;
-        private LrdSmartCategory CurrentCategory = LrdSmartCategory.FreeText;
+        private LrdSmartCategory CurrentCategory = LrdSmartCategory.Text;
         private DateTime SearchStartDate = new DateTime();//以前の選択の表示用
         private DateTime SearchEndDate = new DateTime();
 
@@ -96,7 +96,7 @@ namespace Days.ClientApplication
             if (Application.Current != null)
             {
                 MainWindow mainWindow = Application.Current.MainWindow as MainWindow;
-                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.IMPORT_LOG)
+                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.ImportLog)
                 {
                     var ldb_ = mainWindow.GetCurrentDB();
                     if (ldb_ == null)
@@ -115,7 +115,7 @@ namespace Days.ClientApplication
 
             int selectedIndex = -1;
             int curCount = -1;
-            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.IMPORT_LOG)
+            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.ImportLog)
             {
                 // The import log offers a reduced category list. Category indices therefore differ
                 // between the two lists, which SelectedCategory depends on.
@@ -203,75 +203,75 @@ namespace Days.ClientApplication
         internal void SetCategory(LrdSmartCategory category)
         {
             string CategoryName = string.Empty;
-            if (LrdSmartCategory.ALBUM == category)
+            if (LrdSmartCategory.Album == category)
             {
                 CategoryName = Properties.Resources.RES_strAlbum;
             }
-            else if (category == LrdSmartCategory.RATING)
+            else if (category == LrdSmartCategory.Favorite)
             {
                 CategoryName = Properties.Resources.RES_v03_strRating;
             }
-            else if (LrdSmartCategory.DATE == category)
+            else if (LrdSmartCategory.Date == category)
             {
                 CategoryName = Properties.Resources.RES_strShootDate;
             }
-            else if (LrdSmartCategory.FreeText == category)
+            else if (LrdSmartCategory.Text == category)
             {
                 CategoryName = Properties.Resources.RES_v02_strFreeTex;
             }
-            else if (LrdSmartCategory.COMMENT == category)
+            else if (LrdSmartCategory.Comment == category)
             {
                 CategoryName = Properties.Resources.RES_strComment;
             }
-            else if (LrdSmartCategory.FILENAME == category)
+            else if (LrdSmartCategory.File == category)
             {
                 CategoryName = Properties.Resources.RES_strFilenName;
             }
-            else if (LrdSmartCategory.GPS == category)
+            else if (LrdSmartCategory.Gps == category)
             {
                 CategoryName = Properties.Resources.RES_strSearchGps;
             }
-            else if (LrdSmartCategory.TAG == category)
+            else if (LrdSmartCategory.Tag == category)
             {
                 CategoryName = Properties.Resources.RES_strTags;
             }
-            else if (LrdSmartCategory.ASSET_TYPE == category)
+            else if (LrdSmartCategory.Type == category)
             {
                 CategoryName = Properties.Resources.RES_v03_strType;
             }
-            else if (LrdSmartCategory.MAKER == category)
+            else if (LrdSmartCategory.Maker == category)
             {
                 CategoryName = Properties.Resources.RES_strMaker;
             }
-            else if (LrdSmartCategory.MODEL == category)
+            else if (LrdSmartCategory.Model == category)
             {
                 CategoryName = Properties.Resources.RES_strModel;
             }
-            else if (LrdSmartCategory.ARTIST == category)
+            else if (LrdSmartCategory.Artist == category)
             {
                 CategoryName = Properties.Resources.RES_v02_strArtist;
             }
-            else if (LrdSmartCategory.EXT == category)
+            else if (LrdSmartCategory.Extension == category)
             {
                 CategoryName = Properties.Resources.RES_v03_strExt;
             }
-            else if (LrdSmartCategory.FRAMESIZE == category)
+            else if (LrdSmartCategory.FrameSize == category)
             {
                 CategoryName = Properties.Resources.RES_v03_strFrameSize;
             }
-            else if (LrdSmartCategory.FRAMERATE == category)
+            else if (LrdSmartCategory.FrameRate == category)
             {
                 CategoryName = Properties.Resources.RES_v03_strFrameRate;
             }
-            else if (LrdSmartCategory.DURATION == category)
+            else if (LrdSmartCategory.Duration == category)
             {
                 CategoryName = Properties.Resources.RES_strDuraion;
             }
-            else if (LrdSmartCategory.SIZE == category)
+            else if (LrdSmartCategory.DataSize == category)
             {
                 CategoryName = Properties.Resources.RES_strSize;
             }
-            else if (LrdSmartCategory.ClipType == category)
+            else if (LrdSmartCategory.Seq == category)
             {
                 CategoryName = Properties.Resources.RES_v07_strStillSequence;
             }
@@ -307,74 +307,74 @@ namespace Days.ClientApplication
                         var Text = (e.RemovedItems[0] as TextBlock).Text; //前回選択アイテム
                         if (Text == Properties.Resources.RES_v03_strRating)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.RATING);
+                            SelectedCategory.Remove(LrdSmartCategory.Favorite);
                         }
                         else if (Text == Properties.Resources.RES_strShootDate)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.DATE);
+                            SelectedCategory.Remove(LrdSmartCategory.Date);
                         }
                         else if (Text == Properties.Resources.RES_v02_strFreeTex)
                         {
                         }
                         else if (Text == Properties.Resources.RES_strAlbum)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.ALBUM);
+                            SelectedCategory.Remove(LrdSmartCategory.Album);
                         }
                         else if (Text == Properties.Resources.RES_strComment)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.COMMENT);
+                            SelectedCategory.Remove(LrdSmartCategory.Comment);
                         }
                         else if (Text == Properties.Resources.RES_strFilenName)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.FILENAME);
+                            SelectedCategory.Remove(LrdSmartCategory.File);
                         }
                         else if (Text == Properties.Resources.RES_strSearchGps)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.GPS);
+                            SelectedCategory.Remove(LrdSmartCategory.Gps);
                         }
                         else if (Text == Properties.Resources.RES_strTags)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.TAG);
+                            SelectedCategory.Remove(LrdSmartCategory.Tag);
                         }
                         else if (Text == Properties.Resources.RES_strMaker)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.MAKER);
+                            SelectedCategory.Remove(LrdSmartCategory.Maker);
                         }
                         else if (Text == Properties.Resources.RES_strModel)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.MODEL);
+                            SelectedCategory.Remove(LrdSmartCategory.Model);
                         }
                         else if (Text == Properties.Resources.RES_v02_strArtist)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.ARTIST);
+                            SelectedCategory.Remove(LrdSmartCategory.Artist);
                         }
                         else if (Text == Properties.Resources.RES_v03_strExt)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.EXT);
+                            SelectedCategory.Remove(LrdSmartCategory.Extension);
                         }
                         else if (Text == Properties.Resources.RES_v03_strFrameSize)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.FRAMESIZE);
+                            SelectedCategory.Remove(LrdSmartCategory.FrameSize);
                         }
                         else if (Text == Properties.Resources.RES_v03_strFrameRate)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.FRAMERATE);
+                            SelectedCategory.Remove(LrdSmartCategory.FrameRate);
                         }
                         else if (Text == Properties.Resources.RES_strDuraion)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.DURATION);
+                            SelectedCategory.Remove(LrdSmartCategory.Duration);
                         }
                         else if (Text == Properties.Resources.RES_strSize)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.SIZE);
+                            SelectedCategory.Remove(LrdSmartCategory.DataSize);
                         }
                         else if (Text == Properties.Resources.RES_v03_strType)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.ASSET_TYPE);
+                            SelectedCategory.Remove(LrdSmartCategory.Type);
                         }
                         else if (Text == Properties.Resources.RES_v07_strStillSequence)
                         {
-                            SelectedCategory.Remove(LrdSmartCategory.ClipType);
+                            SelectedCategory.Remove(LrdSmartCategory.Seq);
                         }
                     }
                 }
@@ -409,7 +409,7 @@ namespace Days.ClientApplication
                         }
                         BackItemCheck();
 
-                        SetCategory(LrdSmartCategory.GPS);
+                        SetCategory(LrdSmartCategory.Gps);
                     }
                     else if (Itemstring == Properties.Resources.RES_v07_strStillSequence)
                     {
@@ -427,7 +427,7 @@ namespace Days.ClientApplication
                         }
                         BackItemCheck();
 
-                        SetCategory(LrdSmartCategory.ClipType);
+                        SetCategory(LrdSmartCategory.Seq);
                     }
                     else if (Itemstring == Properties.Resources.RES_strModel || Itemstring == Properties.Resources.RES_strMaker || Itemstring == Properties.Resources.RES_v02_strArtist || Itemstring == Properties.Resources.RES_strTags || Itemstring == Properties.Resources.RES_v03_strExt)
                     {
@@ -483,7 +483,7 @@ namespace Days.ClientApplication
                             InitEvent2.Set();
                         }
 
-                        SetCategory(LrdSmartCategory.ASSET_TYPE);
+                        SetCategory(LrdSmartCategory.Type);
                         TagList_SelectionChange(null, e);
                     }
                     else if (Itemstring == Properties.Resources.RES_v03_strFrameRate)
@@ -563,7 +563,7 @@ namespace Days.ClientApplication
                         {
                             InitEvent2.Set();
                         }
-                        SetCategory(LrdSmartCategory.FRAMERATE);
+                        SetCategory(LrdSmartCategory.FrameRate);
                         TagList_SelectionChange(null, e);
                     }
                     else if (Itemstring == Properties.Resources.RES_v03_strFrameSize)
@@ -610,7 +610,7 @@ namespace Days.ClientApplication
                             InitEvent2.Set();
                         }
 
-                        SetCategory(LrdSmartCategory.FRAMESIZE);
+                        SetCategory(LrdSmartCategory.FrameSize);
                         TagList_SelectionChange(null, e);
                     }
                     
@@ -663,25 +663,25 @@ namespace Days.ClientApplication
                             }
                         }
                    
-                        SetCategory(LrdSmartCategory.ALBUM);
+                        SetCategory(LrdSmartCategory.Album);
                         TagList_SelectionChange(null, e);
                     }
                     else if (Itemstring == Properties.Resources.RES_strFilenName)
                     {
                         Panel.SetZIndex(SearchText, 100);
-                        SetCategory(LrdSmartCategory.FILENAME);
+                        SetCategory(LrdSmartCategory.File);
                         TextSearch(Itemstring);
                     } 
                     else if(Itemstring == Properties.Resources.RES_strComment)
                     {
                         Panel.SetZIndex(SearchText, 100);
-                        SetCategory(LrdSmartCategory.COMMENT);
+                        SetCategory(LrdSmartCategory.Comment);
                         TextSearch(Itemstring);
                     }
                     else if (Itemstring == Properties.Resources.RES_v02_strFreeTex)
                     {
                         Panel.SetZIndex(SearchText, 100);
-                        CurrentCategory = LrdSmartCategory.FreeText;
+                        CurrentCategory = LrdSmartCategory.Text;
                         TextSearch(Itemstring);
                     }
                     else if (Itemstring == Properties.Resources.RES_v03_strRating)
@@ -691,7 +691,7 @@ namespace Days.ClientApplication
                         DurationSearchDialog.Visibility = Visibility.Hidden;
                         GreaterLessDialog.Visibility = Visibility.Hidden;
                         FavoriteList_SelectionChange(null, null);
-                        SetCategory(LrdSmartCategory.RATING);
+                        SetCategory(LrdSmartCategory.Favorite);
 
                     }
                     else if (Itemstring == Properties.Resources.RES_strShootDate)
@@ -707,7 +707,7 @@ namespace Days.ClientApplication
                             SetListDate();
                         }
                         
-                        SetCategory(LrdSmartCategory.DATE);
+                        SetCategory(LrdSmartCategory.Date);
                     }
                     else if (Itemstring == Properties.Resources.RES_strSize)
                     {
@@ -745,7 +745,7 @@ namespace Days.ClientApplication
                                 source = null;
                             }
                         }
-                        SetCategory(LrdSmartCategory.SIZE);
+                        SetCategory(LrdSmartCategory.DataSize);
                     }
                     else if(Itemstring == Properties.Resources.RES_strDuraion)
                     {
@@ -775,7 +775,7 @@ namespace Days.ClientApplication
                                 source = null;
                             }
                         }
-                        SetCategory(LrdSmartCategory.DURATION);
+                        SetCategory(LrdSmartCategory.Duration);
                         FromTextD.otherBox = ToTextD;
                         ToTextD.otherBox = FromTextD;
                     }
@@ -1157,23 +1157,23 @@ namespace Days.ClientApplication
         /// </summary>
         internal void ReSelectItem()
         {
-            if (CurrentCategory == LrdSmartCategory.TAG)
+            if (CurrentCategory == LrdSmartCategory.Tag)
             {
                 TagChange(Properties.Resources.RES_strTags);
             }
-            else if (CurrentCategory == LrdSmartCategory.MAKER)
+            else if (CurrentCategory == LrdSmartCategory.Maker)
             {
                 TagChange(Properties.Resources.RES_strMaker);
             }
-            else if (CurrentCategory == LrdSmartCategory.MODEL)
+            else if (CurrentCategory == LrdSmartCategory.Model)
             {
                 TagChange(Properties.Resources.RES_strModel);
             }
-            else if (CurrentCategory == LrdSmartCategory.ARTIST)
+            else if (CurrentCategory == LrdSmartCategory.Artist)
             {
                 TagChange(Properties.Resources.RES_v02_strArtist);
             }
-            else if (CurrentCategory == LrdSmartCategory.EXT)
+            else if (CurrentCategory == LrdSmartCategory.Extension)
             {
                 TagChange(Properties.Resources.RES_v03_strExt);
             }
@@ -1197,26 +1197,26 @@ namespace Days.ClientApplication
             string metaName = string.Empty;
             if (Itemstring == Properties.Resources.RES_v03_strExt)
             {
-                SetCategory(LrdSmartCategory.EXT);
+                SetCategory(LrdSmartCategory.Extension);
                 metaName = "ext";
             }
             else
             {
                 if (Itemstring == Properties.Resources.RES_strModel)
                 {
-                    SetCategory(LrdSmartCategory.MODEL);
+                    SetCategory(LrdSmartCategory.Model);
                 }
                 else if (Itemstring == Properties.Resources.RES_strMaker)
                 {
-                    SetCategory(LrdSmartCategory.MAKER);
+                    SetCategory(LrdSmartCategory.Maker);
                 }
                 else if (Itemstring == Properties.Resources.RES_v02_strArtist)
                 {
-                    SetCategory(LrdSmartCategory.ARTIST);
+                    SetCategory(LrdSmartCategory.Artist);
                 }
                 else if (Itemstring == Properties.Resources.RES_strTags)
                 {
-                    SetCategory(LrdSmartCategory.TAG);
+                    SetCategory(LrdSmartCategory.Tag);
                 }
                 metaName = LrdStringConvert.GetMetaDataIDString(Itemstring);
             }
@@ -1270,9 +1270,9 @@ namespace Days.ClientApplication
 
                         try
                         {
-                            if (GD[LrdGlobalConst.CURRENT_SIDEBAR] != null)
+                            if (GD[LrdGlobalConst.CurrentSideBar] != null)
                             {
-                                var sideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR];
+                                var sideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                                 if (sideBar == LrdCurrentSideBar.ProdocutLog)
                                 {
                                     using (ILrdAssetCriteriaCreator c = GD.DB.GetAssetCriteriaCreator())
@@ -1295,7 +1295,7 @@ namespace Days.ClientApplication
                                 {
                                     bTrash = true;
                                 }
-                                else if (sideBar == LrdCurrentSideBar.ImportHistory)
+                                else if (sideBar == LrdCurrentSideBar.ImportLog)
                                 {
                                     bImportlog = true;
                                 }
@@ -1798,7 +1798,7 @@ namespace Days.ClientApplication
                     {
                         string gmtype = LrdStringConvert.GetMetaDataIDString(cuText);
                         //以下タグを選択する処理
-                        if(CurrentCategory==LrdSmartCategory.DATE)
+                        if(CurrentCategory==LrdSmartCategory.Date)
                         {
                             // Date rows keep their criterion from SetListDate, so a tag-list event
                             // must not overwrite it.
@@ -2252,7 +2252,7 @@ namespace Days.ClientApplication
         private void SmartCatalogCriteriaSave(ILrdAssetSmartCatalogCriteria cri = null)
         {
             // Import log searches are never persisted to a smart catalog.
-            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.IMPORT_LOG)
+            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.ImportLog)
             {
                 return;
             }
@@ -2319,9 +2319,9 @@ namespace Days.ClientApplication
         public static void SmartCatalogCriteriaSave(LrdSmartCatalogID cid)
         {
             var GD = LrdGlobalData.GetInstance();
-            if (GD[LrdGlobalConst.CURRENT_SIDEBAR] != null)
+            if (GD[LrdGlobalConst.CurrentSideBar] != null)
             {
-                var tmp_currentSC = (LrdCurrentSideBar)(GD[LrdGlobalConst.CURRENT_SIDEBAR]);
+                var tmp_currentSC = (LrdCurrentSideBar)(GD[LrdGlobalConst.CurrentSideBar]);
                 using (ILrdAssetSmartCatalogCriteriaCreator creator = GD.DB.GetAssetSmartCatalogCriteriaCreator())
                 {
                     int tmp_key;
@@ -2952,7 +2952,7 @@ namespace Days.ClientApplication
             // image and 4 for audio.
             foreach (LrdSmartSearchControl item in items)
             {
-                if (item.GetCurrentCategory() == LrdSmartCategory.ASSET_TYPE)
+                if (item.GetCurrentCategory() == LrdSmartCategory.Type)
                 {
                     var tags = item.TagList.SelectedItems.OfType<TagClass>();
                     foreach (var tag in tags)

@@ -64,10 +64,10 @@ namespace Days.ClientApplication
 			// rest are Images.
 			imge = new object[] { Pos0 ,Pos1 ,Pos2 ,Pos3 ,Pos4 ,Pos5 ,Pos6 ,Pos7 ,Pos8 };
 
-			if( GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING] != null )
+			if( GD[LrdGlobalConst.ViewPage] != null )
 			{
 
-                LrdGlobalDataName.ViewPageDlg dlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING];
+                LrdGlobalDataName.ViewPageDlg dlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
 
 				uint Page = dlg.TheNumberOfClipsin1Page;
 
@@ -170,7 +170,7 @@ namespace Days.ClientApplication
 				// the preview.
 				if (value != null)
 				{
-					var vpd = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING];
+					var vpd = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
 					if (vpd != null)
 					{
 						if (sender.Equals(this.textZebraOver))
@@ -191,7 +191,7 @@ namespace Days.ClientApplication
 		{
             if (this.checkEnableZebra.Equals(sender))
 			{
-                var vpd = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING];
+                var vpd = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
 				if (vpd != null)
 				{
 					vpd.bShowZebra = this.checkEnableZebra.IsChecked.Value;
@@ -252,7 +252,7 @@ namespace Days.ClientApplication
 			if (sender == null)
 				return;
 
-            var vpd = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING];
+            var vpd = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
 			if (vpd == null)
 				return;
 
@@ -288,13 +288,13 @@ namespace Days.ClientApplication
 
         private void ViewSetting_loaded(object sender, RoutedEventArgs e)
         {
-            if (GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING] != null)
+            if (GD[LrdGlobalConst.ViewPage] != null)
             {
-                if (((ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).bDisplayAudioLevelOSD)
+                if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDisplayAudioLevelOSD)
                 {
                     this.DisplayAudioMeterCheck.IsChecked = true;
                 }
-                int position = ((ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).OSDPosition;
+                int position = ((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDPosition;
                 // OSDPosition is used directly as an index into the nine controls, so it must be 0
                 // to 8.
                 var image = imge[position] as System.Windows.Controls.Image;
@@ -312,7 +312,7 @@ namespace Days.ClientApplication
                     }
                 }
 
-                int size = ((ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).OSDSize;
+                int size = ((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDSize;
                 // The size value is used as the index, matching the Tags 0 to 2 of Small, Medium
                 // and Large.
                 DisplayAudioMeterSizeCombobox.SelectedIndex = size;
@@ -348,7 +348,7 @@ namespace Days.ClientApplication
 
                 int thisMonitor = -1;                       //このアプリのモニター(1 base)
 
-                LayoutSetting ls = (LayoutSetting)GD[LrdGlobalConst.GLACTION_LAYOUT_SETTING];
+                LayoutSetting ls = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
                 LrdDisplayIcon lrdareaicon = null;
 
                 // Both collections are cleared because Loaded can fire again when the page is
@@ -479,7 +479,7 @@ namespace Days.ClientApplication
                 SetTheNumberOfPag(Myitem);
             }
 
-            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).TheNumberOfClipsin1Page = (uint)Myitem;
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).TheNumberOfClipsin1Page = (uint)Myitem;
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace Days.ClientApplication
         /// </summary>
         protected void HistCheck( object sender, RoutedEventArgs e )
         {   
-            LrdGlobalDataName.ViewPageDlg dlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING];
+            LrdGlobalDataName.ViewPageDlg dlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
            
 			// A null check state is stored as true here, while the count below treats it as false.
 			dlg.ImpotrHistoryCheck = DispCheck.IsChecked ?? true;
@@ -497,7 +497,7 @@ namespace Days.ClientApplication
 			int Count = 0;
             if (DispCheck.IsChecked ?? false)
             {
-                Count = (int)((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).TheNumberOfHistory;
+                Count = (int)((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).TheNumberOfHistory;
             }
 
             if (SetHistNumber != null)
@@ -520,7 +520,7 @@ namespace Days.ClientApplication
             // The Tag strings 5, 10 and 20 hold the counts themselves, not indexes.
             int Myitem = int.Parse((string)cmbItem.Tag);
 
-            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).TheNumberOfHistory = (uint)Myitem;
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).TheNumberOfHistory = (uint)Myitem;
 
             if (SetHistNumber != null)
             {
@@ -540,13 +540,13 @@ namespace Days.ClientApplication
             // The Tag holds "True" or "False" for drop-frame or non-drop-frame timecode.
             bool Myitem = bool.Parse((string)cmbItem.Tag);
 
-            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).bDropFrame = Myitem;
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDropFrame = Myitem;
 
             UpdatePreview();
         }
         private void DisplayOSD_click(object sender, RoutedEventArgs e)
 		{
-            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).bDisplayAudioLevelOSD = this.DisplayAudioMeterCheck.IsChecked.Value;
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDisplayAudioLevelOSD = this.DisplayAudioMeterCheck.IsChecked.Value;
 			this.UpdatePreview();
 		}
 
@@ -558,7 +558,7 @@ namespace Days.ClientApplication
 				return;
 			}
 			int Myitem = int.Parse((string)cmbItem.Tag);
-			((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).OSDSize = Myitem;
+			((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDSize = Myitem;
 			this.UpdatePreview();
 		}
 
@@ -593,7 +593,7 @@ namespace Days.ClientApplication
 					// The position comes from the single character after "Pos", so "Pos5" gives 5;
 					// this only works while names keep that pattern and stay single-digit.
 					int position = int.Parse(image.Name.Substring(3, 1));
-					((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).OSDPosition = position;
+					((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDPosition = position;
 					this.UpdatePreview();
 				}
 				else
@@ -622,7 +622,7 @@ namespace Days.ClientApplication
 						elp.Tag = "YES";
 						// Same name rule as for the images: "Pos4" gives 4.
 						int position = int.Parse(elp.Name.Substring(3, 1));
-						((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.GLACTION_VIEWPAGE_SETTING]).OSDPosition = position;
+						((LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDPosition = position;
 						this.UpdatePreview();
 					}
 				}

@@ -344,7 +344,7 @@ namespace Days.ClientApplication
             {
                 // The refresh runs only in thumbnail view. Any other page mode is skipped, and a
                 // null result from FindItem shows up only as a caught NullReferenceException.
-                if ((LrdViewMode)GD[(LrdGlobalConst)Masters.CurrentPageData] == LrdViewMode.VIEW_THUMBNAIL)
+                if ((LrdViewMode)GD[(LrdGlobalConst)Masters.CurrentPageData] == LrdViewMode.modeThumbnail)
                 {
                     var file = GD.PL.FindItem(ids);
 
@@ -842,7 +842,7 @@ namespace Days.ClientApplication
             LrdThumbnailDetailView scrl = pageViewMode.CurrentPage as LrdThumbnailDetailView;
             if (scrl != null)
             {
-                scrl.UpdateColumHeader(LrdDetail_CurrentSideBar.NORMAL);
+                scrl.UpdateColumHeader(LrdDetail_CurrentSideBar.Library);
             }
             // When the row is already 0 high, the method returns before the last button operation
             // is cleared.
@@ -951,7 +951,7 @@ namespace Days.ClientApplication
                 LrdCurrentSideBar cs = (LrdCurrentSideBar)GD[(LrdGlobalConst)Masters.CurrentSideBar];
                 switch (cs)
                 {
-                    case LrdCurrentSideBar.IMPORT:
+                    case LrdCurrentSideBar.Import:
                         type = PageType.Import;
                         break;
                 }
@@ -1153,7 +1153,7 @@ namespace Days.ClientApplication
                 HighLevelImageFile.CreateMenu(menu);
             }
 
-            Tuple<LrdCommandSource, ImageFile> mdat = new Tuple<LrdCommandSource, ImageFile>(LrdCommandSource.ContextMenu, dat);
+            Tuple<LrdCommandSource, ImageFile> mdat = new Tuple<LrdCommandSource, ImageFile>(LrdCommandSource.Menu, dat);
             // The dictionary can come back empty even when several thumbnails are selected,
             // because the multi-selection branch fills it in a dispatcher callback that runs only
             // after the await has returned. An empty result makes the shortcut text be cleared

@@ -94,7 +94,7 @@ namespace Days.ClientApplication
         internal void UpdateViewMode(Days.LrdConstant.LrdViewMode strMode, System.DateTime date, bool bScrollToStartAsset)  // strMode (List/Detail/Timeline/Calendar)
         {
             // viewmode 중복 방지
-            if (uPage != null && (Days.LrdConstant.LrdViewMode)GD[Days.LrdConstant.LrdGlobalConst.ViewMode] == strMode)
+            if (uPage != null && (Days.LrdConstant.LrdViewMode)GD[Days.LrdConstant.LrdGlobalConst.CurrentView] == strMode)
             {
                 return;
             }
@@ -103,7 +103,7 @@ namespace Days.ClientApplication
             // call made while search is the current sidebar item therefore still records the new
             // mode, but builds no page.
             SetSelectionMode(false);
-            GD[Days.LrdConstant.LrdGlobalConst.ViewMode] = strMode;
+            GD[Days.LrdConstant.LrdGlobalConst.CurrentView] = strMode;
             GD[Days.LrdConstant.LrdGlobalConst.ScrollToStartAsset] = bScrollToStartAsset;
 
             if (CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.LrdCurrentSearch)
@@ -116,16 +116,16 @@ namespace Days.ClientApplication
             bViewModeCheck = true;
             switch (strMode)
             {
-                case Days.LrdConstant.LrdViewMode.Lrd_Thumb_List:
+                case Days.LrdConstant.LrdViewMode.modeThumbnail:
                     ViewmodeChangeCombo.SelectedIndex = 0;
                     break;
-                case Days.LrdConstant.LrdViewMode.Lrd_Thumb_Detail:
+                case Days.LrdConstant.LrdViewMode.modeThumbnailDetail:
                     ViewmodeChangeCombo.SelectedIndex = 1;
                     break;
-                case Days.LrdConstant.LrdViewMode.Lrd_Timeline:
+                case Days.LrdConstant.LrdViewMode.modeTimeline:
                     ViewmodeChangeCombo.SelectedIndex = 2;
                     break;
-                case Days.LrdConstant.LrdViewMode.Lrd_Calendar:
+                case Days.LrdConstant.LrdViewMode.modeCalendar:
                     ViewmodeChangeCombo.SelectedIndex = 3;
                     break;
                 // An unknown mode selects the list entry in the combo. The page-building code
@@ -207,7 +207,7 @@ namespace Days.ClientApplication
                 }
             }
             // generate new user control screens
-            if (strMode == Days.LrdConstant.LrdViewMode.Lrd_Timeline)
+            if (strMode == Days.LrdConstant.LrdViewMode.modeTimeline)
             {
                 var tml = new LrdTimelineView(date.Date);
                 tml.ThumbnailClicked += new ClickedThumbnail(ClickedThumbnailProp);
@@ -222,7 +222,7 @@ namespace Days.ClientApplication
                 // list of the page now being shown.
                 DisposePhotoList(tml.ImageLists);
             }
-            else if (strMode == Days.LrdConstant.LrdViewMode.Lrd_Calendar)
+            else if (strMode == Days.LrdConstant.LrdViewMode.modeCalendar)
             {
                 var cal = new LrdCalendarView();
                 cal.ListBox_DropItems_file += new DropItemHandler(DropItemFromOutSide);
@@ -231,7 +231,7 @@ namespace Days.ClientApplication
                 uPage = cal;
                 DisposePhotoList(cal.ImageLists);
             }
-            else if (strMode == Days.LrdConstant.LrdViewMode.Lrd_Thumb_Detail)
+            else if (strMode == Days.LrdConstant.LrdViewMode.modeThumbnailDetail)
             {
                 var tmd = new LrdThumbnailDetailView();
                 tmd.ThumbnailClicked += new ClickedThumbnail(ClickedThumbnailProp);
@@ -283,7 +283,7 @@ namespace Days.ClientApplication
                 return;
             }
 
-            if (strMode == LrdViewMode.Lrd_Calendar)
+            if (strMode == LrdViewMode.modeCalendar)
             {
                 ns2.RegisterName("zoomSlider", calendarSlider);
                 zoomSliderPanel.Visibility = Visibility.Collapsed;
@@ -345,7 +345,7 @@ namespace Days.ClientApplication
                     UpdateThumbnailViewFromChange(AssetCriteria, false);
                     return;
                 }
-                else if (CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.LrdCurrentDuplicated)
+                else if (CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.Duplicate)
                 {
                     UpdatethumbanilDup(AssetCriteria);
                     return;

@@ -101,7 +101,7 @@ namespace Days.ClientApplication
         TaskFactory CheckTaskFactory = new TaskFactory(CheckTask);
 
         //前回のオーダーオブジェクト
-        LrdAssetOrderSetting PreOrder = LrdAssetOrderSetting.DetailColumn;
+        LrdAssetOrderSetting PreOrder = LrdAssetOrderSetting.ORDER_DEFAULT;
 
         //duplicate check
         ManualResetEventSlim DuplicateEventflag = new ManualResetEventSlim(false);
@@ -259,8 +259,8 @@ namespace Days.ClientApplication
             LrdImageItem.ImageFile.MediaApplicationSettings = MediaApplicationSettings;
 
             //tasks
-            GD[LrdGlobalConst.db] = lctimp;
-            GD[LrdGlobalConst.db2] = lfactory;
+            GD[LrdGlobalConst.mediaTaskScheduler] = lctimp;
+            GD[LrdGlobalConst.mediaTaskFactory] = lfactory;
 
             //transfer
             TransferGrid.DataContext = importInfoParam;
@@ -310,13 +310,13 @@ namespace Days.ClientApplication
                 {
                     try
                     {
-                        GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.AlbumView;
+                        GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.Album;
                         if (GD[LrdGlobalConst.LibraryInteractionIDString] != null && (string)GD[LrdGlobalConst.LibraryInteractionType] == "catalog")
                         {
                             // The catalog ID is parsed with the invariant culture, but the smart
                             // catalog ID below uses the current culture. A parse failure leaves
                             // the sidebar changed but no album selected.
-                            GD[LrdGlobalConst.CurrentSelectedAlbum] = new LrdAlbumID(UInt64.Parse((string)GD[LrdGlobalConst.LibraryInteractionIDString], CultureInfo.InvariantCulture));
+                            GD[LrdGlobalConst.LbName_ActiveAlbumID] = new LrdAlbumID(UInt64.Parse((string)GD[LrdGlobalConst.LibraryInteractionIDString], CultureInfo.InvariantCulture));
                         }
                     }
                     catch (Exception)
@@ -327,10 +327,10 @@ namespace Days.ClientApplication
                 {
                     try
                     {
-                        GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.SmartCatalogView;
+                        GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.Smart;
                         if (GD[LrdGlobalConst.LibraryInteractionIDString] != null && (string)GD[LrdGlobalConst.LibraryInteractionType] == "smartcatalog")
                         {
-                            GD[LrdGlobalConst.CurrentSelectedSmartCatalogID] = new LrdSmartCatalogID(UInt64.Parse((string)GD[LrdGlobalConst.LibraryInteractionIDString]));
+                            GD[LrdGlobalConst.SmartCatalogID] = new LrdSmartCatalogID(UInt64.Parse((string)GD[LrdGlobalConst.LibraryInteractionIDString]));
                         }
                     }
                     catch (Exception)
@@ -395,7 +395,7 @@ namespace Days.ClientApplication
                 }
                 catch (Exception)
                 {
-                    GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.AllView;
+                    GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.All;
                     ls.Photo_Video_flag = 7;
                 }
             }
@@ -407,7 +407,7 @@ namespace Days.ClientApplication
                     // Trash is never restored as the start-up selection; it is replaced by All.
                     if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Trash)
                     {
-                        GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.AllView;
+                        GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.All;
                     }
                 }
                 catch (ArgumentException) { }
@@ -415,15 +415,15 @@ namespace Days.ClientApplication
 
                 // The saved CurrentSelectedAlbum value is reused as the smart catalog ID when the
                 // smart catalog view was last selected.
-                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.AlbumView)
+                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Album)
                 {
                     //前回選択されていたフォルダ状態で起動
-                    GD[LrdGlobalConst.CurrentSelectedAlbum] = new LrdAlbumID(ls.CurrentSelectedAlbum);
+                    GD[LrdGlobalConst.LbName_ActiveAlbumID] = new LrdAlbumID(ls.CurrentSelectedAlbum);
                 }
-                else if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.SmartCatalogView)
+                else if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Smart)
                 {
                     //前回選択されていたフォルダ状態で起動
-                    GD[LrdGlobalConst.CurrentSelectedSmartCatalogID] = new LrdSmartCatalogID(ls.CurrentSelectedAlbum);
+                    GD[LrdGlobalConst.SmartCatalogID] = new LrdSmartCatalogID(ls.CurrentSelectedAlbum);
                 }
             }
 
@@ -494,7 +494,7 @@ namespace Days.ClientApplication
 
 
             //Create Command Manager
-            GD[LrdGlobalConst.CommonMgr] = new LrdCommandMgr();
+            GD[LrdGlobalConst.LrdCommandMgr] = new LrdCommandMgr();
         }
 
         #region DisplayChange
@@ -721,9 +721,9 @@ namespace Days.ClientApplication
                         #region DeviceNodeListener
                         // The device manager taken from global data is disposed, but its global
                         // entry is left in place.
-                        if (GD[LrdGlobalConst.MediaDeviceManager] != null)
+                        if (GD[LrdGlobalConst.DeviceManager] != null)
                         {
-                            ILrdMediaDeviceManager manager = (ILrdMediaDeviceManager)GD[LrdGlobalConst.MediaDeviceManager];
+                            ILrdMediaDeviceManager manager = (ILrdMediaDeviceManager)GD[LrdGlobalConst.DeviceManager];
                             manager.Dispose();
                             manager = null;
                         }

@@ -74,7 +74,7 @@ namespace Days.ClientApplication
             SetMinMaxInfo();
 
             //表示位置
-            LayoutSetting Lay = (LayoutSetting)GD[LrdGlobalConst.LrdLayoutID];
+            LayoutSetting Lay = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
 
             bool bValidPosition = false;
             try
@@ -159,18 +159,18 @@ namespace Days.ClientApplication
             }
 
             // ページ採用クリップ数 
-            LrdGlobalDataName.ViewPageDlg Page = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.LrdPageID];
+            LrdGlobalDataName.ViewPageDlg Page = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
             AssetCountOf1Page = Page.TheNumberOfClipsin1Page;
 
             // プレビューに使うイベントをグローバル変数に入れます
-            GD[LrdGlobalConst.LrdPreviewEventID] = this.PreviewEvent;
+            GD[LrdGlobalConst.PreviewStilProcessingEvent] = this.PreviewEvent;
 
             Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
                                 new Action(RestoreViewState));
 
             Topmost = false;
             LrdNotifyIcon notifyIcon = new LrdNotifyIcon();
-            GD[LrdGlobalConst.LrdNotifyIconObjID] = notifyIcon;
+            GD[LrdGlobalConst.notify] = notifyIcon;
             Application.Current.Dispatcher.BeginInvoke(new Action(AttachNotifyIcon),
             new object[] { });
 
@@ -231,11 +231,11 @@ namespace Days.ClientApplication
             oTask_refresh = new LrdOperationTask(operationrefreshTS);
             playOpenTask = new LrdOperationTask(PlayTS);
             bulkTask = new LrdOperationTask(BulkTS);
-            GD[LrdGlobalConst.LrdRegToAssetObjID] = oTask;
-            GD[LrdGlobalConst.LrdCopyObjID] = oTask_copy;
-            GD[LrdGlobalConst.LrdUploadObjID] = oTask_upload;
-            GD[LrdGlobalConst.LrdRefreshMediaID] = oTask_refresh;
-            GD[LrdGlobalConst.LrdPlayOpenTaskID] = playOpenTask;
+            GD[LrdGlobalConst.RegisterQueue] = oTask;
+            GD[LrdGlobalConst.CopyQueue] = oTask_copy;
+            GD[LrdGlobalConst.UploadQueue] = oTask_upload;
+            GD[LrdGlobalConst.RefreshQueue] = oTask_refresh;
+            GD[LrdGlobalConst.PlayOpenQueue] = playOpenTask;
             GD[LrdGlobalConst.LrdSerializeTaskID] = bulkTask;
 
             //オープン時に外部から選択した時　LrdGlobalConst.LrdOpenedFilePathsIDに格納されているのを
@@ -243,7 +243,7 @@ namespace Days.ClientApplication
             if (GD[LrdGlobalConst.LrdOpenedFilePathsID] != null)
             {
                 List<string> FileList = GD[LrdGlobalConst.LrdOpenedFilePathsID] as List<string>;
-                ILrdMediaDeviceManager MDM = GD[LrdGlobalConst.LrdDeviceManagerObjID] as ILrdMediaDeviceManager;
+                ILrdMediaDeviceManager MDM = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                 List<ILrdMediaDeviceNode> drNodeList = new List<ILrdMediaDeviceNode>();
                 foreach (var file in FileList)
                 {
@@ -264,9 +264,9 @@ namespace Days.ClientApplication
             SetSlateClamshellType(bPCTypes);
             #region HardwareQSV/DXVA
 
-            if (GD[LrdGlobalConst.LrdPerformanceDlgID] != null)
+            if (GD[LrdGlobalConst.PerformancePage] != null)
             {
-                var data = GD[LrdGlobalConst.LrdPerformanceDlgID] as PerformanceDlg;
+                var data = GD[LrdGlobalConst.PerformancePage] as PerformanceDlg;
                 if (data != null)
                 {
                     state.SetQSVFlag(data.UseHardware);
@@ -299,14 +299,14 @@ namespace Days.ClientApplication
             {
                 Volume = Player.GetAudioVolume();
 
-                PlayerSetting LPlayer = GD[LrdGlobalConst.LrdPlayerID] as PlayerSetting;
+                PlayerSetting LPlayer = GD[LrdGlobalConst.PlayerSetting] as PlayerSetting;
                 if (LPlayer != null)
                 {
                     LPlayer.Volume = Volume;
                 }
             }
 
-            LayoutSetting Lay = GD[LrdGlobalConst.LrdLayoutID] as LayoutSetting;
+            LayoutSetting Lay = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
 
             if (Lay != null)
             {
@@ -333,11 +333,11 @@ namespace Days.ClientApplication
                 Lay.CalendarSlider = this.calendarSlider.Value;
 
                 // 表示方法
-                Lay.CurrentView = ((LrdViewMode)GD[LrdGlobalConst.LrdCurrentViewID]).ToString();
+                Lay.CurrentView = ((LrdViewMode)GD[LrdGlobalConst.CurrentView]).ToString();
 
                 // サイドバー
                 {
-                    LrdCurrentSideBar Item = (LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSideBarID];
+                    LrdCurrentSideBar Item = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
 
                     if ((Item == LrdCurrentSideBar.Search) || (Item == LrdCurrentSideBar.Sort) || (Item == LrdCurrentSideBar.Filter))
                         Lay.CurrentSelectedSideItem = LrdCurrentSideBar.All.ToString();
@@ -345,10 +345,10 @@ namespace Days.ClientApplication
                         Lay.CurrentSelectedSideItem = Item.ToString();
 
                     // アルバム内容設定
-                    if ((GD[LrdGlobalConst.LrdAlbumObjID] != null) &&
+                    if ((GD[LrdGlobalConst.LbName_ActiveAlbumID] != null) &&
                         (Lay.CurrentSelectedSideItem == LrdCurrentSideBar.Album.ToString()))
                     {
-                        LrdAlbumID album = GD[LrdGlobalConst.LrdAlbumObjID] as LrdAlbumID;
+                        LrdAlbumID album = GD[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
 
                         if (album != null)
                         {
@@ -356,10 +356,10 @@ namespace Days.ClientApplication
                         }
                     }
                     // スマートカタログ内容設定
-                    if ((GD[LrdGlobalConst.LrdSmartCatalogObjID] != null) &&
-                        (Lay.CurrentSelectedSideItem == LrdCurrentSideBar.SmartCatalog.ToString()))
+                    if ((GD[LrdGlobalConst.SmartCatalogID] != null) &&
+                        (Lay.CurrentSelectedSideItem == LrdCurrentSideBar.Smart.ToString()))
                     {
-                        LrdSmartCatalogID smartcatalog = GD[LrdGlobalConst.LrdSmartCatalogObjID] as LrdSmartCatalogID;
+                        LrdSmartCatalogID smartcatalog = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
 
                         if (smartcatalog != null)
                         {
@@ -370,11 +370,11 @@ namespace Days.ClientApplication
                     // Folder選択状態
                     if (!bError)
                     {
-                        if ((GD[LrdGlobalConst.LrdSelectedFolderNodeID] != null) &&
-                            ((LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSideBarID] == LrdCurrentSideBar.Folder))
+                        if ((GD[LrdGlobalConst.SelectedNode] != null) &&
+                            ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem))
                         {
                             // Folder_selectedNode
-                            var folder_selectgop = GD[LrdGlobalConst.LrdSelectedFolderNodeID];
+                            var folder_selectgop = GD[LrdGlobalConst.SelectedNode];
                             if (folder_selectgop != null)
                             {
                                 Days.JalveRio.FolderTreeViewModel.TreeNode folder_select = folder_selectgop as Days.JalveRio.FolderTreeViewModel.TreeNode;
@@ -491,7 +491,7 @@ namespace Days.ClientApplication
             }
 
             // アイテムの並べ替え順
-            if (CurrentSideBarItem == LrdCurrentSideBar.Folder)
+            if (CurrentSideBarItem == LrdCurrentSideBar.FileSystem)
             {
                 Lay.Order_number_folder = GetNumberFromID(Order);
                 Lay.Order_number = GetNumberFromID(Reserve_Order);
@@ -507,7 +507,7 @@ namespace Days.ClientApplication
 
 
                 if (CurrentSideBarItem == LrdCurrentSideBar.Sort)
-                    Lay.Order_number = GetNumberFromID(LrdAssetOrderSetting.First);
+                    Lay.Order_number = GetNumberFromID(LrdAssetOrderSetting.ORDER_DEFAULT);
                 else
                     Lay.Order_number = GetNumberFromID(Order);
             }
@@ -553,7 +553,7 @@ namespace Days.ClientApplication
                     message = message + Properties.Resources.RES_strUpload + Environment.NewLine;
                 }
 
-                bool? dialogResult = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.WarnAppClose, message);
+                bool? dialogResult = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ConfirmEndBrowser, message);
 
                 if (dialogResult == false)
                 {
@@ -583,12 +583,12 @@ namespace Days.ClientApplication
             if (SystemTf != null) SystemTf.CancelAll();
             if (bulkTask != null) bulkTask.CancelAll();
 
-            if (GD[LrdGlobalConst.LrdNotifyIconObjID] != null)
+            if (GD[LrdGlobalConst.notify] != null)
             {
                 // 削除されるものを取得して停止
-                LrdNotifyIcon notify2 = GD[LrdGlobalConst.LrdNotifyIconObjID] as LrdNotifyIcon;
+                LrdNotifyIcon notify2 = GD[LrdGlobalConst.notify] as LrdNotifyIcon;
                 notify2.Detach();
-                GD[LrdGlobalConst.LrdNotifyIconObjID] = null;
+                GD[LrdGlobalConst.notify] = null;
             }
 
             if (m_Player.Result.GetState() == LrdMediaPlayerState.kRunning)
@@ -602,9 +602,9 @@ namespace Days.ClientApplication
 
             GD.EndFlag = true;  // 強制終了フラグ
 
-            if (GD[LrdGlobalConst.LrdPipingOptID] != null)
+            if (GD[LrdGlobalConst.PipServerEDIUS] != null)
             {
-                ((PipeService)GD[LrdGlobalConst.LrdPipingOptID]).RecvEvent -= RecieveEvent;
+                ((PipeService)GD[LrdGlobalConst.PipServerEDIUS]).RecvEvent -= RecieveEvent;
             }
 
             if (thumclass != null)
@@ -642,9 +642,9 @@ namespace Days.ClientApplication
 
             UpdateViewCancelSync();
 
-            if (GD[LrdGlobalConst.LrdSelectedFolderNodeID] != null)
+            if (GD[LrdGlobalConst.SelectedNode] != null)
             {
-                var folderNode = GD[LrdGlobalConst.LrdSelectedFolderNodeID] as ILrdMediaDeviceNode;
+                var folderNode = GD[LrdGlobalConst.SelectedNode] as ILrdMediaDeviceNode;
                 try
                 {
                     if (folderNode != null)
@@ -674,7 +674,7 @@ namespace Days.ClientApplication
             //Timer系終了
             GD.WaitTask();
             pmain.Dispose();
-            GD[LrdGlobalConst.LrdSelectedFolderNodeID] = null;
+            GD[LrdGlobalConst.SelectedNode] = null;
             //オフライン復帰ダイアログ削除
             if (offNotify != null)
             {
@@ -718,7 +718,7 @@ namespace Days.ClientApplication
 
         void ZoomSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            GD[LrdGlobalConst.LrdZoomSliderID] = e.NewValue;
+            GD[LrdGlobalConst.ZoomSliderValue] = e.NewValue;
         }
         #endregion
 
@@ -763,7 +763,7 @@ namespace Days.ClientApplication
                 if (tokenSource2 != null)
                     tokenSource2.Cancel();
 
-                var preview_event = GD[LrdGlobalConst.LrdPreviewEventID] as ManualResetEvent;
+                var preview_event = GD[LrdGlobalConst.PreviewStilProcessingEvent] as ManualResetEvent;
 
                 if (preview_event != null)
                 {
@@ -777,7 +777,7 @@ namespace Days.ClientApplication
             {
             }
 
-            var preview_cts = (LimitedConcurrencyLevelTaskScheduler)GD[LrdGlobalConst.LrdPreviewTSID];
+            var preview_cts = (LimitedConcurrencyLevelTaskScheduler)GD[LrdGlobalConst.mediaTaskScheduler];
             if (preview_cts != null)
             {
                 preview_cts.SetMaxParallelism(0);
@@ -803,9 +803,9 @@ namespace Days.ClientApplication
         {
             bool bRet = false;
 
-            if (GD != null && GD[LrdGlobalConst.LrdPageID] != null)
+            if (GD != null && GD[LrdGlobalConst.ViewPage] != null)
             {
-                bRet = ((ViewPageDlg)GD[LrdGlobalConst.LrdPageID]).bDropFrame;
+                bRet = ((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDropFrame;
             }
 
             return bRet;

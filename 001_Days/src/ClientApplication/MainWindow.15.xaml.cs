@@ -139,9 +139,9 @@ namespace Days.ClientApplication
                     }
                 }
 
-                if (GD[GlobalConst.UICOMMAND_CONSTANT.UICommandParamAlbumID] != null)
+                if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
                 {
-                    LrdAlbumID crtAlbum = (LrdAlbumID)(GD[GlobalConst.UICOMMAND_CONSTANT.UICommandParamAlbumID]);
+                    LrdAlbumID crtAlbum = (LrdAlbumID)(GD[LrdGlobalConst.LbName_ActiveAlbumID]);
 
                     // The page view is refreshed only when the album just counted is the one
                     // currently selected, so updates to other albums leave the visible view

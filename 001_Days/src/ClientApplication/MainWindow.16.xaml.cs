@@ -181,7 +181,7 @@ namespace Days.ClientApplication
                                     {
                                         // In PhotoCutter view both buttons stay disabled, whatever
                                         // the check state is.
-                                        if ((LrdViewMode)GD[LrdGlobalConst.LrdViewMode] == LrdViewMode.PhotoCutter)
+                                        if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.PhotoCutter)
                                         {
                                             this.RegisterFilesButton.IsEnable = false;
                                             this.Import.IsEnable = false;
@@ -695,7 +695,7 @@ namespace Days.ClientApplication
             this.ap.wcfThreadEDIUS.IsBackground = true;
             this.ap.wcfThreadEDIUS.Start();
             // The pipe service is published in global data before the event handler is attached.
-            this.GD[LrdGlobalConst.LrdPipe_EDIUS] = this.ap.pipEDIUS;
+            this.GD[LrdGlobalConst.PipServerEDIUS] = this.ap.pipEDIUS;
 
 
             this.ap.pipEDIUS.RecvEvent += this.RecieveEvent;
@@ -704,7 +704,7 @@ namespace Days.ClientApplication
         private void UpdateTimecodeMode()
         {
             // スタート時の表示モードを通知する
-            this.UpdateViewMode((LrdViewMode)this.GD[LrdGlobalConst.LrdViewMode]);
+            this.UpdateViewMode((LrdViewMode)this.GD[LrdGlobalConst.CurrentView]);
 
             // Drop-frame mode is applied only when the global data and the list already exist.
             if (this.GD != null && this.GD.PL != null)

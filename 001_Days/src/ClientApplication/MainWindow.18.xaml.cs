@@ -57,12 +57,12 @@ namespace Days.ClientApplication
             await PrepareNewSidebarItem(sender, false);
             // The previous mode is recorded before any switch; this cast assumes CurrentViewMode
             // is already set even though the next line checks it for null.
-            PrevView = ((LrdViewMode)GD[LrdGlobalConst.CurrentViewMode]).ToString();
-            if ((GD[LrdGlobalConst.CurrentViewMode] != null) && ((LrdViewMode)GD[LrdGlobalConst.CurrentViewMode] != LrdViewMode.Thumbnail))
+            PrevView = ((LrdViewMode)GD[LrdGlobalConst.CurrentView]).ToString();
+            if ((GD[LrdGlobalConst.CurrentView] != null) && ((LrdViewMode)GD[LrdGlobalConst.CurrentView] != LrdViewMode.modeThumbnail))
             {
                 // Switching mode refreshes the view itself; only when already in Thumbnail mode
                 // with a real click event is the grid reloaded directly.
-                UpdateViewMode(LrdViewMode.Thumbnail);                
+                UpdateViewMode(LrdViewMode.modeThumbnail);                
             }
             else if (e != null)
             {
@@ -93,8 +93,8 @@ namespace Days.ClientApplication
             // bNon defaults to true and is cleared only when the generic page is not in
             // non-display mode, in which case DisplayChickSub runs first.
             this.bNon = true;
-            this.bOnlyNon = ((GenericPageDlg)this.GD[LrdGlobalConst.Generic]).bOnlyNonDisplay;
-            if (!((GenericPageDlg)this.GD[LrdGlobalConst.Generic]).bNonDisplay)
+            this.bOnlyNon = ((GenericPageDlg)this.GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay;
+            if (!((GenericPageDlg)this.GD[LrdGlobalConst.GenericPage]).bNonDisplay)
             {
                 this.bNon = false;
                 this.DisplayChickSub();
@@ -107,7 +107,7 @@ namespace Days.ClientApplication
             var elem = this.pageViewMode.CurrentPage as LrdThumbnailDetailView;
 
             // Only the detail view has column headers; other page types skip this call.
-            elem?.UpdateColumHeader(LrdDetail_CurrentSideBar.DefaultColumn);
+            elem?.UpdateColumHeader(LrdDetail_CurrentSideBar.Library);
 
             // The last argument is true only for the detail view among the sidebar handlers shown
             // here.
@@ -131,7 +131,7 @@ namespace Days.ClientApplication
             }
             // Leaving a non-folder page through the tree lets the detail view run DetailSeri
             // before the page changes.
-            if (this.CurrentSideBarItem != LrdCurrentSideBar.Folder)
+            if (this.CurrentSideBarItem != LrdCurrentSideBar.FileSystem)
             {
                 var detailView = this.pageViewMode.CurrentPage as LrdThumbnailDetailView;
                 detailView?.DetailSeri();

@@ -41,14 +41,14 @@ namespace Days.ClientApplication
                     // Under the person sidebar the drop is read as folder ids and sent to the
                     // copy-or-register prompt; in every other sidebar it is read as asset ids and
                     // added to the album directly.
-                    if ((LrdCurrentSideBar) this.GD[LrdGlobalConst.kCurrentSidabar] ==
+                    if ((LrdCurrentSideBar) this.GD[LrdGlobalConst.CurrentSideBar] ==
                         LrdCurrentSideBar.PersonRoot)
                     {
 
                         var dataFav = e.Data.GetData("AssetsFolder") as IEnumerable<ulong>;
                         var option =
                             new Dictionary<LrdCopyParamType, object>();
-                        option.Add(LrdCopyParamType.AlbumId, id);
+                        option.Add(LrdCopyParamType.Catalog, id);
                         LrdAskCopyOnlyOrCopyRegister(dataFav.ToList(), option);
 
                     }
@@ -113,7 +113,7 @@ namespace Days.ClientApplication
 
                     Dictionary<LrdCopyParamType, object> optN =
                         new Dictionary<LrdCopyParamType, object>();
-                    optN.Add(LrdCopyParamType.AlbumId, id);
+                    optN.Add(LrdCopyParamType.Catalog, id);
                     optN.Add(LrdCopyParamType.FilterAllClear, treeNode);
                     // The node's reference count is raised before the register operation is queued
                     // with it; the queued task holds the node for the length of the registration.
@@ -158,7 +158,7 @@ namespace Days.ClientApplication
                             if (node == null)
                                 return;
 
-                            var item = sender_obj.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.Finder);
+                            var item = sender_obj.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.computer);
                             if (item == null)
                                 return;
 
@@ -168,14 +168,14 @@ namespace Days.ClientApplication
                                 return;
 
                             // Folder Favorite List Get
-                            if (this.GD[LrdGlobalConst.kMediaDeviceManager] == null)
+                            if (this.GD[LrdGlobalConst.DeviceManager] == null)
                                 return;
-                            var _mdm = this.GD[LrdGlobalConst.kMediaDeviceManager] as ILrdMediaDeviceManager;
+                            var _mdm = this.GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                             if (_mdm == null)
                                 return;
 
                             var layout =
-                                (LayoutSetting) (this.GD[LrdGlobalConst.kLayoutSetting]);
+                                (LayoutSetting) (this.GD[LrdGlobalConst.LayoutSetting]);
                             if (layout == null)
                                 return;
                             var _list = layout.FavoriteFolderItems;
@@ -244,7 +244,7 @@ namespace Days.ClientApplication
                                 // After removal the sidebar is reset to the no-assets view and the
                                 // thumbnails are refreshed, because the removed favourite may be
                                 // the view currently shown.
-                                this.GD[LrdGlobalConst.kCurrentSidabar] = LrdCurrentSideBar.NoAssets;
+                                this.GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.NoAssets;
                                 UpdateThumbnail.Update();
                             }
 
@@ -278,21 +278,21 @@ namespace Days.ClientApplication
                 {
                     // An album id takes precedence over a folder id when both are present; with
                     // neither present, null is passed to ShowRegisteredItem.
-                    if (option.ContainsKey(LrdCopyParamType.AlbumId))
+                    if (option.ContainsKey(LrdCopyParamType.Catalog))
                     {
-                        target = option[LrdCopyParamType.AlbumId];
+                        target = option[LrdCopyParamType.Catalog];
                     }
                     else if (option.ContainsKey(LrdCopyParamType.FolderId))
                     {
                         target = option[LrdCopyParamType.FolderId];
                     }
 
-                    if (option.ContainsKey(LrdCopyParamType.AssetId))
+                    if (option.ContainsKey(LrdCopyParamType.AssetID))
                     {
                         // This throws if the AssetId entry is not an LrdAssetID, and that
                         // exception is not among the types caught below.
                         GD[LrdGlobalConst.kSelectedAssetId] =
-                            (option[LrdCopyParamType.AssetId] as LrdAssetID).id.ToString();
+                            (option[LrdCopyParamType.AssetID] as LrdAssetID).id.ToString();
                     }
                 }
 
@@ -349,7 +349,7 @@ namespace Days.ClientApplication
             }
 
             var option = new Dictionary<LrdCopyParamType, object>();
-            option.Add(LrdCopyParamType.ImportTags, tags);
+            option.Add(LrdCopyParamType.Taglist, tags);
             option.Add(LrdCopyParamType.FilterAllClear, node);
             var cmd = new LrdMenuCommand();
             cmd.CopyToRegisterFiles_Main(node, assetIds, option);
@@ -362,7 +362,7 @@ namespace Days.ClientApplication
             uint NewItemCount = 0;
             // Each sidebar case refreshes the asset count; sidebars without a case fall through to
             // the count update at the end.
-            switch ((LrdCurrentSideBar) GD[LrdGlobalConst.kCurrentSidabar])
+            switch ((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar])
             {
                 case LrdCurrentSideBar.NoAssets:
                     {
@@ -381,7 +381,7 @@ namespace Days.ClientApplication
 
                         return;
                     }
-                case LrdCurrentSideBar.Albams:
+                case LrdCurrentSideBar.Album:
                     {
                         SetNumberOfAsset(147u);
                         var albumId = obj as LrdAlbumID;
@@ -392,8 +392,8 @@ namespace Days.ClientApplication
 
                         // Thumbnails are refreshed only when the liked album is the album
                         // currently open.
-                        if ((GD[LrdGlobalConst.kOpenAlbum] != null)
-                            && ((LrdAlbumID) (GD[LrdGlobalConst.kOpenAlbum]) == albumId))
+                        if ((GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
+                            && ((LrdAlbumID) (GD[LrdGlobalConst.LbName_ActiveAlbumID]) == albumId))
                         {
                             UpdateThumbnailViewAddSearch();
                         }
@@ -402,9 +402,9 @@ namespace Days.ClientApplication
                     }
                 case LrdCurrentSideBar.SearchSmart:
                     {
-                        if (GD[LrdGlobalConst.kSmartCatalogID] != null)
+                        if (GD[LrdGlobalConst.SmartCatalogID] != null)
                         {
-                            LrdSmartCatalogID = GD[LrdGlobalConst.kSmartCatalogID] as LrdSmartCatalogID;
+                            LrdSmartCatalogID = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                             if (LrdSmartCatalogID == null)
                             {
                                 return;

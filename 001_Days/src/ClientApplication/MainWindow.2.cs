@@ -117,12 +117,12 @@ namespace Days.ClientApplication
 			}
 
 			using(var creator = global_data.DB.GetAssetCriteriaCreator()) {
-				var page_dlg = (GenericPageDlg)global_data[LrdGlobalConst.GENERIC_PAGE_DLG];
+				var page_dlg = (GenericPageDlg)global_data[LrdGlobalConst.GenericPage];
 				// bOnlyNonDisplay takes priority over bNonDisplay: it gives hidden items only,
 				// bNonDisplay gives hidden plus shown, and neither gives shown items only.
 				if(page_dlg.bOnlyNonDisplay) {
 					criteria = creator.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.NON_DISPLAY);
-				} else if(((GenericPageDlg)global_data[LrdGlobalConst.GENERIC_PAGE_DLG]).bNonDisplay) {
+				} else if(((GenericPageDlg)global_data[LrdGlobalConst.GenericPage]).bNonDisplay) {
 					criteria = creator.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.NON_DISPLAY);
 					criteria = creator.Or(criteria, creator.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.DISPLAY));
 				} else {
@@ -260,8 +260,8 @@ namespace Days.ClientApplication
 				//こいつは本当にソフトキーボードのバグだが、こっち側が反応してくれてしまっている
 				if(lParam == System.IntPtr.Zero) break;
 				// TabletModeを決めていたらreturn
-				if(GD[LrdGlobalConst.LAYOUTSETTING] != null) {
-					var gd_settings = (LayoutSetting)GD[LrdGlobalConst.LAYOUTSETTING];
+				if(GD[LrdGlobalConst.LayoutSetting] != null) {
+					var gd_settings = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
 					// A tablet mode fixed in the layout settings overrides the system
 					// notifications.
 					if(gd_settings.TabletMode.HasValue) break;
@@ -353,7 +353,7 @@ namespace Days.ClientApplication
 				var gd_paramtype1 = gd_params[0];
 				if(gd_paramtype1 == "catalog") {
 					try {
-						GD[LrdGlobalConst.CURRENT_SIDEBAR_SELECT_TYPE] = LrdCurrentSideBar.CATALOG;
+						GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.Album;
 						if(gd_params[1] != String.Empty) {
 							// A malformed id is swallowed, leaving the sidebar type set but no
 							// shortcut item.
@@ -362,7 +362,7 @@ namespace Days.ClientApplication
 					} catch(Exception) { }
 				} else if(gd_paramtype1 == "smartcatalog") {
 					try {
-						GD[LrdGlobalConst.CURRENT_SIDEBAR_SELECT_TYPE] = LrdCurrentSideBar.SMARTCATALOG;
+						GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.Smart;
 						if(gd_params[1] != String.Empty) {
 							GD[LrdGlobalConst.CURRENT_SIDEBAR_SHORTCUT_SMARTCATALOG] = new LrdSmartCatalogID(UInt64.Parse(gd_params[1], CultureInfo.InvariantCulture));
 						}
@@ -370,7 +370,7 @@ namespace Days.ClientApplication
 				} else {
 					// The name is matched without regard to case; an unknown name throws out of
 					// this method.
-					GD[LrdGlobalConst.CURRENT_SIDEBAR_SELECT_TYPE] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), gd_paramtype1, true);
+					GD[LrdGlobalConst.CurrentSideBar] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), gd_paramtype1, true);
 				}
 				if(gd_params[2] != String.Empty) {
 					GD[LrdGlobalConst.CURRENT_SIDEBAR_SHORTCUT_STRING] = gd_params[2];
@@ -414,10 +414,10 @@ namespace Days.ClientApplication
 							FullScreenWindow.Close();
 
 						ChangeCurrentSidebarItem();
-						GD[LrdGlobalConst.CURRENT_GRIDVIEW_MODE] = LrdCurrentSideBar.NONE;
+						GD[LrdGlobalConst.CURRENT_GRIDVIEW_MODE] = LrdCurrentSideBar.Null;
 						// InitView is restored before the single view update below.
 						InitView = true;
-						UpdateViewMode(LrdViewMode.THUMBNAIL_VIEW);
+						UpdateViewMode(LrdViewMode.modeThumbnail);
 
 						Process myProcess = Process.GetCurrentProcess();
 						if(myProcess != null) {
@@ -668,9 +668,9 @@ namespace Days.ClientApplication
 					UpdateThumAndCount(arg);
 
 					bool not_canceled = true;
-					if(copy_params.ContainsKey(LrdCopyParamType.CANCELED)) {
+					if(copy_params.ContainsKey(LrdCopyParamType.Canceled)) {
 						// A missing CANCELED entry counts as not canceled.
-						not_canceled = !(bool)copy_params[LrdCopyParamType.CANCELED];
+						not_canceled = !(bool)copy_params[LrdCopyParamType.Canceled];
 					}
 					ImportCancelfromTask(device_node, not_canceled);
 					MakeDeviceImportLogList();

@@ -173,37 +173,37 @@ namespace Days.ClientApplication
         /// </summary>
         private Tuple<LrdConstant.LrdDetailColumnID, LrdConstant.LrdAssetOrderSetting> CheckIDFromNumber(string s)
         {
-            LrdConstant.LrdDetailColumnID _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_DATE;
+            LrdConstant.LrdDetailColumnID _c = LrdConstant.LrdDetailColumnID.TakenDate;
             LrdConstant.LrdAssetOrderSetting _o = LrdConstant.LrdAssetOrderSetting.ORDER_NONE;
             if (s == "1")
             {
-                _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_DATE;
+                _c = LrdConstant.LrdDetailColumnID.TakenDate;
                 _o = LrdConstant.LrdAssetOrderSetting.ORDER_DATE;
             }
-            else if (s == "2") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_COMMENT; _o = LrdConstant.LrdAssetOrderSetting.ORDER_COMMENT; }
-            else if (s == "3") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_CREATOR; _o = LrdConstant.LrdAssetOrderSetting.ORDER_CREATOR; }
-            else if (s == "4") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_DURATION; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DURATION; }
-            else if (s == "5") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_EXT; _o = LrdConstant.LrdAssetOrderSetting.ORDER_EXT; }
-            else if (s == "6") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_FAVORITE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FAVORITE; }
-            else if (s == "7") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_FILENAME; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FILENAME; }
-            else if (s == "8") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_PATH; _o = LrdConstant.LrdAssetOrderSetting.ORDER_PATH; }
-            else if (s == "9") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_SIZE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_SIZE; }
-            else if (s == "10") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_SIZE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_SIZE; }
-            else if (s == "11") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_MAKER; _o = LrdConstant.LrdAssetOrderSetting.ORDER_MAKER; }
-            else if (s == "12") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_MODEL; _o = LrdConstant.LrdAssetOrderSetting.ORDER_MODEL; }
-            else if (s == "13") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_REG_DATE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_REG_DATE; }
-            else if (s == "14") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETE_DATE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DELETE_DATE; }
-            else if (s == "15") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_FILE_TYPE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FILE_TYPE; }
-            else if (s == "16") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_GPS; _o = LrdConstant.LrdAssetOrderSetting.ORDER_GPS; }
-            else if (s == "17") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_RATE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_RATE; }
-            else if (s == "18") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_IDATE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_IDATE; }
-            else if (s == "19") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_INAME; _o = LrdConstant.LrdAssetOrderSetting.ORDER_INAME; }
-            else if (s == "20") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETED_DATE; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DELETED_DATE; }
-            else if (s == "21") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_SAMPLING; _o = LrdConstant.LrdAssetOrderSetting.ORDER_SAMPLING; }
-            else if (s == "22") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_CHANNEL; _o = LrdConstant.LrdAssetOrderSetting.ORDER_CHANNELS; }
-            else if (s == "23") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_TC_START; _o = LrdConstant.LrdAssetOrderSetting.ORDER_TC_START; }
-            else if (s == "24") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_DUPGROUPID; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DUPGROUPID; }
-            else if (s == "25") { _c = LrdConstant.LrdDetailColumnID.DETAIL_COL_HIDDEN_CLIP; _o = LrdConstant.LrdAssetOrderSetting.ORDER_HIDDEN_CLIP; }
+            else if (s == "2") { _c = LrdConstant.LrdDetailColumnID.Comment; _o = LrdConstant.LrdAssetOrderSetting.ORDER_COMMENT; }
+            else if (s == "3") { _c = LrdConstant.LrdDetailColumnID.Creator; _o = LrdConstant.LrdAssetOrderSetting.ORDER_CREATOR; }
+            else if (s == "4") { _c = LrdConstant.LrdDetailColumnID.Duration; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DURATION; }
+            else if (s == "5") { _c = LrdConstant.LrdDetailColumnID.Extension; _o = LrdConstant.LrdAssetOrderSetting.ORDER_EXT; }
+            else if (s == "6") { _c = LrdConstant.LrdDetailColumnID.Favorite; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FAVORITE; }
+            else if (s == "7") { _c = LrdConstant.LrdDetailColumnID.FileName; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FILENAME; }
+            else if (s == "8") { _c = LrdConstant.LrdDetailColumnID.FilePath; _o = LrdConstant.LrdAssetOrderSetting.ORDER_PATH; }
+            else if (s == "9") { _c = LrdConstant.LrdDetailColumnID.FileSize; _o = LrdConstant.LrdAssetOrderSetting.ORDER_SIZE; }
+            else if (s == "10") { _c = LrdConstant.LrdDetailColumnID.FrameSize; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_SIZE; }
+            else if (s == "11") { _c = LrdConstant.LrdDetailColumnID.Maker; _o = LrdConstant.LrdAssetOrderSetting.ORDER_MAKER; }
+            else if (s == "12") { _c = LrdConstant.LrdDetailColumnID.Model; _o = LrdConstant.LrdAssetOrderSetting.ORDER_MODEL; }
+            else if (s == "13") { _c = LrdConstant.LrdDetailColumnID.RegsisterDate; _o = LrdConstant.LrdAssetOrderSetting.ORDER_REG_DATE; }
+            else if (s == "14") { _c = LrdConstant.LrdDetailColumnID.RemovedDate; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DELETE_DATE; }
+            else if (s == "15") { _c = LrdConstant.LrdDetailColumnID.FileType; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FILE_TYPE; }
+            else if (s == "16") { _c = LrdConstant.LrdDetailColumnID.gps; _o = LrdConstant.LrdAssetOrderSetting.ORDER_GPS; }
+            else if (s == "17") { _c = LrdConstant.LrdDetailColumnID.FrameRate; _o = LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_RATE; }
+            else if (s == "18") { _c = LrdConstant.LrdDetailColumnID.ImportedDate; _o = LrdConstant.LrdAssetOrderSetting.ORDER_IDATE; }
+            else if (s == "19") { _c = LrdConstant.LrdDetailColumnID.ImportedName; _o = LrdConstant.LrdAssetOrderSetting.ORDER_INAME; }
+            else if (s == "20") { _c = LrdConstant.LrdDetailColumnID.DeletedDate; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DELETED_DATE; }
+            else if (s == "21") { _c = LrdConstant.LrdDetailColumnID.SamplingRate; _o = LrdConstant.LrdAssetOrderSetting.ORDER_SAMPLING; }
+            else if (s == "22") { _c = LrdConstant.LrdDetailColumnID.Channel; _o = LrdConstant.LrdAssetOrderSetting.ORDER_CHANNELS; }
+            else if (s == "23") { _c = LrdConstant.LrdDetailColumnID.StartTimecode; _o = LrdConstant.LrdAssetOrderSetting.ORDER_TC_START; }
+            else if (s == "24") { _c = LrdConstant.LrdDetailColumnID.DupGroupID; _o = LrdConstant.LrdAssetOrderSetting.ORDER_DUPGROUPID; }
+            else if (s == "25") { _c = LrdConstant.LrdDetailColumnID.HiddenClip; _o = LrdConstant.LrdAssetOrderSetting.ORDER_HIDDEN_CLIP; }
             return new Tuple<LrdConstant.LrdDetailColumnID, LrdConstant.LrdAssetOrderSetting>(_c, _o);
         }
 
@@ -215,7 +215,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void CheckOrderParameter(LrdConstant.LrdDetailColumnID param, Boolean update = true, Boolean bAscending = false)
         {
-            if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_DATE)
+            if (param == LrdConstant.LrdDetailColumnID.TakenDate)
             {
                 SetCheckMark(this.SortTokenDate);
                 // switch ascending/descending
@@ -224,7 +224,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DATE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_REG_DATE)
+            else if (param == LrdConstant.LrdDetailColumnID.RegsisterDate)
             {
                 SetCheckMark(this.SortRegisteredDate);
                 // switch ascending/descending
@@ -233,7 +233,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_REG_DATE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_FILENAME)
+            else if (param == LrdConstant.LrdDetailColumnID.FileName)
             {
                 SetCheckMark(this.SortFilename);
                 // switch ascending/descending
@@ -242,7 +242,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FILENAME;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETE_DATE)
+            else if (param == LrdConstant.LrdDetailColumnID.RemovedDate)
             {
                 SetCheckMark(this.SortRemovedDate);
                 // switch ascending/descending
@@ -251,7 +251,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DELETE_DATE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_COMMENT)
+            else if (param == LrdConstant.LrdDetailColumnID.Comment)
             {
                 SetCheckMark(this.SortComment);
                 // switch ascending/descending
@@ -260,7 +260,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_COMMENT;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_CREATOR)
+            else if (param == LrdConstant.LrdDetailColumnID.Creator)
             {
                 SetCheckMark(this.SortCreator);
                 // switch ascending/descending
@@ -269,7 +269,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_CREATOR;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_DURATION)
+            else if (param == LrdConstant.LrdDetailColumnID.Duration)
             {
                 SetCheckMark(this.SortDuratione);
                 // switch ascending/descending
@@ -278,7 +278,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DURATION;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_EXT)
+            else if (param == LrdConstant.LrdDetailColumnID.Extension)
             {
                 SetCheckMark(this.SortExt);
                 // switch ascending/descending
@@ -287,7 +287,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_EXT;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_FAVORITE)
+            else if (param == LrdConstant.LrdDetailColumnID.Favorite)
             {
                 SetCheckMark(this.SortFavorite);
                 // switch ascending/descending
@@ -296,7 +296,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FAVORITE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_PATH)
+            else if (param == LrdConstant.LrdDetailColumnID.FilePath)
             {
                 SetCheckMark(this.SortPath);
                 // switch ascending/descending
@@ -305,7 +305,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_PATH;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_SIZE)
+            else if (param == LrdConstant.LrdDetailColumnID.FileSize)
             {
                 SetCheckMark(this.SortSize);
                 // switch ascending/descending
@@ -314,7 +314,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_SIZE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_FILE_TYPE)
+            else if (param == LrdConstant.LrdDetailColumnID.FileType)
             {
                 SetCheckMark(this.SortType);
                 // switch ascending/descending
@@ -323,7 +323,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FILE_TYPE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_SIZE)
+            else if (param == LrdConstant.LrdDetailColumnID.FrameSize)
             {
                 SetCheckMark(this.SortFrameSize);
                 // switch ascending/descending
@@ -332,7 +332,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FRAME_SIZE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_MAKER)
+            else if (param == LrdConstant.LrdDetailColumnID.Maker)
             {
                 SetCheckMark(this.SortMaker);
                 // switch ascending/descending
@@ -341,7 +341,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_MAKER;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_MODEL)
+            else if (param == LrdConstant.LrdDetailColumnID.Model)
             {
                 SetCheckMark(this.SortModel);
                 // switch ascending/descending
@@ -350,7 +350,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_MODEL;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_GPS)
+            else if (param == LrdConstant.LrdDetailColumnID.gps)
             {
                 SetCheckMark(this.SortGps);
                 // switch ascending/descending
@@ -359,7 +359,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_GPS;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_RATE)
+            else if (param == LrdConstant.LrdDetailColumnID.FrameRate)
             {
                 SetCheckMark(this.SortFrameRate);
                 // switch ascending/descending
@@ -368,7 +368,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FRAME_RATE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_IDATE)
+            else if (param == LrdConstant.LrdDetailColumnID.ImportedDate)
             {
                 SetCheckMark(this.SortIDate);
                 // switch ascending/descending
@@ -377,7 +377,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_IDATE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_INAME)
+            else if (param == LrdConstant.LrdDetailColumnID.ImportedName)
             {
                 SetCheckMark(this.SortIName);
                 // switch ascending/descending
@@ -386,7 +386,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_INAME;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETED_DATE)
+            else if (param == LrdConstant.LrdDetailColumnID.DeletedDate)
             {
                 SetCheckMark(this.SortDeletedDate);
                 // switch ascending/descending
@@ -395,7 +395,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DELETED_DATE;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_SAMPLING)
+            else if (param == LrdConstant.LrdDetailColumnID.SamplingRate)
             {
                 SetCheckMark(this.SortSampling);
                 // switch ascending/descending
@@ -404,7 +404,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_SAMPLING;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_CHANNEL)
+            else if (param == LrdConstant.LrdDetailColumnID.Channel)
             {
                 SetCheckMark(this.SortChannels);
                 // switch ascending/descending
@@ -413,7 +413,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_CHANNELS;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_TC_START)
+            else if (param == LrdConstant.LrdDetailColumnID.StartTimecode)
             {
                 SetCheckMark(this.SortTCSatrt);
                 // switch ascending/descending
@@ -422,7 +422,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_TC_START;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_DUPGROUPID)
+            else if (param == LrdConstant.LrdDetailColumnID.DupGroupID)
             {
                 SetCheckMark(this.SortDupGroupID);
                 // switch ascending/descending
@@ -431,7 +431,7 @@ namespace Days.ClientApplication
                 else
                     Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DUPGROUPID;
             }
-            else if (param == LrdConstant.LrdDetailColumnID.DETAIL_COL_HIDDEN_CLIP)
+            else if (param == LrdConstant.LrdDetailColumnID.HiddenClip)
             {
                 SetCheckMark(this.SortHiddenClip);
                 // switch ascending/descending
@@ -455,8 +455,8 @@ namespace Days.ClientApplication
             // for a forced ascending call. Picking any other column leaves the previous PreOrder
             // in place.
             if (((LrdConstant.LrdDetailColumnID)(param) == LrdConstant.LrdDetailColumnID.DETAIL_COL_INHOUSE_ORDER)
-                    || ((LrdConstant.LrdDetailColumnID)(param) == LrdConstant.LrdDetailColumnID.DETAIL_COL_DUPGROUPID)
-                    || ((LrdConstant.LrdDetailColumnID)(param) == LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETE_DATE)
+                    || ((LrdConstant.LrdDetailColumnID)(param) == LrdConstant.LrdDetailColumnID.DupGroupID)
+                    || ((LrdConstant.LrdDetailColumnID)(param) == LrdConstant.LrdDetailColumnID.RemovedDate)
                     || bAscending)
             {
                 this.PreOrder = this.Order;
@@ -472,7 +472,7 @@ namespace Days.ClientApplication
 
                 // The sidebar entry can be unset, so it is checked for null before the cast. Only
                 // the archive image result view passes false to the reload.
-                if ((GD[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR] != null) && ((LrdConstant.LrdCurrentSideBar)(GD[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR]) == LrdConstant.LrdCurrentSideBar.ARCHIVE_IMAGE_RESULT))
+                if ((GD[LrdConstant.LrdGlobalConst.CurrentSideBar] != null) && ((LrdConstant.LrdCurrentSideBar)(GD[LrdConstant.LrdGlobalConst.CurrentSideBar]) == LrdConstant.LrdCurrentSideBar.ARCHIVE_IMAGE_RESULT))
                 {
                     UpdateThumbnailViewFromChange(this.AssetCriteria, false);
                 }
@@ -500,20 +500,20 @@ namespace Days.ClientApplication
                 this.PreOrder = Folder_Order;
             }
 
-            LrdConstant.LrdDetailColumnID param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DATE;
+            LrdConstant.LrdDetailColumnID param = LrdConstant.LrdDetailColumnID.TakenDate;
 
             // Trash always ends on ORDER_USER_DELETE_DATE. Because the delete-date column is one
             // of those that store PreOrder, the final call also overwrites PreOrder with that
             // value.
-            if (CurrentSideBarItem == LrdConstant.LrdCurrentSideBar.TRASH)
+            if (CurrentSideBarItem == LrdConstant.LrdCurrentSideBar.Trash)
             {
                 Order = LrdConstant.LrdAssetOrderSetting.ORDER_DELETE_DATE;
-                param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETE_DATE;
+                param = LrdConstant.LrdDetailColumnID.RemovedDate;
             }
-            else if (CurrentSideBarItem == LrdConstant.LrdCurrentSideBar.DUPLICATE)
+            else if (CurrentSideBarItem == LrdConstant.LrdCurrentSideBar.Duplicate)
             {
                 Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DUPGROUPID;
-                param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DUPGROUPID;
+                param = LrdConstant.LrdDetailColumnID.DupGroupID;
             }
             else
             {
@@ -524,205 +524,205 @@ namespace Days.ClientApplication
                     case LrdConstant.LrdAssetOrderSetting.ORDER_NONE:
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DATE;
+                        param = LrdConstant.LrdDetailColumnID.TakenDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DATE;
+                        param = LrdConstant.LrdDetailColumnID.TakenDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_REG_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_REG_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_REG_DATE;
+                        param = LrdConstant.LrdDetailColumnID.RegsisterDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_REG_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_REG_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_REG_DATE;
+                        param = LrdConstant.LrdDetailColumnID.RegsisterDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_FILENAME:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_FILENAME;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FILENAME;
+                        param = LrdConstant.LrdDetailColumnID.FileName;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_FILENAME:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FILENAME;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FILENAME;
+                        param = LrdConstant.LrdDetailColumnID.FileName;
                         break;
 
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_DELETE_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_DELETE_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETE_DATE;
+                        param = LrdConstant.LrdDetailColumnID.RemovedDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_DELETE_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DELETE_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETE_DATE;
+                        param = LrdConstant.LrdDetailColumnID.RemovedDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_DELETED_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_DELETED_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETED_DATE;
+                        param = LrdConstant.LrdDetailColumnID.DeletedDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_DELETED_DATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DELETED_DATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DELETED_DATE;
+                        param = LrdConstant.LrdDetailColumnID.DeletedDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_COMMENT:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_COMMENT;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_COMMENT;
+                        param = LrdConstant.LrdDetailColumnID.Comment;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_COMMENT:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_COMMENT;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_COMMENT;
+                        param = LrdConstant.LrdDetailColumnID.Comment;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_CREATOR:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_CREATOR;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_CREATOR;
+                        param = LrdConstant.LrdDetailColumnID.Creator;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_CREATOR:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_CREATOR;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_CREATOR;
+                        param = LrdConstant.LrdDetailColumnID.Creator;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_DURATION:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DURATION;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DURATION;
+                        param = LrdConstant.LrdDetailColumnID.Duration;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_DURATION:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_DURATION;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DURATION;
+                        param = LrdConstant.LrdDetailColumnID.Duration;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_EXT:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_EXT;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_EXT;
+                        param = LrdConstant.LrdDetailColumnID.Extension;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_EXT:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_EXT;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_EXT;
+                        param = LrdConstant.LrdDetailColumnID.Extension;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_FAVORITE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FAVORITE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FAVORITE;
+                        param = LrdConstant.LrdDetailColumnID.Favorite;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_FAVORITE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_FAVORITE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FAVORITE;
+                        param = LrdConstant.LrdDetailColumnID.Favorite;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_PATH:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_PATH;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_PATH;
+                        param = LrdConstant.LrdDetailColumnID.FilePath;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_PATH:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_PATH;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_PATH;
+                        param = LrdConstant.LrdDetailColumnID.FilePath;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_SIZE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_SIZE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_SIZE;
+                        param = LrdConstant.LrdDetailColumnID.FileSize;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_SIZE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_SIZE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_SIZE;
+                        param = LrdConstant.LrdDetailColumnID.FileSize;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_FILE_TYPE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FILE_TYPE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FILE_TYPE;
+                        param = LrdConstant.LrdDetailColumnID.FileType;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_FILE_TYPE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_FILE_TYPE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FILE_TYPE;
+                        param = LrdConstant.LrdDetailColumnID.FileType;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_SIZE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FRAME_SIZE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_SIZE;
+                        param = LrdConstant.LrdDetailColumnID.FrameSize;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_FRAME_SIZE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_SIZE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_SIZE;
+                        param = LrdConstant.LrdDetailColumnID.FrameSize;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_MAKER:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_MAKER;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_MAKER;
+                        param = LrdConstant.LrdDetailColumnID.Maker;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_MAKER:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_MAKER;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_MAKER;
+                        param = LrdConstant.LrdDetailColumnID.Maker;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_MODEL:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_MODEL;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_MODEL;
+                        param = LrdConstant.LrdDetailColumnID.Model;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_MODEL:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_MODEL;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_MODEL;
+                        param = LrdConstant.LrdDetailColumnID.Model;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_GPS:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_GPS;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_GPS;
+                        param = LrdConstant.LrdDetailColumnID.gps;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_GPS:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_GPS;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_GPS;
+                        param = LrdConstant.LrdDetailColumnID.gps;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_RATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_FRAME_RATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_RATE;
+                        param = LrdConstant.LrdDetailColumnID.FrameRate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_FRAME_RATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_FRAME_RATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_FRAME_RATE;
+                        param = LrdConstant.LrdDetailColumnID.FrameRate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_IDATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_IDATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_IDATE;
+                        param = LrdConstant.LrdDetailColumnID.ImportedDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_IDATE:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_IDATE;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_IDATE;
+                        param = LrdConstant.LrdDetailColumnID.ImportedDate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_INAME:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_INAME;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_INAME;
+                        param = LrdConstant.LrdDetailColumnID.ImportedName;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_INAME:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_INAME;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_INAME;
+                        param = LrdConstant.LrdDetailColumnID.ImportedName;
                         break;
 
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_HIDDEN_CLIP:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_HIDDEN_CLIP;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_HIDDEN_CLIP;
+                        param = LrdConstant.LrdDetailColumnID.HiddenClip;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_HIDDEN_CLIP:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_HIDDEN_CLIP;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_HIDDEN_CLIP;
+                        param = LrdConstant.LrdDetailColumnID.HiddenClip;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_SAMPLING:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_SAMPLING;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_SAMPLING;
+                        param = LrdConstant.LrdDetailColumnID.SamplingRate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_SAMPLING:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_SAMPLING;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_SAMPLING;
+                        param = LrdConstant.LrdDetailColumnID.SamplingRate;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_CHANNELS:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_CHANNELS;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_CHANNEL;
+                        param = LrdConstant.LrdDetailColumnID.Channel;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_CHANNELS:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_CHANNELS;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_CHANNEL;
+                        param = LrdConstant.LrdDetailColumnID.Channel;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_TC_START:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_TC_START;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_TC_START;
+                        param = LrdConstant.LrdDetailColumnID.StartTimecode;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_TC_START:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_TC_START;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_TC_START;
+                        param = LrdConstant.LrdDetailColumnID.StartTimecode;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_DUPGROUPID:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_USER_DUPGROUPID;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DUPGROUPID;
+                        param = LrdConstant.LrdDetailColumnID.DupGroupID;
                         break;
                     case LrdConstant.LrdAssetOrderSetting.ORDER_USER_DUPGROUPID:
                         Order = LrdConstant.LrdAssetOrderSetting.ORDER_DUPGROUPID;
-                        param = LrdConstant.LrdDetailColumnID.DETAIL_COL_DUPGROUPID;
+                        param = LrdConstant.LrdDetailColumnID.DupGroupID;
                         break;
                     // ORDER_DEFAULT and any order without a case here return early, so Order, the
                     // check mark and PreOrder stay as they were.
@@ -800,7 +800,7 @@ namespace Days.ClientApplication
             else if (e.Data.GetDataPresent("AssetsFolder"))
             {
                 var data = e.Data.GetData("AssetsFolder") as IEnumerable<ulong>;
-                Dictionary<LrdCopyParamType, Object> paras = new Dictionary<LrdCopyParamType, object> { { LrdCopyParamType.FAVORITE_ITEM, new FavoriteItem(3) } };
+                Dictionary<LrdCopyParamType, Object> paras = new Dictionary<LrdCopyParamType, object> { { LrdCopyParamType.Favorite, new FavoriteItem(3) } };
                 LrdAskCopyOnlyOrCopyRegister(data.ToList(), paras);
             }
             else if (e.Data.GetDataPresent("FolderItem"))
@@ -814,7 +814,7 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                Dictionary<LrdCopyParamType, object> paras = new Dictionary<LrdCopyParamType, object> { { LrdCopyParamType.FAVORITE_ITEM, new FavoriteItem(3) } };
+                Dictionary<LrdCopyParamType, object> paras = new Dictionary<LrdCopyParamType, object> { { LrdCopyParamType.Favorite, new FavoriteItem(3) } };
                 // The node's reference is taken before it is queued, matching the library drop.
                 data.AddRefNode();
 

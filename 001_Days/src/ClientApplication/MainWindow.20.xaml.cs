@@ -206,7 +206,7 @@ namespace Days.ClientApplication
                     operation_task.Cancel();
                 }
 
-                var sbData = (LayoutSetting)GD[LrdGlobalConst.LRD_LAYOUT_SETTINGS];
+                var sbData = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
                 if (null != sbData)
                 {
                     sbData.LastOpenFolder = node.OpenNode.ToArray();
@@ -499,7 +499,7 @@ namespace Days.ClientApplication
                         }
                         finally
                         {
-                            if (this.CurrentSideBarItem == LrdCurrentSideBar.LRD_CUR_SIDEBAR_FAVOITE)
+                            if (this.CurrentSideBarItem == LrdCurrentSideBar.Favorite)
                             {
                                 ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
                             }
@@ -597,9 +597,9 @@ namespace Days.ClientApplication
                                 count = DB.GetCountOfAsset(c);
                             }
 
-                            if (null != GD[LrdGlobalConst.LRD_OPEN_ALBUM_ID])
+                            if (null != GD[LrdGlobalConst.LbName_ActiveAlbumID])
                             {
-                                LrdAlbumID open_id = (LrdAlbumID)GD[LrdGlobalConst.LRD_OPEN_ALBUM_ID];
+                                LrdAlbumID open_id = (LrdAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID];
                                 // The thumbnail page number is refreshed only when the album being
                                 // counted is the one currently open.
                                 if (id == open_id)
@@ -651,9 +651,9 @@ namespace Days.ClientApplication
                                 count = DB.GetCountOfAsset(c);
                             }
 
-                            if (GD[LrdGlobalConst.LRD_OPEN_SMART_CATALOG_ID] != null)
+                            if (GD[LrdGlobalConst.SmartCatalogID] != null)
                             {
-                                LrdSmartCatalogID smartid = GD[LrdGlobalConst.LRD_OPEN_SMART_CATALOG_ID] as LrdSmartCatalogID;
+                                LrdSmartCatalogID smartid = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                                 // The thumbnail page number is refreshed only when the catalog
                                 // being counted is the one currently open.
                                 if (m_SmartCatalog_id == smartid)

@@ -48,7 +48,7 @@ namespace Days.ClientApplication
                         otb.Tag = albumid;
                     }
                     CurrentSideBarItem = LrdCurrentSideBar.Album;
-                    GD[LrdGlobalConst.SidebaralbumID] = albumid;
+                    GD[LrdGlobalConst.LbName_ActiveAlbumID] = albumid;
 
                     var albumNumber = await
                         GD.TaskStart(

@@ -30,9 +30,9 @@ namespace Days.ClientApplication
             if (this.Sidebinding.duplicate != null)
             {
                 this.RemoveDuplicate();
-                if (this.CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.duplicate)
+                if (this.CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.Duplicate)
                 {
-                    this.CurrentSideBarItem = Days.LrdConstant.LrdCurrentSideBar.all_items;
+                    this.CurrentSideBarItem = Days.LrdConstant.LrdCurrentSideBar.All;
                     this.CheckOrderParameter();
                     UpdateThumbnail.Update();
                 }
@@ -77,14 +77,14 @@ namespace Days.ClientApplication
                     }
                     // The thumbnails are refreshed only if the user is still on the duplicate
                     // view. Having switched away during the search, they keep their current view.
-                    if (this.CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.duplicate)
+                    if (this.CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.Duplicate)
                     {
                         await this.PrepareNewSidebarItem(this.Sidebinding.duplicate, false);
                         this.UpdateThumbnailView(this.AssetCriteria, true);
                         LrdThumbnailDetailView detailView = this.pageViewMode.CurrentPage as LrdThumbnailDetailView;
                         if (detailView != null)
                         {
-                            detailView.UpdateColumHeader(Days.LrdConstant.LrdDetail_CurrentSideBar.duplicate);
+                            detailView.UpdateColumHeader(Days.LrdConstant.LrdDetail_CurrentSideBar.Duplicate);
                         }
                     }
                 }
@@ -108,11 +108,11 @@ namespace Days.ClientApplication
         /// </summary>
         private async void ImportHistory_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.import_history))
+            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.ImportSearchBar))
             {
                 this.CloseSearchBar(true);
             }
-            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.duplicate_search))
+            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.DuplicateBar))
             {
                 this.OpenCloseDuplicateSearchBar(false);
             }
@@ -128,18 +128,18 @@ namespace Days.ClientApplication
             }
             this.ClearPreview(true);
             this.ClearAndSetCurretSideBarItem(null);
-            this.CurrentSideBarItem = Days.LrdConstant.LrdCurrentSideBar.import_history;
+            this.CurrentSideBarItem = Days.LrdConstant.LrdCurrentSideBar.ImportLog;
             // The previous import log ID is disposed before the slot is cleared, so no released
             // handle is left in GD.
-            if (this.GD[Days.LrdConstant.LrdGlobalConst.current_import_log] != null)
+            if (this.GD[Days.LrdConstant.LrdGlobalConst.ImportLogID] != null)
             {
-                LrdImportLogID importLog = this.GD[Days.LrdConstant.LrdGlobalConst.current_import_log] as LrdImportLogID;
+                LrdImportLogID importLog = this.GD[Days.LrdConstant.LrdGlobalConst.ImportLogID] as LrdImportLogID;
                 if (importLog != null)
                 {
                     importLog.Dispose();
                 }
             }
-            this.GD[Days.LrdConstant.LrdGlobalConst.current_import_log] = null;
+            this.GD[Days.LrdConstant.LrdGlobalConst.ImportLogID] = null;
             // The sidebar is prepared with no item and the import-history bar is closed. Column
             // headers are then rebuilt for the import-log layout.
             await this.PrepareNewSidebarItem(null, false);
@@ -155,17 +155,17 @@ namespace Days.ClientApplication
         private async void RemoveContainer_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // With no selected container there is nothing to remove, and no confirmation is shown.
-            if (this.GD[Days.LrdConstant.LrdGlobalConst.current_selected_container] == null)
+            if (this.GD[Days.LrdConstant.LrdGlobalConst.LbName_ActiveAlbumID] == null)
             {
                 return;
             }
-            bool? answer = LrdCreateMessagebox.createMessagebox(Days.LrdConstant.LrdCreateMessage.ContainerRemoveConfirm, null);
+            bool? answer = LrdCreateMessagebox.createMessagebox(Days.LrdConstant.LrdCreateMessage.RemoveAlbumConfirm, null);
             if (answer != true)
             {
                 return;
             }
             Days.Commnad.LrdMenuCommand command = new Days.Commnad.LrdMenuCommand();
-            await command.RemoveAlbumCommand(this.GD[Days.LrdConstant.LrdGlobalConst.current_selected_container] as LrdAlbumID);
+            await command.RemoveAlbumCommand(this.GD[Days.LrdConstant.LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID);
             // The photo list is cleared after removal so that no thumbnails of the deleted album
             // stay on screen.
             this.GD.PL.Clear();
@@ -306,7 +306,7 @@ namespace Days.ClientApplication
             e.Handled = true;
             Tuple<Days.LrdConstant.LrdCommandSource, Days.LrdImageItem.ImageFile> target = null;
             List<Days.LrdImageItem.ImageFile> items = null;
-            if (this.CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.duplicate && e.OriginalSource is System.Windows.Controls.Button)
+            if (this.CurrentSideBarItem == Days.LrdConstant.LrdCurrentSideBar.Duplicate && e.OriginalSource is System.Windows.Controls.Button)
             {
                 // The Button check limits this path to the duplicate view's own command button.
                 // All duplicate candidates in the current list are used, not the selection.

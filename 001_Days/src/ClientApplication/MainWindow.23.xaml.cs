@@ -175,7 +175,7 @@ namespace Days.ClientApplication
                 UploadList = selection.Select(p => p.Guid.id).Where(id => id != 0).ToList();
 
                 // Nothing selected, or the section side bar being shown, refuses the upload.
-                if (selection == null || selection.Count() == 0 || (LrdCurrentSideBar)globalData[LrdGlobalConst.gSideBar] == LrdCurrentSideBar.SECTION)
+                if (selection == null || selection.Count() == 0 || (LrdCurrentSideBar)globalData[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.SECTION)
                     return false;
 
                 // On cancellation the predicate returns true, so blocking becomes non-null and the
@@ -232,7 +232,7 @@ namespace Days.ClientApplication
         private async void ContextMenu_mi_Click(object sender, RoutedEventArgs e)
         {
             LrdMenuCommand sidebarctx = new LrdMenuCommand();
-            LrdConstant.LrdCurrentSideBar CurrentSideBar = (LrdConstant.LrdCurrentSideBar)GD[LrdGlobalConst.gSideBar];
+            LrdConstant.LrdCurrentSideBar CurrentSideBar = (LrdConstant.LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
 
             Dictionary<string, LrdAssetID> item = await CreateSelectedItemDictironay(GetCommandTargetImageFile(sender, e));
             if (item == null || item.Count == 0)
@@ -461,7 +461,7 @@ namespace Days.ClientApplication
                             case LrdConstant.LrdCurrentSideBar.EMPTY_THUMBNAIL_DOWNLOAD_SIDEBAR:
                             case LrdConstant.LrdCurrentSideBar.EMPTY_CACHE_GENERATION_SIDEBAR:
                             case LrdConstant.LrdCurrentSideBar.EMPTY_PLAY_GENERATION_SIDEBAR:
-                            case LrdConstant.LrdCurrentSideBar.EMPTY_SIDEBAR:
+                            case LrdConstant.LrdCurrentSideBar.Null:
                                 break;
                             case LrdConstant.LrdCurrentSideBar.SECTION:
                                 break;

@@ -52,10 +52,10 @@ namespace Days.ClientApplication
             if (sender is LrdSmartCatalogID) {
                 SmartRegister.Visibility = Visibility.Collapsed;
             } else {
-                if( GD[LrdGlobalConst.CURRENT_SIDEBAR_MODE] != null ) {
+                if( GD[LrdGlobalConst.CurrentSideBar] != null ) {
                     // Backup, import and NTRANS_LEARN views do not use catalogs or presets, so all
                     // three controls are hidden there.
-                    if( CurrentSideBarItem == LrdCurrentSideBar.BACKUP || CurrentSideBarItem == LrdCurrentSideBar.IMPORT ||  CurrentSideBarItem == LrdCurrentSideBar.NTRANS_LEARN) {
+                    if( CurrentSideBarItem == LrdCurrentSideBar.BACKUP || CurrentSideBarItem == LrdCurrentSideBar.Import ||  CurrentSideBarItem == LrdCurrentSideBar.NTRANS_LEARN) {
                         SmartRegister.Visibility = Visibility.Collapsed;
                         CatalogText.Visibility = Visibility.Collapsed;
                         PresetText.Visibility = Visibility.Collapsed;
@@ -65,7 +65,7 @@ namespace Days.ClientApplication
             // Toggle branch: the bar is already open and the request does not come from a catalog.
             // Loading a catalog while the bar is open rebuilds the rows instead of closing the
             // bar.
-            if (CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSaerchBar) && (sender is LrdSmartCatalogID) == false) {
+            if (CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSearchBar) && (sender is LrdSmartCatalogID) == false) {
                 DisableChangeType(Visibility.Visible);
 
                 // The asset type must be read before CloseSearchBar removes the rows that hold it.
@@ -106,17 +106,17 @@ namespace Days.ClientApplication
                 current_show_state = (int)GD[LrdGlobalConst.advance_button_currentstate];
                 // The import history bar shares the pane with this bar, so it is closed before
                 // this one opens.
-                if (CheckOpenedSmartSearchBar(LrdViewRowDefine.ImportLogSmartSaerchBar)) {
+                if (CheckOpenedSmartSearchBar(LrdViewRowDefine.ImportSearchBar)) {
                     OpenCloseImportHistorySearchBar(false);
                 }
                 SmartRegister.IsEnabled = true;
                 DisableChangeType(Visibility.Hidden);
                 // The bar is animated from its current height to 215. The same 215 is stored below
                 // as the closing height, and the two values must stay equal.
-                ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSaerchBar].ActualHeight, 215, LrdViewRowDefine.SmartSaerchBar);
+                ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSearchBar].ActualHeight, 215, LrdViewRowDefine.SmartSearchBar);
                 // A button press outside the search sidebar builds fresh default rows. The search
                 // sidebar and catalog senders restore criteria from the database instead.
-                if (sender is Button && (LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR_MODE] != LrdCurrentSideBar.SEARCH) {
+                if (sender is Button && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.Search) {
                     // Updates are held while the rows are built so each new row does not trigger a
                     // search. ResetUpdateStop in the finally block releases the hold even when
                     // building fails.
@@ -124,7 +124,7 @@ namespace Days.ClientApplication
                     try {
                         // The camera gear mode needs only maker and model rows. Presets and
                         // catalog saving do not apply there, so their controls are hidden.
-                        if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR_MODE] == LrdCurrentSideBar.CAMERA_GEAR) {
+                        if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.CAMERA_GEAR) {
                             
                             LrdSmartSearchControl smartSearchMaker = new LrdSmartSearchControl(this.SmartSearch, Days.Properties.Resources.RES_strMaker, 0);
                             smartSearchMaker.SideVisible = Visibility.Collapsed;
@@ -185,7 +185,7 @@ namespace Days.ClientApplication
                     LrdSmartCatalogID id = sender as LrdSmartCatalogID;
                     if (id == null) {
                         SmartRegister.Visibility = Visibility.Visible;
-                        id = GD[LrdGlobalConst.CURRENT_ACTIVED_SMART] as LrdSmartCatalogID;
+                        id = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                         useDefaultName = true;
                         if (id == null) {
                             // With no sender catalog and no active catalog there is nothing to
@@ -223,7 +223,7 @@ namespace Days.ClientApplication
                                 {
                                     // The id is read again on each loop pass because
                                     // useDefaultName may replace it with id 0 for the rows.
-                                    id = GD[LrdGlobalConst.CURRENT_ACTIVED_SMART] as LrdSmartCatalogID;
+                                    id = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                                     
                                     if (useDefaultName == true) {
                                         id = new LrdSmartCatalogID(0);

@@ -18,11 +18,11 @@ namespace Days.ClientApplication
 	{
 		private async Task SetImportLogSelletedFromRect()
 		{
-			if (GD[LrdGlobalConst.VIEW_PAGE_DLG] == null)
+			if (GD[LrdGlobalConst.ViewPage] == null)
 			{
 				return;
 			}
-			bool show_history = ((ViewPageDlg)GD[LrdGlobalConst.VIEW_PAGE_DLG]).ImpotrHistoryCheck;
+			bool show_history = ((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).ImpotrHistoryCheck;
 			if (Sidebinding.history_import == null)
 			{
 				LrdAlbumExpander expander = new LrdAlbumExpander(this);
@@ -52,7 +52,7 @@ namespace Days.ClientApplication
 			else
 			{
 				Expander old_expander = Sidebinding.history_import.GetExpander();
-				((LayoutSetting)GD[LrdGlobalConst.LAYOUT_SETTING]).Sidebar_History_Expand = old_expander.IsExpanded;
+				((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).Sidebar_History_Expand = old_expander.IsExpanded;
 				StackPanel content = Sidebinding.history_import.FindName("expContent") as StackPanel;
 				// Old entries are removed first; otherwise each rebuild would add the whole
 				// history a second time.
@@ -61,17 +61,17 @@ namespace Days.ClientApplication
 			Expander history_expander = Sidebinding.history_import.GetExpander();
 			if (history_expander != null)
 			{
-				history_expander.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LAYOUT_SETTING]).Sidebar_History_Expand;
+				history_expander.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).Sidebar_History_Expand;
 			}
-			ViewPageDlg view_dlg = GD[LrdGlobalConst.VIEW_PAGE_DLG] as ViewPageDlg;
+			ViewPageDlg view_dlg = GD[LrdGlobalConst.ViewPage] as ViewPageDlg;
 			// Falls back to 10 entries when no view page dialog is available.
 			int history_count = view_dlg != null ? (int)view_dlg.TheNumberOfHistory : 10;
 			uint num = (uint)history_count;
 			LrdImportLogID item = null;
 			LrdAlbumEditBox item2 = null;
-			if (GD[LrdGlobalConst.CURRENT_IMPORT_LOG] != null)
+			if (GD[LrdGlobalConst.ImportLogID] != null)
 			{
-				item = (LrdImportLogID)GD[LrdGlobalConst.CURRENT_IMPORT_LOG];
+				item = (LrdImportLogID)GD[LrdGlobalConst.ImportLogID];
 			}
 			using (ILrdImportLogCriteriaCreator creator = DB.GetImportLogCriteriaCreator())
 			{
@@ -221,7 +221,7 @@ namespace Days.ClientApplication
 					// A core failure returns null without refreshing any views.
 					return null;
 				}
-				if ((LrdViewMode)GD[LrdGlobalConst.CURRENT_VIEW_MODE] == LrdViewMode.THUMBNAIL)
+				if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeThumbnail)
 				{
 					foreach (LrdAssetID asset_id in list)
 					{
@@ -251,7 +251,7 @@ namespace Days.ClientApplication
 					tag.RemoveAssets(list);
 				}
 			}
-			if ((LrdViewMode)GD[LrdGlobalConst.CURRENT_VIEW_MODE] == LrdViewMode.THUMBNAIL)
+			if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeThumbnail)
 			{
 				foreach (LrdAssetID asset_id in list)
 				{

@@ -291,7 +291,7 @@ namespace Days.ClientApplication
 
             retList = await CreateSelectedItemDictironay(
                 new Tuple<LrdConstant.LrdCommandSource, LrdImageItem.ImageFile>(
-                    LrdConstant.LrdCommandSource.CONTEXT_MENU_MOUSE, // 右クリック
+                    LrdConstant.LrdCommandSource.Menu, // 右クリック
                     dat));
 
 
@@ -309,7 +309,7 @@ namespace Days.ClientApplication
             }
 
             // メニューを作る
-            if ((LrdConstant.LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR_INDEX] ==
+            if ((LrdConstant.LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar] ==
                 LrdConstant.LrdCurrentSideBar.LRD_FAVORITE_TRASHBOX)
             {
                 var data = Resources["LrdContextTrashboxR"];

@@ -56,7 +56,7 @@ namespace Days.ClientApplication
                         return; // cancel senario
 
                     IEnumerable<string> selected_paths = dlg.FileNames;
-                    ILrdMediaDeviceManager oDevMgr = GD[LrdGlobalConst.LKEY_MEDIA_DEVICE_MGR] as ILrdMediaDeviceManager;
+                    ILrdMediaDeviceManager oDevMgr = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                     foreach (string patha in selected_paths)
                     {
                         ILrdMediaDeviceNode node = oDevMgr.GetDeviceNode(DaysCore.ConvertFilePathToURI(patha));
@@ -87,7 +87,7 @@ namespace Days.ClientApplication
         {
             if (e.OriginalSource is Image)
             {
-                return new Tuple<LrdConstant.LrdCommandSource, ImageFile>(LrdCommandSource.Thumbnail, (e.OriginalSource as Image).DataContext as ImageFile);
+                return new Tuple<LrdConstant.LrdCommandSource, ImageFile>(LrdCommandSource.Image, (e.OriginalSource as Image).DataContext as ImageFile);
             }
 
             ExecutedRoutedEventArgs ev = e as ExecutedRoutedEventArgs;
@@ -393,7 +393,7 @@ namespace Days.ClientApplication
                 return;
             }
 
-            if ((LrdViewMode)GD[(LrdGlobalConst)LrdGlobalConst.LKEY_VIEW_MODE] == LrdViewMode.LvwModeTimeline)
+            if ((LrdViewMode)GD[(LrdGlobalConst)LrdGlobalConst.CurrentView] == LrdViewMode.modeTimeline)
             {
                 e.CanExecute = IsContainValidGuidImageFile(appliableItems);
             }
@@ -409,7 +409,7 @@ namespace Days.ClientApplication
 
             offlineWindow.Owner = this;
 
-            LayoutSetting oLayoutSettingData = (LayoutSetting)GD[Days.LrdConstant.LrdGlobalConst.LKEY_LAYOUT_SETTING];
+            LayoutSetting oLayoutSettingData = (LayoutSetting)GD[Days.LrdConstant.LrdGlobalConst.LayoutSetting];
             // A saved size of zero in either dimension keeps the window's default size. The size
             // is written back after the dialog closes.
             if (oLayoutSettingData.Offline_Height != 0 && oLayoutSettingData.Offline_Width != 0)
@@ -467,13 +467,13 @@ namespace Days.ClientApplication
             IList appliableItems = GetCurrentSelectionItems();
 
             // Favouriting is disabled in the Hidden sidebar and when nothing is selected.
-            if (appliableItems == null || appliableItems.Count == 0 || (LrdCurrentSideBar)GD[LrdGlobalConst.LKEY_CURRENT_SIDEBAR] == LrdCurrentSideBar.Hidden)
+            if (appliableItems == null || appliableItems.Count == 0 || (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Hidden)
             {
                 e.CanExecute = false;
                 return;
             }
 
-            if ((LrdViewMode)GD[LrdGlobalConst.LKEY_VIEW_MODE] == LrdViewMode.LvwModeTimeline)
+            if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeTimeline)
             {
                 e.CanExecute = IsContainValidGuidImageFile(appliableItems);
             }
@@ -490,7 +490,7 @@ namespace Days.ClientApplication
             IList selectedItems = GetCurrentSelectionItems();
 
             // At least one selected item must have a non-zero Guid and be online.
-            if (selectedItems == null || selectedItems.Count == 0 || (LrdCurrentSideBar)GD[LrdGlobalConst.LKEY_CURRENT_SIDEBAR] == LrdCurrentSideBar.Hidden)
+            if (selectedItems == null || selectedItems.Count == 0 || (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Hidden)
             {
                 return;
             }
@@ -532,7 +532,7 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            if ((LrdCurrentSideBar)GD[LrdGlobalConst.LKEY_CURRENT_SIDEBAR] == LrdCurrentSideBar.Removed)
+            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Removed)
             {
                 IList appliableItems = GetCurrentSelectionItems();
                 e.CanExecute = IsContainValidGuidImageFile(appliableItems);
@@ -544,14 +544,14 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.LKEY_CURRENT_SIDEBAR];
-            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.LKEY_VIEW_MODE];
+            LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
+            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
             if (sidabar == LrdCurrentSideBar.Removed || sidabar == LrdCurrentSideBar.Import)
             {
                 // These commands are disabled in calendar and timeline views even when the sidebar
                 // matches.
-                if (viewMode != LrdViewMode.LvwModeCalendar && viewMode != LrdViewMode.LvwModeTimeline)
+                if (viewMode != LrdViewMode.modeCalendar && viewMode != LrdViewMode.modeTimeline)
                 {
                     e.CanExecute = true;
                 }
@@ -563,11 +563,11 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.LKEY_VIEW_MODE];
+            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
             if (CurrentSideBarItem == LrdCurrentSideBar.Duplicate)
             {
-                if (viewMode != LrdViewMode.LvwModeCalendar && viewMode != LrdViewMode.LvwModeTimeline)
+                if (viewMode != LrdViewMode.modeCalendar && viewMode != LrdViewMode.modeTimeline)
                 {
                     e.CanExecute = true;
                 }
@@ -579,12 +579,12 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.LKEY_CURRENT_SIDEBAR];
-            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.LKEY_VIEW_MODE];
+            LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
+            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
             if (sidabar == LrdCurrentSideBar.Import)
             {
-                if (viewMode != LrdViewMode.LvwModeCalendar && viewMode != LrdViewMode.LvwModeTimeline)
+                if (viewMode != LrdViewMode.modeCalendar && viewMode != LrdViewMode.modeTimeline)
                 {
                     e.CanExecute = true;
                 }
@@ -596,9 +596,9 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.LKEY_VIEW_MODE];
+            LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-            if (viewMode != LrdViewMode.LvwModeCalendar && viewMode != LrdViewMode.LvwModeTimeline)
+            if (viewMode != LrdViewMode.modeCalendar && viewMode != LrdViewMode.modeTimeline)
             {
                 e.CanExecute = true;
             }
@@ -764,20 +764,20 @@ namespace Days.ClientApplication
 
             switch (changedLVM)
             {
-                case LrdViewMode.LvwModeTimeline:
-                    UpdateViewMode(LrdViewMode.LvwModeTimeline);
+                case LrdViewMode.modeTimeline:
+                    UpdateViewMode(LrdViewMode.modeTimeline);
                     break;
 
-                case LrdViewMode.LvwModeCalendar:
-                    UpdateViewMode(LrdViewMode.LvwModeCalendar);
+                case LrdViewMode.modeCalendar:
+                    UpdateViewMode(LrdViewMode.modeCalendar);
                     break;
 
-                case LrdViewMode.LvwModeDetail:
-                    UpdateViewMode(LrdViewMode.LvwModeDetail);
+                case LrdViewMode.modeThumbnailDetail:
+                    UpdateViewMode(LrdViewMode.modeThumbnailDetail);
                     break;
 
-                case LrdViewMode.LvwModeGridView:
-                    UpdateViewMode(LrdViewMode.LvwModeGridView);
+                case LrdViewMode.modeThumbnail:
+                    UpdateViewMode(LrdViewMode.modeThumbnail);
                     break;
 
                 default:
@@ -787,22 +787,22 @@ namespace Days.ClientApplication
 
         private void ShowTimelineView(object sender, RoutedEventArgs e)
         {
-            UpdateViewMode(LrdViewMode.LvwModeTimeline);
+            UpdateViewMode(LrdViewMode.modeTimeline);
         }
 
         private void ShowCalendarView(object sender, RoutedEventArgs e)
         {
-            UpdateViewMode(LrdViewMode.LvwModeCalendar);
+            UpdateViewMode(LrdViewMode.modeCalendar);
         }
 
         private void ShowThumbnailView(object sender, RoutedEventArgs e)
         {
-            UpdateViewMode(LrdViewMode.LvwModeGridView);
+            UpdateViewMode(LrdViewMode.modeThumbnail);
         }
 
         private void ShowDetailView(object sender, RoutedEventArgs e)
         {
-            UpdateViewMode(LrdViewMode.LvwModeDetail);
+            UpdateViewMode(LrdViewMode.modeThumbnailDetail);
         }
 
         private void ZoomUp(object sender, RoutedEventArgs e)

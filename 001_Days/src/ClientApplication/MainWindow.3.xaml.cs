@@ -74,7 +74,7 @@ namespace Days.ClientApplication
 
             // The view is not rebuilt when registration failed or the user has already moved away
             // from the Folders sidebar in the meantime.
-            if (result.Item1 == false || CurrentSideBarItem != LrdCurrentSideBar.Folders)
+            if (result.Item1 == false || CurrentSideBarItem != LrdCurrentSideBar.FileSystem)
             {
                 BeginInvokeMethod(() => LoadingMarker.Finish());
                 return;
@@ -84,7 +84,7 @@ namespace Days.ClientApplication
             {
                 // retFlag is true only when the stored mode already equals PrevView; a missing
                 // mode counts as different.
-                bool retFlag = GD[LrdGlobalConst.CurrentViewMode] != null ? ((LrdViewMode)GD[LrdGlobalConst.CurrentViewMode]).ToString() == PrevView : false;
+                bool retFlag = GD[LrdGlobalConst.CurrentView] != null ? ((LrdViewMode)GD[LrdGlobalConst.CurrentView]).ToString() == PrevView : false;
 
                 // PrevView must hold an LrdViewMode name, matched case-insensitively; any other
                 // text makes Enum.Parse throw.
@@ -138,61 +138,61 @@ namespace Days.ClientApplication
             // carries the CellHist template.
             Dictionary<LrdConstant.LrdDetailColumnID, LrdThumbnailDetailView.DetailFunction> table = new Dictionary<LrdConstant.LrdDetailColumnID, LrdThumbnailDetailView.DetailFunction>
                 {
-                        {LrdConstant.LrdDetailColumnID.None, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.Null, new LrdThumbnailDetailView.DetailFunction(
                             "",
                             0.0,
                             TryFindResource("CellHist") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryID, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.ImportID, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_v03_strID,
                             80.0,
                             TryFindResource("HistoryIDText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryName, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.ImportedName, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_v03_strImportedName,
                             400.0,
                             TryFindResource("HistoryName") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryMediaType, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.MediaType, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_v03_strImportMediaType,
                             100.0,
                             TryFindResource("HistoryMediaTypeText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryDate, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.ImportedDate, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_v03_strImportedDate,
                             220.0,
                             TryFindResource("HistoryText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryPath, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.ImportedPath, new LrdThumbnailDetailView.DetailFunction(
                             Properties.Resources.RES_SETTING_IMPORT_strImportFolder,
                             200.0,
                             TryFindResource("HistoryDestPathText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryCount, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.ImportCount, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_v03_strNumberOFClips,
                             100.0,
                             TryFindResource("HistoryCountText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryImportType, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.ImportType, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_v03_strImportType,
                             100.0,
                             TryFindResource("HistoryImportTypeText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistorySize, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.FileSize, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_strSize, 
                             100.0,
                             TryFindResource("HistorySizeText") as DataTemplate,
                             null,
                             null)},
-                        {LrdConstant.LrdDetailColumnID.ImportHistoryDeleteDate, new LrdThumbnailDetailView.DetailFunction(
+                        {LrdConstant.LrdDetailColumnID.DeletedDate, new LrdThumbnailDetailView.DetailFunction(
                             Days.Properties.Resources.RES_strMenuDeleteDate2,
                             220.0,
                             TryFindResource("HistoryDeleteText") as DataTemplate,
@@ -394,7 +394,7 @@ namespace Days.ClientApplication
         /// <param name="e"></param>
 		protected void ImportHistory_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-            GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.ImportHistory;
+            GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.ImportLog;
 
 			var selected_listview = sender as ListView;
             if (selected_listview == null)
@@ -410,9 +410,9 @@ namespace Days.ClientApplication
 
             // The previous import ID held in global data is disposed before it is replaced, along
             // with the criteria built for it.
-            if (GD[LrdGlobalConst.CurrentIH] != null)
+            if (GD[LrdGlobalConst.ImportLogID] != null)
             {
-                LrdImportLogID id = GD[LrdGlobalConst.CurrentIH] as LrdImportLogID;
+                LrdImportLogID id = GD[LrdGlobalConst.ImportLogID] as LrdImportLogID;
                 id.Dispose();
             }
             if (AssetCriteria != null)
@@ -421,7 +421,7 @@ namespace Days.ClientApplication
                 AssetCriteria = null;
             }
             // 選択しているインポート履歴IDを更新する
-            GD[LrdGlobalConst.CurrentIH] = new LrdImportLogID((ulong)selected_item.ID);
+            GD[LrdGlobalConst.ImportLogID] = new LrdImportLogID((ulong)selected_item.ID);
             // 現在設定されているソートを見てください
             CheckOrderParameter();
             UpdateThumbanil(e, false);
@@ -711,7 +711,7 @@ namespace Days.ClientApplication
                         // SystemTs2 still has queued work, this registration is stale, so the DB
                         // is disposed under dblockobj and the node reference taken by AddRefNode
                         // is given back before returning.
-                        if (bClosing || CurrentSideBarItem != LrdCurrentSideBar.Folders || SystemTs2.GetRestCount() > 0)
+                        if (bClosing || CurrentSideBarItem != LrdCurrentSideBar.FileSystem || SystemTs2.GetRestCount() > 0)
                         {
                             lock (dblockobj)
                             {

@@ -126,10 +126,10 @@ namespace Days.ClientApplication
 							}
 
 							//表示中のカタログが対象のＩＤ
-							if (GD[LrdGlobalConst.CURRENT_ALBUM_ID] != null)
+							if (GD[LrdGlobalConst.SmartCatalogID] != null)
 							{
 								LrdSmartCatalogID idsma
-									= GD[LrdGlobalConst.CURRENT_ALBUM_ID] as LrdSmartCatalogID;
+									= GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
 								if(catalogId == idsma)
 								{
 									// This runs on the background task, not the UI thread.
@@ -199,10 +199,10 @@ namespace Days.ClientApplication
 									}
 
 									//表示中のカタログが対象のＩＤ
-									if (GD[LrdGlobalConst.CURRENT_ALBUM_ID] != null)
+									if (GD[LrdGlobalConst.SmartCatalogID] != null)
 									{
 										LrdSmartCatalogID idsma
-											= GD[LrdGlobalConst.CURRENT_ALBUM_ID] as LrdSmartCatalogID;
+											= GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
 										if (catalogId == idsma)
 										{
 											UpdatePageNumber(count, false);

@@ -248,7 +248,7 @@ namespace Days.ClientApplication
         {
             // The list-detail view draws no page links, so the whole update is skipped there.
             LrdViewMode curView = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
-            if (curView == LrdViewMode.ListDetailView)
+            if (curView == LrdViewMode.modeThumbnailDetail)
             {
                 return;
             }
@@ -354,7 +354,7 @@ namespace Days.ClientApplication
                         if (CurrentPage == page - 1)
                         {
                             tb.FontSize = selectedBtnfontSize;
-                            if(curView == LrdViewMode.ThumbnailView)
+                            if(curView == LrdViewMode.modeThumbnail)
                                 tb.Foreground = new SolidColorBrush(Color.FromRgb(119, 185, 66));
                         }
                         pageContent.Children.Add(tb);
@@ -756,33 +756,33 @@ namespace Days.ClientApplication
             ShowThumbnailHandler SBMenu_exe = null;
             switch (sb)
             {
-                case LrdCurrentSideBar.AllItemsSideBar:
+                case LrdCurrentSideBar.All:
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_All;
                     break;
-                case LrdCurrentSideBar.MyFavoriteSideBar:
+                case LrdCurrentSideBar.Favorite:
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_Favorite;
                     break;
-                case LrdCurrentSideBar.TrashBoxSideBar:
+                case LrdCurrentSideBar.Trash:
                     // The trash section takes only the view criteria, without the non-display
                     // criterion.
                     o = aCriteria;
                     SBMenu_exe = ShowThumbnail_Trash;
                     break;
-                case LrdCurrentSideBar.AlbumSideBar:
+                case LrdCurrentSideBar.Album:
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_Album;
                     break;
-                case LrdCurrentSideBar.OfflineSidebar:
+                case LrdCurrentSideBar.Offline:
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_Offline;
                     break;
-                case LrdCurrentSideBar.SmartCatalogBar:
+                case LrdCurrentSideBar.Smart:
                     o = new Tuple<bool, ILrdAssetCriteria, ILrdAssetCriteria>(flag.bUseAsset, aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_SmartCatalog;
                     break;
-                case LrdCurrentSideBar.ImportLogSideBar:
+                case LrdCurrentSideBar.ImportLog:
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_ImportLog;
                     break;
@@ -793,7 +793,7 @@ namespace Days.ClientApplication
                     o = new Tuple<ILrdAssetCriteria, ILrdContentDB, bool>(aCriteria, GetCurrentDB().get ?? GD.DB, flag.bExistCheck);
                     SBMenu_exe = ShowThumbnail_System;
                     break;
-                case LrdCurrentSideBar.DupCheckSideBar:
+                case LrdCurrentSideBar.Duplicate:
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria, bool>(aCriteria, NonDispCri, flag.bExistCheck);
                     SBMenu_exe = ShowThumbnail_Duplicate;
                     break;
@@ -826,11 +826,11 @@ namespace Days.ClientApplication
             {
                 ILrdContentDB.AssetStateFilter stateFilter = ILrdContentDB.AssetStateFilter.ActiveOnly;
                 LrdCurrentSideBar sb = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
-                if (sb == LrdCurrentSideBar.TrashBoxSideBar)
+                if (sb == LrdCurrentSideBar.Trash)
                 {
                     stateFilter = ILrdContentDB.AssetStateFilter.TrashOnly;
                 }
-                else if (sb == LrdCurrentSideBar.ImportLogSideBar)
+                else if (sb == LrdCurrentSideBar.ImportLog)
                 {
                     stateFilter = ILrdContentDB.AssetStateFilter.NormalMask;
                 }

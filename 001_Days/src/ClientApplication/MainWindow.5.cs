@@ -62,9 +62,9 @@ namespace Days.ClientApplication
         private async Task SetDeviceCallback()
         {
             ILrdMediaDeviceManager im;
-            if (GD[LrdGlobalConst.DEVICEMANAGEMENT] == null)
+            if (GD[LrdGlobalConst.DeviceManager] == null)
                 await ap.deviceTask;
-            im = GD[LrdGlobalConst.DEVICEMANAGEMENT] as ILrdMediaDeviceManager;
+            im = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
             if (im != null)
             {
                 // The old listeners are removed before new ones are registered, so repeated calls
@@ -120,7 +120,7 @@ namespace Days.ClientApplication
                     ShowAudios.IsEnabled = true;
                     ShowMoviesPhotos.IsEnabled = true;
                     SearchMenuButton.IsEnabled = true;
-                    if (CurrentSideBarItem != LrdCurrentSideBar.IMPORT)
+                    if (CurrentSideBarItem != LrdCurrentSideBar.Import)
                     {
                         RegisteredCheckBox.Visibility = Visibility.Collapsed;
                         UnChecked_ImportBar(obj, null);
@@ -130,7 +130,7 @@ namespace Days.ClientApplication
                         OpenCloseImportHistorySearchBar(false);
                     if (CheckOpenedSmartSearchBar(LrdViewRowDefine.DETAIL) == true)//検索バーが開いているなら消す。
                         Button_Click_SearchMenu(null, null);
-                    if ((CheckOpenedSmartSearchBar(LrdViewRowDefine.STATUS) == true) && (CurrentSideBarItem != LrdCurrentSideBar.DUPLICATE))
+                    if ((CheckOpenedSmartSearchBar(LrdViewRowDefine.STATUS) == true) && (CurrentSideBarItem != LrdCurrentSideBar.Duplicate))
                     {
                         OpenCloseDuplicateSearchBar(false);
                         // The display toggles run only when they differ from the saved bNon and
@@ -138,9 +138,9 @@ namespace Days.ClientApplication
                         // as the status bar closes.
                         if (bNon != null && bOnlyNon != null)
                         {
-                            if (((GenericPageDlg)GD[LrdGlobalConst.DUPLICATE_STATUS]).bNonDisplay != bNon)
+                            if (((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bNonDisplay != bNon)
                                 DisplayChickSub();
-                            if (((GenericPageDlg)GD[LrdGlobalConst.DUPLICATE_STATUS]).bOnlyNonDisplay != bOnlyNon)
+                            if (((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay != bOnlyNon)
                                 DisplayOnlyCheckSub();
                         }
                     }
@@ -174,7 +174,7 @@ namespace Days.ClientApplication
                         ((FrameworkElement)Sidebinding.trashmenu).ContextMenu.Tag = null;
                         ((FrameworkElement)Sidebinding.trashmenu).ContextMenu = null;
                     }
-                    if (set == LrdCurrentSideBar.TRASH)
+                    if (set == LrdCurrentSideBar.Trash)
                     {
                         ((FrameworkElement)Sidebinding.trashmenu).ContextMenu = Resources["TrashboxContextMenu"] as System.Windows.Controls.ContextMenu;
                         ((FrameworkElement)Sidebinding.trashmenu).ContextMenu.Tag = this;

@@ -145,9 +145,9 @@ namespace Days.ClientApplication
             mm.UnregisterMediaDeviceNodeChangeListener(devlNode);
             // The old manager, listeners and field references are dropped only when a manager was
             // already stored; on first start only the registration below runs.
-            if (GD[LrdGlobalConst.MediaDeviceMG] != null)
+            if (GD[LrdGlobalConst.DeviceManager] != null)
             {
-                ((ILrdMediaDeviceManager)GD[LrdGlobalConst.MediaDeviceMG]).Dispose();
+                ((ILrdMediaDeviceManager)GD[LrdGlobalConst.DeviceManager]).Dispose();
                 devl2.Dispose();
                 devlNode.Dispose();
                 devl2 = null;
@@ -162,7 +162,7 @@ namespace Days.ClientApplication
 
             mm.RegisterMediaDeviceChangeListener(devl2);
             mm.RegisterMediaDeviceNodeChangeListener(devlNode);
-            GD[LrdGlobalConst.MediaDeviceMG] = mm;
+            GD[LrdGlobalConst.DeviceManager] = mm;
 
         }
         /// <summary>
@@ -178,9 +178,9 @@ namespace Days.ClientApplication
                 //以前登録したイベントハンドラをすべて削除する
                 mm.UnregisterMediaDeviceChangeListener(devl2);
                 mm.UnregisterMediaDeviceNodeChangeListener(devlNode);
-                if (GD[LrdGlobalConst.MediaDeviceMG] != null)
+                if (GD[LrdGlobalConst.DeviceManager] != null)
                 {
-                    ((ILrdMediaDeviceManager)GD[LrdGlobalConst.MediaDeviceMG]).Dispose();
+                    ((ILrdMediaDeviceManager)GD[LrdGlobalConst.DeviceManager]).Dispose();
 
                     devl2.Dispose();
                     devlNode.Dispose();
@@ -194,7 +194,7 @@ namespace Days.ClientApplication
 
                 mm.RegisterMediaDeviceChangeListener(devl2);
                 mm.RegisterMediaDeviceNodeChangeListener(devlNode);
-                GD[LrdGlobalConst.MediaDeviceMG] = mm;
+                GD[LrdGlobalConst.DeviceManager] = mm;
 
 
 
@@ -365,7 +365,7 @@ namespace Days.ClientApplication
                 string searchString = String.Empty;
                 // Any other selection clears the import-history bar so it does not stay checked
                 // next to the new item.
-                if (cSideBarItem != LrdCurrentSideBar.ImportHistory) UnChecked_ImportBar(null, null);
+                if (cSideBarItem != LrdCurrentSideBar.ImportLog) UnChecked_ImportBar(null, null);
 
                 if (cSideBarItem == LrdCurrentSideBar.Favorite)
                 {
@@ -416,7 +416,7 @@ namespace Days.ClientApplication
                 {
                     UInt64 albumId = 0;
 
-                    if (GD[LrdGlobalConst.AlbumID] != null) albumId = ((LrdAlbumID)GD[LrdGlobalConst.AlbumID]).id;
+                    if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null) albumId = ((LrdAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID]).id;
 
                     if ((Sidebinding != null) && (Sidebinding.album != null))
                     {

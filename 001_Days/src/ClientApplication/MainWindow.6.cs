@@ -43,7 +43,7 @@ namespace Days.ClientApplication
                 LrdMenuCommand objMenu = new LrdMenuCommand();
 
 
-                LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.kCurrentViewSidebarType];
+                LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                 // In the object sidebar, the button acts on the checked items in GD.PL, not on the
                 // current selection.
                 if (cur == LrdCurrentSideBar.KEObject && e.OriginalSource is Button)
@@ -88,7 +88,7 @@ namespace Days.ClientApplication
 
         private async void addCopyProgress()
         {
-            StillType stillType = ((GenericPageDlg)GD[LrdGlobalConst.kMainPage]).stillType;
+            StillType stillType = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillType;
 
             await GD.TaskStart(Task.Factory.StartNew(wu, stillType), System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
@@ -106,15 +106,15 @@ namespace Days.ClientApplication
             {
                 await Task.Factory.StartNew(o =>
                 {
-                    LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.kViewMode];
-                    LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.kCurrentViewSidebarType];
+                    LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
+                    LrdCurrentSideBar cur = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                     showItem mode = (showItem)GD[LrdGlobalConst.kShowItemMode];
 
                     // Photos are only added when the view is a library or smart folder showing
                     // photos and the object view is off; every other view is left unchanged.
                     if ((viewMode == LrdViewMode.KEObjectView) ||
                         !((cur == LrdCurrentSideBar.KELibraly || cur == LrdCurrentSideBar.KEFolder) &&
-                                  ((mode & showItem.ShowPhotos) == showItem.ShowPhotos && !((GenericPageDlg)(GD[LrdGlobalConst.kMainPage])).bOnlyNonDisplay)))
+                                  ((mode & showItem.ShowPhotos) == showItem.ShowPhotos && !((GenericPageDlg)(GD[LrdGlobalConst.GenericPage])).bOnlyNonDisplay)))
                     {
                         return;
                     }
@@ -136,7 +136,7 @@ namespace Days.ClientApplication
                     // the folder's criteria, so photos outside the folder are not inserted.
                     if (cur == LrdCurrentSideBar.KEFolder)
                     {
-                        LrdSmartCatalogID smartCatalogID = GD[LrdGlobalConst.kCollectionID] as LrdSmartCatalogID;
+                        LrdSmartCatalogID smartCatalogID = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
                         if (smartCatalogID != null)
                         {
                             ILrdContentDB db = GD.DB;
@@ -244,7 +244,7 @@ namespace Days.ClientApplication
                 this.pmain.Delete_GPXData(null, null);
 
                 //--- ロケーションマップを選択した場合 ---//
-                if ((LrdViewMode)GD[LrdGlobalConst.kViewMode] == LrdViewMode.KEMapView)
+                if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.KEMapView)
                 {
                     foreach (ImageFile tempImg in vecEnumerabe)
                     {
@@ -283,7 +283,7 @@ namespace Days.ClientApplication
                     if (tpRet != null && tpRet.Item2)
                     {
                         //--- ロケーションマップを選択した場合 ---//
-                        if ((LrdViewMode)GD[LrdGlobalConst.kViewMode] == LrdViewMode.KEMapView)
+                        if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.KEMapView)
                         {
                             foreach (ImageFile tempImg in vecEnumerabe)
                             {

@@ -107,7 +107,7 @@ namespace Days.ClientApplication {
         /// </summary>
         private void SortClick(object sender, System.Windows.Input.ExecutedRoutedEventArgs e) {
             string str = (string)e.Parameter;
-            Days.LrdConstant.LrdDetailColumnID id = Days.LrdConstant.LrdDetailColumnID.Thumbnail;
+            Days.LrdConstant.LrdDetailColumnID id = Days.LrdConstant.LrdDetailColumnID.ThumbNail;
             id = CheckIDFromNumber(str).Item1;
             // The order is updated before the sort button, because ChangeSortButton draws the icon
             // from the current Order.
@@ -121,7 +121,7 @@ namespace Days.ClientApplication {
         /// header string ends up with no icon.
         /// </summary>
         internal void ChangeSortButton(Days.LrdConstant.LrdDetailColumnID id) {
-            if (((Days.LrdConstant.LrdViewMode)GD[Days.LrdConstant.LrdGlobalConst.CurrentViewMode]).Equals((object) Days.LrdConstant.LrdViewMode.DetailView)) {
+            if (((Days.LrdConstant.LrdViewMode)GD[Days.LrdConstant.LrdGlobalConst.CurrentView]).Equals((object) Days.LrdConstant.LrdViewMode.modeThumbnailDetail)) {
                 LrdThumbnailDetailView currentPage = pageViewMode.CurrentPage as LrdThumbnailDetailView;
                 if (currentPage != null) {
                     currentPage.ColumnSortIconClear();
@@ -173,7 +173,7 @@ namespace Days.ClientApplication {
         /// since it is set only here.
         /// </summary>
         private void CanRotation(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e) {
-            if ((Days.LrdConstant.LrdCurrentSideBar)GD[Days.LrdConstant.LrdGlobalConst.CurrentSideBar] == Days.LrdConstant.LrdCurrentSideBar.TrashBox) {
+            if ((Days.LrdConstant.LrdCurrentSideBar)GD[Days.LrdConstant.LrdGlobalConst.CurrentSideBar] == Days.LrdConstant.LrdCurrentSideBar.Trash) {
                 return;
             }
 

@@ -80,7 +80,7 @@ namespace Days.ClientApplication
                     // Items without a Guid cannot go into the drag ID list, and the STORE sidebar
                     // never starts a drag.
                     if (file == null || file.Guid == null) return;
-                    if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.STORE) return;
+                    if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.STORE) return;
 
                     var pos = GetPostion(e, lbi);
 
@@ -130,7 +130,7 @@ namespace Days.ClientApplication
 
                             // The format name tells drop targets whether the IDs come from the
                             // folder view or another sidebar.
-                            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR] != LrdCurrentSideBar.FOLDER)
+                            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.FileSystem)
                             {                                
                                 data.SetData("Assets", assets);
                             }

@@ -78,7 +78,7 @@ namespace Days.ClientApplication
 		{
 			// Disabled in intersecting full screen or in the import-folder sidebar; otherwise
 			// enabled for exactly one valid selected item.
-			if (IsFullScreenAndIntersect || ((LrdCurrentSideBar)GD[LrdGlobalConst.GD_CURRENT_SIDEBAR] == LrdCurrentSideBar.LRD_IMPORT_FOLDER))
+			if (IsFullScreenAndIntersect || ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER))
 			{
 				return;
 			}
@@ -106,29 +106,29 @@ namespace Days.ClientApplication
 		/// </summary>
 		private void DisplayChickSub()
 		{
-			if (GD[LrdGlobalConst.GDD_Generic] == null)
+			if (GD[LrdGlobalConst.GenericPage] == null)
 			{
 				return;
 			}
 
-			bool bOld = ((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bNonDisplay;
-			bool bOldOs = ((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bOnlyNonDisplay;
+			bool bOld = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bNonDisplay;
+			bool bOldOs = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay;
 
 			if (bOld)
 			{
 				MenuDisplay.IsChecked = false;
-				((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bNonDisplay = false;
+				((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bNonDisplay = false;
 				return;
 			}
 
 			else
 			{
 				MenuDisplay.IsChecked = true;
-				((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bNonDisplay = true;
+				((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bNonDisplay = true;
 				if (bOldOs)
 				{
 					MenuOnlyDisplay.IsChecked = false;
-					((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bOnlyNonDisplay = false;
+					((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay = false;
 				}
 			}
 		}
@@ -148,32 +148,32 @@ namespace Days.ClientApplication
 		/// </summary>
 		private void DisplayOnlyCheckSub()
 		{
-			if (GD[LrdGlobalConst.GDD_Generic] == null)
+			if (GD[LrdGlobalConst.GenericPage] == null)
 			{
 				return;
 			}
 
-			if (GD[LrdGlobalConst.GDD_Generic] == null)
+			if (GD[LrdGlobalConst.GenericPage] == null)
 			{
 				return;
 			}
-			bool bOldOs = ((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bOnlyNonDisplay;
-			bool bOld = ((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bNonDisplay;
+			bool bOldOs = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay;
+			bool bOld = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bNonDisplay;
 
 			if (bOldOs)
 			{
 				MenuOnlyDisplay.IsChecked = false;
-				((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bOnlyNonDisplay = false;
+				((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay = false;
 				return;
 			}
 			else
 			{
 				MenuOnlyDisplay.IsChecked = true;
-				((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bOnlyNonDisplay = true;
+				((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bOnlyNonDisplay = true;
 				if (bOld)
 				{
 					MenuDisplay.IsChecked = false;
-					((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]).bNonDisplay = false;
+					((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).bNonDisplay = false;
 				}
 			}
 		}
@@ -259,7 +259,7 @@ namespace Days.ClientApplication
 				window.Top = pos.Y + System.Windows.Forms.SystemInformation.CaptionHeight + System.Windows.Forms.SystemInformation.FrameBorderSize.Height + 3;
 			}
 
-			var pageD = ((GenericPageDlg)GD[LrdGlobalConst.GDD_Generic]);
+			var pageD = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]);
 			if (MediaApplicationSettings != null)
 			{
 				var v = MediaApplicationSettings.GetPosterFramePosition();
@@ -296,7 +296,7 @@ namespace Days.ClientApplication
 			window = null;
 
 			// [RD] ドロップフレームの更新
-			if ((LrdCurrentSideBar)GD[LrdGlobalConst.GD_CURRENT_SIDEBAR] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
 			{
 				UpdateImportdestinationLabel();
 			}
@@ -383,11 +383,11 @@ namespace Days.ClientApplication
 			uint nSize = 0;
 			// Any OSD size other than S or M maps to the large font; turning off the audio-level
 			// OSD overrides the size with eNone.
-			if (((ViewPageDlg)GD[LrdGlobalConst.GDD_View]).OSDSize == (int)OSD_SIZE.OSD_SIZE_S)
+			if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDSize == (int)OSD_SIZE.OSD_SIZE_S)
 			{
 				nSize = (uint)LrdVideoOverlayOsdstring.EOSDFontSize.eSmallSize;
 			}
-			else if (((ViewPageDlg)GD[LrdGlobalConst.GDD_View]).OSDSize == (int)OSD_SIZE.OSD_SIZE_M)
+			else if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDSize == (int)OSD_SIZE.OSD_SIZE_M)
 			{
 				nSize = (uint)LrdVideoOverlayOsdstring.EOSDFontSize.eMediumSize;
 			}
@@ -396,18 +396,18 @@ namespace Days.ClientApplication
 				nSize = (uint)LrdVideoOverlayOsdstring.EOSDFontSize.eLargeSize;
 			}
 
-			if (((ViewPageDlg)GD[LrdGlobalConst.GDD_View]).bDisplayAudioLevelOSD == false)
+			if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDisplayAudioLevelOSD == false)
 			{
 				nSize = (uint)LrdVideoOverlayOsdstring.EOSDFontSize.eNone;
 			}
 
 			if (player == null)
 			{
-				GetPlayerInstance().SetOSDParameter((uint)((ViewPageDlg)GD[LrdGlobalConst.GDD_View]).OSDPosition, nSize, IsDropFrame(), 0, 0);
+				GetPlayerInstance().SetOSDParameter((uint)((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDPosition, nSize, IsDropFrame(), 0, 0);
 			}
 			else
 			{
-				player.SetOSDParameter((uint)((ViewPageDlg)GD[LrdGlobalConst.GDD_View]).OSDPosition, nSize, IsDropFrame(), 0, 0);
+				player.SetOSDParameter((uint)((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).OSDPosition, nSize, IsDropFrame(), 0, 0);
 			}
 
 			// Zebra and timecode are redrawn on the dispatcher because changing the OSD parameters
@@ -1157,7 +1157,7 @@ namespace Days.ClientApplication
 				// f false toggles the history bar between 250 px and closed and subscribes or
 				// unsubscribes the culture handler to match; f true forces it closed without
 				// changing the subscription.
-				if (CheckOpenedSmartSearchBar(LrdConstant.LrdViewRowDefine.VIEW_SEARCH_HISTORY) == false)
+				if (CheckOpenedSmartSearchBar(LrdConstant.LrdViewRowDefine.ImportSearchBar) == false)
 				{
 					// 開く処理
 					historyCalenderShowButton.IsEnabled = true;
@@ -1285,7 +1285,7 @@ namespace Days.ClientApplication
 		{
 			// In the import-folder sidebar the command stays enabled even in intersecting full
 			// screen.
-			if ((LrdCurrentSideBar)GD[LrdGlobalConst.GD_CURRENT_SIDEBAR] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
 			{
 				e.CanExecute = true;
 				return;
@@ -1300,7 +1300,7 @@ namespace Days.ClientApplication
 			var selectedTreeNode = default(Days.JalveRio.FolderTreeViewModel.TreeNode);
 
 			// サイドバー＞インポート中はコンテキストメニュー以外を使用する
-			if ((LrdCurrentSideBar)GD[LrdGlobalConst.GD_CURRENT_SIDEBAR] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
 			{
 				var selectedItem = Sidebinding.treeview.Tree.SelectedItem;
 				if (selectedItem == null)
@@ -1338,7 +1338,7 @@ namespace Days.ClientApplication
 				var itemOriginInfo = GetCommandTargetImageFile(sender, e);
 				// From a context menu only the clicked item is registered; otherwise the current
 				// selection plus the clicked item is used, so an item can appear twice.
-				if (itemOriginInfo == null || itemOriginInfo.Item1 != LrdCommandSource.CS_CONTEXT_MENU)
+				if (itemOriginInfo == null || itemOriginInfo.Item1 != LrdCommandSource.Menu)
 				{
 					target = GetCurrentSelectionItems();
 				}
@@ -1386,7 +1386,7 @@ namespace Days.ClientApplication
 						}
 
 						var dic = new Dictionary<LrdCopyParamType, object>();
-						dic.Add(LrdCopyParamType.LRD_COPYPARAM_TAG, tagsList);
+						dic.Add(LrdCopyParamType.Taglist, tagsList);
 						dic.Add(LrdCopyParamType.LRD_COPYPARAM_SOURCE, selectedTreeNode);
 						var c = new LrddbRegisterFileCommand(Properties.Resources.RES_v03_strRegister, dic);
 						c.UIBegin += ProgressbarStart;

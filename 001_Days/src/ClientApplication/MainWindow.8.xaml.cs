@@ -136,7 +136,7 @@ namespace Days.ClientApplication
         /// <param name="e">ExecutedRoutedEventArgsの派生クラスのイベント引数</param>
         private void ShowAudioPanel(object sender, RoutedEventArgs e)
         {
-            ViewPageDlg viewPage = (ViewPageDlg)GD[LrdGlobalConst.ViewSetting];
+            ViewPageDlg viewPage = (ViewPageDlg)GD[LrdGlobalConst.ViewPage];
             if (viewPage == null)
             {
                 return;
@@ -174,7 +174,7 @@ namespace Days.ClientApplication
             // The side bar that is current decides whether the selection is checked at all. The
             // clip list always checks it, the play box never enables delete, and any other view
             // checks it unless the command parameter is a side-bar value.
-            LrdCurrentSideBar sideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentUiCrump];
+            LrdCurrentSideBar sideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             switch (sideBar)
             {
                 case LrdCurrentSideBar.CLIPLIST:
@@ -416,7 +416,7 @@ namespace Days.ClientApplication
         /// <param name="e">RoutedEventArgsクラスのイベント引数</param>
         private void OnZebraDisplay(object sender, RoutedEventArgs e)
         {
-            ViewPageDlg viewPage = (ViewPageDlg)(GD[LrdGlobalConst.ViewSetting]);
+            ViewPageDlg viewPage = (ViewPageDlg)(GD[LrdGlobalConst.ViewPage]);
             if (viewPage == null)
             {
                 return;
@@ -476,7 +476,7 @@ namespace Days.ClientApplication
                 res = await Task.Factory.StartNew(delegate()
                 {
                     // pic保存
-                    return SaveAsStillImage(StillType.Png);
+                    return SaveAsStillImage(StillType.StillTypePng);
                 });
             }
             catch (InvalidOperationException)
@@ -532,8 +532,8 @@ namespace Days.ClientApplication
             uint nCap = 0;
             // The capture flag passed to GetCurrentPix depends on both the capture field and the
             // filtering setting. A capture field not listed below leaves the flag at 0.
-            CaptureField nCapField = ((GenericPageDlg)GD[LrdGlobalConst.PreviewSetting]).stillCaptureField;
-            Filtering nFilter = ((GenericPageDlg)GD[LrdGlobalConst.PreviewSetting]).stillFiltering;
+            CaptureField nCapField = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillCaptureField;
+            Filtering nFilter = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillFiltering;
 
             switch (nCapField)
             {
@@ -575,31 +575,31 @@ namespace Days.ClientApplication
 
             switch (type)
             {
-                case StillType.Bmp:
+                case StillType.StillTypeBitmap:
                     ext = "bmp";
                     bitmapEncoder = new BmpBitmapEncoder();
                     break;
-                case StillType.Jpeg:
+                case StillType.StillTypeJpeg:
                     ext = "jpg";
                     JpegBitmapEncoder jpegBitmapEncoder = new JpegBitmapEncoder();
                     // The configured JPEG quality is applied only when it lies within 1 to 100;
                     // outside that range the encoder keeps its own default.
-                    int jp = ((GenericPageDlg)GD[LrdGlobalConst.PreviewSetting]).nStillQuality;
+                    int jp = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).nStillQuality;
                     if ((1 <= jp) && (jp <= 100))
                     {
                         jpegBitmapEncoder.QualityLevel = jp;
                     }
                     bitmapEncoder = jpegBitmapEncoder;
                     break;
-                case StillType.Gif:
+                case StillType.StillTypeGif:
                     ext = "gif";
                     bitmapEncoder = new GifBitmapEncoder();
                     break;
-                case StillType.Png:
+                case StillType.StillTypePng:
                     ext = "png";
                     bitmapEncoder = new PngBitmapEncoder() { Interlace = PngInterlaceOption.Default };
                     break;
-                case StillType.Tiff:
+                case StillType.StillTypeTiff:
                     ext = "tiff";
                     bitmapEncoder = new TiffBitmapEncoder() { Compression = TiffCompressOption.Default };
                     break;
@@ -631,7 +631,7 @@ namespace Days.ClientApplication
             string outFile = GetSnapshotFolder() + "\\" + assetName + " [" + timeString + "]." + ext;
             BitmapMetadata bmp = new BitmapMetadata(ext);
             // The application name is written into the metadata only for JPEG and TIFF.
-            if (type == StillType.Jpeg || type == StillType.Tiff)
+            if (type == StillType.StillTypeJpeg || type == StillType.StillTypeTiff)
             {
                 bmp.ApplicationName = Days.Properties.Resources.RES_strApplication;
             }
@@ -666,7 +666,7 @@ namespace Days.ClientApplication
                         // 登録処理をキューに入れる
                         List<string> listFile = new List<string>(new string[] { outFile });
                         Dictionary<LrdCopyParamType, object> param1 = new Dictionary<LrdCopyParamType, object>();
-                        param1.Add(LrdCopyParamType.COPYDB_FILE_LIST, listFile.ToArray());
+                        param1.Add(LrdCopyParamType.Files, listFile.ToArray());
 
                         LrddbRegisterFile rfile = new LrddbRegisterFile(Days.Properties.Resources.RES_v03_strRegister, param1, null);
                         rfile.UIEnd += new UIEndHander(RegisterSnapshotEnd);
@@ -800,7 +800,7 @@ namespace Days.ClientApplication
             // settings each time it opens.
             if (sender.Equals(MenuOverlay))
             {
-                ViewPageDlg viewPage = (ViewPageDlg)(GD[LrdGlobalConst.ViewSetting]);
+                ViewPageDlg viewPage = (ViewPageDlg)(GD[LrdGlobalConst.ViewPage]);
                 if (viewPage != null)
                 {
                     MenuZebra.IsChecked = viewPage.bShowZebra;
@@ -1288,14 +1288,14 @@ namespace Days.ClientApplication
                             }
 
                             // 別動作中、またはサムネイル管理がない場合は実行しない
-                            if ((LrdCurrentSideBar)(GD[LrdGlobalConst.CurrentUiCrump]) == LrdCurrentSideBar.PLAYBOX ||
-                                GD[LrdGlobalConst.LrdThumbMgr] == null
+                            if ((LrdCurrentSideBar)(GD[LrdGlobalConst.CurrentSideBar]) == LrdCurrentSideBar.PLAYBOX ||
+                                GD[LrdGlobalConst.ThumbmailManager] == null
                                 )
                             {
                                 return;
                             }
 
-                            ILrdThumbnailManager lt = GD[LrdGlobalConst.LrdThumbMgr] as ILrdThumbnailManager;
+                            ILrdThumbnailManager lt = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
                             if (lt == null)
                             {
                                 return;

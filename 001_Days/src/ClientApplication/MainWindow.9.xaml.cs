@@ -56,7 +56,7 @@ namespace Days.ClientApplication
         #region Zebra
         private void UpdateZebra()
         {
-            LrdGlobalDataName.ViewPageDlg vpdlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdConstant.LrdGlobalConst.LRD_G_VIEWPAGEDLG];
+            LrdGlobalDataName.ViewPageDlg vpdlg = (LrdGlobalDataName.ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage];
             // Without the view page settings, the zebra overlay is left unchanged.
             if (vpdlg == null) return;
 
@@ -197,7 +197,7 @@ namespace Days.ClientApplication
 
             checkIntersect();
 
-            LayoutSetting lsetting = (LayoutSetting)GD[LrdConstant.LrdGlobalConst.LAYOUT_SETTING];
+            LayoutSetting lsetting = (LayoutSetting)GD[LrdConstant.LrdGlobalConst.LayoutSetting];
 
             if (lsetting == null)
             {
@@ -433,7 +433,7 @@ namespace Days.ClientApplication
             // An empty preset name shows a message and saves nothing.
             if (PresetText.Text == string.Empty)
             {
-                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.LrdSmartSearchNoTitle, null);
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.SaveSmartSearchNoNameWarning, null);
                 return;
             }
             if (this.Sidebinding != null && this.Sidebinding.smart != null)
@@ -745,7 +745,7 @@ namespace Days.ClientApplication
         /// <param name="e"></param>
         private void TextChangedEvent(object sender, TextChangedEventArgs e)
         {
-            bool nondisplay = ((GenericPageDlg)(GD[LrdConstant.LrdGlobalConst.LRD_G_GENERICPAGEDLG])).bNonDisplay;
+            bool nondisplay = ((GenericPageDlg)(GD[LrdConstant.LrdGlobalConst.GenericPage])).bNonDisplay;
             var criCreator = DB.GetAssetCriteriaCreator();
             string searchString = string.Empty;
             string typeText = string.Empty;
@@ -952,7 +952,7 @@ namespace Days.ClientApplication
                 }));
 
             // The blank-tag check runs only while an import log is selected.
-            LrdImportLogID id2 = (LrdImportLogID)GD[LrdGlobalConst.LRD_G_IMPORT_ALBUM];
+            LrdImportLogID id2 = (LrdImportLogID)GD[LrdGlobalConst.ImportLogID];
             if (id2 == null)
             {
                 return;
@@ -969,7 +969,7 @@ namespace Days.ClientApplication
                 LrdCategoryID _cat = (await Task.Run(() => { return this.GD.DB.CategoryOf(_temp); })).first;
                 if (_cat == null)
                 {
-                    LrdImportLogID target = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.LRD_G_SELECTED_SIDEBARITEM];
+                    LrdImportLogID target = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.ImportLogID];
                     // With no category, the selected log is added to the thumbnail list as an
                     // asset. With a category, only the sidebar label changes.
                     if (_temp == target)
@@ -989,7 +989,7 @@ namespace Days.ClientApplication
 
         internal void CheckHasBlank()
         {
-            LrdImportLogID id = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.LRD_G_IMPORT_ALBUM];
+            LrdImportLogID id = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.ImportLogID];
             if (Sidebinding.history_import != null && id == null)
                 return;
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -1005,19 +1005,19 @@ namespace Days.ClientApplication
             if (item == null) return false;
 
             
-            GD[LrdConstant.LrdGlobalConst.LRD_G_SELECTED_SIDEBARITEM] = LrdCurrentSideBar.import_log;
+            GD[LrdConstant.LrdGlobalConst.ImportLogID] = LrdCurrentSideBar.ImportLog;
             CheckOrderParameter();
             PrepareNewSidebarItem(item, true);
 
             // A click on a different log, or a click with none selected, switches the selection
             // and returns false. A click on the log already selected returns true and changes
             // nothing more.
-            if ((GD[LrdConstant.LrdGlobalConst.LRD_G_IMPORT_ALBUM] == null || ((LrdImportLogID)GD[LrdConstant.LrdGlobalConst.LRD_G_IMPORT_ALBUM])
+            if ((GD[LrdConstant.LrdGlobalConst.ImportLogID] == null || ((LrdImportLogID)GD[LrdConstant.LrdGlobalConst.ImportLogID])
                   != ((LrdImportLogID)(((LrdAlbumEditBox)item).Tag))))
             {
-                if (GD[LrdConstant.LrdGlobalConst.LRD_G_IMPORT_ALBUM] != null)
+                if (GD[LrdConstant.LrdGlobalConst.ImportLogID] != null)
                 {
-                    LrdImportLogID l = GD[LrdConstant.LrdGlobalConst.LRD_G_IMPORT_ALBUM] as LrdImportLogID;
+                    LrdImportLogID l = GD[LrdConstant.LrdGlobalConst.ImportLogID] as LrdImportLogID;
                     if (l != null)
                     {
                         // The previous ID is disposed before it is replaced. The stored ID is a
@@ -1026,7 +1026,7 @@ namespace Days.ClientApplication
                     }
                 }
 
-                GD[LrdConstant.LrdGlobalConst.LRD_G_IMPORT_ALBUM]
+                GD[LrdConstant.LrdGlobalConst.ImportLogID]
                     = new LrdImportLogID(((LrdImportLogID)(item.Tag)).id);
 
                 if (PrevView != null)

@@ -122,7 +122,7 @@ namespace Days.ClientApplication
 
                 // If the smart search bar is open, the search menu handler is called, the same as
                 // a user click.
-                if (CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSearchMenu))
+                if (CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSearchBar))
                 {
                     this.Button_Click_SearchMenu(null, null);
                 }
@@ -143,7 +143,7 @@ namespace Days.ClientApplication
                     makeSystemFolderStructure();
                 }
 
-                if ((LrdViewMode)GD[LrdGlobalConst.LV] == LrdViewMode.ViewMode_Map)
+                if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.KEMapView)
                 {
                     if (GD.PL != null)
                         GD.PL.NotifyMediaType();
@@ -168,7 +168,7 @@ namespace Days.ClientApplication
                 // thumbnails are rebuilt.
                 if (ap.bInitCulture)
                 {
-                    GD[LrdGlobalConst.LG] = LrdCurrentSideBar.AllMenu;
+                    GD[LrdGlobalConst.LG] = LrdCurrentSideBar.All;
                     UpdateThumbnail.Update();
                 }
             }

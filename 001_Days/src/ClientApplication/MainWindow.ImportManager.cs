@@ -49,7 +49,7 @@ namespace Days.ClientApplication
                 //---------------------------------------------------------
                 if( totalSelectedSize == 0 )
                 {
-                    LrdCreateMessagebox.createMessagebox( LrdCreateMessage.NoSelectedItem, null );
+                    LrdCreateMessagebox.createMessagebox( LrdCreateMessage.ImportNoSelectWarning, null );
                     return;
                 }
 
@@ -133,16 +133,16 @@ namespace Days.ClientApplication
         /// <param name="dict">パラメータ</param>
         internal void RegisterImporting( Dictionary<LrdCopyParamType, object> dict )
         {
-            var wp = GD[ WpfGlobalData.WPF_CURRENT_IMPORTSOURCE ] as shared_ref<ILrdMediaDeviceNode>;
+            var wp = GD[ LrdGlobalConst.WPF_CURRENT_IMPORTSOURCE ] as shared_ref<ILrdMediaDeviceNode>;
             if( wp == null )
             {
                 return;
             }
             // The cache is created on first use and also replaced whenever the stored value is not
             // the expected list type, so callers can rely on it existing after this point.
-            if( !( GD[ WpfGlobalData.WPF_IMPORTED_CACHE ] is List<KeyValuePair<string, import_info>> ) )
+            if( !( GD[ LrdGlobalConst.WPF_IMPORTED_CACHE ] is List<KeyValuePair<string, import_info>> ) )
             {
-                GD[ WpfGlobalData.WPF_IMPORTED_CACHE ] = new List<KeyValuePair<string, import_info>>();
+                GD[ LrdGlobalConst.WPF_IMPORTED_CACHE ] = new List<KeyValuePair<string, import_info>>();
             }
 
             object param = null;
@@ -179,7 +179,7 @@ namespace Days.ClientApplication
             GD.TaskStart(Task.Factory.StartNew((object arg) =>
             {
                 var dp = arg as object[];
-                var lst = GD[WpfGlobalData.WPF_IMPORTED_CACHE] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                var lst = GD[LrdGlobalConst.WPF_IMPORTED_CACHE] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
                 lock ( dblockobj )
                 {
                     lst.Add( new import_key_pair( ( string )dp[ 0 ], dp[ 1 ] as import_info ) );
@@ -195,7 +195,7 @@ namespace Days.ClientApplication
         {
             // Get current device.
             if( dev == null ) {
-                var wp = GD[ WpfGlobalData.WPF_CURRENT_IMPORTSOURCE ] as shared_ref<ILrdMediaDeviceNode>;
+                var wp = GD[ LrdGlobalConst.WPF_CURRENT_IMPORTSOURCE ] as shared_ref<ILrdMediaDeviceNode>;
                 if( wp == null ) {
 
                     return;
@@ -209,7 +209,7 @@ namespace Days.ClientApplication
                 var dat = dev.GetURI();
                 // The list is captured now and handed to the task as its state argument, so the
                 // task works on the list current at call time.
-                var lst = GD[ WpfGlobalData.WPF_IMPORTED_CACHE ] as List<KeyValuePair<string, import_info>>;
+                var lst = GD[ LrdGlobalConst.WPF_IMPORTED_CACHE ] as List<KeyValuePair<string, import_info>>;
                 GD.TaskStart( Task.Factory.StartNew( ( object arg ) =>
                 {
                     var importingList = arg as List<KeyValuePair<string, import_info>>;
@@ -432,7 +432,7 @@ namespace Days.ClientApplication
             var sourceFilePath = args.Item3;
 
             // Find the running import of the device.
-            var lst = GD[ WpfGlobalData.WPF_IMPORTED_CACHE ] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+            var lst = GD[ LrdGlobalConst.WPF_IMPORTED_CACHE ] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
             var result = lst.FirstOrDefault( k => k.Key == deviceHash );
 
             // An empty pair means this device has no running import entry, so the transferred file
@@ -581,7 +581,7 @@ namespace Days.ClientApplication
                 //---------------------------------------------------------
                 if (totalSelectedSize == 0)
                 {
-                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.NoSelectedItem, null);
+                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ImportNoSelectWarning, null);
                     return;
                 }
 
@@ -593,7 +593,7 @@ namespace Days.ClientApplication
                 //---------------------------------------------------------
                 // import items?
                 //---------------------------------------------------------
-                var linqState = ( LrdCurrentSideBar? )this.GD[ WpfGlobalData.WPF_CURRENT_SIDEBAR ];
+                var linqState = ( LrdCurrentSideBar? )this.GD[ LrdGlobalConst.CurrentSideBar ];
                 // Registration is only possible from the import side bar; any other side bar
                 // returns without action.
                 if( linqState == LrdCurrentSideBar.Import ) {
@@ -824,7 +824,7 @@ namespace Days.ClientApplication
 
             // menu show display.
             {
-                var genDlg = GD[ WpfGlobalData.WPF_GENERIC_PAGE_SETTING ] as GenericPageDlg;
+                var genDlg = GD[ LrdGlobalConst.GenericPage ] as GenericPageDlg;
                 // The generic page settings must be stored before this runs; a missing entry makes
                 // genDlg null and this line throws.
                 if( genDlg.bNonDisplay )

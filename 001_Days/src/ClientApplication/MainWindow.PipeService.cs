@@ -223,9 +223,9 @@ namespace Days.ClientApplication {
 				LrdMediaDeviceType devType = dev.GetMediaDeviceType();
 
 				System.Action<string, LrdMediaDeviceType> act = delegate (string uri2, LrdMediaDeviceType devType2) {
-					LrdConstant.LrdTreeNode treeMode = LrdConstant.LrdTreeNode.AddVideoRouter;
+					LrdConstant.LrdTreeNode treeMode = LrdConstant.LrdTreeNode.device;
 					if (devType2 == LrdMediaDeviceType.MTP || devType2 == LrdMediaDeviceType.PTP) {
-						treeMode = LrdConstant.LrdTreeNode.Camera;
+						treeMode = LrdConstant.LrdTreeNode.device;
 					}
 					if (main.Sidebinding.treeview == null) {
 						return;
@@ -261,7 +261,7 @@ namespace Days.ClientApplication {
 					}
 					
 					// お気に入りに登録しているデバイスが復帰したときは、お気に入りの表示も変更する
-					var set = (LrdGlobalDataName.LayoutSetting)GD[LrdConstant.LrdGlobalConst.GlobalSetting];
+					var set = (LrdGlobalDataName.LayoutSetting)GD[LrdConstant.LrdGlobalConst.LayoutSetting];
 					if(set == null) {
 						return;
 					}
@@ -273,7 +273,7 @@ namespace Days.ClientApplication {
 						}
 					}
 					if(isFavorite) {
-						TreeViewItem root2 = main.Sidebinding.treeview.GetDeviceNode(LrdConstant.LrdTreeNode.FavoriteFolder);
+						TreeViewItem root2 = main.Sidebinding.treeview.GetDeviceNode(LrdConstant.LrdTreeNode.favorite);
 						if(root2 == null) {
 							return;
 						}
@@ -293,7 +293,7 @@ namespace Days.ClientApplication {
 
 					// Favourites are checked first so a removed device disappears from there as
 					// well as from its device list.
-					LrdConstant.LrdTreeNode[] treeModes = { LrdConstant.LrdTreeNode.FavoriteFolder, LrdConstant.LrdTreeNode.AddVideoRouter, LrdConstant.LrdTreeNode.Camera};
+					LrdConstant.LrdTreeNode[] treeModes = { LrdConstant.LrdTreeNode.favorite, LrdConstant.LrdTreeNode.device, LrdConstant.LrdTreeNode.device};
 					
 					bool isFound = false;
 					bool isDelete = false;

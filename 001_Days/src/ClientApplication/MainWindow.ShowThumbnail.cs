@@ -5,7 +5,7 @@ using ShowTaskB = System.Tuple<IGarsavelAssetCriteria, IGarsavelAssetCriteria, b
 using System.Windows;
 using Days.GarsavelImageItem;
 using System.Collections.Generic;
-using Days.GarsavelConstant;
+using Days.LrdConstant;
 using Days.JalveRio;
 using Days.GarsavelUtility;
 using System.Linq;
@@ -114,7 +114,7 @@ namespace Days.ClientApplication
             {
                 ShowTask arg = args as ShowTask;
 
-                GarsavelAlbumID album_id = (GarsavelAlbumID)GD[GarsavelGlobalConst.GD_ALBUM_ID];
+                GarsavelAlbumID album_id = (GarsavelAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID];
                 using (var viewCri = AlbumMakeCriteria(arg, album_id))
                 {
                     if (CurrentViewCriteria != null)
@@ -261,7 +261,7 @@ namespace Days.ClientApplication
                 }
                 else
                 {
-                    GarsavelSmartCatalogID smartAlbumId = GD[GarsavelGlobalConst.GD_SMART_CATALOG_ID] as GarsavelSmartCatalogID;
+                    GarsavelSmartCatalogID smartAlbumId = GD[LrdGlobalConst.SmartCatalogID] as GarsavelSmartCatalogID;
 
                     if (smartAlbumId != null)
                     {
@@ -293,7 +293,7 @@ namespace Days.ClientApplication
             try
             {
 
-                GarsavelImportLogID logIndex = GD[GarsavelGlobalConst.GD_IMPORTLOG_IMPORT_ID] as GarsavelImportLogID;
+                GarsavelImportLogID logIndex = GD[LrdGlobalConst.ImportLogID] as GarsavelImportLogID;
                 if (logIndex != null)
                 {
                     var arg = args as ShowTask;
@@ -337,9 +337,9 @@ namespace Days.ClientApplication
             BeginInvokeMethod(() => LoadingMarker.Begin());
             try
             {
-                GarsavelViewMode mode = (GarsavelViewMode)GD[GarsavelGlobalConst.GD_VIEW_MODE];
+                LrdViewMode mode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-                if (mode == GarsavelViewMode.View_Calendar || mode == GarsavelViewMode.View_TableCalendar)
+                if (mode == LrdViewMode.modeCalendar || mode == LrdViewMode.modeCalendar)
                 {
                     using (var assetIDVec = ThumbnailViewGetAsset(cri, bTrash, bImportLog, ct, db))
                     {
@@ -350,7 +350,7 @@ namespace Days.ClientApplication
                         CalRefreshAsync(assetIDVec, ct, db, bSystem, bFromImportDevice);
                     }
                 }
-                else if (mode == GarsavelViewMode.View_Timeline)
+                else if (mode == LrdViewMode.modeTimeline)
                 {
                     using (var aid_list = TimelineViewGetAsset(cri, bTrash, bImportLog, ct, db))
                     {
@@ -407,8 +407,8 @@ namespace Days.ClientApplication
             {
                 if (!bFromImportDevice)
                 {
-                    GarsavelCurrentSideBar sideBarMode = (GarsavelCurrentSideBar)GD[GarsavelGlobalConst.GD_CURRENT_SIDEBAR];
-                    if(sideBarMode != GarsavelCurrentSideBar.Trash || !IsTrashCleaning)
+                    LrdCurrentSideBar sideBarMode = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
+                    if(sideBarMode != LrdCurrentSideBar.Trash || !IsTrashCleaning)
                     {
                         BeginInvokeMethod(() => LoadingMarker.Finish());
                     }
@@ -598,15 +598,15 @@ namespace Days.ClientApplication
         }
 
 
-        internal GarsavelCurrentSideBar CurrentSideBarItem
+        internal LrdCurrentSideBar CurrentSideBarItem
         {
             get
             {
-                return (GarsavelCurrentSideBar)GD[GarsavelGlobalConst.GD_CURRENT_SIDEBAR];
+                return (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             }
             set
             {
-                GD[GarsavelGlobalConst.GD_CURRENT_SIDEBAR] = value;
+                GD[LrdGlobalConst.CurrentSideBar] = value;
             }
         }
 
@@ -652,7 +652,7 @@ namespace Days.ClientApplication
                 },
                 async (cri, DB) =>
                 {
-                    GarsavelAlbumID albumID = GD[GarsavelGlobalConst.GD_ALBUM_ID] as GarsavelAlbumID;
+                    GarsavelAlbumID albumID = GD[LrdGlobalConst.LbName_ActiveAlbumID] as GarsavelAlbumID;
                     SetNumberOfAssetAlbumFromItem(albumID);
                 },
                 async(cri, DB) =>

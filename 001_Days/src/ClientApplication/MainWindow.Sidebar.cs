@@ -112,7 +112,7 @@ namespace Days.ClientApplication
             var sub0 = album.GetExpander();
             // Restore the expanded or collapsed state saved in the layout settings. GetExpander
             // may return null, in which case the state is left as it is.
-            if (sub0 != null) sub0.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LAYOUT]).Sidebar_Album_Expand;
+            if (sub0 != null) sub0.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).Sidebar_Album_Expand;
 
             // Library reads run on a worker task. Each await resumes on the UI thread, so the
             // controls below are created and added on the dispatcher.
@@ -147,8 +147,8 @@ namespace Days.ClientApplication
                 }
                 // A saved album that is no longer in the library cannot be reselected, so fall
                 // back to all items instead of reopening an album that is gone.
-                if (GD[LrdGlobalConst.CURRENT_SMARTALBUM] != null && itemEdit == null && LastSideBar == LrdCurrentSideBar.ALBUM)
-                    LastSideBar = LrdCurrentSideBar.ALLFILES;
+                if (GD[LrdGlobalConst.CURRENT_SMARTALBUM] != null && itemEdit == null && LastSideBar == LrdCurrentSideBar.Album)
+                    LastSideBar = LrdCurrentSideBar.All;
             }
             //Make Smart Album
             var smartalbum = new LrdAlbumExpander(this)
@@ -176,7 +176,7 @@ namespace Days.ClientApplication
             Sidebinding.smart = smartalbum;
             AlbumPane.Children.Add(smartalbum);
             var sub1 = smartalbum.GetExpander();
-            if (sub1 != null) sub1.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LAYOUT]).Sidebar_SmartAlbum_Expand;
+            if (sub1 != null) sub1.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).Sidebar_SmartAlbum_Expand;
 
             var smartalbumIDVector = await
                 System.Threading.Tasks.Task.Factory.StartNew(() => GD.LrdLibrary.GetAllSmartCatalogIDVector());
@@ -184,11 +184,11 @@ namespace Days.ClientApplication
             var itemsmartEdit = default(LrdAlbumEditBox);
             LrdSmartCatalogID smartalbumID2 = null;
 
-            if (GD[LrdGlobalConst.CURRENT_SMARTCATALOGID] != null)
+            if (GD[LrdGlobalConst.SmartCatalogID] != null)
             {
                 // The "as" cast yields null for a value of another type, which then matches no
                 // catalog.
-                smartalbumID2 = GD[LrdGlobalConst.CURRENT_SMARTCATALOGID] as LrdSmartCatalogID;
+                smartalbumID2 = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
             }
 
             if (field != null)
@@ -214,14 +214,14 @@ namespace Days.ClientApplication
                 }
                 // Same fallback as for albums: if the remembered catalog was not found, reopen all
                 // items.
-                if (itemsmartEdit == null && LastSideBar == LrdCurrentSideBar.SMARTALBUM)
-                    LastSideBar = LrdCurrentSideBar.ALLFILES;
+                if (itemsmartEdit == null && LastSideBar == LrdCurrentSideBar.Smart)
+                    LastSideBar = LrdCurrentSideBar.All;
                 field.Dispose();
             }
             
             // The device import log list is built only when import history is enabled in the view
             // page dialog.
-            if (((ViewPageDlg)GD[LrdGlobalConst.VIEWPAGE_DLG]).ImpotrHistoryCheck)
+            if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).ImpotrHistoryCheck)
                 await MakeDeviceImportLogList();
 
             makeSystemFolderStructure();
@@ -230,15 +230,15 @@ namespace Days.ClientApplication
             if (GD[LrdGlobalConst.MOUNT_WATCH_FOLDER] == null)
             {
                 # region "Set the currentside bar as when we closed previous(the same sidebar category)."
-                if (LastSideBar == LrdCurrentSideBar.MYFAV)
+                if (LastSideBar == LrdCurrentSideBar.Favorite)
                 {
                     ChangeThumbnailToMyFavoriteOnly(myfav, null);
                 }
-                else if (LastSideBar == LrdCurrentSideBar.TRASHBOX)
+                else if (LastSideBar == LrdCurrentSideBar.Trash)
                 {
                     ChangeThumbnailToTrashBox(trash, null);
                 }
-                else if (LastSideBar == LrdCurrentSideBar.ALBUM)
+                else if (LastSideBar == LrdCurrentSideBar.Album)
                 {
                     // Clear the stored album ID, then run the click hook with the remembered
                     // entry. The group is expanded so the reselected entry is visible.
@@ -247,17 +247,17 @@ namespace Days.ClientApplication
                     var expanderSub1 = album.GetExpander();
                     if (expanderSub1 != null) expanderSub1.IsExpanded = true;
                 }
-                else if (LastSideBar == LrdCurrentSideBar.SMARTALBUM)
+                else if (LastSideBar == LrdCurrentSideBar.Smart)
                 {
                     // Same order as for albums: clear the stored catalog ID, then run the hook
                     // with the remembered entry.
-                    GD[LrdGlobalConst.CURRENT_SMARTCATALOGID] = null;
+                    GD[LrdGlobalConst.SmartCatalogID] = null;
                     SmartAlbumTagClickedHook(itemsmartEdit, null);
                     var expanderSub11 = smartalbum.GetExpander();
                     if (expanderSub11 != null) expanderSub11.IsExpanded = true;
 
                 }
-                else if (LastSideBar != LrdCurrentSideBar.FOLDER)
+                else if (LastSideBar != LrdCurrentSideBar.FileSystem)
                 {
                     ChangeThumbnailToAllfiles(back, null);
                 }
@@ -274,12 +274,12 @@ namespace Days.ClientApplication
         {
             // Drop any earlier tree, or any placeholder shown while no media manager exists yet,
             // before the media manager is set up and a new tree is added.
-            if (Sidebinding.treeview != null || GD[LrdGlobalConst.MEDIA_MANAGER] == null)
+            if (Sidebinding.treeview != null || GD[LrdGlobalConst.DeviceManager] == null)
             {
                 this.NaviGrid.Children.Clear();
             }
             await settingMediaManager(); 
-            var layout = (LayoutSetting)GD[LrdGlobalConst.LAYOUT];
+            var layout = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
             // A launch path is consumed once. It is cleared and the device and folder lookups are
             // skipped for this build.
             if (GD[LrdGlobalConst.LAUNCH_RAW_PATH] != null)
@@ -297,7 +297,7 @@ namespace Days.ClientApplication
                         var volumePath = GD[LrdGlobalConst.MOUNT_WATCH_FOLDER] as string;
                         if (volumePath != null)
                         {
-                            mm = (ILrdMediaDeviceManager)GD[LrdGlobalConst.MEDIA_MANAGER];
+                            mm = (ILrdMediaDeviceManager)GD[LrdGlobalConst.DeviceManager];
                             GD[LrdGlobalConst.MOUNT_DEVICE_NODE] = mm.GetDeviceNode(DaysCore.ConvertFilePathToURI(volumePath));
                             // Clear the last open folder so the mounted device takes precedence
                             // over it.
@@ -314,14 +314,14 @@ namespace Days.ClientApplication
                     {
                     }
                 }
-                else if (((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR_ITEM_FLAG] == LrdCurrentSideBar.FOLDER)
+                else if (((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR_ITEM_FLAG] == LrdCurrentSideBar.FileSystem)
                     && !(string.IsNullOrEmpty(layout.CurrentSelectedFolder)))
                 {
-                    mm = (ILrdMediaDeviceManager)GD[LrdGlobalConst.MEDIA_MANAGER];
+                    mm = (ILrdMediaDeviceManager)GD[LrdGlobalConst.DeviceManager];
                     GD[LrdGlobalConst.MOUNT_DEVICE_NODE] = mm.GetDeviceNode(layout.CurrentSelectedFolder);
                     // Reset the flag after resolving the saved folder, so the next sidebar rebuild
                     // opens all items rather than the folder again.
-                    GD[LrdGlobalConst.CURRENT_SIDEBAR_ITEM_FLAG] = LrdCurrentSideBar.ALLFILES;
+                    GD[LrdGlobalConst.CURRENT_SIDEBAR_ITEM_FLAG] = LrdCurrentSideBar.All;
                 }
                 
             }

@@ -138,7 +138,7 @@ namespace Days.ClientApplication
             // Leaving the trash puts the normal orders back. PreOrder takes the value kept in
             // Reserve_Order, and Folder_Order takes the trash-time Order, so the next section does
             // not inherit the trash sort.
-            if (prevlbl == LrdCurrentSideBar.DispTrashFiles)
+            if (prevlbl == LrdCurrentSideBar.Trash)
             {
                 PreOrder = Reserve_Order;
                 Folder_Order = Order;
@@ -205,11 +205,11 @@ namespace Days.ClientApplication
         private async void ChangeThumbnailToAllfiles(object sender, MouseButtonEventArgs e)
         {
             MethodInfo_CALL("");
-            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.DispRegisteredFiles)
+            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.All)
             {
                 // Called before Order is assigned, because leaving the trash refreshes PreOrder
                 // inside this call.
-                CheckToNeedClearPreview(LrdCurrentSideBar.DispRegisteredFiles);
+                CheckToNeedClearPreview(LrdCurrentSideBar.All);
                 bRunningMove2PrevAsync = true;
                 // Normal sections sort by PreOrder; only the trash uses Reserve_Order.
                 this.Order = this.PreOrder;
@@ -244,9 +244,9 @@ namespace Days.ClientApplication
 
         private async void ChangeThumbnailToMyFavoriteOnly(object sender, MouseButtonEventArgs e)
         {
-            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.DispMyFavoriteOnly)
+            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.Favorite)
             {
-                CheckToNeedClearPreview(LrdCurrentSideBar.DispMyFavoriteOnly);
+                CheckToNeedClearPreview(LrdCurrentSideBar.Favorite);
                 bRunningMove2PrevAsync = true;
                 this.Order = this.PreOrder;
                 CheckOrderParameter();
@@ -275,9 +275,9 @@ namespace Days.ClientApplication
         private async void ChangeThumbnailToTrashBox(object sender, MouseButtonEventArgs e)
         {
             MethodInfo_CALL("");
-            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.DispTrashFiles)
+            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.Trash)
             {
-                CheckToNeedClearPreview(LrdCurrentSideBar.DispTrashFiles);
+                CheckToNeedClearPreview(LrdCurrentSideBar.Trash);
                 bRunningMove2PrevAsync = true;
                 // The trash keeps its own sort in Reserve_Order, separate from PreOrder.
                 this.Order = this.Reserve_Order;
@@ -295,9 +295,9 @@ namespace Days.ClientApplication
         private async void ChangeThumbnailToOffLine(object sender, RoutedEventArgs e)
         {
             MethodInfo_CALL("");
-            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.DispOfflineFiles)
+            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.Offline)
             {
-                CheckToNeedClearPreview(LrdCurrentSideBar.DispOfflineFiles);
+                CheckToNeedClearPreview(LrdCurrentSideBar.Offline);
                 bRunningMove2PrevAsync = true;
                 this.Order = this.PreOrder;
                 CheckOrderParameter();
@@ -313,9 +313,9 @@ namespace Days.ClientApplication
         private async void ChangeThumbnailToDuplicateClips(object sender, RoutedEventArgs e)
         {
             MethodInfo_CALL("");
-            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.DispFindByDuplicated)
+            if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.Duplicate)
             {
-                CheckToNeedClearPreview(LrdCurrentSideBar.DispFindByDuplicated);
+                CheckToNeedClearPreview(LrdCurrentSideBar.Duplicate);
                 bRunningMove2PrevAsync = true;
                 this.Order = this.PreOrder;
                 CheckOrderParameter();
@@ -343,7 +343,7 @@ namespace Days.ClientApplication
             }
 
             // This updates CurrentSideBarItem even when the same album is clicked again.
-            CheckToNeedClearPreview(LrdCurrentSideBar.DispByAlbum);
+            CheckToNeedClearPreview(LrdCurrentSideBar.Album);
 
             if (GD[LrdGlobalConst.LbName_ActiveAlbumID] == null
                 || (LrdAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID] != (LrdAlbumID)c.Tag)
@@ -382,14 +382,14 @@ namespace Days.ClientApplication
                 return false;
             }
 
-            CheckToNeedClearPreview(LrdCurrentSideBar.DispBySmartAlbum);
+            CheckToNeedClearPreview(LrdCurrentSideBar.Smart);
 
             CheckOrderParameter();
 
             // Cast of c.Tag runs before the null check below, so a null Tag is compared as a null
             // id.
-            if (GD[LrdGlobalConst.LbName_ActiveSmartCatalogID] == null
-                || (LrdSmartCatalogID)GD[LrdGlobalConst.LbName_ActiveSmartCatalogID] != (LrdSmartCatalogID)c.Tag)
+            if (GD[LrdGlobalConst.SmartCatalogID] == null
+                || (LrdSmartCatalogID)GD[LrdGlobalConst.SmartCatalogID] != (LrdSmartCatalogID)c.Tag)
             {
                 if (c.Tag != null)
                 {
@@ -397,7 +397,7 @@ namespace Days.ClientApplication
                     ClearPreview(true);
 
                     var sid = (LrdSmartCatalogID)c.Tag;
-                    GD[LrdGlobalConst.LbName_ActiveSmartCatalogID] = (object)sid;
+                    GD[LrdGlobalConst.SmartCatalogID] = (object)sid;
                     UpdateThumbanil(e);
 
                     return false;
@@ -424,8 +424,8 @@ namespace Days.ClientApplication
 
                     // Taken before CheckToNeedClearPreview, which overwrites CurrentSideBarItem
                     // and would make this always false.
-                    bool changed = CurrentSideBarItem != LrdCurrentSideBar.DispByAlbum;
-                    CheckToNeedClearPreview(LrdCurrentSideBar.DispByAlbum);
+                    bool changed = CurrentSideBarItem != LrdCurrentSideBar.Album;
+                    CheckToNeedClearPreview(LrdCurrentSideBar.Album);
                     if (changed)
                     {
                         PrepareNewSidebarItem(t, true);

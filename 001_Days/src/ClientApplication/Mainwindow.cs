@@ -313,7 +313,7 @@ namespace Days.ClientApplication
             // With the input-folder sidebar active the target node is checked first: a node that
             // cannot register files only offers copy, and isCopy is forced to true whatever the
             // message box returns.
-            if (GD[LrdGlobalConst.CURRENT_SIDEBAR] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR] == LrdCurrentSideBar.InputFolder)
+            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.InputFolder)
             {
                 if (Sidebinding.treeview == null)
                 {
@@ -445,7 +445,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void ShowRegisterError()
         {
-            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.REGISTER_ERROR, null);
+            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RegisterError, null);
         }
 
         /// <summary>
@@ -782,7 +782,7 @@ namespace Days.ClientApplication
                 options.Add(LrdCopyParamType.DestNode, pdt);
                 // The favourite item is always created with the value 3 here and in
                 // AddfavoriteForNode.
-                options.Add(LrdCopyParamType.FavoriteItem, new FavoriteItem(3));
+                options.Add(LrdCopyParamType.Favorite, new FavoriteItem(3));
                 if ((e.Parameter as string) == "Recursive")
                 {
                     options.Add(LrdCopyParamType.Recursive, true);
@@ -831,7 +831,7 @@ namespace Days.ClientApplication
                 {
                     options.Add(LrdCopyParamType.Recursive, true);
                 }
-                options.Add(LrdCopyParamType.FavoriteItem, new FavoriteItem(3));
+                options.Add(LrdCopyParamType.Favorite, new FavoriteItem(3));
                 options.Add(LrdCopyParamType.DestNode, pdt);
                 pdt.AddRefNode();
                 LrddbRegisterNode registerTask = new LrddbRegisterNode(Properties.Resources.RES_v03_strRegister, options);
@@ -889,7 +889,7 @@ namespace Days.ClientApplication
 
                     Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
                     options.Add(LrdCopyParamType.DestNode, pdt);
-                    options.Add(LrdCopyParamType.AlbumID, albumid);
+                    options.Add(LrdCopyParamType.Catalog, albumid);
                     if ((e.Parameter as string) == "Recursive")
                     {
                         options.Add(LrdCopyParamType.Recursive, true);
@@ -952,7 +952,7 @@ namespace Days.ClientApplication
                 newalbum.Value = node.Label;
 
                 Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-                options.Add(LrdCopyParamType.AlbumID, albumid);
+                options.Add(LrdCopyParamType.Catalog, albumid);
                 if (brec)
                 {
                     options.Add(LrdCopyParamType.Recursive, true);
@@ -1074,7 +1074,7 @@ namespace Days.ClientApplication
             bool OSD = false;
             // This toggles the audio-level OSD flag on the view-page dialog; it throws if that
             // global entry is missing or is not a ViewPageDlg.
-            if (!((ViewPageDlg)GD[(LrdGlobalConst.VIEWPAGE_DLG)]).bDisplayAudioLevelOSD)
+            if (!((ViewPageDlg)GD[(LrdGlobalConst.ViewPage)]).bDisplayAudioLevelOSD)
             {
                 OSD = true;
             }
@@ -1082,7 +1082,7 @@ namespace Days.ClientApplication
             {
                 OSD = false;
             }
-            ((ViewPageDlg)GD[(LrdGlobalConst.VIEWPAGE_DLG)]).bDisplayAudioLevelOSD = OSD;
+            ((ViewPageDlg)GD[(LrdGlobalConst.ViewPage)]).bDisplayAudioLevelOSD = OSD;
             UpdatePreviewForOSD();
         }
 

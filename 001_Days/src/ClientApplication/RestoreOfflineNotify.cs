@@ -122,7 +122,7 @@ namespace Days.ClientApplication
                 }
                 // Files are marked as no longer offline only while the offline settings tab is
                 // active.
-                if ((LrdCurrentSideBar)GD[LrdGlobalConst.ACTIVE_TAB] == LrdCurrentSideBar.LrdOfflineSetting) //오프라인 설정.
+                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LrdOfflineSetting) //오프라인 설정.
                 {
                     if (file != null)
                     {

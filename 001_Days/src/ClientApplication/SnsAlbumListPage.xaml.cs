@@ -153,14 +153,14 @@ namespace Days.ClientApplication
 
         public void Initialize()
         {
-            System.Collections.Generic.IEnumerable<Dictionary<LrdPluginEnum, Object>> plist = PIM.GetPlugIns(LrdPlugInType.SNSUpload);
+            System.Collections.Generic.IEnumerable<Dictionary<LrdPluginEnum, Object>> plist = PIM.GetPlugIns(LrdPlugInType.UpLoader);
             // With exactly one upload plugin, it is passed on at once with an empty id and the
             // popup is closed. The list is still filled below.
             if (plist.Count() == 1)
             {
                 if (AddNewService != null)
                 {
-                    AddNewService(new SnsAlbumListItem((ImageSource)plist.ElementAt(0)[LrdPluginEnum.OriginalIcon], (String)plist.ElementAt(0)[LrdPluginEnum.VisibleName], (String)plist.ElementAt(0)[LrdPluginEnum.PluginName], string.Empty), string.Empty);
+                    AddNewService(new SnsAlbumListItem((ImageSource)plist.ElementAt(0)[LrdPluginEnum.Icon], (String)plist.ElementAt(0)[LrdPluginEnum.Name], (String)plist.ElementAt(0)[LrdPluginEnum.Name], string.Empty), string.Empty);
 
                 }
                 if (ClosePop != null)
@@ -179,9 +179,9 @@ namespace Days.ClientApplication
             foreach (Dictionary<LrdPluginEnum, Object> item in plist)
             {
                 // Plugins without an icon or a visible name are left out.
-                if (item[LrdPluginEnum.OriginalIcon] != null && item[LrdPluginEnum.VisibleName] != null)
+                if (item[LrdPluginEnum.Icon] != null && item[LrdPluginEnum.Name] != null)
                 {
-                    SnsAlbumListItem s = new SnsAlbumListItem((ImageSource)item[LrdPluginEnum.OriginalIcon], (String)item[LrdPluginEnum.VisibleName], (String)item[LrdPluginEnum.PluginName], String.Empty);
+                    SnsAlbumListItem s = new SnsAlbumListItem((ImageSource)item[LrdPluginEnum.Icon], (String)item[LrdPluginEnum.Name], (String)item[LrdPluginEnum.Name], String.Empty);
                     SN.Add(s);
                 }
             }
@@ -202,18 +202,18 @@ namespace Days.ClientApplication
             // is ignored.
             return (from p in plist
                     let bPath =
-                       (bFolderStructure ? (((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportFolderStructure) > 0) : true)
-                       let match = ((String)p[LrdPluginEnum.PluginName] == item.Name)
-                       let bType = (totalCnt == 1) ? true : ((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportMultiContent) > 0
+                       (bFolderStructure ? (((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportFolderStructure) > 0) : true)
+                       let match = ((String)p[LrdPluginEnum.Name] == item.Name)
+                       let bType = (totalCnt == 1) ? true : ((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportMultiContent) > 0
                        let bCount = (totalCnt == 1) ?
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportImageReady) > 0) && cntArray[(int)LrdAssetType.Image] == 1) ||
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportWmvMpgReady) > 0) && cntArray[(int)LrdAssetType.Video] == 1) ||
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) && cntArray[(int)LrdAssetType.Audio] == 1)
+                          ((((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportImageReady) > 0) && cntArray[(int)LrdAssetType.Image] == 1) ||
+                          ((((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportWmvMpgReady) > 0) && cntArray[(int)LrdAssetType.Video] == 1) ||
+                          ((((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) && cntArray[(int)LrdAssetType.Audio] == 1)
                           :
                           true &&
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportImageReady) > 0) || !(cntArray[(int)LrdAssetType.Image] > 0)) &&
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportWmvMpgReady) > 0) || !(cntArray[(int)LrdAssetType.Video] > 0)) &&
-                          ((((Int64)p[LrdPluginEnum.FileFolderType] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) || !(cntArray[(int)LrdAssetType.Audio] > 0))
+                          ((((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportImageReady) > 0) || !(cntArray[(int)LrdAssetType.Image] > 0)) &&
+                          ((((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportWmvMpgReady) > 0) || !(cntArray[(int)LrdAssetType.Video] > 0)) &&
+                          ((((Int64)p[LrdPluginEnum.Capabilities] & (Int64)LrdPluginFileFolderType.SupportAudioReady) > 0) || !(cntArray[(int)LrdAssetType.Audio] > 0))
                        where match && bType && bCount
                            && bPath
                        select ((p) as Dictionary<LrdPluginEnum, Object>)).FirstOrDefault();
@@ -222,7 +222,7 @@ namespace Days.ClientApplication
         public bool InitializeUploadList(Dictionary<string, LrdAssetID> list)
         {
             // 接続しているサービスの一覧を取得
-            IEnumerable<Dictionary<LrdPluginEnum, Object>> plist = PIM.GetPlugIns(LrdPlugInType.SNSUpload);
+            IEnumerable<Dictionary<LrdPluginEnum, Object>> plist = PIM.GetPlugIns(LrdPlugInType.UpLoader);
 
             // Indexed by (int)LrdAssetType for Image, Video and Audio, so those values must fall
             // in 0 to 2.
@@ -281,15 +281,15 @@ namespace Days.ClientApplication
 
             // Snapshot of the registered account count. WaringOpenUploadDialog compares against it
             // to detect an account added later.
-            currentRegisgeredCount = (GD[LrdGlobalConst.SnsAlbumPageDld] as SnsAlbumPageDlg).lsSnsAlbum.Count;
+            currentRegisgeredCount = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum.Count;
 
-            foreach (var item in (GD[LrdGlobalConst.SnsAlbumPageDld] as SnsAlbumPageDlg).lsSnsAlbum)
+            foreach (var item in (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum)
             {
                 var determined = CheckPluginSupport(item, plist, totalCnt, assetCntArray, bContainsFolder);
                 if (determined != null)
                 {
                     
-                    SN.Add(new SnsAlbumListItem((BitmapImage)determined[LrdPluginEnum.OriginalIcon], item.DisplayName, item.Name, item.ID));
+                    SN.Add(new SnsAlbumListItem((BitmapImage)determined[LrdPluginEnum.Icon], item.DisplayName, item.Name, item.ID));
                 }
             }
 
@@ -333,20 +333,20 @@ namespace Days.ClientApplication
 
                 // Matching is repeated so that accounts added to lsSnsAlbum since the first pass
                 // are picked up.
-                foreach (var item in (GD[LrdGlobalConst.SnsAlbumPageDld] as SnsAlbumPageDlg).lsSnsAlbum)
+                foreach (var item in (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum)
                 {
                     var determined = CheckPluginSupport(item, plist, totalCnt, assetCntArray, bContainsFolder);
                     if (determined != null)
                     {
 
-                        SN.Add(new SnsAlbumListItem((BitmapImage)determined[LrdPluginEnum.OriginalIcon], item.DisplayName, item.Name, item.ID));
+                        SN.Add(new SnsAlbumListItem((BitmapImage)determined[LrdPluginEnum.Icon], item.DisplayName, item.Name, item.ID));
                     }
                 }
 
 
                 if (SN.Count == 0)
                 {
-                    List<SnsAlbumData> data = (GD[LrdGlobalConst.SnsAlbumPageDld] as SnsAlbumPageDlg).lsSnsAlbum;
+                    List<SnsAlbumData> data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
                     // The no-account message appears only when accounts exist but none of them
                     // fits the selection.
                     if (data.Count > 0)
@@ -384,7 +384,7 @@ namespace Days.ClientApplication
                 while (true)
                 {
                     Thread.Sleep(250);
-                    album = GD[LrdGlobalConst.SnsAlbumPageDld] as SnsAlbumPageDlg;
+                    album = GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg;
                     if (album.lsSnsAlbum.Count > currentRegisgeredCount)
                     {
                         int idx = album.lsSnsAlbum.Count - 1 < 0 ? 0 : album.lsSnsAlbum.Count - 1;

@@ -45,8 +45,8 @@ namespace Days.ClientApplication
 		#region SNS登録管理変数宣言
 		private void Initialize()
 		{
-            IEnumerable<Dictionary<LrdPluginEnum, object>> Plugins = PIM.GetPlugIns(LrdPlugInType.OAuth);
-            List<SnsAlbumData> list = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+            IEnumerable<Dictionary<LrdPluginEnum, object>> Plugins = PIM.GetPlugIns(LrdPlugInType.UpLoader);
+            List<SnsAlbumData> list = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
 
             foreach (var c in list)
             {
@@ -131,7 +131,7 @@ namespace Days.ClientApplication
 			newItem.bComment = true;
 
 			// グローバルにサービス情報登録
-			List<SnsAlbumData> Data = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+			List<SnsAlbumData> Data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
 			SnsAlbumData index = Data.Find(p => p.DisplayName == newItem.DisplayName);
 			if(index != null)
 			{
@@ -189,7 +189,7 @@ namespace Days.ClientApplication
 
             SN.Remove(item);
 
-            (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum.RemoveAt(selectedIndex);
+            (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum.RemoveAt(selectedIndex);
 
             if (SN.Count == 0)
             {
@@ -244,11 +244,11 @@ namespace Days.ClientApplication
             Dictionary<LrdPluginEnum, object> plugin = PIM.GetPlugIn(name);
             // The control type is created fresh on every call, so each selection gets a new
             // plug-in instance.
-            dynamic dyn = Activator.CreateInstance((Type)plugin[LrdPluginEnum.UploaderControl]);
+            dynamic dyn = Activator.CreateInstance((Type)plugin[LrdPluginEnum.Type]);
 
             if (dat == null)
             {
-                List<SnsAlbumData> Data = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+                List<SnsAlbumData> Data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
                 dat = Data.Find(p => p.ID == id);
                 if (dat == null)
                 {
@@ -256,7 +256,7 @@ namespace Days.ClientApplication
                 }
             }
 
-            Type type = (Type)plugin[LrdPluginEnum.UploaderControl];
+            Type type = (Type)plugin[LrdPluginEnum.Type];
 
             //認証などの画面がある場合に他と違う動きをさせるために使う可能性がある
 
@@ -312,7 +312,7 @@ namespace Days.ClientApplication
             {
 				// プリセット情報を取得する
 				// C#３.０以降に系の捜査
-				List<SnsAlbumData> Data = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+				List<SnsAlbumData> Data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
 
 				// Only entries for the same service are compared. A stored token is decrypted and
 				// parsed as JSON, and an email field takes precedence over userID when both are
@@ -354,7 +354,7 @@ namespace Days.ClientApplication
         {
             /* プリセット情報を取得する */
 			// C#３.０以降に系の捜査
-            List<SnsAlbumData> Data = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+            List<SnsAlbumData> Data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
             SnsAlbumData serviceData = Data.Find(p => p.ID == id);
             if (serviceData == null)
             {
@@ -380,7 +380,7 @@ namespace Days.ClientApplication
             string encryptContext = CryptClass.Encrypt(context);
 
 			// プリセットファイルに書き込む
-			List<SnsAlbumData> Data = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+			List<SnsAlbumData> Data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
 			SnsAlbumData serviceData = Data.Find(p => p.ID == id);
 			if (serviceData == null)
             {
@@ -420,7 +420,7 @@ namespace Days.ClientApplication
 
 			// プリセット情報を取得する
 			// C#３.０以降に系の捜査
-			List<SnsAlbumData> Data = (GD[LrdGlobalConst.LrdSnsAlbumPrintDlg] as SnsAlbumPageDlg).lsSnsAlbum;
+			List<SnsAlbumData> Data = (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum;
 			SnsAlbumData index = Data.Find(p => p.ID == updateParameter.ID);
 			if (index == null)
             {

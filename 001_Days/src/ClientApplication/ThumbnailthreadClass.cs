@@ -213,7 +213,7 @@ namespace Days.ClientApplication
 								}
 								else
 								{
-									imedia = DaysCore.CreateMedia(img.GetAsset(), GD[LrdGlobalConst.LrdThumbnailManagerKey] as ILrdThumbnailManager, media);
+									imedia = DaysCore.CreateMedia(img.GetAsset(), GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager, media);
 								}
 								try
 								{

@@ -112,9 +112,9 @@ namespace Days.ClientApplication
 
             try
             {
-                var sortingValue = GD[LrdGlobalConst.LrdCurrentView];
+                var sortingValue = GD[LrdGlobalConst.CurrentView];
 
-                if ((LrdViewMode)sortingValue == LrdViewMode.CalendarMode)
+                if ((LrdViewMode)sortingValue == LrdViewMode.modeCalendar)
                 {
                     foreach (ulong aid in aids)
                     {
@@ -155,7 +155,7 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                if (GD[LrdConstant.LrdGlobalConst.LrdCurrentSideBar] == null)
+                if (GD[LrdConstant.LrdGlobalConst.CurrentSideBar] == null)
                 {
                     return;
                 }
@@ -181,9 +181,9 @@ namespace Days.ClientApplication
                         {
                             return;
                         }
-                        LrdCurrentSideBar CSB = (LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.LrdCurrentSideBar];
+                        LrdCurrentSideBar CSB = (LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar];
 
-                        bool ViewModeCheck = (LrdViewMode)GD[LrdGlobalConst.LrdCurrentView] == LrdViewMode.CalendarMode;
+                        bool ViewModeCheck = (LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeCalendar;
 
                         if (!ViewModeCheck)
                         {

@@ -172,9 +172,9 @@ namespace Days.ClientApplication
                 // The plug-in is looked up by the Name field of the service JSON; its assembly is
                 // loaded before its uploader Type is read, so the Type can be resolved.
                 dynamic c = m.GetPlugIn(o.Name);
-                Assembly.LoadFrom((string)c[LrdPluginEnum.LP_Assembly]);
+                Assembly.LoadFrom((string)c[LrdPluginEnum.DllName]);
                 // ResourceからプラグインのType情報を取得する
-                Type uploaderClass = (Type)c[LrdPluginEnum.LP_Uploader];
+                Type uploaderClass = (Type)c[LrdPluginEnum.Type];
 
                 // プラグインからInstance生成
                 Application.Current.Dispatcher.Invoke(new Action(() =>
@@ -193,7 +193,7 @@ namespace Days.ClientApplication
                 {
                     using (var asset = GD.DB.GetAsset(tmplist[0]))
                     {
-                        ILrdMedia media = DaysCore.CreateMedia(asset, GD[LrdGlobalConst.LGC_THUMBNAIL] as ILrdThumbnailManager, main.MediaApplicationSettings);
+                        ILrdMedia media = DaysCore.CreateMedia(asset, GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager, main.MediaApplicationSettings);
                         using (media)
                         {
                             // int.MinValue is passed as the first GetPix argument, and the same
@@ -287,7 +287,7 @@ namespace Days.ClientApplication
 
                         var fpath = asset.GetAssetFileInfo();
 
-                        var mdm = GD[LrdGlobalConst.LGC_MEDIADEVICEMANAGER] as ILrdMediaDeviceManager;
+                        var mdm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                         // A missing media device manager aborts the whole preparation with false
                         // before any file names reach the plug-in.
                         if (mdm == null)
@@ -366,7 +366,7 @@ namespace Days.ClientApplication
             };
 
             // 前回の表示位置を復元する
-            object layout = GD[LrdGlobalConst.LGC_LAYOUTSETTING];
+            object layout = GD[LrdGlobalConst.LayoutSetting];
             // The position is restored only when layout is a LayoutSetting; any other type makes
             // setting null.
             if (layout != null)
@@ -434,7 +434,7 @@ namespace Days.ClientApplication
             // called every origin files
             if (StatusInfoInitialize == false)
             {
-                ShowBallon.show(LrdBallonMessage.UploadIng, name);
+                ShowBallon.show(LrdBallonMessage.StartUpload, name);
                 StatusInfoInitialize = true;
                 if (UIBegin != null)
                 {
@@ -566,7 +566,7 @@ namespace Days.ClientApplication
                                 FileName = info.Name;
 
                                 BitmapSource bs = null;
-                                ILrdMedia media = DaysCore.CreateMedia(asset, GD[LrdGlobalConst.LGC_THUMBNAIL] as ILrdThumbnailManager, main.MediaApplicationSettings);
+                                ILrdMedia media = DaysCore.CreateMedia(asset, GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager, main.MediaApplicationSettings);
                                 using (media)
                                 {
                                     bs = media.GetPix(int.MinValue, DaysCore.LrdThumbnailSizeS, DaysCore.LrdThumbnailSizeS, 1);
@@ -633,22 +633,22 @@ namespace Days.ClientApplication
                     // reply, multi or single completion otherwise, cancel if the user cancelled.
                     if (!this.bUserCancel && context == String.Empty)
                     {
-                        ShowBallon.show(LrdBallonMessage.UploadError, FileName);
+                        ShowBallon.show(LrdBallonMessage.FailUpload, FileName);
                     }
                     else if (!this.bUserCancel)
                     {
                         if (UploadFileCount > 1)
                         {
-                            ShowBallon.show(LrdBallonMessage.MultiUploadComplete, SettingName);
+                            ShowBallon.show(LrdBallonMessage.FinishUploadMulti, SettingName);
                         }
                         else
                         {
-                            ShowBallon.show(LrdBallonMessage.UploadComplete, FileName);
+                            ShowBallon.show(LrdBallonMessage.FinishUpload, FileName);
                         }
                     }
                     else
                     {
-                        ShowBallon.show(LrdBallonMessage.UploadCancel, FileName);
+                        ShowBallon.show(LrdBallonMessage.CancelUpload, FileName);
                     }
                     Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                     {
@@ -657,7 +657,7 @@ namespace Days.ClientApplication
                 }
                 else if (bUserCancel == true)
                 {
-                    ShowBallon.show(LrdBallonMessage.UploadCancel, FileName);
+                    ShowBallon.show(LrdBallonMessage.CancelUpload, FileName);
                 }
             }
 
@@ -673,7 +673,7 @@ namespace Days.ClientApplication
         /// </summary>
         public string GetServiceInformation(string id)
         {
-            List<SnsAlbumData> list = ((SnsAlbumPageDlg)GD[LrdGlobalConst.LGC_SNSALBUM]).lsSnsAlbum;
+            List<SnsAlbumData> list = ((SnsAlbumPageDlg)GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
             SnsAlbumData data = list.Find(p => p.ID == id);
             if (data == null)
             {
@@ -690,7 +690,7 @@ namespace Days.ClientApplication
         public void SetServiceInformation(string id,string context)
         {
             string encrypt = CryptClass.Encrypt(context);
-            List<SnsAlbumData> list = ((SnsAlbumPageDlg)GD[LrdGlobalConst.LGC_SNSALBUM]).lsSnsAlbum;
+            List<SnsAlbumData> list = ((SnsAlbumPageDlg)GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
             SnsAlbumData data = list.Find(p => p.ID == id);
             if (data == null)
             {
@@ -703,7 +703,7 @@ namespace Days.ClientApplication
         {
             dynamic o = Json.Parse((string)json);
             
-            List<SnsAlbumData> sns = ((SnsAlbumPageDlg)GD[LrdGlobalConst.LGC_SNSALBUM]).lsSnsAlbum;
+            List<SnsAlbumData> sns = ((SnsAlbumPageDlg)GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
             if (o.IsDefined(Days.Properties.Resources.RES_strUpInfo_ID) == true)
             {
                SnsAlbumData data = sns.Find(p => p.ID == o.ID);

@@ -261,11 +261,11 @@ namespace Days.ClientApplication
             {
                 // Empty text means no tag, which is returned as id 0.
                 if (TagName.Text == string.Empty)
-                    return new Tuple<LrdImportTag, ulong>(LrdImportTag.TYPE_NONE, 0);
+                    return new Tuple<LrdImportTag, ulong>(LrdImportTag.Tags, 0);
 
                 // A known name returns its stored id without touching the database.
                 if (this.curretList != null && this.curretList.ContainsKey(TagName.Text))
-                    return new Tuple<LrdImportTag, ulong>(LrdImportTag.TYPE_NONE, this.curretList[TagName.Text]);
+                    return new Tuple<LrdImportTag, ulong>(LrdImportTag.Tags, this.curretList[TagName.Text]);
                 else //ノーチェックでの新規項目
                 {
                     LrdTagID tag = null;
@@ -296,7 +296,7 @@ namespace Days.ClientApplication
                         }
                     }
                     else //ノーチェックでの新規項目でnonにチェックが入っている時
-                        return new Tuple<LrdImportTag, ulong>(LrdImportTag.TYPE_NONE, 0);
+                        return new Tuple<LrdImportTag, ulong>(LrdImportTag.Tags, 0);
 
                     // Caches the new tag so a second call with the same text reuses its id instead
                     // of creating another tag.
@@ -305,14 +305,14 @@ namespace Days.ClientApplication
                         this.curretList.Add(TagName.Text, tag.id);
                         TagName.Items.Add(TagName.Text);
                     }
-                    return new Tuple<LrdImportTag, ulong>(LrdImportTag.TYPE_NONE, tag.id);
+                    return new Tuple<LrdImportTag, ulong>(LrdImportTag.Tags, tag.id);
                 }
             }
             else if (CurrentNumber == TagNumberFavorite)
             {
-                return new Tuple<LrdImportTag, ulong>(LrdImportTag.TYPE_FAVORITE, faiv_level);
+                return new Tuple<LrdImportTag, ulong>(LrdImportTag.Favorites, faiv_level);
             }
-            return new Tuple<LrdImportTag, ulong>(LrdImportTag.TYPE_NONE, 0);
+            return new Tuple<LrdImportTag, ulong>(LrdImportTag.Tags, 0);
         }
 
         /// <summary>

@@ -157,40 +157,40 @@ namespace Days.ClientApplication
 
 		private readonly List<LrdDetailColumnID> cIdDefault = new List<LrdDetailColumnID>
 		{
-			LrdDetailColumnID.ThumanilNail,
+			LrdDetailColumnID.ThumbNail,
 			LrdDetailColumnID.FileName,
 			LrdDetailColumnID.Favorite,
-			LrdDetailColumnID.TakenData,
+			LrdDetailColumnID.TakenDate,
 			LrdDetailColumnID.Duration,
 			LrdDetailColumnID.Model,
 			LrdDetailColumnID.FilePath,
-			LrdDetailColumnID.Size
+			LrdDetailColumnID.FileSize
 		};
 
 		private readonly List<LrdDetailColumnID> cIDDevice = new List<LrdDetailColumnID>
 		{
-			LrdDetailColumnID.Checkbox,
+			LrdDetailColumnID.CheckBox,
 			LrdDetailColumnID.AlreadyImported,
-			LrdDetailColumnID.ThumanilNail,
+			LrdDetailColumnID.ThumbNail,
 			LrdDetailColumnID.FileName,
-			LrdDetailColumnID.TakenData,
+			LrdDetailColumnID.TakenDate,
 			LrdDetailColumnID.FileType,
 			LrdDetailColumnID.FilePath,
 			LrdDetailColumnID.Extension,
-			LrdDetailColumnID.Size
+			LrdDetailColumnID.FileSize
 		};
 
 		private readonly List<LrdDetailColumnID> cIDDuplicate = new List<LrdDetailColumnID>
 		{
-			LrdDetailColumnID.Checkbox,
-			LrdDetailColumnID.DupID,
-			LrdDetailColumnID.ThumanilNail,
-			LrdDetailColumnID.HiddenItem,
+			LrdDetailColumnID.CheckBox,
+			LrdDetailColumnID.DupGroupID,
+			LrdDetailColumnID.ThumbNail,
+			LrdDetailColumnID.HiddenClip,
 			LrdDetailColumnID.FileName,
-			LrdDetailColumnID.TakenData,
+			LrdDetailColumnID.TakenDate,
 			LrdDetailColumnID.FileType,
 			LrdDetailColumnID.FilePath,
-			LrdDetailColumnID.Size
+			LrdDetailColumnID.FileSize
 		};
 
 		private LrdDetail_CurrentSideBar PreHeader;
@@ -234,7 +234,7 @@ namespace Days.ClientApplication
 					hs.HeaderName            = df.HeaderName;
 						// Only library and duplicate headers get the add/delete column menu. In
 						// device mode the column set stays as configured.
-						if (b == LrdDetail_CurrentSideBar.Other || b == LrdDetail_CurrentSideBar.Duplicate)
+						if (b == LrdDetail_CurrentSideBar.Library || b == LrdDetail_CurrentSideBar.Duplicate)
 						gch.ContextMenu     = df.context;
 					gch.Click               += Detail_Click;
 					gc.Header =  gch;
@@ -262,7 +262,7 @@ namespace Days.ClientApplication
 			{
 				// Thumbnail, tag and already-imported columns have no sort order, so clicking
 				// their headers does nothing.
-				if ((LrdDetailColumnID) gv.Tag == LrdDetailColumnID.ThumanilNail ||
+				if ((LrdDetailColumnID) gv.Tag == LrdDetailColumnID.ThumbNail ||
 				    (LrdDetailColumnID) gv.Tag == LrdDetailColumnID.Tags         ||
 				    (LrdDetailColumnID) gv.Tag == LrdDetailColumnID.AlreadyImported)
 					return;
@@ -316,9 +316,9 @@ namespace Days.ClientApplication
 
 		internal void ColumSortIconAdd(LrdAssetOrderSetting order, LrdHeaderString hs)
 		{
-			// Direction comes from the order enum's name: a name containing "_Descending" shows
+			// Direction comes from the order enum's name: a name containing "_USER_" shows
 			// the down arrow, and any other name shows the up arrow.
-			int strIndex = order.ToString().IndexOf("_Descending");
+			int strIndex = order.ToString().IndexOf("_USER_");
 
 			if (strIndex != -1)
 			{
@@ -346,7 +346,7 @@ namespace Days.ClientApplication
 					(LrdDetailColumnID) (c.PlacementTarget as GridViewColumnHeader).Tag;
 				// The checkbox and duplicate-ID columns cannot be deleted. The delete item is also
 				// hidden when only one column is left, so the grid can never be emptied.
-				if (id == LrdDetailColumnID.Checkbox || id == LrdDetailColumnID.DupID)
+				if (id == LrdDetailColumnID.CheckBox || id == LrdDetailColumnID.DupGroupID)
 				{
 					if (c.Items.Count == 2)
 						((MenuItem) c.Items[1]).Visibility = Visibility.Collapsed;
@@ -367,7 +367,7 @@ namespace Days.ClientApplication
 
 			// RemovedDate can only be inserted in the DelMetaType side bar, and DeletedDate only
 			// in the Deleted side bar.
-			if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) !=
+			if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
 			    LrdCurrentSideBar.DelMetaType)
 			{
 				MenuItem tag = GetMenuItemFind(menus, "RemovedDate");
@@ -375,7 +375,7 @@ namespace Days.ClientApplication
 					tag.IsEnabled = false;
 			}
 
-			if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) !=
+			if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
 			    LrdCurrentSideBar.Deleted)
 			{
 				MenuItem tag = GetMenuItemFind(menus, "DeletedDate");
@@ -390,7 +390,7 @@ namespace Days.ClientApplication
 			{
 				switch ((LrdDetailColumnID) (gc.Header as GridViewColumnHeader).Tag)
 				{
-					case LrdDetailColumnID.ThumanilNail:
+					case LrdDetailColumnID.ThumbNail:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "ThumbNail");
 							if (tag != null)
@@ -409,7 +409,7 @@ namespace Days.ClientApplication
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.TakenData:
+					case LrdDetailColumnID.TakenDate:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "TakenDate");
 							tag.IsEnabled = false;
@@ -451,13 +451,13 @@ namespace Days.ClientApplication
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.Size:
+					case LrdDetailColumnID.FileSize:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "FileSize");
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.RegisteredDate:
+					case LrdDetailColumnID.RegsisterDate:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "RegsisterDate");
 							tag.IsEnabled = false;
@@ -487,7 +487,7 @@ namespace Days.ClientApplication
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.GPSInfo:
+					case LrdDetailColumnID.gps:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "gps");
 							tag.IsEnabled = false;
@@ -511,7 +511,7 @@ namespace Days.ClientApplication
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.RemoveDate:
+					case LrdDetailColumnID.RemovedDate:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "RemovedDate");
 							tag.IsEnabled = false;
@@ -535,13 +535,13 @@ namespace Days.ClientApplication
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.StartTimeCode:
+					case LrdDetailColumnID.StartTimecode:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "StartTimecode");
 							tag.IsEnabled = false;
 							break;
 						}
-					case LrdDetailColumnID.HiddenItem:
+					case LrdDetailColumnID.HiddenClip:
 						{
 							MenuItem tag = GetMenuItemFind(menus, "HiddenClip");
 							tag.IsEnabled = false;
@@ -662,7 +662,7 @@ namespace Days.ClientApplication
 			dict = new Dictionary<LrdDetailColumnID, DetailFunction>
 			{
 				{
-					LrdDetailColumnID.ThumanilNail,
+					LrdDetailColumnID.ThumbNail,
 					new DetailFunction(Days.Properties.Resources.RES_strThumbnail, 100,
 						TryFindResource("CellImage") as DataTemplate, null, dMenu)
 				},
@@ -677,7 +677,7 @@ namespace Days.ClientApplication
 						new Binding("mediaType") {Converter = new MediaTypeString()}, dMenu)
 				},
 				{
-					LrdDetailColumnID.TakenData, new DetailFunction(Days.Properties.Resources.RES_strShootDate, 120, null,
+					LrdDetailColumnID.TakenDate, new DetailFunction(Days.Properties.Resources.RES_strShootDate, 120, null,
 						new Binding("DTime")
 							{Converter = new DateString(), IsAsync = true, FallbackValue = string.Empty, TargetNullValue = string.Empty},
 						dMenu)
@@ -711,12 +711,12 @@ namespace Days.ClientApplication
 						new Binding("FilePath") {FallbackValue = string.Empty, TargetNullValue = string.Empty, IsAsync = true}, dMenu)
 				},
 				{
-					LrdDetailColumnID.Size, new DetailFunction(Days.Properties.Resources.RES_strSize, 110, null,
+					LrdDetailColumnID.FileSize, new DetailFunction(Days.Properties.Resources.RES_strSize, 110, null,
 						new Binding("FileSizeDetail") {Converter = new SizeString(), FallbackValue = string.Empty, IsAsync = true},
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.RegisteredDate, new DetailFunction(Days.Properties.Resources.RES_v03_strResigterDate, 120, null,
+					LrdDetailColumnID.RegsisterDate, new DetailFunction(Days.Properties.Resources.RES_v03_strResigterDate, 120, null,
 						new Binding("RegisteredDate")
 						{
 							Converter      = new DateString(),
@@ -747,7 +747,7 @@ namespace Days.ClientApplication
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.RemoveDate, new DetailFunction(
+					LrdDetailColumnID.RemovedDate, new DetailFunction(
 						Days.Properties.Resources.RES_v03_strRemovedDate, 120, null,
 						new Binding("RemoveDate")
 						{
@@ -759,7 +759,7 @@ namespace Days.ClientApplication
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.GPSInfo, new DetailFunction(
+					LrdDetailColumnID.gps, new DetailFunction(
 						Days.Properties.Resources.RES_strGPSInfo, 35,
 						TryFindResource("CellCheck") as DataTemplate, null, dMenu)
 				},
@@ -770,7 +770,7 @@ namespace Days.ClientApplication
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.Checkbox, new DetailFunction("", 35, TryFindResource("CellCheckBox") as DataTemplate, null, dMenu)
+					LrdDetailColumnID.CheckBox, new DetailFunction("", 35, TryFindResource("CellCheckBox") as DataTemplate, null, dMenu)
 				},
 				{
 					LrdDetailColumnID.AlreadyImported, new
@@ -832,7 +832,7 @@ namespace Days.ClientApplication
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.StartTimeCode, new DetailFunction(
+					LrdDetailColumnID.StartTimecode, new DetailFunction(
 						Days.Properties.Resources.RES_strStartTimeCode, 100, null,
 						new Binding("StartTimecode")
 						{
@@ -843,13 +843,13 @@ namespace Days.ClientApplication
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.DupID, new DetailFunction(
+					LrdDetailColumnID.DupGroupID, new DetailFunction(
 						Days.Properties.Resources.RES_v07_strDuplicateID, 70, null,
 						new Binding("DupGroupID") {FallbackValue = string.Empty, TargetNullValue = string.Empty,IsAsync = true},
 						dMenu)
 				},
 				{
-					LrdDetailColumnID.HiddenItem,
+					LrdDetailColumnID.HiddenClip,
 					new DetailFunction(Days.Properties.Resources.RES_v04_strHiddenItem, 70,
 						TryFindResource("CellCheck3") as DataTemplate, null, dMenu)
 				}
@@ -858,37 +858,37 @@ namespace Days.ClientApplication
 
 		private void ThumbNailDetail_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
-			if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) ==
-			    LrdCurrentSideBar.MdmDevice && GD[LrdGlobalConst.LIB_DEVICE_CUR_DEVICE] != null)
+			if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) ==
+			    LrdCurrentSideBar.FileSystem && GD[LrdGlobalConst.LIB_DEVICE_CUR_DEVICE] != null)
 			{
-				UpdateColumHeader(LrdDetail_CurrentSideBar.Device);
+				UpdateColumHeader(LrdDetail_CurrentSideBar.System);
 			}
-			else if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) ==
-			         LrdCurrentSideBar.Duplicates)
+			else if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) ==
+			         LrdCurrentSideBar.Duplicate)
 			{
 				UpdateColumHeader(LrdDetail_CurrentSideBar.Duplicate);
 			}
 			else
 			{
-				UpdateColumHeader(LrdDetail_CurrentSideBar.Other);
+				UpdateColumHeader(LrdDetail_CurrentSideBar.Library);
 			}
 		}
 
 		internal void UpdateColumHeader(LrdDetail_CurrentSideBar b)
 		{
 			GridViewColumn headerChk = DetailGridView.Columns.FirstOrDefault(p =>
-				(LrdDetailColumnID) (p.Header as GridViewColumnHeader).Tag == LrdDetailColumnID.Checkbox);
-			if (b == LrdDetail_CurrentSideBar.Device || b == LrdDetail_CurrentSideBar.Duplicate)
+				(LrdDetailColumnID) (p.Header as GridViewColumnHeader).Tag == LrdDetailColumnID.CheckBox);
+			if (b == LrdDetail_CurrentSideBar.System || b == LrdDetail_CurrentSideBar.Duplicate)
 			{
 				// Leaving library mode for device or duplicate mode: the current library columns
 				// are saved first, because the columns are cleared just below and would be lost.
 				// The Checkbox test skips the save when the grid already shows mode-specific
 				// columns.
 				if (headerChk == null && DetailGridView.Columns.Count > 0 &&
-				    LrdDetail_CurrentSideBar.Other == PreHeader)
+				    LrdDetail_CurrentSideBar.Library == PreHeader)
 				{
 					// save detail mode
-					LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LIB_LAYOUT_SETTING];
+					LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LayoutSetting];
 					cId.Clear();
 					foreach (GridViewColumn gc in DetailGridView.Columns)
 					{
@@ -905,10 +905,10 @@ namespace Days.ClientApplication
 					cId.Clear();
 					DetailGridView.Columns.Clear();
 
-					if (GD[LrdGlobalConst.LIB_LAYOUT_SETTING] != null &&
-					    b == LrdDetail_CurrentSideBar.Device)
+					if (GD[LrdGlobalConst.LayoutSetting] != null &&
+					    b == LrdDetail_CurrentSideBar.System)
 					{
-						LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LIB_LAYOUT_SETTING];
+						LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LayoutSetting];
 						if (detail.DetailColumnDevice.Count != 0)
 							cId = new List<Tuple<LrdDetailColumnID, double>>(detail.DetailColumnDevice);
 					}
@@ -917,7 +917,7 @@ namespace Days.ClientApplication
 					// means "use the column's default width" in ColumnHeaderSetting.
 					if (cId == null || cId.Count == 0)
 						foreach (LrdDetailColumnID id in
-							b == LrdDetail_CurrentSideBar.Device ? cIDDevice : cIDDuplicate)
+							b == LrdDetail_CurrentSideBar.System ? cIDDevice : cIDDuplicate)
 						{
 							cId.Add(new Tuple<LrdDetailColumnID, double>(id, 0));
 						}
@@ -928,9 +928,9 @@ namespace Days.ClientApplication
 					// Device whenever the side bar is not on Duplicates, so device columns are
 					// later saved to the device slot.
 					PreHeader = LrdDetail_CurrentSideBar.Duplicate;
-					if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) !=
-					    LrdCurrentSideBar.Duplicates)
-						PreHeader = LrdDetail_CurrentSideBar.Device;
+					if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
+					    LrdCurrentSideBar.Duplicate)
+						PreHeader = LrdDetail_CurrentSideBar.System;
 				}
 			}
 			else
@@ -940,9 +940,9 @@ namespace Days.ClientApplication
 
 				// Leaving device mode for library mode: the device columns and widths are saved
 				// into the device slot before the grid is rebuilt.
-				if (DetailGridView.Columns.Count > 0 && LrdDetail_CurrentSideBar.Device == PreHeader)
+				if (DetailGridView.Columns.Count > 0 && LrdDetail_CurrentSideBar.System == PreHeader)
 				{
-					LayoutSetting devicelist = (LayoutSetting) GD[LrdGlobalConst.LIB_LAYOUT_SETTING];
+					LayoutSetting devicelist = (LayoutSetting) GD[LrdGlobalConst.LayoutSetting];
 					cId.Clear();
 					foreach (GridViewColumn gc in DetailGridView.Columns)
 					{
@@ -957,14 +957,14 @@ namespace Days.ClientApplication
 
 				if (PreHeader != b)
 				{
-					PreHeader = LrdDetail_CurrentSideBar.Other;
+					PreHeader = LrdDetail_CurrentSideBar.Library;
 					cId.Clear();
 					DetailGridView.Columns.Clear();
 
 					// set to detail setting
-					if (GD[LrdGlobalConst.LIB_LAYOUT_SETTING] != null)
+					if (GD[LrdGlobalConst.LayoutSetting] != null)
 					{
-						LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LIB_LAYOUT_SETTING];
+						LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LayoutSetting];
 						if (detail.DetailColumn.Count != 0)
 						{
 							cId = new List<Tuple<LrdDetailColumnID, double>>(detail.DetailColumn);
@@ -973,7 +973,7 @@ namespace Days.ClientApplication
 							// duplicate modes, so a saved library layout never brings them back.
 							foreach (Tuple<LrdDetailColumnID, double> id in cId.ToArray())
 							{
-								if (id.Item1 == LrdDetailColumnID.Checkbox ||
+								if (id.Item1 == LrdDetailColumnID.CheckBox ||
 								    id.Item1 == LrdDetailColumnID.AlreadyImported)
 									cId.Remove(id);
 							}
@@ -1016,81 +1016,81 @@ namespace Days.ClientApplication
 				LrdAssetOrderSetting order = GetOrderSetting();
 				switch (order)
 				{
-					case LrdAssetOrderSetting.CaptureDate_Ascending:
-					case LrdAssetOrderSetting.CaptureDate_Descending:
-						return LrdDetailColumnID.TakenData;
-					case LrdAssetOrderSetting.RegisteredDate_Ascending:
-					case LrdAssetOrderSetting.RegisteredDate_Descending:
-						return LrdDetailColumnID.RegisteredDate;
-					case LrdAssetOrderSetting.FileName_Ascending:
-					case LrdAssetOrderSetting.FileName_Descending:
+					case LrdAssetOrderSetting.ORDER_DATE:
+					case LrdAssetOrderSetting.ORDER_USER_DATE:
+						return LrdDetailColumnID.TakenDate;
+					case LrdAssetOrderSetting.ORDER_REG_DATE:
+					case LrdAssetOrderSetting.ORDER_USER_REG_DATE:
+						return LrdDetailColumnID.RegsisterDate;
+					case LrdAssetOrderSetting.ORDER_FILENAME:
+					case LrdAssetOrderSetting.ORDER_USER_FILENAME:
 						return LrdDetailColumnID.FileName;
-					case LrdAssetOrderSetting.DeleteDate_Descending:
-					case LrdAssetOrderSetting.DeleteDate_Ascending:
+					case LrdAssetOrderSetting.ORDER_USER_DELETED_DATE:
+					case LrdAssetOrderSetting.ORDER_DELETED_DATE:
 						return LrdDetailColumnID.DeletedDate;
-					case LrdAssetOrderSetting.Comment_Ascending:
-					case LrdAssetOrderSetting.Comment_Descending:
+					case LrdAssetOrderSetting.ORDER_COMMENT:
+					case LrdAssetOrderSetting.ORDER_USER_COMMENT:
 						return LrdDetailColumnID.Comment;
-					case LrdAssetOrderSetting.CreatorName_Ascending:
-					case LrdAssetOrderSetting.CreatorName_Descending:
+					case LrdAssetOrderSetting.ORDER_CREATOR:
+					case LrdAssetOrderSetting.ORDER_USER_CREATOR:
 						return LrdDetailColumnID.Creator;
-					case LrdAssetOrderSetting.Duration_Ascending:
-					case LrdAssetOrderSetting.Duration_Descending:
+					case LrdAssetOrderSetting.ORDER_DURATION:
+					case LrdAssetOrderSetting.ORDER_USER_DURATION:
 						return LrdDetailColumnID.Duration;
-					case LrdAssetOrderSetting.Extension_Ascending:
-					case LrdAssetOrderSetting.Extension_Descending:
+					case LrdAssetOrderSetting.ORDER_EXT:
+					case LrdAssetOrderSetting.ORDER_USER_EXT:
 						return LrdDetailColumnID.Extension;
-					case LrdAssetOrderSetting.Favorite_Ascending:
-					case LrdAssetOrderSetting.Favorite_Descending:
+					case LrdAssetOrderSetting.ORDER_FAVORITE:
+					case LrdAssetOrderSetting.ORDER_USER_FAVORITE:
 						return LrdDetailColumnID.Favorite;
-					case LrdAssetOrderSetting.FilePath_Ascending:
-					case LrdAssetOrderSetting.FilePath_Descending:
+					case LrdAssetOrderSetting.ORDER_PATH:
+					case LrdAssetOrderSetting.ORDER_USER_PATH:
 						return LrdDetailColumnID.FilePath;
-					case LrdAssetOrderSetting.FileSize_Ascending:
-					case LrdAssetOrderSetting.FileSize_Descending:
-						return LrdDetailColumnID.Size;
-					case LrdAssetOrderSetting.FileType_Ascending:
-					case LrdAssetOrderSetting.FileType_Descending:
+					case LrdAssetOrderSetting.ORDER_SIZE:
+					case LrdAssetOrderSetting.ORDER_USER_SIZE:
+						return LrdDetailColumnID.FileSize;
+					case LrdAssetOrderSetting.ORDER_FILE_TYPE:
+					case LrdAssetOrderSetting.ORDER_USER_FILE_TYPE:
 						return LrdDetailColumnID.FileType;
-					case LrdAssetOrderSetting.FrameSize_Ascending:
-					case LrdAssetOrderSetting.FrameSize_Descending:
+					case LrdAssetOrderSetting.ORDER_FRAME_SIZE:
+					case LrdAssetOrderSetting.ORDER_USER_FRAME_SIZE:
 						return LrdDetailColumnID.FrameSize;
-					case LrdAssetOrderSetting.MakerName_Ascending:
-					case LrdAssetOrderSetting.MakerName_Descending:
+					case LrdAssetOrderSetting.ORDER_MAKER:
+					case LrdAssetOrderSetting.ORDER_USER_MAKER:
 						return LrdDetailColumnID.Maker;
-					case LrdAssetOrderSetting.ModelName_Ascending:
-					case LrdAssetOrderSetting.ModelName_Descending:
+					case LrdAssetOrderSetting.ORDER_MODEL:
+					case LrdAssetOrderSetting.ORDER_USER_MODEL:
 						return LrdDetailColumnID.Model;
-					case LrdAssetOrderSetting.GPSStatus_Ascending:
-					case LrdAssetOrderSetting.GPSStatus_Descending:
-						return LrdDetailColumnID.GPSInfo;
-					case LrdAssetOrderSetting.FrameRate_Ascending:
-					case LrdAssetOrderSetting.FrameRate_Descending:
+					case LrdAssetOrderSetting.ORDER_GPS:
+					case LrdAssetOrderSetting.ORDER_USER_GPS:
+						return LrdDetailColumnID.gps;
+					case LrdAssetOrderSetting.ORDER_FRAME_RATE:
+					case LrdAssetOrderSetting.ORDER_USER_FRAME_RATE:
 						return LrdDetailColumnID.FrameRate;
-					case LrdAssetOrderSetting.ImportedName_Ascending:
-					case LrdAssetOrderSetting.ImportedName_Descending:
+					case LrdAssetOrderSetting.ORDER_INAME:
+					case LrdAssetOrderSetting.ORDER_USER_INAME:
 						return LrdDetailColumnID.ImportedName;
-					case LrdAssetOrderSetting.ImportedDate_Ascending:
-					case LrdAssetOrderSetting.ImportedDate_Descending:
+					case LrdAssetOrderSetting.ORDER_IDATE:
+					case LrdAssetOrderSetting.ORDER_USER_IDATE:
 						return LrdDetailColumnID.ImportedDate;
-					case LrdAssetOrderSetting.RemoveDate_Ascending:
-					case LrdAssetOrderSetting.RemoveDate_Descending:
-						return LrdDetailColumnID.RemoveDate;
-					case LrdAssetOrderSetting.Audio_ChannelCnt_Ascending:
-					case LrdAssetOrderSetting.Audio_ChannelCnt_Descending:
+					case LrdAssetOrderSetting.ORDER_DELETE_DATE:
+					case LrdAssetOrderSetting.ORDER_USER_DELETE_DATE:
+						return LrdDetailColumnID.RemovedDate;
+					case LrdAssetOrderSetting.ORDER_CHANNELS:
+					case LrdAssetOrderSetting.ORDER_USER_CHANNELS:
 						return LrdDetailColumnID.Channel;
-					case LrdAssetOrderSetting.Audio_SamplingRate_Ascending:
-					case LrdAssetOrderSetting.Audio_SamplingRate_Descending:
+					case LrdAssetOrderSetting.ORDER_SAMPLING:
+					case LrdAssetOrderSetting.ORDER_USER_SAMPLING:
 						return LrdDetailColumnID.SamplingRate;
-					case LrdAssetOrderSetting.StartTimeCode_Ascending:
-					case LrdAssetOrderSetting.StartTimeCode_Descending:
-						return LrdDetailColumnID.StartTimeCode;
-					case LrdAssetOrderSetting.DupID_Ascending:
-					case LrdAssetOrderSetting.DupID_Descending:
-						return LrdDetailColumnID.DupID;
-					case LrdAssetOrderSetting.Hidden_Ascending:
-					case LrdAssetOrderSetting.Hidden_Descending:
-						return LrdDetailColumnID.HiddenItem;
+					case LrdAssetOrderSetting.ORDER_TC_START:
+					case LrdAssetOrderSetting.ORDER_USER_TC_START:
+						return LrdDetailColumnID.StartTimecode;
+					case LrdAssetOrderSetting.ORDER_DUPGROUPID:
+					case LrdAssetOrderSetting.ORDER_USER_DUPGROUPID:
+						return LrdDetailColumnID.DupGroupID;
+					case LrdAssetOrderSetting.ORDER_HIDDEN_CLIP:
+					case LrdAssetOrderSetting.ORDER_USER_HIDDEN_CLIP:
+						return LrdDetailColumnID.HiddenClip;
 				}
 			}
 
@@ -1152,8 +1152,8 @@ namespace Days.ClientApplication
 		private void DetailView_Unloaded(object sender, RoutedEventArgs e)
 		{
 			// Duplicate mode's columns are never saved. They are always rebuilt from cIDDuplicate.
-			if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) !=
-			    LrdCurrentSideBar.Duplicates) DetailSeri();
+			if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
+			    LrdCurrentSideBar.Duplicate) DetailSeri();
 
 			CultureResources.UpdateCultureInfo -= ChangeCultureInfo;
 		}
@@ -1181,20 +1181,20 @@ namespace Days.ClientApplication
 
 		public void DetailSeri()
 		{
-			if (GD[LrdGlobalConst.LIB_LAYOUT_SETTING] != null &&
-			    ((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) !=
-			    LrdCurrentSideBar.Duplicates)
+			if (GD[LrdGlobalConst.LayoutSetting] != null &&
+			    ((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
+			    LrdCurrentSideBar.Duplicate)
 			{
 				try
 				{
-					LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LIB_LAYOUT_SETTING];
+					LayoutSetting detail = (LayoutSetting) GD[LrdGlobalConst.LayoutSetting];
 					cId.Clear();
 					foreach (GridViewColumn gc in DetailGridView.Columns)
 					{
 						// DupID is left out, so a duplicate-only column never ends up in the
 						// library or device layout.
 						if ((LrdDetailColumnID) (gc.Header as GridViewColumnHeader).Tag !=
-						    LrdDetailColumnID.DupID)
+						    LrdDetailColumnID.DupGroupID)
 							cId.Add(new Tuple<LrdDetailColumnID, double>(
 								(LrdDetailColumnID) (gc.Header as GridViewColumnHeader).Tag,
 								gc.Width));
@@ -1202,8 +1202,8 @@ namespace Days.ClientApplication
 
 					// Device mode and library mode keep separate layouts, so the columns are saved
 					// to whichever mode is active.
-					if (((LrdCurrentSideBar) GD[LrdGlobalConst.COMMON_CURRENTSIDEBAR]) ==
-					    LrdCurrentSideBar.MdmDevice)
+					if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) ==
+					    LrdCurrentSideBar.FileSystem)
 						detail.DetailColumnDevice = new List<Tuple<LrdDetailColumnID, double>>(cId);
 					else detail.DetailColumn = new List<Tuple<LrdDetailColumnID, double>>(cId);
 				}

@@ -146,8 +146,8 @@ namespace Days.ClientApplication
         {
             if (menuStrip != null)
             {
-                LrdOperationTask task = GD[LrdGlobalConst.UploadTask] as LrdOperationTask;
-                LrdOperationTask imporTask = GD[LrdGlobalConst.ImportTask] as LrdOperationTask;
+                LrdOperationTask task = GD[LrdGlobalConst.UploadQueue] as LrdOperationTask;
+                LrdOperationTask imporTask = GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask;
                 // The status item is offered only while the upload or import queue holds at least
                 // one operation. It is re-inserted at the top, and removed again once both queues
                 // are empty.
@@ -184,7 +184,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void open_click(object sender, EventArgs e)
         {
-            LrdOperationTask task = GD[LrdGlobalConst.UploadTask] as LrdOperationTask;
+            LrdOperationTask task = GD[LrdGlobalConst.UploadQueue] as LrdOperationTask;
             ILrdOperation ope = task.PeekLrdOperation();
             UploaderClass up = ope as UploaderClass;
             if (up != null)
@@ -192,7 +192,7 @@ namespace Days.ClientApplication
                 up.Open();
             }
 
-            LrdOperationTask imporTask = GD[LrdGlobalConst.ImportTask] as LrdOperationTask;
+            LrdOperationTask imporTask = GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask;
             ope = imporTask.PeekLrdOperation();
             var up2 = ope as Days.QueuedCommand.LrdFileCopyClass;
             if (up2 != null)
@@ -213,7 +213,7 @@ namespace Days.ClientApplication
             string stMsg = string.Empty;
             switch (no)
             {
-                case LrdBallonMessage.ImportStart:
+                case LrdBallonMessage.StartImport:
                     {
                         string drive = obj as string;
                         string driveString = string.Empty;
@@ -226,7 +226,7 @@ namespace Days.ClientApplication
                         stMsg = driveString + Properties.Resources.RES_v03_strStartImport;
                     }
                     break;
-                case LrdBallonMessage.ImportCancel:
+                case LrdBallonMessage.CancelImport:
                     {
                         string drive = obj as string;
                         string driveString = string.Empty;
@@ -237,7 +237,7 @@ namespace Days.ClientApplication
                         stMsg = driveString + Properties.Resources.RES_v03_strImportCancel;
                     }
                     break;
-                case LrdBallonMessage.ImportEnd:
+                case LrdBallonMessage.FinishImport:
                     {
                         // obj must be a Tuple of drive, error count and total count. The drive
                         // line is omitted when Item1 is null or empty.
@@ -261,12 +261,12 @@ namespace Days.ClientApplication
                         }
                     }
                     break;
-                case LrdBallonMessage.RegistStart:
+                case LrdBallonMessage.StartRegister:
                     {
                         stMsg = Properties.Resources.RES_strStartRegister;
                     }
                     break;
-                case LrdBallonMessage.RegistEnd:
+                case LrdBallonMessage.FinishRegister:
                     {
                         // The added-count line appears only for a boxed ulong. A count boxed as
                         // int or long falls through to the plain message.
@@ -280,23 +280,23 @@ namespace Days.ClientApplication
                         }
                     }
                     break;
-                case LrdBallonMessage.RegistEndExist:
+                case LrdBallonMessage.AlreadyExistRegister:
                     {
                         stMsg = Properties.Resources.RES_v03_strEndRegisterExist;
                     }
                     break;
-                case LrdBallonMessage.CopyStart:
+                case LrdBallonMessage.StartCopy:
                     {
                         string destDevice = obj as string;
                         stMsg = string.Format(Properties.Resources.RES_strCopyStart, destDevice);
                     }
                     break;
-                case LrdBallonMessage.CopyCancel:
+                case LrdBallonMessage.CancelCopy:
                     {
                         stMsg = Properties.Resources.RES_v03_strCancelCopy;
                     }
                     break;
-                case LrdBallonMessage.CopyEnd:
+                case LrdBallonMessage.FinichCopy:
                     {
                         // Same tuple layout as ImportEnd, but Item1 is not used.
                         var value = obj as Tuple<string, ulong, ulong>;
@@ -310,56 +310,56 @@ namespace Days.ClientApplication
                         }
                     }
                     break;
-                case LrdBallonMessage.UploadStart:
+                case LrdBallonMessage.StartUpload:
                     {
                         stMsg = string.Format(Properties.Resources.RES_strStartUpload, obj as string);
                     }
                     break;
-                case LrdBallonMessage.UploadCancel:
+                case LrdBallonMessage.CancelUpload:
                     {
                         string fileName = obj as string;
 
                         stMsg = Properties.Resources.RES_strUploadCancel + Environment.NewLine + Properties.Resources.RES_strFile + " : " + fileName;
                     }
                     break;
-                case LrdBallonMessage.UploadEnd:
+                case LrdBallonMessage.FinishUpload:
                     {
                         string fileName = obj as string;
                         stMsg = Properties.Resources.RES_strUploadEnd + Environment.NewLine + Properties.Resources.RES_strFile + " : " + fileName;
 
                     }
                     break;
-                case LrdBallonMessage.UploadFail:
+                case LrdBallonMessage.FailUpload:
                     {
                         string fileName = obj as string;
                         stMsg = Properties.Resources.RES_strUploadFail + Environment.NewLine + Properties.Resources.RES_strFile + " : " + fileName;
 
                     }
                     break;
-                case LrdBallonMessage.UploadNotExists:
+                case LrdBallonMessage.Notexist:
                     {
                         stMsg = Properties.Resources.RES_v03_strNotExits;
                     }
                     break;
-                case LrdBallonMessage.UploadFinish:
+                case LrdBallonMessage.FinishUploadMulti:
                     {
                         string machine = obj as string;
                         stMsg = Properties.Resources.RES_strUploadEnd + Environment.NewLine + "  : " + machine;
                     }
                     break;
-                case LrdBallonMessage.MassStorageImportStart:
+                case LrdBallonMessage.BulkImport:
                     {
                         string path = obj as string;
                         stMsg = Properties.Resources.RES_v03_strBulkImportStartBallon + Environment.NewLine + Properties.Resources.RES_strUpInfo_Path + " : " + path;
 
                     }
                     break;
-                case LrdBallonMessage.MassStorageImportEnd:
+                case LrdBallonMessage.CancelBulkImport:
                     {
                         stMsg = Properties.Resources.RES_v03_strBulkImportCancelBallon;
                     }
                     break;
-                case LrdBallonMessage.CanNotRegist:
+                case LrdBallonMessage.CannotRegister:
                     {
                         stMsg = Properties.Resources.RES_v03_strCannotReg;
                     }
@@ -380,7 +380,7 @@ namespace Days.ClientApplication
         public static void show(LrdBallonMessage message, object obj)
         {
             LrdGlobalDataName.LrdGlobalData GD = LrdGlobalDataName.LrdGlobalData.GetInstance();
-            LrdNotifyIcon lni = GD[LrdGlobalConst.LrdNotifyIcon] as LrdNotifyIcon;
+            LrdNotifyIcon lni = GD[LrdGlobalConst.notify] as LrdNotifyIcon;
             // Does nothing if no icon has been stored in global data yet.
             if (lni == null)
             {

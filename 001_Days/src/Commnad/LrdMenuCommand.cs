@@ -179,10 +179,10 @@ namespace Days.Commnad
 
 				bool bNonDisplay = false;
 				bool bOnlyNonDisplay = false;
-				if (GD[LrdGlobalConst.kFileListPageDlg] != null)
+				if (GD[LrdGlobalConst.GenericPage] != null)
 				{
-					bNonDisplay = (GD[LrdGlobalConst.kFileListPageDlg] as GenericPageDlg).bNonDisplay;
-					bOnlyNonDisplay = (GD[LrdGlobalConst.kFileListPageDlg] as GenericPageDlg).bOnlyNonDisplay;
+					bNonDisplay = (GD[LrdGlobalConst.GenericPage] as GenericPageDlg).bNonDisplay;
+					bOnlyNonDisplay = (GD[LrdGlobalConst.GenericPage] as GenericPageDlg).bOnlyNonDisplay;
 				}
 
 				var pl = GD.PL;
@@ -287,7 +287,7 @@ namespace Days.Commnad
 			using (var items = new ILrdAssetIDVector(list))
 			{
 				var item2 = new List<ImageFile>();
-				if (((LrdCurrentSideBar)GD[LrdGlobalConst.kCurrentSideBar] == LrdCurrentSideBar.BrowseFavorite))
+				if (((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Favorite))
 				{
 					if (fav)
 					{
@@ -412,13 +412,13 @@ namespace Days.Commnad
 
 				// The sidebar is read before the await so the later check uses the sidebar that
 				// was active when the command started.
-				var sidebar = (LrdCurrentSideBar)this.GD[LrdGlobalConst.kCurrentSideBar];
+				var sidebar = (LrdCurrentSideBar)this.GD[LrdGlobalConst.CurrentSideBar];
 
 				var isInAlbumAndFav = await RemoveAsset(allContentIDs, main.getCurrentCriteria());
 
 				// Items are removed from the view only when the move went through. In a smart
 				// album they are skipped, because that view is rebuilt from its criteria.
-				if (isInAlbumAndFav && sidebar != LrdCurrentSideBar.BrowseSmartAlbum)
+				if (isInAlbumAndFav && sidebar != LrdCurrentSideBar.Smart)
 					removeFromListAction(this.GD.PL.FindItem(allContentIDs), this, main);
 			}
 			catch (ILrdCoreException e)
@@ -455,7 +455,7 @@ namespace Days.Commnad
 		/// </summary>
 		public async Task<bool> RemoveAsset(List<LrdAssetID> list, ILrdAssetCriteria currnt)
 		{
-			var sidebar = (LrdCurrentSideBar)this.GD[LrdGlobalConst.kCurrentSideBar];
+			var sidebar = (LrdCurrentSideBar)this.GD[LrdGlobalConst.CurrentSideBar];
 
 			var result = await GD.TaskStart(Task.Factory.StartNew((arg) =>
 			{
@@ -501,7 +501,7 @@ namespace Days.Commnad
 
 							// The duplicate warning is only checked in the all-duplicates sidebar.
 							// Elsewhere hasDup stays false.
-							if (arg2.Item3 == LrdCurrentSideBar.BrowseDupAll)
+							if (arg2.Item3 == LrdCurrentSideBar.Duplicate)
 							{
 								hasDup = GD.DB.NeedDeleteWarningForDuplicateSearch(contentIDs2);
 							}
@@ -542,25 +542,25 @@ namespace Days.Commnad
 
 			if (inAlbumOrFav && !importing)
 			{
-				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.remove_delete, special);
+				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveAssetConfirm, special);
 				if (!result2.GetValueOrDefault() && result2.HasValue)
 					return false;
 			}
 			else if (inAlbumOrFav && importing)
 			{
-				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.remove_delete_importing, special);
+				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveAssetConfirm_Imported, special);
 				if (!result2.GetValueOrDefault() && result2.HasValue)
 					return false;
 			}
 			else if (!inAlbumOrFav && importing)
 			{
-				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.remove_delete_only_importing, special);
+				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveAssetConfirm_ImportedandFavorite, special);
 				if (!result2.GetValueOrDefault() && result2.HasValue)
 					return false;
 			}
 			else if (special == "needWarningDup")
 			{
-				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.remove_delete_dup, special);
+				result2 = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveAssetConfirm_Duplicate, special);
 				if (!result2.GetValueOrDefault() && result2.HasValue)
 					return false;
 			}
@@ -857,7 +857,7 @@ namespace Days.Commnad
 
 				if(taskResult.Item2 == false)
 				{
-					LrdCreateMessagebox.createMessagebox(LrdCreateMessage.failed_delete_file, null);
+					LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorDeleteFiles, null);
 				}
 
 				main.UpdateThumbnailView(main.AssetCriteria);
@@ -1112,7 +1112,7 @@ namespace Days.Commnad
 						{
 							var arg = arginter as Tuple<List<ImageFile>, ILrdAssetCriteria>;
 							var allContentIDs = arg.Item1;
-							var albumID = this.GD[LrdGlobalConst.kCurrentIDInLeftSideBar];
+							var albumID = this.GD[LrdGlobalConst.LbName_ActiveAlbumID];
 							// With no album selected, the task returns without changes, but the
 							// items are still removed from the view afterwards.
 							if (albumID == null) return;
@@ -1306,9 +1306,9 @@ namespace Days.Commnad
 					  ids = new ILrdAlbumIDVector();
 					  ids.Add(stid);
 					  album.DeleteAlbum(ids);
-					  if (((LrdAlbumID)GD[LrdGlobalConst.kCurrentIDInLeftSideBar]) == stid)
+					  if (((LrdAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID]) == stid)
 					  {
-						  GD[LrdGlobalConst.kCurrentIDInLeftSideBar] = null;
+						  GD[LrdGlobalConst.LbName_ActiveAlbumID] = null;
 					  }
 				  }
 				  finally
@@ -1471,7 +1471,7 @@ namespace Days.Commnad
 
                     if(!canUpload)
                     {
-                        LrdCreateMessagebox.createMessagebox(LrdCreateMessage.hqx_disable_upload, null);
+                        LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorNotSupportVideoUpload, null);
                         return;
                     }
 
@@ -1479,7 +1479,7 @@ namespace Days.Commnad
 
 					//UploadContextってはOperation時間のpostパラメータになるやつ。
 					var tmp = new Dictionary<String, String>();
-					var albumList = ((SnsAlbumPageDlg)this.GD[LrdGlobalConst.kSnsAlbumPageDlg]).lsSnsAlbum;
+					var albumList = ((SnsAlbumPageDlg)this.GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 					SnsAlbumData upContext = albumList.FirstOrDefault(p => p.ID == item.Id);
 					if (!string.IsNullOrEmpty(upContext.UploadContext))
 					{
@@ -1528,7 +1528,7 @@ namespace Days.Commnad
 
 					up = Json.CreateJson(tmp).ToString();
 
-					LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_Upload] as LrdOperationTask;
+					LrdOperationTask queue = this.GD[LrdGlobalConst.UploadQueue] as LrdOperationTask;
 					var uploader = new UploaderClass(Application.Current.MainWindow as MainWindow);
 					uploader.UIEnd += this.Upload_TaskEnd;
 					var b = await uploader.ShowUploader(up, cid);
@@ -1583,7 +1583,7 @@ namespace Days.Commnad
 					return;
 
 				// queueを配列で持つとかしない
-				LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_NormalCopy] as LrdOperationTask;
+				LrdOperationTask queue = this.GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
 
 				shared_ref<ILrdContentDB> db = main.GetCurrentDB();
 
@@ -1605,7 +1605,7 @@ namespace Days.Commnad
 
 						// The command gets its own copy of the string vector, because copyList is
 						// disposed when this using block ends.
-						dict.Add(LrdCopyParamType.copy_str, new ILrdStringVector(copyList));
+						dict.Add(LrdCopyParamType.Files, new ILrdStringVector(copyList));
 						// StringCopyUseCommandクラスのコンストラクタ
 						{
 							var command = new LrddbRegisterAndCopyStringUseCommand(Properties.Resources.RES_v03_strRegister, dict);
@@ -1625,9 +1625,9 @@ namespace Days.Commnad
 				main.RegisterImporting(dict);
 
 				object treeNode = null;
-				if (dict.ContainsKey(LrdCopyParamType.treenode_str))
+				if (dict.ContainsKey(LrdCopyParamType.Node))
 				{
-					treeNode = dict[LrdCopyParamType.treenode_str] as object;
+					treeNode = dict[LrdCopyParamType.Node] as object;
 				}
 
 				//ニューフォルダーの時のスタートの独自バー表示
@@ -1653,7 +1653,7 @@ namespace Days.Commnad
 				return;
 
 			// queueを配列で持つとかしない
-			LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_NormalCopy] as LrdOperationTask;
+			LrdOperationTask queue = this.GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
 			// StringCopyUseCommandクラスのコンストラクタ
 			var command = new LrddbRegisterAndCopyStringUseCommand(Properties.Resources.RES_v03_strRegister, dict);
 			command.UIBegin += main.ProgressbarStart;
@@ -1667,9 +1667,9 @@ namespace Days.Commnad
 			//レジストの判定のため。
 			main.RegisterImporting(dict);
 			object treeNode = null;
-			if (dict.ContainsKey(LrdCopyParamType.treenode_str))
+			if (dict.ContainsKey(LrdCopyParamType.Node))
 			{
-				treeNode = dict[LrdCopyParamType.treenode_str] as object;
+				treeNode = dict[LrdCopyParamType.Node] as object;
 			}
 
 			//ニューフォルダーの時のスタートの独自バー表示
@@ -1688,12 +1688,12 @@ namespace Days.Commnad
 
             CheckBulkImportImage(node);
 
-			var iResult = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BULK_IMPORT, null);
+			var iResult = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImport, null);
             // Only an explicit false cancels. A null result goes ahead with the import.
             if (iResult == false) return;
 
             // queueを配列で持つとかしない
-            LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_NormalCopy] as LrdOperationTask;
+            LrdOperationTask queue = this.GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
             // StringCopyUseCommandクラスのコンストラクタ
 
             var command = new BulkImporting(Properties.Resources.RES_v03_strRegister, dict);
@@ -1707,9 +1707,9 @@ namespace Days.Commnad
             //レジストの判定のため。
             main.RegisterImporting(dict);
             object treeNode = null;
-            if (dict.ContainsKey(LrdCopyParamType.treenode_str))
+            if (dict.ContainsKey(LrdCopyParamType.Node))
             {
-                treeNode = dict[LrdCopyParamType.treenode_str] as object;
+                treeNode = dict[LrdCopyParamType.Node] as object;
             }
 
             //ニューフォルダーの時のスタートの独自バー表示
@@ -1723,9 +1723,9 @@ namespace Days.Commnad
 		/// </summary>
 		internal void BulkImportVerify(LrdImportLogID id)
 		{
-			LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_RECENTIMPORT_DELETE] as LrdOperationTask;
+			LrdOperationTask queue = this.GD[LrdGlobalConst.BulkVerifyDelQueue] as LrdOperationTask;
 			var dict = new Dictionary<LrdCopyParamType, Object>();
-			dict.Add(LrdCopyParamType.bulk_log, id);
+			dict.Add(LrdCopyParamType.ImportLogID, id);
 			var command = new BulkImportVerify(Properties.Resources.RES_v03_strBulkImport, dict);
 			command.UIBegin += BulkImortVerifyBeginUI;
 			command.UIEnd += BulkImportVerifyResultUI;
@@ -1786,7 +1786,7 @@ namespace Days.Commnad
 			{
 				Application.Current.Dispatcher.BeginInvoke(new Action(() =>
 				{
-					LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BULK_VERIFY, null);
+					LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImportVerify, null);
 				}));
 			}
 		}
@@ -1797,9 +1797,9 @@ namespace Days.Commnad
         /// </summary>
         internal void BulkImportDelete(LrdImportLogID id)
 		{
-			LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_RECENTIMPORT_DELETE] as LrdOperationTask;
+			LrdOperationTask queue = this.GD[LrdGlobalConst.BulkVerifyDelQueue] as LrdOperationTask;
 			var dict = new Dictionary<LrdCopyParamType, Object>();
-			dict.Add(LrdCopyParamType.bulk_log, id);
+			dict.Add(LrdCopyParamType.ImportLogID, id);
 			var command = new BulkImportDelete(Properties.Resources.RES_v03_strBulkImport, dict);
 			command.UIBegin += BulkImortDeleteBeginUI;
 
@@ -1836,9 +1836,9 @@ namespace Days.Commnad
 			{
 				Application.Current.Dispatcher.BeginInvoke(new Action(() =>
 				{
-					Nullable<bool> result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BULK_DELETE, null);
+					Nullable<bool> result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImportDelete, null);
 
-					LrdOperationTask queue = this.GD[LrdGlobalConst.kLrdOperationTask_RECENTIMPORT_DELETE] as LrdOperationTask;
+					LrdOperationTask queue = this.GD[LrdGlobalConst.BulkVerifyDelQueue] as LrdOperationTask;
 					if (queue == null)
 					{
 						return;
@@ -2067,7 +2067,7 @@ namespace Days.Commnad
 
 			if (result.Item2)
 			{
-				LrdCreateMessagebox.createMessagebox(LrdCreateMessage.EXIST_BULKIMPORTED, null);
+				LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImportExistImage, null);
 			}
 			else
 			{
@@ -2085,7 +2085,7 @@ namespace Days.Commnad
             {
                 var def = new Days.QueuedCommand.CancelSequence(Properties.Resources.RES_v07_strCancelSequence, GD.DB);
                 def.UIEnd += this.cancelSequenceEnd;
-                var que = GD[LrdGlobalConst.kLrdOperationTask_NormalCopy] as LrdOperationTask;
+                var que = GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
                 que.addOperation(def, list.ToList());                
             }
             else if(param == "create")
@@ -2094,7 +2094,7 @@ namespace Days.Commnad
                 {
                     CreateSequence def = new CreateSequence(Properties.Resources.RES_v07_strSetSequence, GD.DB);
                     def.UIEnd += this.setSequecneEnd;
-                    LrdOperationTask que = GD[LrdGlobalConst.kLrdOperationTask_NormalCopy] as LrdOperationTask;
+                    LrdOperationTask que = GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
                     que.addOperation(def, list.Where(p => p.id != 0).ToList());
                 }
 
@@ -2132,7 +2132,7 @@ namespace Days.Commnad
                         }));
 
                         //カレントに変更を反映する
-                        if (((LrdViewMode)(GD[LrdGlobalConst.kCurrentView]) == LrdViewMode.Panel))
+                        if (((LrdViewMode)(GD[LrdGlobalConst.CurrentView]) == LrdViewMode.Panel))
                         {
                             await UpdateThumbnail.InsertItem(winfo.Item2);
 
@@ -2261,7 +2261,7 @@ namespace Days.Commnad
 					// turns them back on.
 					main.bBypassSetPreviewImage = true;
 
-					if ((LrdViewMode)(GD[LrdGlobalConst.kCurrentView]) == LrdViewMode.Panel)
+					if ((LrdViewMode)(GD[LrdGlobalConst.CurrentView]) == LrdViewMode.Panel)
 					{
 						if (cinfo.Item2.Count < 300)
 						{

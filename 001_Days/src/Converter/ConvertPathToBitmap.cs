@@ -101,8 +101,8 @@ namespace Days.Converter
 
             // Without the shared preview event no load starts; the event is reset while a load
             // runs and set when it ends.
-            if (GD[LrdGlobalConst.preview_event] == null) return null;
-            ManualResetEvent PreviewEvent = GD[LrdGlobalConst.preview_event] as ManualResetEvent;
+            if (GD[LrdGlobalConst.PreviewStilProcessingEvent] == null) return null;
+            ManualResetEvent PreviewEvent = GD[LrdGlobalConst.PreviewStilProcessingEvent] as ManualResetEvent;
             if (PreviewEvent == null) return null;
             ImageFile ifile = img.DataContext as ImageFile;
 
@@ -184,7 +184,7 @@ namespace Days.Converter
                     BitmapSource big_bmp = null;
                     // Assets from the file system database are opened without the thumbnail
                     // manager.
-                    ILrdThumbnailManager thumb_man = (ifile.bFileSystemDB) ? null : GD[LrdGlobalConst.ThumbnailManager] as ILrdThumbnailManager;
+                    ILrdThumbnailManager thumb_man = (ifile.bFileSystemDB) ? null : GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
                     using (var _img = DaysCore.CreateMedia(img_ass, thumb_man, main.MediaApplicationSettings))
                     {
                         // The loading circle is started and stopped on every preview frame, even
@@ -202,9 +202,9 @@ namespace Days.Converter
                         // On the external-device side bar, plug-in devices are opened by a queued
                         // command instead of being decoded here; other device types get neither a
                         // thumbnail nor a full preview.
-                        if ((LrdCurrentSideBar)GD[LrdGlobalConst.currentSideBar] == LrdCurrentSideBar.exdevice)
+                        if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
                         {
-                            var node = GD[LrdGlobalConst.SelectTreeNode] as Days.JalveRio.FolderTreeViewModel.TreeNode;
+                            var node = GD[LrdGlobalConst.CurrentItem] as Days.JalveRio.FolderTreeViewModel.TreeNode;
                             if (node != null)
                             {
                                 LrdMediaDeviceType device_type = node.GetDeviceMediaType();
@@ -337,7 +337,7 @@ namespace Days.Converter
             ILrdMediaAsset openedMedia = null;
             // Uses the same preview event as Convert, so waiters also block while a plug-in item
             // is opened.
-            ManualResetEvent PreviewEvent = GD[LrdGlobalConst.preview_event] as ManualResetEvent;
+            ManualResetEvent PreviewEvent = GD[LrdGlobalConst.PreviewStilProcessingEvent] as ManualResetEvent;
 
             if (PreviewEvent == null) return;
 

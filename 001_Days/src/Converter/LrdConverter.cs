@@ -71,7 +71,7 @@ namespace Days.Converter
                     object dic = Resources.GD[LrdGlobalConst.CurrentSideBar];
                     // The duplicate thumbnail is used only in the duplicate sidebar view, and only
                     // for items that belong to a group (DupGroupID other than 0).
-                    if (dic != null && (LrdCurrentSideBar)dic == LrdCurrentSideBar.LrdSideBarViewDuplicate)
+                    if (dic != null && (LrdCurrentSideBar)dic == LrdCurrentSideBar.Duplicate)
                     {
                         if (imageFile.DupGroupID != 0)
                         {

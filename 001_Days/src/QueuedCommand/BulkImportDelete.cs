@@ -112,7 +112,7 @@ namespace Days.QueuedCommand
 					foreach (var item in resParam)
 					{
 						var name = item.Key;
-						if ( name == LrdCopyParamType.ILrdImportLogID ) id = item.Value as LrdImportLogID;
+						if ( name == LrdCopyParamType.ImportLogID ) id = item.Value as LrdImportLogID;
 					}
 				}
 				
@@ -182,7 +182,7 @@ namespace Days.QueuedCommand
 			{
 				Application.Current.Dispatcher.BeginInvoke((Action)(() => 
 				{
-				    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.kMessageErrorIOFatal, ex.Message);
+				    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorBulkImportDelete, ex.Message);
 				}
 				));	
 			}

@@ -89,7 +89,7 @@ namespace Days.QueuedCommand
                     {
                         switch (pair.Key)
                         {
-                            case LrdCopyParamType.IMPORT_LOG_ID:
+                            case LrdCopyParamType.ImportLogID:
                                 // If no IMPORT_LOG_ID entry is present, id stays null and is
                                 // passed to SetImportLogID as null.
                                 id = pair.Value as LrdImportLogID;

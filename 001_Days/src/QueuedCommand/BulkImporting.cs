@@ -77,9 +77,9 @@ namespace Days.QueuedCommand
             try
             {
                 Dictionary<LrdCopyParamType, object> dic = UserInfo as Dictionary<LrdCopyParamType, object>;
-                if (dic != null && dic.ContainsKey(LrdCopyParamType.NODE) == true)
+                if (dic != null && dic.ContainsKey(LrdCopyParamType.Node) == true)
                 {
-                    JalveRio.FolderTreeViewModel.TreeNode devicenode = dic[LrdCopyParamType.NODE] as JalveRio.FolderTreeViewModel.TreeNode;
+                    JalveRio.FolderTreeViewModel.TreeNode devicenode = dic[LrdCopyParamType.Node] as JalveRio.FolderTreeViewModel.TreeNode;
                     ILrdMediaDevice device = devicenode.device;
                     if (device != null)
                     {
@@ -107,9 +107,9 @@ namespace Days.QueuedCommand
         public string GetOperationPath()
         {
             Dictionary<LrdCopyParamType, object> dic = UserInfo as Dictionary<LrdCopyParamType, object>;
-            if (dic != null && dic.ContainsKey(LrdCopyParamType.NODE) == true)
+            if (dic != null && dic.ContainsKey(LrdCopyParamType.Node) == true)
             {
-                JalveRio.FolderTreeViewModel.TreeNode TaskNode = dic[LrdCopyParamType.NODE] as JalveRio.FolderTreeViewModel.TreeNode;
+                JalveRio.FolderTreeViewModel.TreeNode TaskNode = dic[LrdCopyParamType.Node] as JalveRio.FolderTreeViewModel.TreeNode;
                 return TaskNode.thisNode.GetURI();
             }
             return null;
@@ -165,11 +165,11 @@ namespace Days.QueuedCommand
                             {
                                 switch (pair.Key)
                                 {
-                                    case LrdCopyParamType.NODE:
+                                    case LrdCopyParamType.Node:
                                         {
 
                                             object TaskNode = null;
-                                            dic.TryGetValue(LrdCopyParamType.NODE, out TaskNode);
+                                            dic.TryGetValue(LrdCopyParamType.Node, out TaskNode);
                                             if (TaskNode != null)
                                             {
                                                 JalveRio.FolderTreeViewModel.TreeNode thisnode = TaskNode as JalveRio.FolderTreeViewModel.TreeNode;
@@ -188,7 +188,7 @@ namespace Days.QueuedCommand
 
                                         }
                                         break;
-                                    case LrdCopyParamType.IMPORT_TAG:
+                                    case LrdCopyParamType.Taglist:
                                         {
 
                                             List<Tuple<LrdImportTag, ulong>> listimportTag = pair.Value as List<Tuple<LrdImportTag, ulong>>;
@@ -201,11 +201,11 @@ namespace Days.QueuedCommand
                                                     // be applied explicitly.
                                                     if (item.Item2 != 0)
                                                     {
-                                                        if (item.Item1 == LrdImportTag.IMPORT_TAG)
+                                                        if (item.Item1 == LrdImportTag.Tags)
                                                         {
                                                             vector.Add(new LrdTagID((ulong)item.Item2));
                                                         }
-                                                        else if (item.Item1 == LrdImportTag.IMPORT_RATING)
+                                                        else if (item.Item1 == LrdImportTag.Favorites)
                                                         {
                                                             // When several rating entries are present, the last
                                                             // one wins.
@@ -239,9 +239,9 @@ namespace Days.QueuedCommand
                                 }
 
                                 ILrdThumbnailManager thm = null;
-                                if (GD[LrdGlobalConst.PROP_THUMBNAIL_MANAGER] != null)
+                                if (GD[LrdGlobalConst.ThumbmailManager] != null)
                                 {
-                                    thm = (ILrdThumbnailManager)GD[LrdGlobalConst.PROP_THUMBNAIL_MANAGER];
+                                    thm = (ILrdThumbnailManager)GD[LrdGlobalConst.ThumbmailManager];
                                 }
                                 // The transfer interface must outlive _cmd's using block, because
                                 // Execute, the results and Dispose all go through tcmd later.
@@ -275,7 +275,7 @@ namespace Days.QueuedCommand
                                 {
                                     // Verification follows the checkbox on the import page. This
                                     // cast throws if PAGE_IMPORT holds no ImportPageDlg.
-                                    bool bVerifyData = ((ImportPageDlg)GD[LrdGlobalConst.PAGE_IMPORT]).bVerifyData;
+                                    bool bVerifyData = ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).bVerifyData;
                                     bcmd.SetVerification(bVerifyData);
                                 }
                             }
@@ -288,7 +288,7 @@ namespace Days.QueuedCommand
                         }
 
                         //ここでバルクインポートの実行開始を吹き出し表示
-                        ShowBallon.show(LrdBallonMessage.BULKIMPORT_NOTIFI, nodeName);
+                        ShowBallon.show(LrdBallonMessage.BulkImport, nodeName);
 
                         // Runs synchronously, with this object as progress listener. Cancel
                         // reaches tcmd.Cancel from another thread while this call runs.
@@ -300,7 +300,7 @@ namespace Days.QueuedCommand
                         // worker thread.
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ERROR_OPERATION, nodeName + "," + ce.Message);
+                            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorBulkImport, nodeName + "," + ce.Message);
                         }));
                     }
                 }
@@ -330,7 +330,7 @@ namespace Days.QueuedCommand
                 if (this.bCancel)
                 {
                     //吹き出しキャンセル
-                    ShowBallon.show(LrdBallonMessage.BULKIMPORT_CANCEL, nodeName);
+                    ShowBallon.show(LrdBallonMessage.CancelBulkImport, nodeName);
                 }
                 else
                 {

@@ -68,7 +68,7 @@ namespace Days.QueuedCommand
 				using(var list = new ILrdAssetIDVector(ids))
 				{
 
-					var thumbman = GD[LrdGlobalConst.LrdGlobalConstThumbnailManagerInterface] as LrdCoreDotNetCLR.ILrdThumbnailManager;
+					var thumbman = GD[LrdGlobalConst.ThumbmailManager] as LrdCoreDotNetCLR.ILrdThumbnailManager;
 					// The native vector only needs to live for the registration call, so it is
 					// disposed right after.
 					res = DaysCore.RegisterAsSequence(db, list, thumbman);
@@ -183,7 +183,7 @@ namespace Days.QueuedCommand
 				{
 					_OnBeginHandler(this, null);
 				}
-				var thumbman = GD[LrdGlobalConst.LrdGlobalConstThumbnailManagerInterface] as LrdCoreDotNetCLR.ILrdThumbnailManager;
+				var thumbman = GD[LrdGlobalConst.ThumbmailManager] as LrdCoreDotNetCLR.ILrdThumbnailManager;
 
 				// Only the first id is used; a null or empty list throws here, and null is caught
 				// while an empty list's exception is not.

@@ -44,9 +44,9 @@ namespace Days.QueuedCommand
             Dictionary<LrdCopyParamType, object> _para = UserInfo as Dictionary<LrdCopyParamType, object>;
             if (_para != null)
             {
-                if (_para.ContainsKey(LrdCopyParamType.TreeNode))
+                if (_para.ContainsKey(LrdCopyParamType.Node))
                 {
-                    FolderTreeViewModel.TreeNode _node = _para[LrdCopyParamType.TreeNode] as FolderTreeViewModel.TreeNode;
+                    FolderTreeViewModel.TreeNode _node = _para[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
                     if (_node.thisNode == null)
                         return string.Empty;
                     return _node.thisNode.GetURI();
@@ -92,7 +92,7 @@ namespace Days.QueuedCommand
                 // The new tree node is stored under TreeNode so that GetOperationPath can report
                 // it later. If the key is already present, Dictionary.Add throws.
                 Dictionary<LrdCopyParamType, object> param = UserInfo as Dictionary<LrdCopyParamType, object>;
-                param.Add(LrdCopyParamType.TreeNode, node);
+                param.Add(LrdCopyParamType.Node, node);
             }
 
             // UIBegin is skipped if the job was cancelled before it started, but UIEnd below is
@@ -100,7 +100,7 @@ namespace Days.QueuedCommand
             if (UIBeginEvent != null && !bCancel)
                 UIBeginEvent(UserInfo, null);
 
-            ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Begin);
+            ShowBallon.show(LrdBallonMessage.StartRegister);
 
             bool bRet = false;
             try
@@ -108,7 +108,7 @@ namespace Days.QueuedCommand
                 try
                 {
                     sDisplayName = node.thisNode.GetDisplayName();
-                    ILrdThumbnailManager tmgr = GD[LrdGlobalConst.kLrdAppThumbnailManager] as ILrdThumbnailManager;
+                    ILrdThumbnailManager tmgr = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
 
                     bool bNodeOption = false;
                     Dictionary<LrdCopyParamType, object> _dic = UserInfo as Dictionary<LrdCopyParamType, object>;
@@ -125,11 +125,11 @@ namespace Days.QueuedCommand
                                 case LrdCopyParamType.NodeOption:
                                     bNodeOption = (bool)_pair.Value;
                                     break;
-                                case LrdCopyParamType.FavoriteItem:
+                                case LrdCopyParamType.Favorite:
                                     FavoriteItem _fitem = _pair.Value as FavoriteItem;
                                     favorite_count = _fitem.count;
                                     break;
-                                case LrdCopyParamType.AlbumID:
+                                case LrdCopyParamType.Catalog:
                                     album_id = _pair.Value as LrdAlbumID;
                                     break;
                                 default:
@@ -215,7 +215,7 @@ namespace Days.QueuedCommand
                 // a caught exception, the same cancel notice is shown.
                 if (bCancel)
                 {
-                    ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Cancel);
+                    ShowBallon.show(LrdBallonMessage.CancelRegister);
                 }
                 else if (bRet)
                 {
@@ -243,13 +243,13 @@ namespace Days.QueuedCommand
                         // failure notice, while 2 successes and 3 errors reports 2. If the map is
                         // empty, the notice reports a count of 0.
                         if (success_count == 0 && error_count > 0)
-                            ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Failed);
+                            ShowBallon.show(LrdBallonMessage.CannotRegister);
                         else
-                            ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Complete, success_count);
+                            ShowBallon.show(LrdBallonMessage.FinishRegister, success_count);
                     }
                 }
                 else
-                    ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Cancel);
+                    ShowBallon.show(LrdBallonMessage.CancelRegister);
 
                 if (UIEndEvent != null)
                     UIEndEvent(UserInfo, null);
@@ -379,7 +379,7 @@ namespace Days.QueuedCommand
             string[] file_list = arg as string[];
             string[] dir_list = null;
 
-            ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Begin);
+            ShowBallon.show(LrdBallonMessage.StartRegister);
             ILrdRegisterExecuteResult result = null;
             ILrdMediaAssetVector _av = new ILrdMediaAssetVector();
             try
@@ -392,12 +392,12 @@ namespace Days.QueuedCommand
                     {
                         switch (_pair.Key)
                         {
-                            case LrdCopyParamType.FavoriteItem:
+                            case LrdCopyParamType.Favorite:
                                 FavoriteItem _fitem = _pair.Value as FavoriteItem;
                                 if (_fitem != null)
                                     favorites_count = _fitem.count;
                                 break;
-                            case LrdCopyParamType.AlbumID:
+                            case LrdCopyParamType.Catalog:
                                 tgt_albumid = _pair.Value as LrdAlbumID;
                                 if (tgt_albumid == null)
                                     continue;
@@ -405,13 +405,13 @@ namespace Days.QueuedCommand
                             case LrdCopyParamType.FilePath:
                                 dir_list = _pair.Value as string[];
                                 continue;
-                            case LrdCopyParamType.FilePathsList:
+                            case LrdCopyParamType.Files:
                                 continue;
                             default:
                                 continue;
                         }
                     }
-                ILrdThumbnailManager tmgr = GD[LrdGlobalConst.kLrdAppThumbnailManager] as ILrdThumbnailManager;
+                ILrdThumbnailManager tmgr = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
                 if (file_list != null)
                 {
                     foreach (string str in file_list)
@@ -524,7 +524,7 @@ namespace Days.QueuedCommand
                 _av = null;
 
                 if (bCancel)
-                    ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Cancel);
+                    ShowBallon.show(LrdBallonMessage.CancelRegister);
                 else if (result != null)
                 {
                     Dictionary<LrdCopyParamType, object> _dic = UserInfo as Dictionary<LrdCopyParamType, object>;
@@ -550,12 +550,12 @@ namespace Days.QueuedCommand
                     // With 0 registered and 0 failed, all items were already present or none were
                     // found, so the "no new files" notice is shown.
                     if (success == 0 && failed_ids.Count > 0)                
-                        ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Failed);
+                        ShowBallon.show(LrdBallonMessage.CannotRegister);
                     else if(success ==0 && failed_ids.Count == 0)
-                        ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_NewFileNoExist);
+                        ShowBallon.show(LrdBallonMessage.AlreadyExistRegister);
                     else
                     {
-                        ShowBallon.show(LrdBallonMessage.LrdBallonMessage_RegisterNode_Complete, result.GetNumberOfRegisteredFiles());
+                        ShowBallon.show(LrdBallonMessage.FinishRegister, result.GetNumberOfRegisteredFiles());
                     }
                 }
                 if (result != null)

@@ -56,9 +56,9 @@ namespace Days.QueuedCommand
 			// otherwise.
 			var p = UserInfo as Dictionary<LrdCopyParamType, object>;
 
-			if (p != null && p.ContainsKey(LrdCopyParamType.DeviceNode))
+			if (p != null && p.ContainsKey(LrdCopyParamType.Device))
 			{
-				var n = p[LrdCopyParamType.DeviceNode] as JalveRio.FolderTreeViewModel.TreeNode;
+				var n = p[LrdCopyParamType.Device] as JalveRio.FolderTreeViewModel.TreeNode;
 
 				if (n == null)
 					return null;
@@ -93,7 +93,7 @@ namespace Days.QueuedCommand
 			if (UIBegin != null)
 				UIBegin(UserInfo);
 
-			ShowBallon.show(LrdBallonMessage.StartImportFile);
+			ShowBallon.show(LrdBallonMessage.StartImport);
 
             var result = false;
 
@@ -129,7 +129,7 @@ namespace Days.QueuedCommand
 							break;
 
 						// タグ付与
-						case LrdCopyParamType.ImportTag:
+						case LrdCopyParamType.Taglist:
 							var taglist = v.Value as List<Tuple<LrdImportTag, UInt64>>;
 							if (taglist != null)
 							{
@@ -141,10 +141,10 @@ namespace Days.QueuedCommand
 									{
 										switch (p.Item1)
 										{
-											case LrdImportTag.user:
+											case LrdImportTag.Tags:
 												tags.Add(new LrdTagID(p.Item2));
 												break;
-											case LrdImportTag.rating:
+											case LrdImportTag.Favorites:
 												// A rating tag and a Favorite entry both write
 												// rating. Whichever the dictionary enumerates later
 												// wins.
@@ -157,7 +157,7 @@ namespace Days.QueuedCommand
 							break;
 
 						// 登録対象のアルバムを取得
-						case LrdCopyParamType.AlbumID:
+						case LrdCopyParamType.Catalog:
 							aid = v.Value as LrdAlbumID;
 							// Inside the switch, continue moves on to the next dictionary entry.
 							// Here that has the same effect as break.
@@ -171,9 +171,9 @@ namespace Days.QueuedCommand
 							break;
 
 						// デバイスのノードを取得
-						case LrdCopyParamType.DeviceNode:
+						case LrdCopyParamType.Device:
 							object n = null;
-							dic.TryGetValue(LrdCopyParamType.DeviceNode, out n);
+							dic.TryGetValue(LrdCopyParamType.Device, out n);
 
 							// アルバム管理先のサムネイルを作成する必要があるので、ここでつつみこむ
 							if (n != null)
@@ -189,7 +189,7 @@ namespace Days.QueuedCommand
 			}
 
 			// サムネイルマネージャを取得しておく
-			var mg = GD[LrdGlobalConst.ThumbnailManager] as ILrdThumbnailManager;
+			var mg = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
 
             // 1.登録対象のassetの一覧を作成する
             // ドラッグ情報が有るかどうかをチェックする
@@ -313,7 +313,7 @@ namespace Days.QueuedCommand
 			// returned. When the import fails without cancellation, no balloon is shown at all.
 			if (bCancel)
 			{
-				ShowBallon.show(LrdBallonMessage.CancelImportFile);
+				ShowBallon.show(LrdBallonMessage.CancelImport);
 			}
 			else
 			{

@@ -70,9 +70,9 @@ namespace Days.QueuedCommand
                 // catch.
                 if (UserInfo is Dictionary<LrdCopyParamType, object> dic)
                 {
-                    if (dic.ContainsKey(LrdCopyParamType.LRD_COPY_PARAM_TYPE_FOLDERTREEVIEWMODEL_TREENODE))
+                    if (dic.ContainsKey(LrdCopyParamType.Node))
                     {
-                        TreeNode thetreenode = dic[LrdCopyParamType.LRD_COPY_PARAM_TYPE_FOLDERTREEVIEWMODEL_TREENODE] as TreeNode;
+                        TreeNode thetreenode = dic[LrdCopyParamType.Node] as TreeNode;
                         ILrdMediaDevice targetdevice = thetreenode.device;
 
                         if (targetdevice != null)
@@ -97,9 +97,9 @@ namespace Days.QueuedCommand
         public string GetOperationPath()
         {
             Dictionary<LrdCopyParamType, object> dic = UserInfo as Dictionary<LrdCopyParamType, object>;
-            if (dic != null && dic.ContainsKey(LrdCopyParamType.LRD_COPY_PARAM_TYPE_FOLDERTREEVIEWMODEL_TREENODE))
+            if (dic != null && dic.ContainsKey(LrdCopyParamType.Node))
             {
-                var node = dic[LrdCopyParamType.LRD_COPY_PARAM_TYPE_FOLDERTREEVIEWMODEL_TREENODE] as TreeNode;
+                var node = dic[LrdCopyParamType.Node] as TreeNode;
                 // Throws NullReferenceException when the entry is present but is not a TreeNode;
                 // null is returned only when the dictionary or the key is absent.
                 return node.thisNode.GetURI();
@@ -170,11 +170,11 @@ namespace Days.QueuedCommand
                         {
                             switch (data.Key)
                             {
-                                case LrdCopyParamType.LRD_COPY_PARAM_TYPE_STRING_VECTOR:
+                                case LrdCopyParamType.Files:
                                     dstpath = data.Value as ILrdStringVector;
                                     issmart = true;
                                     break;
-                                case LrdCopyParamType.LRD_COPY_PARAM_TYPE_RATING_N_TAGID:
+                                case LrdCopyParamType.Taglist:
                                     List<Tuple<LrdImportTag, ulong>> attrlist = data.Value as List<Tuple<LrdImportTag, ulong>>;
                                     if (attrlist == null)
                                         continue;
@@ -185,31 +185,31 @@ namespace Days.QueuedCommand
                                         // tag.
                                         if (elem.Item2 == 0)
                                             continue;
-                                        if (elem.Item1 == LrdImportTag.LRD_IMPORT_TAG_TAGID)
+                                        if (elem.Item1 == LrdImportTag.Tags)
                                         {
                                             tags.Add(new LrdTagID(elem.Item2));
                                         }
-                                        else if (elem.Item1 == LrdImportTag.LRD_IMPORT_TAG_RATING)
+                                        else if (elem.Item1 == LrdImportTag.Favorites)
                                         {
                                             defaultrating = (int)elem.Item2;
                                         }
                                     }
                                     continue;
-                                case LrdCopyParamType.LRD_COPY_PARAM_TYPE_FAVORITE_ITEM:
+                                case LrdCopyParamType.Favorite:
                                     FavoriteItem fav = data.Value as FavoriteItem;
                                     if (fav != null)
                                     {
                                         defaultrating = fav.count;
                                     }
                                     continue;
-                                case LrdCopyParamType.LRD_COPY_PARAM_TYPE_ALBUMID:
+                                case LrdCopyParamType.Catalog:
                                     album = data.Value as LrdAlbumID;
                                     if (album == null)
                                     {
                                         continue;
                                     }
                                     continue;
-                                case LrdCopyParamType.LRD_COPY_PARAM_TYPE_NODE_OPTION:
+                                case LrdCopyParamType.NodeOption:
                                     // Unboxed directly; a NODE_OPTION value that is not a bool
                                     // throws InvalidCastException, which none of the catch clauses
                                     // in Do handle.
@@ -217,9 +217,9 @@ namespace Days.QueuedCommand
                                     continue;
                                 // Only this entry supplies targetnode; without a TreeNode here Do
                                 // returns before building any command.
-                                case LrdCopyParamType.LRD_COPY_PARAM_TYPE_FOLDERTREEVIEWMODEL_TREENODE:
+                                case LrdCopyParamType.Node:
                                     object val = null;
-                                    dic.TryGetValue(LrdCopyParamType.LRD_COPY_PARAM_TYPE_FOLDERTREEVIEWMODEL_TREENODE, out val);
+                                    dic.TryGetValue(LrdCopyParamType.Node, out val);
                                     if (val != null)
                                     {
                                         TreeNode treenode = val as TreeNode;
@@ -267,9 +267,9 @@ namespace Days.QueuedCommand
                                     return;
 
                                 ILrdThumbnailManager thumbnailMgr = null;
-                                if (GD[LrdGlobalConst.DISPLAY_THUMBNAIL_MANAGER] != null)
+                                if (GD[LrdGlobalConst.ThumbmailManager] != null)
                                 {
-                                    thumbnailMgr = (ILrdThumbnailManager)GD[LrdGlobalConst.DISPLAY_THUMBNAIL_MANAGER];
+                                    thumbnailMgr = (ILrdThumbnailManager)GD[LrdGlobalConst.ThumbmailManager];
                                 }
 
                                 tcmd = DaysCore.QueryTransferCommandInterface(cmd);
@@ -326,7 +326,7 @@ namespace Days.QueuedCommand
                     if (bCancel)
                         return;
 
-                    ShowBallon.show(LrdBallonMessage.LRD_COPY_BEGIN, nodeName);
+                    ShowBallon.show(LrdBallonMessage.StartCopy, nodeName);
 
                     // Execute blocks and calls back OnProgressChanged through this object; b stays
                     // false when it throws or is never reached, so the result notice in the
@@ -370,7 +370,7 @@ namespace Days.QueuedCommand
                 // shows only the cancel notice even if Execute returned true.
                 if (bCancel)
                 {
-                    ShowBallon.show(LrdBallonMessage.LRD_COPY_CANCEL, nodeName);
+                    ShowBallon.show(LrdBallonMessage.CancelCopy, nodeName);
                 }
                 else if (b)
                 {
@@ -397,7 +397,7 @@ namespace Days.QueuedCommand
                         }
                     }
                     Tuple<string, UInt64, UInt64> param = new Tuple<string, UInt64, UInt64>(nodeName, storedSourcesCount, totalSourcesCount);
-                    ShowBallon.show(LrdBallonMessage.LRD_COPY_END, param);
+                    ShowBallon.show(LrdBallonMessage.FinichCopy, param);
                 }
 
                 ///mod #10932

@@ -1,6 +1,6 @@
 using Days.ClientApplication;
 using Days.JalveRio;
-using Days.GarsavelConstant;
+using Days.LrdConstant;
 using Days.GarsavelGlobalDataName;
 using Days.GarsavelImageClass;
 using Days.Properties;
@@ -82,11 +82,11 @@ namespace Days.QueuedCommand
                 UIBegin(this.UserInfo, null);
             }
 
-            ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_CopyStart, stored_path);
+            ShowBallon.show(LrdBallonMessage.StartCopy, stored_path);
             IGarsavelCopyExecuteResult xx = null;
             this.vec = new IGarsavelMediaVector();
             try {
-                IGarsavelThumbnailManager tm = GD[GarsavelGlobalConst.THUMBNAILMGR] as IGarsavelThumbnailManager;
+                IGarsavelThumbnailManager tm = GD[LrdGlobalConst.ThumbmailManager] as IGarsavelThumbnailManager;
 
                 foreach (GarsavelAssetID id in arr) {
                     IGarsavelAsset asset = GD.DB.GetAsset(id);
@@ -126,10 +126,10 @@ namespace Days.QueuedCommand
 
                 }
                 if (bCancel) {
-                    ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_CopyCancel, stored_path);
+                    ShowBallon.show(LrdBallonMessage.CancelCopy, stored_path);
                 }
                 else if (null != xx) {
-                    ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_Copiedinfo, new Tuple<string, ulong, ulong>(this.stored_path, xx.GetNumberOfFailedFile(), xx.GetNumberOfFile())); }
+                    ShowBallon.show(LrdBallonMessage.FinichCopy, new Tuple<string, ulong, ulong>(this.stored_path, xx.GetNumberOfFailedFile(), xx.GetNumberOfFile())); }
                 if( null != xx) { xx.Dispose(); }
                 if (null != arr) { foreach (GarsavelAssetID each in arr) { each.Dispose(); } }
             }

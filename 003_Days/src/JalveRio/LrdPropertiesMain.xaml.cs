@@ -299,7 +299,7 @@ namespace Days.JalveRio
         }
         private void prop_unloaded(object sender, RoutedEventArgs e)
         {
-            ((Days.LrdGlobalDataName.LayoutSetting)GD[Days.LrdConstant.LrdGlobalConst.CDE_LAYOUT]).Properties_Expand = DetailExpand.IsExpanded;
+            ((Days.LrdGlobalDataName.LayoutSetting)GD[Days.LrdConstant.LrdGlobalConst.LayoutSetting]).Properties_Expand = DetailExpand.IsExpanded;
         }
 
         public bool IsExpand
@@ -1166,7 +1166,7 @@ namespace Days.JalveRio
                 if (PIM == null)
                     PIM = Days.LrdPlugIn.LrdPlugInManager.GetInstance();
                 IEnumerable<Dictionary<Days.LrdConstant.LrdPluginEnum, object>> plugIns =
-                    PIM.GetPlugIns(Days.LrdConstant.LrdPlugInType.WebService);
+                    PIM.GetPlugIns(Days.LrdConstant.LrdPlugInType.UpLoader);
 
                 Tuple<bool, Dictionary<string, Tuple<Type, string, ulong>>> result = await GD.TaskStart(propfactory.StartNew(
                     new Func<object, Dictionary<string, Tuple<Type, string, ulong>>>((arg) =>
@@ -1179,12 +1179,12 @@ namespace Days.JalveRio
                             var links = new Dictionary<string, Tuple<Type, string, ulong>>();
                             foreach (Dictionary<Days.LrdConstant.LrdPluginEnum, object> plugIn in plugIns)
                             {
-                                string match = (string)plugIn[Days.LrdConstant.LrdPluginEnum.MatchedName];
+                                string match = (string)plugIn[Days.LrdConstant.LrdPluginEnum.Match];
                                 ILrdAssetAdditionalInfo info = asset.GetAdditionalInfo(match);
                                 if (info != null)
                                 {
                                     List<Days.LrdGlobalDataName.SnsAlbumData> snsAlbums =
-                                        ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.CDE_SNSALBUM]).lsSnsAlbum;
+                                        ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
                                     foreach (Days.LrdGlobalDataName.SnsAlbumData snsAlbum in snsAlbums.Where(p => p.Name == match))
                                     {
                                         string link = info.Get(snsAlbum.ID);
@@ -1194,7 +1194,7 @@ namespace Days.JalveRio
                                             // with the same link make Add throw. That exception is
                                             // not caught here.
                                             links.Add(link, new Tuple<Type, string, ulong>(
-                                                (Type)plugIn[Days.LrdConstant.LrdPluginEnum.ClassType], snsAlbum.ID, (ulong)arg));
+                                                (Type)plugIn[Days.LrdConstant.LrdPluginEnum.Type], snsAlbum.ID, (ulong)arg));
                                         }
                                     }
                                 }

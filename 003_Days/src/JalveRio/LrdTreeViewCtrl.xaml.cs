@@ -126,12 +126,12 @@ namespace Days.JalveRio
         {
             IEnumerable<FolderTreeViewModel.TreeNode>? node = null;
 
-            if (nodeType == LrdTreeNode.LrdTreeNodeRemovable)
+            if (nodeType == LrdTreeNode.device)
             {
                 node = from p in this.TreeView.Items.OfType<FolderTreeViewModel.TreeNode>()
                                   where p.Label == global::JalveRio.Properties.Resources.RES_v03_strRemoveableDevice
                                   select p;
-            } else if(nodeType == LrdTreeNode.LrdTreeNodeFavoriteFolder)
+            } else if(nodeType == LrdTreeNode.favorite)
             {
                 node = from p in this.TreeView.Items.OfType<FolderTreeViewModel.TreeNode>()
                        where p.Label == global::JalveRio.Properties.Resources.RES_v03_strFavoriteFolder
@@ -356,7 +356,7 @@ namespace Days.JalveRio
             {
                 // The Root type falls to the final branch of GetDeviceNode, which returns the
                 // computer node.
-                var removableDeviceNode = GetDeviceNode(LrdTreeNode.LrdTreeNodeRoot);
+                var removableDeviceNode = GetDeviceNode(LrdTreeNode.device);
                 if (removableDeviceNode == null)
                     return;
                 ClearSelection(removableDeviceNode.Items, TreeView.ItemContainerGenerator);
@@ -434,7 +434,7 @@ namespace Days.JalveRio
             var ChildrenNodeURI = FindNodeIncludeChildren(nodeURI, node.IsFavorite);
             ChildrenNodeURI.ForEach(p => p.Dispose());
 
-            var MediaDeviceManager = GD[LrdGlobalConst.LrdGlobalConstMediaDeviceManager] as ILrdMediaDeviceManager;
+            var MediaDeviceManager = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
 
             if (MediaDeviceManager != null)
             {

@@ -1,0 +1,10 @@
+namespace Days.LrdConstant
+{
+  /// <summary>
+  /// Names given to the program's own threads.
+  /// </summary>
+  public static class LrdConstantThread
+  {
+    public const string LrdThreadNameIdleMakeThread = "IdleMakeThread";
+  }
+}
