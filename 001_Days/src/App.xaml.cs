@@ -54,7 +54,7 @@ namespace Days
             GD[LrdGlobalConst.LRD_GLOBAL_EXIT] = false;
 
             GD[LrdGlobalConst.MAINVIEWMODE] = LrdViewMode.LrdMAINWINDOW;
-            GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.LrdEXPLORER;
+            GD[LrdGlobalConst.LRD_GLOBAL_SIDEBAR] = LrdCurrentSideBar.LrdEXPLORER;
 
             bool mutex = false;
             try
@@ -284,7 +284,7 @@ namespace Days
                             {
                                 list.Add(string.Empty);
                             }
-                            sendObject.Command = LrdMessage.CALL_SPECIFIED_SIDEBAR;
+                            sendObject.Command = LrdMessage.BOOTfromEDIUS;
                             sendObject.SendList = list;
                             proxy.Send(sendObject);
                         }
@@ -313,7 +313,7 @@ namespace Days
                             IDaysService proxy = proxyFactory.CreateChannel();
                             SendObject sendObject = new SendObject();
                             List<string> list = new List<string>();
-                            sendObject.Command = LrdMessage.WAKEUP_CLIENT;
+                            sendObject.Command = LrdMessage.StartBrowser;
                             sendObject.SendList = list;
                             proxy.Send(sendObject);
                         }
@@ -582,7 +582,7 @@ namespace Days
                     IDaysService proxy = proxyFactory.CreateChannel();
                     SendObject sendObject = new SendObject();
                     sendObject.SendData = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_IMPORT1];
-                    sendObject.Command = LrdMessage.LrdDEVICE_IMPORT;
+                    sendObject.Command = LrdMessage.InsertNewDeviceSelect;
                     proxy.Send(sendObject);
                 }
             }

@@ -21,8 +21,6 @@ namespace Days.LrdConstant
     CAMERA,
     CAMERA_GEAR,
     CLIPLIST,
-    Deleted,
-    DelMetaType,
     Donation,
     EMPTY_CACHE_GENERATION_SIDEBAR,
     EMPTY_PLAY_GENERATION_SIDEBAR,

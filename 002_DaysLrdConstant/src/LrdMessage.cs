@@ -27,11 +27,6 @@ namespace Days.LrdConstant
     RegisterFiles,
     CopyCommand,
     StartBrowser,
-    CALL_IMAGE_AT_SELECTEDTHUM,
-    CALL_SPECIFIED_SIDEBAR,
-    GD_REFRESH,
-    LRD_CLIENT_WAKEUP,
-    LrdDEVICE_IMPORT,
-    WAKEUP_CLIENT
+    CALL_IMAGE_AT_SELECTEDTHUM
   }
 }

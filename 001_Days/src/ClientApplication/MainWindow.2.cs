@@ -308,11 +308,11 @@ namespace Days.ClientApplication
 			if(obj == null) return;
 
 			// A wake-up ping needs no action.
-			if(obj.Command == LrdMessage.LRD_CLIENT_WAKEUP) {
+			if(obj.Command == LrdMessage.TestAlive) {
 				return;
 			}
 
-			if(obj.Command == LrdMessage.GD_REFRESH) {
+			if(obj.Command == LrdMessage.changeSettings) {
 				var ret = new LrdSerialize();
 				ret.ReadXml();
 
@@ -343,7 +343,7 @@ namespace Days.ClientApplication
 				});
 				return;
 			}
-			if(obj.Command == (LrdMessage)LrdMessage.CALL_SPECIFIED_SIDEBAR) {
+			if(obj.Command == (LrdMessage)LrdMessage.BOOTfromEDIUS) {
 				var gd_params = obj.SendList;
 				// Expects exactly four entries: sidebar type, numeric id, shortcut string and
 				// media type. Any other count is ignored.
@@ -447,7 +447,7 @@ namespace Days.ClientApplication
 				}));
 				return;
 			}
-			if(obj.Command == (LrdMessage)LrdMessage.WAKEUP_CLIENT) {
+			if(obj.Command == (LrdMessage)LrdMessage.StartBrowser) {
 				Application.Current.Dispatcher.BeginInvoke(new Action(() => {
 					Topmost = true;
 					if(WindowState == System.Windows.WindowState.Minimized)

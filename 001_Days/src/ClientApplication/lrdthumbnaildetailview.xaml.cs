@@ -368,7 +368,7 @@ namespace Days.ClientApplication
 			// RemovedDate can only be inserted in the DelMetaType side bar, and DeletedDate only
 			// in the Deleted side bar.
 			if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
-			    LrdCurrentSideBar.DelMetaType)
+			    LrdCurrentSideBar.Trash)
 			{
 				MenuItem tag = GetMenuItemFind(menus, "RemovedDate");
 				if (tag != null)
@@ -376,7 +376,7 @@ namespace Days.ClientApplication
 			}
 
 			if (((LrdCurrentSideBar) GD[LrdGlobalConst.CurrentSideBar]) !=
-			    LrdCurrentSideBar.Deleted)
+			    LrdCurrentSideBar.ImportLog)
 			{
 				MenuItem tag = GetMenuItemFind(menus, "DeletedDate");
 				if (tag != null)
