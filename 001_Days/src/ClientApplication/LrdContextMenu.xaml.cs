@@ -215,7 +215,7 @@ namespace Days.ClientApplication
             if (albumId == null || albumId.id == 0)
                 return;
 
-            bool? status = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.LrdUserMenuAlbumDeleteCaption_2_2, null);
+            bool? status = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveAlbumConfirm, null);
             if (status != true)
                 return;
 
@@ -498,7 +498,7 @@ namespace Days.ClientApplication
                 if (albumId == null || albumId.id == 0)
                     return;
 
-                bool? status = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.LrdUserMenuAlbumDeleteCaption_2_3, null);
+                bool? status = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveSmartcatalogConfirm, null);
                 if (status != true)
                     return;
 

@@ -697,7 +697,7 @@ namespace Days.ClientApplication
             {
                 // Only an IOException is shown to the user; the other caught errors just return
                 // false.
-                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.DAYS_IL_HGT, null);
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null);
                 return Success;
             }
             finally

@@ -204,7 +204,7 @@ namespace Days.ClientApplication
                 // Init_error is raised before shutting down, and initTask is awaited first so that
                 // start-up work has finished before the application exits.
                 Init_error = true;
-                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ShowParseLoumMessageDialog, null);
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.WindowInitError, null);
                 ap.initTask.Wait();
                 Application.Current.Shutdown();
                 return;

@@ -208,7 +208,7 @@ namespace Days.ClientApplication
                 // the user answers true, and a null result counts as no.
                 await System.Windows.Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
                 {
-                    res = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.DELETE, null);
+                    res = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveAlbumConfirm, null);
                 }));
                 if (res == true)
                 {
@@ -244,7 +244,7 @@ namespace Days.ClientApplication
                 bool? res = false;
                 await System.Windows.Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
                 {
-                    res = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.REMOVE, null);
+                    res = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RemoveSmartcatalogConfirm, null);
                 }));
                 if (res == true)
                 {

@@ -969,7 +969,7 @@ namespace Days.ClientApplication
                 LrdCategoryID _cat = (await Task.Run(() => { return this.GD.DB.CategoryOf(_temp); })).first;
                 if (_cat == null)
                 {
-                    LrdImportLogID target = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.ImportLogID];
+                    LrdImportLogID target = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.CurrentSideBar];
                     // With no category, the selected log is added to the thumbnail list as an
                     // asset. With a category, only the sidebar label changes.
                     if (_temp == target)
@@ -1005,7 +1005,7 @@ namespace Days.ClientApplication
             if (item == null) return false;
 
             
-            GD[LrdConstant.LrdGlobalConst.ImportLogID] = LrdCurrentSideBar.ImportLog;
+            GD[LrdConstant.LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.ImportLog;
             CheckOrderParameter();
             PrepareNewSidebarItem(item, true);
 

@@ -341,7 +341,7 @@ namespace Days.ClientApplication
                 else
                 {
                     // 登録できないフォルダはコピーのみ
-                    result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CANNOT_REGISTER_COPY_ONLY, null);
+                    result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CopyRegInformation, null);
                     isCopy = true;
                 }
             }
