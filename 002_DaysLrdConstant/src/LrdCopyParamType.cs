@@ -19,7 +19,6 @@ namespace Days.LrdConstant
     AlbumIndex,
     AppendIn,
     CurrentTreeItem,
-    DestNode,
     DuplicateArray,
     ERROR_COPY,
     FilePath,
@@ -29,12 +28,9 @@ namespace Days.LrdConstant
     GeneratePreview,
     kConvFromNLE,
     KEAssetIDVector,
-    LocalPath,
     LRD_COPY_PARAM_TYPE_DELATE_TOTAL_INDICATOR,
     LRD_COPYPARAM_NORMALPATH,
-    LRD_COPYPARAM_SOURCE,
     MediaId,
-    NodeOption,
-    SOURCE_NODE
+    NodeOption
   }
 }

@@ -645,8 +645,8 @@ namespace Days.ClientApplication
 				try {
 					ILrdMediaDeviceNode device_node = null;
 					var copy_params = arg as Dictionary<LrdCopyParamType, object>;
-					if(copy_params.ContainsKey(LrdCopyParamType.SOURCE_NODE)) {
-						source_node = copy_params[LrdCopyParamType.SOURCE_NODE] as FolderTreeViewModel.TreeNode;
+					if(copy_params.ContainsKey(LrdCopyParamType.Node)) {
+						source_node = copy_params[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
 					}
 					if(source_node != null) {
 						device_node = source_node.thisNode;

@@ -1387,7 +1387,7 @@ namespace Days.ClientApplication
 
 						var dic = new Dictionary<LrdCopyParamType, object>();
 						dic.Add(LrdCopyParamType.Taglist, tagsList);
-						dic.Add(LrdCopyParamType.LRD_COPYPARAM_SOURCE, selectedTreeNode);
+						dic.Add(LrdCopyParamType.Node, selectedTreeNode);
 						var c = new LrddbRegisterFileCommand(Properties.Resources.RES_v03_strRegister, dic);
 						c.UIBegin += ProgressbarStart;
 						c.UIUpdate += UpdateLibrary2;

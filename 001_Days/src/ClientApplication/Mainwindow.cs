@@ -136,7 +136,7 @@ namespace Days.ClientApplication
                             return;
 
                         Dictionary<LrdCopyParamType, object> obj2 = new Dictionary<LrdCopyParamType, object>();
-                        obj2.Add(LrdCopyParamType.DestNode, destitem.DataContext);
+                        obj2.Add(LrdCopyParamType.Node, destitem.DataContext);
 
                         // The playlist snapshot is built on a worker thread, but the copy itself
                         // is invoked back on the dispatcher at Send priority because it works with
@@ -187,7 +187,7 @@ namespace Days.ClientApplication
                             return;
 
                         Dictionary<LrdCopyParamType, object> obj2 = new Dictionary<LrdCopyParamType, object>();
-                        obj2.Add(LrdCopyParamType.DestNode, destitem.DataContext);
+                        obj2.Add(LrdCopyParamType.Node, destitem.DataContext);
                         // AppendIn marks this as the Alt (append) variant of the copy; apart from
                         // this flag it matches the Ctrl path.
                         obj2.Add(LrdCopyParamType.AppendIn, true);
@@ -232,7 +232,7 @@ namespace Days.ClientApplication
                             return;
 
                         Dictionary<LrdCopyParamType, object> obj2 = new Dictionary<LrdCopyParamType, object>();
-                        obj2.Add(LrdCopyParamType.DestNode, destitem.DataContext);
+                        obj2.Add(LrdCopyParamType.Node, destitem.DataContext);
 
                         await Task.Run(() =>
                         {
@@ -374,7 +374,7 @@ namespace Days.ClientApplication
                 // Caller options are reused when given, and Add throws ArgumentException if they
                 // already contain DestNode.
                 Dictionary<LrdCopyParamType, object> options = obj as Dictionary<LrdCopyParamType, object> ?? new Dictionary<LrdCopyParamType, object>();
-                options.Add(LrdCopyParamType.DestNode, destnode);
+                options.Add(LrdCopyParamType.Node, destnode);
 
                 if (isCopy)
                 {
@@ -473,7 +473,7 @@ namespace Days.ClientApplication
             }
             // お気に入り
             Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-            options.Add(LrdCopyParamType.DestNode, pdt);
+            options.Add(LrdCopyParamType.Node, pdt);
 
             await LrddbRegisterNodeAndUpdate(pdt, options);
         }
@@ -506,7 +506,7 @@ namespace Days.ClientApplication
                 }
 
                 Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-                options.Add(LrdCopyParamType.DestNode, pdt);
+                options.Add(LrdCopyParamType.Node, pdt);
                 // Only the exact string "Recursive" as command parameter adds the Recursive
                 // option; any other value registers just the selected node.
                 if ((e.Parameter as string) == "Recursive")
@@ -549,7 +549,7 @@ namespace Days.ClientApplication
                         {
                             // 登録中フォルダのリストで、対象ノードを登録中にする
                             var registerlist = GD[LrdGlobalConst.REGISTER_FOLDER_LIST] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
-                            FolderTreeViewModel.TreeNode node = options[LrdCopyParamType.DestNode] as FolderTreeViewModel.TreeNode;
+                            FolderTreeViewModel.TreeNode node = options[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
                             if (node != null && registerlist != null)
                             {
                                 string hash = node.thisNode.GetURI();
@@ -734,7 +734,7 @@ namespace Days.ClientApplication
                     return;
                 }
                 Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-                options.Add(LrdCopyParamType.DestNode, pdt);
+                options.Add(LrdCopyParamType.Node, pdt);
 
                 if ((e.Parameter as string) == "Recursive")
                 {
@@ -779,7 +779,7 @@ namespace Days.ClientApplication
                 }
                 // お気に入り
                 Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-                options.Add(LrdCopyParamType.DestNode, pdt);
+                options.Add(LrdCopyParamType.Node, pdt);
                 // The favourite item is always created with the value 3 here and in
                 // AddfavoriteForNode.
                 options.Add(LrdCopyParamType.Favorite, new FavoriteItem(3));
@@ -832,7 +832,7 @@ namespace Days.ClientApplication
                     options.Add(LrdCopyParamType.Recursive, true);
                 }
                 options.Add(LrdCopyParamType.Favorite, new FavoriteItem(3));
-                options.Add(LrdCopyParamType.DestNode, pdt);
+                options.Add(LrdCopyParamType.Node, pdt);
                 pdt.AddRefNode();
                 LrddbRegisterNode registerTask = new LrddbRegisterNode(Properties.Resources.RES_v03_strRegister, options);
 
@@ -888,7 +888,7 @@ namespace Days.ClientApplication
                     newalbum.Value = pdt.Label;
 
                     Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-                    options.Add(LrdCopyParamType.DestNode, pdt);
+                    options.Add(LrdCopyParamType.Node, pdt);
                     options.Add(LrdCopyParamType.Catalog, albumid);
                     if ((e.Parameter as string) == "Recursive")
                     {
@@ -957,7 +957,7 @@ namespace Days.ClientApplication
                 {
                     options.Add(LrdCopyParamType.Recursive, true);
                 }
-                options.Add(LrdCopyParamType.DestNode, node);
+                options.Add(LrdCopyParamType.Node, node);
 
                 // ノードの参照数を++する
                 node.AddRefNode();

@@ -343,7 +343,7 @@ namespace Days.QueuedCommand
 								{
 									addedAssetID = ent.Value.GetAssetID();
 									if (dic != null)
-										dic.Add(LrdCopyParamType.LocalPath, addedAssetID);
+										dic.Add(LrdCopyParamType.NewAssetID, addedAssetID);
 								}
 							}
 							else if (st == ILrdRegisterResult.LrdRegisterResultStatus.failure)
