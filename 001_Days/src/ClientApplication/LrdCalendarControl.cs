@@ -559,7 +559,7 @@ namespace Days.ClientApplication
 							if (selInfo != null && selInfo.posInfo != null && item.Guid != null && selInfo.posInfo.id == item.Guid.id)
 							{
 								// 同じのを再選択したらモードだけ変える
-								main.UpdateViewMode(LrdConstant.LrdViewMode.Image);
+								main.UpdateViewMode(LrdConstant.LrdViewMode.modeThumbnail);
 							}
 							else if (item.Guid != null)
 							{
@@ -568,7 +568,7 @@ namespace Days.ClientApplication
 								ViewItemInfoHelper.SetSelectedItemInfo(null);
 
 								GD[LrdGlobalConst.OBJECT_INFO_ID] = item.Guid.id.ToString();
-								main.UpdateViewMode(LrdConstant.LrdViewMode.Image, item.DTime, false);
+								main.UpdateViewMode(LrdConstant.LrdViewMode.modeThumbnail, item.DTime, false);
 							}
 							// Marking the click handled stops the ListBox's own selection from
 							// running.

@@ -346,7 +346,7 @@ namespace Days.ClientApplication
 
                 try
                 {
-                    GD[LrdGlobalConst.CurrentView] = LrdViewMode.List;
+                    GD[LrdGlobalConst.CurrentView] = LrdViewMode.modeThumbnail;
 
                     if (GD[LrdGlobalConst.LibraryInteractionM] != null)
                     {

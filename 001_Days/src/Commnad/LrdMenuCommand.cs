@@ -2132,7 +2132,7 @@ namespace Days.Commnad
                         }));
 
                         //カレントに変更を反映する
-                        if (((LrdViewMode)(GD[LrdGlobalConst.CurrentView]) == LrdViewMode.Panel))
+                        if (((LrdViewMode)(GD[LrdGlobalConst.CurrentView]) == LrdViewMode.modeThumbnail))
                         {
                             await UpdateThumbnail.InsertItem(winfo.Item2);
 
@@ -2261,7 +2261,7 @@ namespace Days.Commnad
 					// turns them back on.
 					main.bBypassSetPreviewImage = true;
 
-					if ((LrdViewMode)(GD[LrdGlobalConst.CurrentView]) == LrdViewMode.Panel)
+					if ((LrdViewMode)(GD[LrdGlobalConst.CurrentView]) == LrdViewMode.modeThumbnail)
 					{
 						if (cinfo.Item2.Count < 300)
 						{
