@@ -796,7 +796,7 @@ namespace Days.ClientApplication
                     FolderTreeViewModel.TreeNode cur = node as FolderTreeViewModel.TreeNode;
                     QueuedCommand.LrddDeviceRefreshCommand inst = new QueuedCommand.LrddDeviceRefreshCommand(cur);
                     // TreeView関係の操作を行うので、コマンド後にUIを更新する
-                    LrdOperationTask opeTask = GD[LrdGlobalConst.LRD_OPERATION_TASK_ID] as LrdOperationTask;
+                    LrdOperationTask opeTask = GD[LrdGlobalConst.RefreshQueue] as LrdOperationTask;
                     // UIEnd may fire off the UI thread, so the tree rebuild is marshalled through
                     // the dispatcher. The node travels as the state argument rather than being
                     // captured.

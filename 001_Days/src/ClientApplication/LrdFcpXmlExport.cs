@@ -283,7 +283,7 @@ namespace Days.ClientApplication
                             //コピー終了ハンドラ追加
                             assets.UIEnd += new UIEndHander(this.CopyEndForXml);
 
-                            LrdOperationTask OpTask = this.GD[LrdGlobalConst.DAYS_OPERATION] as LrdOperationTask;
+                            LrdOperationTask OpTask = this.GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
                             // If the operation entry is not an LrdOperationTask, this line throws.
                             OpTask.addOperation(assets, assetList.ToArray());
                         }

@@ -719,7 +719,7 @@ namespace Days.ClientApplication
                     {
                         // A running operation is cancelled first, so the device open queued below
                         // is the next operation. It is keyed by the asset URI.
-                        LrdOperationTask operationtask = (GD[LrdGlobalConst.kOperationTask]) as LrdOperationTask;
+                        LrdOperationTask operationtask = (GD[LrdGlobalConst.PlayOpenQueue]) as LrdOperationTask;
                         if (operationtask.CanCancel())
                         {
                             operationtask.Cancel();

@@ -1280,7 +1280,7 @@ namespace Days.Commnad
 
 					var command = new LrdFileCopyClass(Properties.Resources.RES_strCopy, GD.DB);
 					command.SetStoreFolder(outfolder);
-					var queue = GD[LrdGlobalConst.kLrdOperationTask] as LrdOperationTask;
+					var queue = GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
 
 					queue.addOperation(command, copyList.ToArray());
 				}

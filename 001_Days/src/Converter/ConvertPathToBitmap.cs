@@ -210,7 +210,7 @@ namespace Days.Converter
                                 LrdMediaDeviceType device_type = node.GetDeviceMediaType();
                                 if (device_type == LrdMediaDeviceType.plugin)
                                 {
-                                    LrdOperationTask exlotask = GD[LrdGlobalConst.ExOpuTask] as LrdOperationTask;
+                                    LrdOperationTask exlotask = GD[LrdGlobalConst.PlayOpenQueue] as LrdOperationTask;
                                     //進捗中のを中断しないとだめかもしれない
                                     if (exlotask.CanCancel()) exlotask.Cancel();
 
