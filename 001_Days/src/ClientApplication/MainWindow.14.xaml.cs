@@ -236,7 +236,7 @@ namespace Days.ClientApplication
             GD[LrdGlobalConst.UploadQueue] = oTask_upload;
             GD[LrdGlobalConst.RefreshQueue] = oTask_refresh;
             GD[LrdGlobalConst.PlayOpenQueue] = playOpenTask;
-            GD[LrdGlobalConst.LrdSerializeTaskID] = bulkTask;
+            GD[LrdGlobalConst.BulkVerifyDelQueue] = bulkTask;
 
             //オープン時に外部から選択した時　LrdGlobalConst.LrdOpenedFilePathsIDに格納されているのを
             //登録処理呼出す
@@ -759,7 +759,7 @@ namespace Days.ClientApplication
 
             try
             {
-                var tokenSource2 = GD[LrdGlobalConst.LrdCTSID] as CancellationTokenSource;
+                var tokenSource2 = GD[LrdGlobalConst.CurrentCancellationTokenSource] as CancellationTokenSource;
                 if (tokenSource2 != null)
                     tokenSource2.Cancel();
 
