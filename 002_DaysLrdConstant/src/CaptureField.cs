@@ -1,7 +1,7 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// A whole frame, or just the even or odd field.
+  /// A whole frame, or just the even or odd field; then the capture sources.
   /// </summary>
   public enum CaptureField
   {

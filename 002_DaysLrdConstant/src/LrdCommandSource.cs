@@ -1,7 +1,7 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// Where a command came from. Other is the catch-all last value.
+  /// Where a command came from. Other (3) is the catch-all.
   /// </summary>
   public enum LrdCommandSource
   {

@@ -1,7 +1,7 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// Null is the last value (9), not 0, so default(LrdCurrentSideBar) is All.
+  /// Null is 9, not 0, so default(LrdCurrentSideBar) is All.
   /// </summary>
   public enum LrdCurrentSideBar
   {

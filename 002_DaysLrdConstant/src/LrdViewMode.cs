@@ -1,7 +1,7 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// Implied values 0 to 3. modeThumbnail is the default.
+  /// Implied values from 0. modeThumbnail is the default.
   /// </summary>
   public enum LrdViewMode
   {
