@@ -15,6 +15,22 @@ namespace Days.LrdConstant
     AssetID,
     ImportLogID,
     Canceled,
-    NewAssetID
+    NewAssetID,
+    AlbumIndex,
+    AppendIn,
+    CurrentTreeItem,
+    DuplicateArray,
+    ERROR_COPY,
+    FilePath,
+    FilterAllClear,
+    FOLDER_ITEM,
+    FolderId,
+    GeneratePreview,
+    kConvFromNLE,
+    KEAssetIDVector,
+    LRD_COPY_PARAM_TYPE_DELATE_TOTAL_INDICATOR,
+    LRD_COPYPARAM_NORMALPATH,
+    MediaId,
+    NodeOption
   }
 }

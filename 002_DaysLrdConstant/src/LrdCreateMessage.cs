@@ -39,6 +39,24 @@ namespace Days.LrdConstant
     ErrorCreateSequenceIncludeVideo,
     ErrorNotSupportVideoUpload,
     ErrorSameTag,
-    Error
+    Error,
+    CancelationSetGpsData,
+    CAUSION_EJECT,
+    CommonConfirm,
+    CommonLoadingWithCancel,
+    CommonOKWithoutClose,
+    ConfirmConsistency,
+    DirTag_ImportBarLabel,
+    EC_033,
+    ErrorSetCustomTag,
+    HaveNotAboutPlayer,
+    KEJScriptMessageWarnigAndSpace,
+    NoAccountName,
+    NOT_EXIST_BULKIMPORTED,
+    REGISTERSEQUENCE_LARGE,
+    REGISTERSEQUENCE_SMALL,
+    RepostDoubleMessage,
+    RUN_CANCEL,
+    SetGpsDataNotify
   }
 }

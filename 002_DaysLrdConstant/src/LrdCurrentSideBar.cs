@@ -1,7 +1,7 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// Null is the last value (9), not 0, so default(LrdCurrentSideBar) is All.
+  /// Null is 9, not 0, so default(LrdCurrentSideBar) is All.
   /// </summary>
   public enum LrdCurrentSideBar
   {
@@ -14,6 +14,63 @@ namespace Days.LrdConstant
     Offline,
     FileSystem,
     Duplicate,
-    Null
+    Null,
+    AlbumBin,
+    ARCHIVE_IMAGE_RESULT,
+    BACKUP,
+    CAMERA,
+    CAMERA_GEAR,
+    CLIPLIST,
+    Donation,
+    EMPTY_CACHE_GENERATION_SIDEBAR,
+    EMPTY_PLAY_GENERATION_SIDEBAR,
+    EMPTY_THUMBNAIL_DOWNLOAD_SIDEBAR,
+    EMPTY_THUMBNAIL_GENERATION_SIDEBAR,
+    FAV_MANAGE,
+    FavoriteFolders,
+    Filter,
+    Hidden,
+    History,
+    Import,
+    InputFolder,
+    KECollection,
+    KEFacemark,
+    KEFolder,
+    KELibraly,
+    KEObject,
+    LRD_CUR_SIDEBAR_FILE,
+    LRD_CUR_SIDEBAR_PATH,
+    LRD_CUR_SIDEBAR_PC_FLOATING,
+    LRD_FAVORITE_TRASHBOX,
+    LRD_IMPORT_FOLDER,
+    LrdCurrentLibraryWorkplace,
+    LrdCurrentSearch,
+    LrdEXPLORER,
+    LrdOfflineSetting,
+    NoAssets,
+    Normal,
+    NTRANS_LEARN,
+    OfflineSearchResult,
+    OneYearPhotos,
+    PersonRoot,
+    PLAYBOX,
+    ProdocutLog,
+    Question,
+    Removed,
+    Search,
+    SearchSmart,
+    SECTION,
+    SHOW,
+    SHOW2,
+    SHOW3,
+    Sort,
+    STORE,
+    SYSTEM,
+    SystemSideBar,
+    ThumbnailDetailView,
+    ThumbnailView,
+    Transfer,
+    TRENDMARKER,
+    WorkPlace
   }
 }

@@ -1,13 +1,22 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// Implied values 0 to 3. modeThumbnail is the default.
+  /// Implied values from 0. modeThumbnail is the default.
   /// </summary>
   public enum LrdViewMode
   {
     modeThumbnail,
     modeThumbnailDetail,
     modeTimeline,
-    modeCalendar
+    modeCalendar,
+    KEDateView,
+    KEMapView,
+    KEObjectView,
+    LrdMAINWINDOW,
+    LvwModeNonDisplayList,
+    OneYearPhotos,
+    PhotoCutter,
+    VIEW_IMPORT,
+    WINDOW_ATTACH_MODE
   }
 }
