@@ -1,5 +1,3 @@
-namespace LrdCoreDotNet
-{
   /// <summary>
   /// IDs are grouped by range: public IDs below Hidden_Min, hidden IDs 0x00100000 to 0x001FFFFF,
   /// Exif 0x03000000 to 0x0300FFFF, then core-reserved, and user IDs from 0x04000000. Invalid is 0,
@@ -157,4 +155,3 @@ namespace LrdCoreDotNet
     /// </summary>
     CtsMetaDataId_User                           =     0x04000000,  // 67108864
   }
-}

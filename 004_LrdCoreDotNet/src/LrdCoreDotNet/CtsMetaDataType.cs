@@ -1,5 +1,3 @@
-namespace LrdCoreDotNet
-{
   /// <summary>
   /// Each value packs a base type in the low 12 bits and attribute bits in bits 12 to 15. No member
   /// is 0, so default(CtsMetaDataType) names no type.
@@ -58,4 +56,3 @@ namespace LrdCoreDotNet
     CtsMetaDataType_ArraySIZE           = CtsMetaDataType_Array | CtsMetaDataType_SIZE,
     CtsMetaDataType_ArraySection        = CtsMetaDataType_Array | CtsMetaDataType_Section,
   }
-}

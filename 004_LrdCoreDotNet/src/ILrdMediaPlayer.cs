@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// and each checks SWIGPendingException after the native call returns, so an error raised on the
 /// native side reaches the caller as a managed exception.
 /// </summary>
-public class IGarsavelMediaPlayer : IDisposable {
+public class ILrdMediaPlayer : IDisposable {
   private HandleRef swigCPtr;
   private bool swigCMemOwnBase;
 
@@ -15,12 +15,12 @@ public class IGarsavelMediaPlayer : IDisposable {
   /// HandleRef keeps it reachable for the length of each P/Invoke call, so the finalizer cannot
   /// delete the native object in the middle of a call.
   /// </summary>
-  internal IGarsavelMediaPlayer(IntPtr cPtr, bool cMemoryOwn) {
+  internal ILrdMediaPlayer(IntPtr cPtr, bool cMemoryOwn) {
     swigCMemOwnBase = cMemoryOwn;
     swigCPtr = new HandleRef(this, cPtr);
   }
 
-  internal static HandleRef getCPtr(IGarsavelMediaPlayer obj) {
+  internal static HandleRef getCPtr(ILrdMediaPlayer obj) {
     // A null wrapper becomes a zero handle, so native code receives a null pointer instead of the
     // managed call failing.
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
@@ -29,7 +29,7 @@ public class IGarsavelMediaPlayer : IDisposable {
   /// <summary>
   /// The finalizer runs on the finalizer thread, which is why Dispose takes a lock.
   /// </summary>
-  ~IGarsavelMediaPlayer() {
+  ~ILrdMediaPlayer() {
     Dispose();
   }
 
@@ -50,18 +50,18 @@ public class IGarsavelMediaPlayer : IDisposable {
     }
   }
 
-  public virtual void Open(IGarsavelMedia pMedia, uint flags) {
-    DaysCorePINVOKE.IGarsavelMediaPlayer_Open__SWIG_0(swigCPtr, IGarsavelMedia.getCPtr(pMedia), flags);
+  public virtual void Open(ILrdMedia pMedia, uint flags) {
+    DaysCorePINVOKE.IGarsavelMediaPlayer_Open__SWIG_0(swigCPtr, ILrdMedia.getCPtr(pMedia), flags);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
-  public virtual void Open(IGarsavelMediaSource pMediaSource, uint flags) {
-    DaysCorePINVOKE.IGarsavelMediaPlayer_Open__SWIG_1(swigCPtr, IGarsavelMediaSource.getCPtr(pMediaSource), flags);
+  public virtual void Open(ILrdMediaSource pMediaSource, uint flags) {
+    DaysCorePINVOKE.IGarsavelMediaPlayer_Open__SWIG_1(swigCPtr, ILrdMediaSource.getCPtr(pMediaSource), flags);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
-  public virtual void Open(IGarsavelMediaAsset pMediaAsset, uint flags) {
-    DaysCorePINVOKE.IGarsavelMediaPlayer_Open__SWIG_2(swigCPtr, IGarsavelMediaAsset.getCPtr(pMediaAsset), flags);
+  public virtual void Open(ILrdMediaAsset pMediaAsset, uint flags) {
+    DaysCorePINVOKE.IGarsavelMediaPlayer_Open__SWIG_2(swigCPtr, ILrdMediaAsset.getCPtr(pMediaAsset), flags);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
@@ -95,18 +95,18 @@ public class IGarsavelMediaPlayer : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
-  public virtual IGarsavelMedia GetMedia() {
+  public virtual ILrdMedia GetMedia() {
     global::System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaPlayer_GetMedia(swigCPtr);
     // The returned wrapper is built with ownership true. If an exception is pending, it is dropped
     // unreturned and left to its own finalizer.
-    IGarsavelMedia ret = (cPtr == global::System.IntPtr.Zero) ? null : new IGarsavelMedia(cPtr, true);
+    ILrdMedia ret = (cPtr == global::System.IntPtr.Zero) ? null : new ILrdMedia(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelMediaSource GetMediaSource() {
+  public virtual ILrdMediaSource GetMediaSource() {
     global::System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaPlayer_GetMediaSource(swigCPtr);
-    IGarsavelMediaSource ret = (cPtr == global::System.IntPtr.Zero) ? null : new IGarsavelMediaSource(cPtr, true);
+    ILrdMediaSource ret = (cPtr == global::System.IntPtr.Zero) ? null : new ILrdMediaSource(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -147,10 +147,10 @@ public class IGarsavelMediaPlayer : IDisposable {
     return ret;
   }
 
-  public virtual GarsavelMediaPlayerState GetState() {
+  public virtual LrdMediaPlayerState GetState() {
     // Casting an int to an enum never fails in C#. A native value with no matching member still
-    // comes back as an unnamed GarsavelMediaPlayerState.
-    GarsavelMediaPlayerState ret = (GarsavelMediaPlayerState)DaysCorePINVOKE.IGarsavelMediaPlayer_GetState(swigCPtr);
+    // comes back as an unnamed LrdMediaPlayerState.
+    LrdMediaPlayerState ret = (LrdMediaPlayerState)DaysCorePINVOKE.IGarsavelMediaPlayer_GetState(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -179,13 +179,13 @@ public class IGarsavelMediaPlayer : IDisposable {
     return ret;
   }
 
-  public virtual GarsavelMediaPlayerVideoQuality GetVideoQuality() {
-    GarsavelMediaPlayerVideoQuality ret = (GarsavelMediaPlayerVideoQuality)DaysCorePINVOKE.IGarsavelMediaPlayer_GetVideoQuality(swigCPtr);
+  public virtual LrdMediaPlayerVideoQuality GetVideoQuality() {
+    LrdMediaPlayerVideoQuality ret = (LrdMediaPlayerVideoQuality)DaysCorePINVOKE.IGarsavelMediaPlayer_GetVideoQuality(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual void SetVideoQuality(GarsavelMediaPlayerVideoQuality quality) {
+  public virtual void SetVideoQuality(LrdMediaPlayerVideoQuality quality) {
     DaysCorePINVOKE.IGarsavelMediaPlayer_SetVideoQuality(swigCPtr, (int)quality);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
@@ -241,13 +241,13 @@ public class IGarsavelMediaPlayer : IDisposable {
   /// No managed reference to pListener is kept here beyond this call, so keeping it alive while it
   /// is registered is up to the caller.
   /// </summary>
-  public virtual void RegisterEventListener(IGarsavelMediaPlayerEventListener pListener) {
-    DaysCorePINVOKE.IGarsavelMediaPlayer_RegisterEventListener(swigCPtr, IGarsavelMediaPlayerEventListener.getCPtr(pListener));
+  public virtual void RegisterEventListener(ILrdMediaPlayerEventListener pListener) {
+    DaysCorePINVOKE.IGarsavelMediaPlayer_RegisterEventListener(swigCPtr, ILrdMediaPlayerEventListener.getCPtr(pListener));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
-  public virtual void UnregisterEventListener(IGarsavelMediaPlayerEventListener pListener) {
-    DaysCorePINVOKE.IGarsavelMediaPlayer_UnregisterEventListener(swigCPtr, IGarsavelMediaPlayerEventListener.getCPtr(pListener));
+  public virtual void UnregisterEventListener(ILrdMediaPlayerEventListener pListener) {
+    DaysCorePINVOKE.IGarsavelMediaPlayer_UnregisterEventListener(swigCPtr, ILrdMediaPlayerEventListener.getCPtr(pListener));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 

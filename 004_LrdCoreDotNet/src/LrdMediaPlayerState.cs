@@ -1,0 +1,8 @@
+/// <summary>
+/// State of a media player.
+/// </summary>
+public enum LrdMediaPlayerState {
+  Stop,
+  Pause,
+  Play
+}
