@@ -681,7 +681,7 @@ namespace Days.ClientApplication
         public void StopPlayer()
         {
             // Stop is called only when the player is not already stopped.
-            if (Player != null && Player.GetState() != LrdMediaPlayerState.LrdMediaPlayerStateStopped)
+            if (Player != null && Player.GetState() != LrdMediaPlayerState.Stop)
                 Player.Stop();
         }
 

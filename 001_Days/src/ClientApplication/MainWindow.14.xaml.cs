@@ -591,7 +591,7 @@ namespace Days.ClientApplication
                 GD[LrdGlobalConst.LrdNotifyIconObjID] = null;
             }
 
-            if (m_Player.Result.GetState() == LrdMediaPlayerState.kRunning)
+            if (m_Player.Result.GetState() == LrdMediaPlayerState.Play)
                 m_Player.Result.Stop();
 
             // BugID=187; Close直前にフルスクリーンにしてしまうと動かない。

@@ -870,7 +870,7 @@ namespace Days.ClientApplication
             if (player == null)
                 return;
 
-            if (player.GetState() != LrdMediaPlayerState.Playing)
+            if (player.GetState() != LrdMediaPlayerState.Play)
             {
                 player.Play();
             }

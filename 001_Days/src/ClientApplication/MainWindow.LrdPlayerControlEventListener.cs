@@ -36,7 +36,7 @@ using LrdConstant;
 			NotifyPlayer((object)this, (uint)NotifyType.Play, 0);
 		}
 		m_PlayerControl.Dispatcher.BeginInvoke(new Action(() => {
-			m_PlayerControl.UpdateButtonState(LrdMediaPlayerState.PLAY);
+			m_PlayerControl.UpdateButtonState(LrdMediaPlayerState.Play);
 		}));
 	}
 
@@ -49,13 +49,13 @@ using LrdConstant;
 			NotifyPlayer((object)this, (uint)NotifyType.Pause, 0);
 		}
 		m_PlayerControl.Dispatcher.BeginInvoke(new Action(() => {
-			m_PlayerControl.UpdateButtonState(LrdMediaPlayerState.PAUSE);
+			m_PlayerControl.UpdateButtonState(LrdMediaPlayerState.Pause);
 		}));
 	}
 
 	public override void OnStop() {
 		m_PlayerControl.Dispatcher.BeginInvoke(new Action(() => {
-			m_PlayerControl.UpdateButtonState(LrdMediaPlayerState.STOP);
+			m_PlayerControl.UpdateButtonState(LrdMediaPlayerState.Stop);
 		}));
 	}
 

@@ -86,11 +86,11 @@ namespace Days.QueuedCommand
             IGarsavelCopyExecuteResult xx = null;
             this.vec = new IGarsavelMediaVector();
             try {
-                IGarsavelThumbnailManager tm = GD[GarsavelGlobalConst.THUMBNAILMGR] as IGarsavelThumbnailManager;
+                ILrdThumbnailManager tm = GD[GarsavelGlobalConst.THUMBNAILMGR] as ILrdThumbnailManager;
 
                 foreach (GarsavelAssetID id in arr) {
                     IGarsavelAsset asset = GD.DB.GetAsset(id);
-                    IGarsavelMedia media = DaysCore.CreateMedia(asset, tm);
+                    ILrdMedia media = DaysCore.CreateMedia(asset, tm);
                     vec.Add(media);
                 }
                 exe = DaysCore.GetMediaCopyExecuter(vec, this.stored_path) as IGarsavelCopyExecuter;
@@ -115,7 +115,7 @@ namespace Days.QueuedCommand
                 
                 // dispose
                 if(null != this.vec) {
-                    foreach(IGarsavelMedia media in this.vec) { media.Dispose(); }
+                    foreach(ILrdMedia media in this.vec) { media.Dispose(); }
                     this.vec.Dispose();
                 }
                 lock (this.lockObj) {
@@ -152,7 +152,7 @@ namespace Days.QueuedCommand
             }
 
             // 이미지 뷰
-            IGarsavelMedia m = vec[i];
+            ILrdMedia m = vec[i];
 
             if (i != this.preIndex) {
                 try {
@@ -423,7 +423,7 @@ namespace Days.QueuedCommand
 
                 using(var targetMediaSource = new IGarsavelMediaAssetVector())
                 {
-                    using (var mediaAsset = GarsavelMediaSourceResolver.CreateSource(str_Uri))
+                    using (var mediaAsset = LrdMediaSourceResolver.CreateSource(str_Uri))
                         {
                             targetMediaSource.Add(mediaAsset);
                             // set uri
@@ -454,10 +454,10 @@ namespace Days.QueuedCommand
                 if( null != this.UIEnd) {
                     if (true == bSetTarget) {
                         if (null == this.UIImageObject) {
-                            UIEnd(new Tuple<IGarsavelMediaAsset, Object>(GetMediaSourceUri(), (object)bForce), null);
+                            UIEnd(new Tuple<ILrdMediaAsset, Object>(GetMediaSourceUri(), (object)bForce), null);
                         }
                         else {
-                            UIEnd(new Tuple<IGarsavelMediaAsset, Object>(GetMediaSourceUri(), UIImageObject), null);
+                            UIEnd(new Tuple<ILrdMediaAsset, Object>(GetMediaSourceUri(), UIImageObject), null);
                         }
                     }
                 }
@@ -480,7 +480,7 @@ namespace Days.QueuedCommand
             }
         }
 
-        public IGarsavelMediaAsset GetMediaSourceUri() {
+        public ILrdMediaAsset GetMediaSourceUri() {
             if (false == this.bCancel) {
                 var msbUri = cmd.GetResult();                
                 return msbUri;                

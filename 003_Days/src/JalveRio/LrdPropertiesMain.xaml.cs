@@ -2652,7 +2652,7 @@ namespace Days.JalveRio
             ILrdMediaControllerChangeListener.AssetChangeType assetChangeType = type;
             // Only LoadedVideoInfo events refresh the duration, and only for a single selected
             // asset.
-            if (assetChangeType != ILrdMediaControllerChangeListener.AssetChangeType.LoadedVideoInfo)
+            if (assetChangeType != ILrdMediaControllerChangeListener.AssetChangeType.kLrsdMACTAssetDuration)
             {
                 return;
             }

@@ -34,7 +34,7 @@ namespace DaysCoreDotNet
 
         public LrdMediaPlayerView()
         {
-            this.m_View = DaysCoreDotNet.DaysCore.LrdCreateMediaPlayerView();
+            this.m_View = global::DaysCore.LrdCreateMediaPlayerView();
         }
 
         public LrdMediaPlayerView(double width, double height)
