@@ -348,7 +348,7 @@ namespace Days.ClientApplication
                 {
                     var file = GD.PL.FindItem(ids);
 
-                    if (mid == CtsMetaDataId.METAID_EquipmentModel)
+                    if (mid == CtsMetaDataId.CtsMetaDataId_DeviceModelName)
                     {
                         foreach (var f in file)
                         {
@@ -360,7 +360,7 @@ namespace Days.ClientApplication
                             f.Model = s;
                         }
                     }
-                    else if (mid == CtsMetaDataId.METAID_Creator)
+                    else if (mid == CtsMetaDataId.CtsMetaDataId_Creator)
                     {
                         foreach (var f in file)
                         {
@@ -369,7 +369,7 @@ namespace Days.ClientApplication
                             f.Creator = s;
                         }
                     }
-                    else if (mid == CtsMetaDataId.METAID_Maker)
+                    else if (mid == CtsMetaDataId.CtsMetaDataId_DeviceMakerName)
                     {
                         foreach (var f in file)
                         {
@@ -379,7 +379,7 @@ namespace Days.ClientApplication
                         }
 
                     }
-                    else if (mid == CtsMetaDataId.METAID_ClipName)
+                    else if (mid == CtsMetaDataId.CtsMetaDataId_ClipName)
                     {
                         foreach (var f in file)
                         {

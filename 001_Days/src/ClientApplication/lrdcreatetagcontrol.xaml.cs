@@ -283,14 +283,14 @@ namespace Days.ClientApplication
                         {
                             // Defaults to camera model. CurrentCategory was set when the map was
                             // loaded, and date and holiday override it here.
-                            CtsMetaDataId Id = CtsMetaDataId.CtsMetaDataId_323;
+                            CtsMetaDataId Id = CtsMetaDataId.CtsMetaDataId_DeviceMakerName;
                             if (CurrentCategory == "CtsMetaDataId_324")
                             {
-                                Id = CtsMetaDataId.CtsMetaDataId_324;
+                                Id = CtsMetaDataId.CtsMetaDataId_DeviceModelName;
                             }
                             else if (CurrentCategory == "CtsMetaDataId_308")
                             {
-                                Id = CtsMetaDataId.CtsMetaDataId_308;
+                                Id = CtsMetaDataId.CtsMetaDataId_Creator;
                             }
                             tag = GD.DB.CreateMetaTag(Id, TagName.Text, idVector);
                         }

@@ -585,7 +585,7 @@ namespace Days.JalveRio
                                             return null;
                                         if (vinfo != null)
                                         {
-                                            CtsMetaData sizeMeta = tMedia.GetMetadata(CtsMetaDataId.FrameSize);
+                                            CtsMetaData sizeMeta = tMedia.GetMetadata(CtsMetaDataId.CtsMetaDataId_FrameSize);
                                             if (sizeMeta != null)
                                             {
                                                 using (SIZE tSize = sizeMeta.GetSIZE())
@@ -1312,7 +1312,7 @@ namespace Days.JalveRio
                                 }
                                 using (CtsMetaDataIdVector metaIDs = tMedia.GetMetadataIdList())
                                 {
-                                    CtsMetaData latArray = tMedia.GetMetadata(CtsMetaDataId.LatitudeArray);
+                                    CtsMetaData latArray = tMedia.GetMetadata(CtsMetaDataId.CtsMetaDataId_LatitudeArray);
                                     if (latArray != null)
                                     {
                                         // Only the latitude array fills gpsFloat. The longitude
@@ -1320,7 +1320,7 @@ namespace Days.JalveRio
                                         // lon as elements 0 and 1 of the latitude array.
                                         gpsFloat = latArray.GetArrayDouble();
                                     }
-                                    CtsMetaData lonArray = tMedia.GetMetadata(CtsMetaDataId.LongitudeArray);
+                                    CtsMetaData lonArray = tMedia.GetMetadata(CtsMetaDataId.CtsMetaDataId_LongitudeArray);
                                     if (lonArray != null)
                                     {
                                         lonArray.GetArrayDouble();
@@ -1341,11 +1341,11 @@ namespace Days.JalveRio
 
                                             switch (tMeta.type)
                                             {
-                                                case CtsMetaDataType.List:
+                                                case CtsMetaDataType.CtsMetaDataType_String:
                                                     {
                                                         // Rating and type are left out of the detail list;
                                                         // the rating is shown with the stars instead.
-                                                        if (CtsMetaDataId.Rating == metaID || CtsMetaDataId.Type == metaID)
+                                                        if (CtsMetaDataId.CtsMetaDataId_Rating == metaID || CtsMetaDataId.CtsMetaDataId_Type == metaID)
                                                         {
                                                             continue;
                                                         }
@@ -1358,13 +1358,13 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.Int32:
+                                                case CtsMetaDataType.CtsMetaDataType_Int32:
                                                     {
                                                         // Width, height and depth are left out; the frame
                                                         // size comes from the SIZE entry instead.
-                                                        if (CtsMetaDataId.Height == metaID ||
-                                                            CtsMetaDataId.Width == metaID ||
-                                                            CtsMetaDataId.Depth == metaID)
+                                                        if (CtsMetaDataId.CtsMetaDataId_Height == metaID ||
+                                                            CtsMetaDataId.CtsMetaDataId_Width == metaID ||
+                                                            CtsMetaDataId.CtsMetaDataId_Depth == metaID)
                                                         {
                                                             continue;
                                                         }
@@ -1377,7 +1377,7 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.DateTime:
+                                                case CtsMetaDataType.CtsMetaDataType_DateTime:
                                                     {
                                                         if (!String.IsNullOrEmpty(tMeta.pszName))
                                                         {
@@ -1398,10 +1398,10 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.Fraction:
+                                                case CtsMetaDataType.CtsMetaDataType_Fraction:
                                                     {
-                                                        if (CtsMetaDataId.DPI == metaID ||
-                                                            CtsMetaDataId.Asp == metaID)
+                                                        if (CtsMetaDataId.CtsMetaDataId_DPI == metaID ||
+                                                            CtsMetaDataId.CtsMetaDataId_Asp == metaID)
                                                         {
                                                             if (!String.IsNullOrEmpty(tMeta.pszName))
                                                             {
@@ -1412,7 +1412,7 @@ namespace Days.JalveRio
                                                                             dictionary));
                                                             }
                                                         }
-                                                        else if (CtsMetaDataId.ExposureTime == metaID)
+                                                        else if (CtsMetaDataId.CtsMetaDataId_ExposureTime == metaID)
                                                         {
                                                             if (!String.IsNullOrEmpty(tMeta.pszName))
                                                             {
@@ -1425,7 +1425,7 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.Int16:
+                                                case CtsMetaDataType.CtsMetaDataType_Int16:
                                                     {
                                                         if (!String.IsNullOrEmpty(tMeta.pszName))
                                                         {
@@ -1436,7 +1436,7 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.UInt16:
+                                                case CtsMetaDataType.CtsMetaDataType_UInt16:
                                                     {
                                                         if (!String.IsNullOrEmpty(tMeta.pszName))
                                                         {
@@ -1447,7 +1447,7 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.UFraction:
+                                                case CtsMetaDataType.CtsMetaDataType_UFraction:
                                                     {
                                                         if (!String.IsNullOrEmpty(tMeta.pszName))
                                                         {
@@ -1459,9 +1459,9 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.SIZE:
+                                                case CtsMetaDataType.CtsMetaDataType_SIZE:
                                                     {
-                                                        if (string.IsNullOrEmpty(tMeta.pszName) && tMeta.id == CtsMetaDataId.FrameSize)
+                                                        if (string.IsNullOrEmpty(tMeta.pszName) && tMeta.id == CtsMetaDataId.CtsMetaDataId_FrameSize)
                                                         {
                                                             SIZE tSize = tMeta.GetSIZE();
                                                             langTemp.Add(MakeMetaPropDataString(
@@ -1471,7 +1471,7 @@ namespace Days.JalveRio
                                                         }
                                                         break;
                                                     }
-                                                case CtsMetaDataType.TimeCode:
+                                                case CtsMetaDataType.CtsMetaDataType_TimeCode:
                                                     {
                                                         string temp = DaysCore.ConvertTimeCodeToString(tMeta.GetTimeCode());
                                                         if (!string.IsNullOrEmpty(temp))
@@ -1782,7 +1782,7 @@ namespace Days.JalveRio
                     hasGps = (asset as ILrdAssetReader).HaveGpsLocation();
                     using (ILrdMedia media = DaysCore.CreateMedia(asset))
                     {
-                        CtsMetaData coordinate = media.GetMetadata(CtsMetaDataId.LatitudeArray);
+                        CtsMetaData coordinate = media.GetMetadata(CtsMetaDataId.CtsMetaDataId_LatitudeArray);
                         if (coordinate != null)
                             ageo = coordinate.GetArrayDouble();
                     }
@@ -2372,7 +2372,7 @@ namespace Days.JalveRio
                 (r) =>
                 {
                     if (MetaEditEnd != null)
-                        MetaEditEnd(r.Result, CtsMetaDataId.FileName);
+                        MetaEditEnd(r.Result, CtsMetaDataId.CtsMetaDataId_FileName);
 
                     // The continuation owns the returned ids and disposes them after notifying
                     // MetaEditEnd.
@@ -2389,15 +2389,15 @@ namespace Days.JalveRio
             CtsMetaDataId result = 0;
             if (this.MakerEdit.Equals(obj))
             {
-                result = CtsMetaDataId.Maker;
+                result = CtsMetaDataId.CtsMetaDataId_DeviceMakerName;
             }
             else if (this.ModelEdit.Equals(obj))
             {
-                result = CtsMetaDataId.Model;
+                result = CtsMetaDataId.CtsMetaDataId_DeviceModelName;
             }
             else if (this.ArtistEdit.Equals(obj))
             {
-                result = CtsMetaDataId.Artist;
+                result = CtsMetaDataId.CtsMetaDataId_Creator;
             }
             return result;
         }

@@ -111,13 +111,13 @@ namespace Days.JalveRio
         /// <param name="notify"></param>
         private void EnablePropChangedNotify(object sender, bool notify)
         {
-            CtsMetaDataId id = CtsMetaDataId.UNKNOWN;
+            CtsMetaDataId id = CtsMetaDataId.CtsMetaDataId_Invalid;
             if (EditMaker.Equals(sender))
-                id = CtsMetaDataId.MAKER;
+                id = CtsMetaDataId.CtsMetaDataId_DeviceMakerName;
             else if (EditModel.Equals(sender))
-                id = CtsMetaDataId.MODEL;
+                id = CtsMetaDataId.CtsMetaDataId_DeviceModelName;
             else if (EditCreator.Equals(sender))
-                id = CtsMetaDataId.CREATOR;
+                id = CtsMetaDataId.CtsMetaDataId_Creator;
 
             // Senders other than the three edit boxes map to UNKNOWN and get null here, so they
             // are ignored.
@@ -160,13 +160,13 @@ namespace Days.JalveRio
                 return;
             box.ItemsSource = new SortedSet<string>();
 
-            CtsMetaDataId id = CtsMetaDataId.UNKNOWN;
+            CtsMetaDataId id = CtsMetaDataId.CtsMetaDataId_Invalid;
             if (EditMaker.Equals(sender))
-                id = CtsMetaDataId.MAKER;
+                id = CtsMetaDataId.CtsMetaDataId_DeviceMakerName;
             else if (EditModel.Equals(sender))
-                id = CtsMetaDataId.MODEL;
+                id = CtsMetaDataId.CtsMetaDataId_DeviceModelName;
             else if (EditCreator.Equals(sender))
-                id = CtsMetaDataId.CREATOR;
+                id = CtsMetaDataId.CtsMetaDataId_Creator;
 
             if (SetAutoCompleteItemsSource != null)
                 SetAutoCompleteItemsSource(box, id);
@@ -591,7 +591,7 @@ namespace Days.JalveRio
 
             switch (id)
             {
-                case CtsMetaDataId.MAKER:
+                case CtsMetaDataId.CtsMetaDataId_DeviceMakerName:
                     // Same order as SetRating: baseline first, so loading a value never marks the
                     // field changed.
                     propMaker.InitValue = val;
@@ -599,13 +599,13 @@ namespace Days.JalveRio
                     propMaker.IsMultipleValue = IsMultipleValue;
                     LoadingMaker.Finish(true);
                     break;
-                case CtsMetaDataId.MODEL:
+                case CtsMetaDataId.CtsMetaDataId_DeviceModelName:
                     propModel.InitValue = val;
                     propModel.Value = val;
                     propModel.IsMultipleValue = IsMultipleValue;
                     LoadingModel.Finish(true);
                     break;
-                case CtsMetaDataId.CREATOR:
+                case CtsMetaDataId.CtsMetaDataId_Creator:
                     propCreator.InitValue = val;
                     propCreator.Value= val;
                     propCreator.IsMultipleValue = IsMultipleValue;
@@ -690,11 +690,11 @@ namespace Days.JalveRio
         {
             switch (id)
             {
-                case CtsMetaDataId.MAKER:
+                case CtsMetaDataId.CtsMetaDataId_DeviceMakerName:
                     return propMaker;
-                case CtsMetaDataId.MODEL:
+                case CtsMetaDataId.CtsMetaDataId_DeviceModelName:
                     return propModel;
-                case CtsMetaDataId.CREATOR:
+                case CtsMetaDataId.CtsMetaDataId_Creator:
                     return propCreator;
                 default: ;
                     break;

@@ -147,6 +147,23 @@
     /// </summary>
     CtsMetaDataId_CtsCoreReserved_Min            =     0x03010000,  // 50397184
     CtsMetaDataId_CtsCoreReserved_Max            =     0x0301FFFF,  // 50462719
+
+    // Items the application reads that have no public id: Exif tags at Exif_Min + the tag number,
+    // the others in the core-reserved range.
+    CtsMetaDataId_Width                          =     0x03000100,  // Exif ImageWidth
+    CtsMetaDataId_Height                         =     0x03000101,  // Exif ImageLength
+    CtsMetaDataId_Depth                          =     0x03000102,  // Exif BitsPerSample
+    CtsMetaDataId_DPI                            =     0x0300011A,  // Exif XResolution
+    CtsMetaDataId_Rating                         =     0x03004746,  // Exif Rating
+    CtsMetaDataId_ExposureTime                   =     0x0300829A,  // Exif ExposureTime
+    CtsMetaDataId_Type                           =     0x03010000,
+    CtsMetaDataId_Asp                            =     0x03010001,
+    CtsMetaDataId_LatitudeArray                  =     0x03010002,
+    CtsMetaDataId_LongitudeArray                 =     0x03010003,
+    CtsMetaDataId_FileName                       =     0x03010004,
+    CtsMetaDataId_PKRepresentativeThumbnail      =     0x03010005,
+    CtsMetaDataId_PKOriginalRepresentativeThumbnail = 0x03010006,
+    CtsMetaDataId_DCTitle                        =     0x03010007,
     
     
     
