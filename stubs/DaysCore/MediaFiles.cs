@@ -196,7 +196,7 @@ internal partial class DaysCorePINVOKE {
   }
 
   static Media M(HandleRef h) { return Get<Media>(h); }
-  static IntPtr Video(Media m) { return (m.Kind == MediaKind.Video) ? Put(m) : IntPtr.Zero; }
+  static IntPtr Video(Media m) { return (m.Kind != MediaKind.Audio) ? Put(m) : IntPtr.Zero; } // a still is a picture without a rate
   static IntPtr Audio(Media m) { return (m.Channels > 0) ? Put(m) : IntPtr.Zero; }
 
   // DaysCore.CreateMedia: the media of an asset's file.
@@ -266,7 +266,7 @@ internal partial class DaysCorePINVOKE {
   internal static void delete_ICtsVideoInfo(HandleRef h) { Delete(h); }
   internal static string ICtsVideoInfo_GetVideoFormat(HandleRef h) { return Path.GetExtension(M(h).Path).TrimStart('.').ToUpperInvariant(); }
   internal static int ICtsVideoInfo_GetFieldOrder(HandleRef h) { return 2; } // progressive
-  internal static IntPtr ICtsVideoInfo_GetFrameRate(HandleRef h) { return NewFraction(Media.FrameRate, 1); }
+  internal static IntPtr ICtsVideoInfo_GetFrameRate(HandleRef h) { return NewFraction((M(h).Kind == MediaKind.Still) ? 0 : Media.FrameRate, 1); }
   internal static int ICtsVideoInfo_GetTotalFrames(HandleRef h) { return M(h).TotalFrames; }
   internal static IntPtr ICtsVideoInfo_GetFrameSize(HandleRef h) { return NewSize(M(h).Width, M(h).Height); }
   internal static void delete_ICtsAudioInfo(HandleRef h) { Delete(h); }
