@@ -1,7 +1,7 @@
 // Stand-in for the core's media layer (ILrdMedia, ILrdMediaAsset, ILrdMediaSource, LrdMediaSourceResolver,
 // ICtsVideoInfo, ICtsAudioInfo, ICtsPix, CtsMetaData, CtsProcessTargetField, LrdAssetRegistrarMetadata):
 // a plain renderer that decodes nothing. A media is a file opened by its path (a URI or a path); its size
-// and dates come from the file system, a still's pixel size from its image header, a QuickTime/MP4 movie's
+// and dates come from the file system, a still's pixel size from its JPEG, PNG, GIF, BMP or TIFF header, a QuickTime/MP4 movie's
 // length and frame size from its 'mvhd' and 'tkhd' boxes, a WAV file's format from its 'fmt ' and 'data'
 // chunks. Video is counted at a fixed 30 frames per second. Every picture is a blank (black) image that
 // fits the asked size with the media's aspect; audio has no picture.
@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Windows.Media.Imaging;
 
 internal partial class DaysCorePINVOKE {
 
@@ -71,12 +70,7 @@ internal partial class DaysCorePINVOKE {
     m.Modified = fi.LastWriteTime;
     try {
       if (m.Kind == MediaKind.Still) {
-        using (var s = File.OpenRead(path)) {
-          BitmapFrame f = BitmapDecoder.Create(s, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None).Frames[0];
-          m.Width = f.PixelWidth;
-          m.Height = f.PixelHeight;
-          m.TotalFrames = 1;
-        }
+        ReadStill(m);
       } else if (Has(movieExtensions, ext)) {
         ReadMovie(m);
       } else if (ext == ".wav") {
@@ -92,6 +86,52 @@ internal partial class DaysCorePINVOKE {
     long v = 0;
     for (int i = 0; i < n; i++) v = (v << 8) | b[pos + i];
     return v;
+  }
+
+  static int LE(byte[] b, int pos, int n) { int v = 0; for (int i = n - 1; i >= 0; i--) v = (v << 8) | b[pos + i]; return v; }
+
+  static void ReadStill(Media m) {
+    m.TotalFrames = 1;
+    using (var s = File.OpenRead(m.Path)) {
+      var b = new byte[26];
+      if (s.Read(b, 0, b.Length) < b.Length) return;
+      if (b[0] == 0x89 && b[1] == 'P') { m.Width = (int)BE(b, 16, 4); m.Height = (int)BE(b, 20, 4); }
+      else if (b[0] == 'G' && b[1] == 'I') { m.Width = LE(b, 6, 2); m.Height = LE(b, 8, 2); }
+      else if (b[0] == 'B' && b[1] == 'M') { m.Width = LE(b, 18, 4); m.Height = Math.Abs(LE(b, 22, 4)); }
+      else if (b[0] == 0xFF && b[1] == 0xD8) ReadJpeg(m, s);
+      else if ((b[0] == 'I' && b[1] == 'I') || (b[0] == 'M' && b[1] == 'M')) ReadTiff(m, s, b[0] == 'I');
+    }
+  }
+
+  static void ReadJpeg(Media m, Stream s) {
+    var b = new byte[9];
+    s.Position = 2;
+    while (s.Read(b, 0, 4) == 4 && b[0] == 0xFF) {
+      int marker = b[1], length = (int)BE(b, 2, 2);
+      // Start of frame (C0-CF but C4, C8, CC): precision, then height and width.
+      if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC) {
+        if (s.Read(b, 0, 5) < 5) return;
+        m.Height = (int)BE(b, 1, 2);
+        m.Width = (int)BE(b, 3, 2);
+        return;
+      }
+      s.Position += length - 2;
+    }
+  }
+
+  static void ReadTiff(Media m, Stream s, bool little) {
+    Func<byte[], int, int, long> read = (x, pos, n) => little ? LE(x, pos, n) : BE(x, pos, n);
+    var b = new byte[12];
+    s.Position = 4;
+    s.Read(b, 0, 4);
+    s.Position = read(b, 0, 4);
+    s.Read(b, 0, 2);
+    for (long count = read(b, 0, 2); count > 0 && s.Read(b, 0, 12) == 12; count--) {
+      int tag = (int)read(b, 0, 2);
+      long value = (read(b, 2, 2) == 3) ? read(b, 8, 2) : read(b, 8, 4); // SHORT or LONG
+      if (tag == 256) m.Width = (int)value;
+      else if (tag == 257) m.Height = (int)value;
+    }
   }
 
   static void ReadMovie(Media m) {
