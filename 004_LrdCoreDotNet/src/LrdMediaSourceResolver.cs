@@ -6,8 +6,8 @@ using System.Runtime.InteropServices;
 /// file is no media), CreateSources the sources found in a folder.
 /// </summary>
 public class LrdMediaSourceResolver {
-  public static ILrdMediaAsset CreateSource(string uri, bool bAnyFile) {
-    IntPtr cPtr = DaysCorePINVOKE.LrdMediaSourceResolver_CreateSource__SWIG_0(uri, bAnyFile);
+  public static ILrdMediaAsset CreateSource(string uri, bool bSingleFile) {
+    IntPtr cPtr = DaysCorePINVOKE.LrdMediaSourceResolver_CreateSource__SWIG_0(uri, bSingleFile);
     ILrdMediaAsset ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaAsset(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;

@@ -247,8 +247,8 @@ internal partial class DaysCorePINVOKE {
   internal static IntPtr CreateMedia__SWIG_1(HandleRef asset, HandleRef tm) { return CreateMediaOfAsset(asset); }
   internal static IntPtr CreateMedia__SWIG_2(HandleRef asset) { return CreateMediaOfAsset(asset); }
 
-  // LrdMediaSourceResolver. The resolver's flag changes nothing here: a source is a media file.
-  internal static IntPtr LrdMediaSourceResolver_CreateSource__SWIG_0(string uri, bool flag) { return LrdMediaSourceResolver_CreateSource__SWIG_1(uri); }
+  // LrdMediaSourceResolver. Every source here is one media file, so bSingleFile changes nothing.
+  internal static IntPtr LrdMediaSourceResolver_CreateSource__SWIG_0(string uri, bool bSingleFile) { return LrdMediaSourceResolver_CreateSource__SWIG_1(uri); }
   internal static IntPtr LrdMediaSourceResolver_CreateSource__SWIG_1(string uri) { return Call(() => Put(OpenMedia(MediaPath(uri)))); }
   internal static IntPtr LrdMediaSourceResolver_CreateSource__SWIG_2(HandleRef uris) {
     var media = new List<Media>();

@@ -77,6 +77,7 @@ internal partial class DaysCorePINVOKE {
     }
   }
 
+  // The stand-in's rate is a whole 30 frames per second, which counts no dropped frames.
   static string TimeCode(int frame) {
     int fps = Media.FrameRate, s = frame / fps;
     return string.Format("{0:00}:{1:00}:{2:00}:{3:00}", s / 3600, s / 60 % 60, s % 60, frame % fps);
