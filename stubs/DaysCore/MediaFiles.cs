@@ -1,10 +1,10 @@
 // Stand-in for the core's media layer (ILrdMedia, ILrdMediaAsset, ILrdMediaSource, LrdMediaSourceResolver,
 // ICtsVideoInfo, ICtsAudioInfo, ICtsPix, CtsMetaData, CtsProcessTargetField, LrdAssetRegistrarMetadata):
 // a plain renderer that decodes nothing. A media is a file opened by its path (a URI or a path); its size
-// and dates come from the file system, a still's pixel size from its JPEG, PNG, GIF, BMP or TIFF header, a QuickTime/MP4 movie's
-// length and frame size from its 'mvhd' and 'tkhd' boxes, a WAV file's format from its 'fmt ' and 'data'
-// chunks. Video is counted at a fixed 30 frames per second. Every picture is a blank (black) image that
-// fits the asked size with the media's aspect; audio has no picture.
+// and dates come from the file system, a still's pixel size from its JPEG, PNG, GIF, BMP or TIFF header,
+// a QuickTime/MP4 movie's length and frame size from its 'mvhd' and 'tkhd' boxes, a WAV file's format
+// from its 'fmt ' and 'data' chunks. Video is counted at a fixed 30 frames per second. Every picture is a
+// blank (black) image that fits the asked size with the media's aspect; audio has no picture.
 using System;
 using System.Collections.Generic;
 using System.IO;
