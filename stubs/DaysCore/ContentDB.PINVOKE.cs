@@ -1715,7 +1715,7 @@ internal partial class DaysCorePINVOKE {
   }
 
   internal static IntPtr ILrdContentDB_CreateMetaTag(HandleRef self, int id, string value, HandleRef ids) {
-    return Call(() => Put(Get<ContentDB>(self).CreateMetaTag((LrdCoreDotNet.CtsMetaDataId)id, value, Get<Vec>(ids))));
+    return Call(() => Put(Get<ContentDB>(self).CreateMetaTag((CtsMetaDataId)id, value, Get<Vec>(ids))));
   }
 
   internal static IntPtr ILrdContentDB_GetTagCategoryNames(HandleRef self) {
