@@ -3,8 +3,8 @@
 // The builders open the content database (ContentDB.Open, one database per path) and the thumbnail
 // database at the paths the application gives, and the controller holds both, with the application
 // settings. The controller's change listener (a director of ContentDB.Listeners.cs) is registered with
-// its content database, which tells it every change of assets and albums. Thumbnails are blank pictures made on demand (MediaFiles.cs), so the thumbnail database keeps
-// no pictures and has none to complement.
+// its content database, which tells it every change of assets and albums. Thumbnails are blank pictures
+// made on demand (MediaFiles.cs), so the thumbnail database keeps no pictures and has none to complement.
 using System;
 using System.Runtime.InteropServices;
 
