@@ -309,7 +309,7 @@ public class ILrdContentDB : IDisposable {
     return ret;
   }
 
-  public virtual LrdTagID CreateMetaTag(LrdCoreDotNet.CtsMetaDataId id, string value, ILrdAssetIDVector ids) {
+  public virtual LrdTagID CreateMetaTag(CtsMetaDataId id, string value, ILrdAssetIDVector ids) {
     IntPtr cPtr = DaysCorePINVOKE.ILrdContentDB_CreateMetaTag(swigCPtr, (int)id, value, ILrdAssetIDVector.getCPtr(ids));
     LrdTagID ret = (cPtr == IntPtr.Zero) ? null : new LrdTagID(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();

@@ -49,15 +49,10 @@ internal partial class DaysCorePINVOKE {
       return a;
     }
 
+    /// <summary>The asset type of a file by its extension, as the media layer knows it (MediaFiles.cs).</summary>
     internal static LrdAssetType TypeOf(string path) {
-      switch (Path.GetExtension(path).ToLowerInvariant()) {
-        case ".jpg": case ".jpeg": case ".png": case ".bmp": case ".gif": case ".tif": case ".tiff": case ".arw": case ".cr2": case ".nef":
-          return LrdAssetType.Image;
-        case ".wav": case ".mp3": case ".aac": case ".m4a": case ".wma": case ".aif": case ".aiff":
-          return LrdAssetType.AUDIO;
-        default:
-          return LrdAssetType.Video;
-      }
+      string ext = Path.GetExtension(path).ToLowerInvariant();
+      return Has(stillExtensions, ext) ? LrdAssetType.Image : Has(audioExtensions, ext) ? LrdAssetType.AUDIO : LrdAssetType.Video;
     }
 
     internal ImportLog CreateImportLog(string name, string format, string destination, ILrdImportLog.LrdImportLogProcessType type) {
