@@ -26,6 +26,7 @@ namespace Days.LrdConstant
     UpData,
     RegisterFiles,
     CopyCommand,
-    StartBrowser
+    StartBrowser,
+    CALL_IMAGE_AT_SELECTEDTHUM
   }
 }
