@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Media.Imaging;
+
+namespace Days.LrdImageItem
+{
+    /// <summary>
+    /// One item that the views show: an asset of the content database read through its
+    /// ILrdAssetReader, or a date header of the timeline. Visibility values are kept as flags so
+    /// that the item can be made without WPF.
+    /// </summary>
+    public class ImageFile : INotifyPropertyChanged, IDisposable
+    {
+        private static CancellationTokenSource offlineSource;
+
+        private ILrdContentDB db;
+        private ReaderWriterLockSlim lockObject = new ReaderWriterLockSlim();
+        private BitmapSource normalBitmap;
+        private bool hasAlbum, alreadyImport, nonDisplay, check;
+        private int favorite;
+        private DateTime dtime;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public ImageFile()
+        {
+            mediaType = MediaType.Null;
+        }
+
+        public ImageFile(LrdAssetID id, ILrdContentDB db) : this(id, DateTime.MinValue, db)
+        {
+        }
+
+        /// <summary>
+        /// Reads name, type, date, size, favourite and hidden state of the asset. A date given
+        /// here (not MinValue) stands instead of the shooting date.
+        /// </summary>
+        public ImageFile(LrdAssetID id, DateTime time, ILrdContentDB db)
+        {
+            Guid = id;
+            this.db = db;
+            using (ILrdAssetReader reader = db.GetAssetReader(id))
+            {
+                Filename = reader.GetName();
+                FilePath = reader.GetURI();
+                Comment = reader.GetComment();
+                FileSizeDetail = (long)reader.GetDataSize();
+                favorite = reader.GetFavorite();
+                HaveGPS = reader.HaveGpsLocation();
+                switch (reader.GetAssetType())
+                {
+                    case LrdAssetType.Video: mediaType = MediaType.Movie; break;
+                    case LrdAssetType.Image: mediaType = MediaType.Picture; break;
+                    case LrdAssetType.AUDIO: mediaType = MediaType.Audio; break;
+                    default: mediaType = MediaType.Unknown; break;
+                }
+                if (time != DateTime.MinValue)
+                {
+                    dtime = time;
+                }
+                else
+                {
+                    using (ILrdAssetTime t = reader.GetShootDate(true))
+                    {
+                        dtime = new DateTime(t.GetYear(), t.GetMonth(), t.GetDay(), t.GetHour(), t.GetMinute(), t.GetSecond());
+                    }
+                }
+            }
+        }
+
+        public ImageFile(BitmapFrame frame, MediaType type)
+        {
+            normalBitmap = frame;
+            mediaType = type;
+        }
+
+        public LrdAssetID Guid { get; set; }
+        public MediaType mediaType { get; private set; }
+        public string Filename { get; set; }
+        public string FilePath { get; private set; }
+        public string Comment { get; set; }
+        public long FileSizeDetail { get; private set; }
+        public int DupGroupID { get; set; }
+        public LrdImportLogID ImlogID { get; set; }
+        public bool bImport { get; set; }
+        public bool bFileSystemDB { get; set; }
+        public bool Hidden { get; set; }
+        public bool Offline { get; set; }
+        public bool HaveGPS { get; private set; }
+        public int ChildrenCount { get; set; }
+        public uint ChildrenMaxCount { get; set; }
+        public List<string> UserTags { get; set; }
+
+        public DateTime DTime
+        {
+            get { return dtime; }
+            set { dtime = value; Notify("DTime"); }
+        }
+
+        public bool checkItem
+        {
+            get { return check; }
+            set { check = value; Notify("checkItem"); }
+        }
+
+        public int MyFavoriteCount
+        {
+            get { return favorite; }
+        }
+
+        public Visibility HasAlbum
+        {
+            get { return hasAlbum ? Visibility.Visible : Visibility.Collapsed; }
+            set { hasAlbum = value == Visibility.Visible; Notify("HasAlbum"); }
+        }
+
+        public Visibility AlreadyImport
+        {
+            get { return alreadyImport ? Visibility.Visible : Visibility.Collapsed; }
+            set { alreadyImport = value == Visibility.Visible; Notify("AlreadyImport"); }
+        }
+
+        /// <summary>Hidden (Visibility.Hidden) when the asset is a hidden clip.</summary>
+        public Visibility bNonDisplay
+        {
+            get { return nonDisplay ? Visibility.Hidden : Visibility.Visible; }
+            set { nonDisplay = value == Visibility.Hidden; Notify("bNonDisplay"); }
+        }
+
+        /// <summary>The thumbnail the thumbnail thread made; bound by the item templates.</summary>
+        public BitmapSource NormalBitamp
+        {
+            set { normalBitmap = value; Notify("Image"); }
+        }
+
+        public BitmapSource Image
+        {
+            get { return normalBitmap; }
+        }
+
+        public BitmapSource GetBitmapThumbnail()
+        {
+            return normalBitmap;
+        }
+
+        public ReaderWriterLockSlim GetLockObject()
+        {
+            return lockObject;
+        }
+
+        /// <summary>The asset, read again from the database; the caller disposes it.</summary>
+        public ILrdAsset GetAsset()
+        {
+            if (db == null || Guid == null) return null;
+            return db.GetAsset(Guid);
+        }
+
+        /// <summary>Drops the thumbnail so that the thumbnail thread makes it again.</summary>
+        public void ResetBitmapThumbanil(bool notify)
+        {
+            normalBitmap = null;
+            if (notify) Notify("Image");
+        }
+
+        public void ResetHaveGPS()
+        {
+            using (ILrdAssetReader reader = db.GetAssetReader(Guid))
+            {
+                HaveGPS = reader.HaveGpsLocation();
+            }
+            Notify("HaveGPS");
+        }
+
+        public void ResetGpxLocation()
+        {
+            ResetHaveGPS();
+        }
+
+        public void ClearFavorite()
+        {
+            favorite = 0;
+        }
+
+        public void NotifyFavorite()
+        {
+            using (ILrdAssetReader reader = db.GetAssetReader(Guid))
+            {
+                favorite = reader.GetFavorite();
+            }
+            Notify("MyFavoriteCount");
+        }
+
+        public void UpdateDuration()
+        {
+            Notify("Duration");
+        }
+
+        public void UpdateFrameRate()
+        {
+            Notify("FrameRate");
+        }
+
+        /// <summary>A timeline header for the day (or month, year) of the date.</summary>
+        public static ImageFile CreateDateTimeHeader(DateTime time, int month = 0, int day = 0)
+        {
+            var header = new ImageFile();
+            header.mediaType = MediaType.Header_Date;
+            header.dtime = new DateTime(time.Year, month > 0 ? month : time.Month, day > 0 ? day : time.Day);
+            return header;
+        }
+
+        /// <summary>Starts the offline checks of the items; DisposeOfflineThread stops them.</summary>
+        public static void CreateOfflineThread()
+        {
+            offlineSource = new CancellationTokenSource();
+        }
+
+        public static void DisposeOfflineThread()
+        {
+            if (offlineSource != null)
+            {
+                offlineSource.Cancel();
+                offlineSource = null;
+            }
+        }
+
+        /// <summary>Waits until no thumbnail is being written, then disposes.</summary>
+        public Task waitDispose()
+        {
+            return Task.Run(() => Dispose());
+        }
+
+        public void Dispose()
+        {
+            var l = lockObject;
+            if (l == null) return;
+            l.EnterWriteLock();
+            lockObject = null;
+            normalBitmap = null;
+            l.ExitWriteLock();
+            l.Dispose();
+        }
+
+        private void Notify(string name)
+        {
+            if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(name));
+        }
+    }
+}
