@@ -1,7 +1,7 @@
 namespace Days.LrdConstant
 {
   /// <summary>
-  /// Implied values 0 to 3. modeThumbnail is the default.
+  /// Implied values from 0. modeThumbnail is the default.
   /// </summary>
   public enum LrdViewMode
   {
@@ -9,15 +9,12 @@ namespace Days.LrdConstant
     modeThumbnailDetail,
     modeTimeline,
     modeCalendar,
-    Image,
     KEDateView,
     KEMapView,
     KEObjectView,
-    List,
     LrdMAINWINDOW,
     LvwModeNonDisplayList,
     OneYearPhotos,
-    Panel,
     PhotoCutter,
     VIEW_IMPORT,
     WINDOW_ATTACH_MODE

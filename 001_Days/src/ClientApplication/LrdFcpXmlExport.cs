@@ -283,7 +283,7 @@ namespace Days.ClientApplication
                             //コピー終了ハンドラ追加
                             assets.UIEnd += new UIEndHander(this.CopyEndForXml);
 
-                            LrdOperationTask OpTask = this.GD[LrdGlobalConst.DAYS_OPERATION] as LrdOperationTask;
+                            LrdOperationTask OpTask = this.GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
                             // If the operation entry is not an LrdOperationTask, this line throws.
                             OpTask.addOperation(assets, assetList.ToArray());
                         }
@@ -697,7 +697,7 @@ namespace Days.ClientApplication
             {
                 // Only an IOException is shown to the user; the other caught errors just return
                 // false.
-                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.DAYS_IL_HGT, null);
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null);
                 return Success;
             }
             finally
