@@ -14,8 +14,8 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using Days.JalveRio;
-using Days.GarsavelGlobalDataName;
-using Days.GarsavelImageItem;
+using Days.LrdGlobalDataName;
+using Days.LrdImageItem;
 using Days.Tools;
 using DDW = System.Drawing;
 
@@ -39,7 +39,7 @@ namespace Days.ClientApplication
         ScrollViewer _scrollViewer = null;
         GarsavelVirtualizingTilePanelEx _panel = null;
 
-        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+        LrdGlobalData GD = LrdGlobalData.GetInstance();
         int LastMinIndex = -1;
         /// <summary>
         /// LastMaxIndex is static, so a reset applies to whichever view updates next, while
@@ -61,7 +61,7 @@ namespace Days.ClientApplication
 
         //======================================================================
 
-        internal PhotoList ImageLists = new PhotoList(GarsavelGlobalData.GetInstance().DB);
+        internal PhotoList ImageLists = new PhotoList(LrdGlobalData.GetInstance().DB);
         DateTime InitDate = default(DateTime);
 
         int _focusedIndex = -1;

@@ -3,7 +3,7 @@ using System.Threading;
 using ShowTask = System.Tuple<ILrdAssetCriteria, ILrdAssetCriteria>;
 using ShowTaskB = System.Tuple<ILrdAssetCriteria, ILrdAssetCriteria, bool>;
 using System.Windows;
-using Days.GarsavelImageItem;
+using Days.LrdImageItem;
 using System.Collections.Generic;
 using Days.LrdConstant;
 using Days.JalveRio;

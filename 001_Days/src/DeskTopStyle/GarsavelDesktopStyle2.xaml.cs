@@ -1,5 +1,5 @@
 using Days.ClientApplication;
-using Days.GarsavelImageItem;
+using Days.LrdImageItem;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,7 +1,7 @@
 using Days.ClientApplication;
 using Days.JalveRio;
 using Days.LrdConstant;
-using Days.GarsavelGlobalDataName;
+using Days.LrdGlobalDataName;
 using Days.GarsavelImageClass;
 using Days.Properties;
 using Days.QueuedCommand;
@@ -34,7 +34,7 @@ namespace Days.QueuedCommand
         #endregion
 
         // global data mananger
-        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+        LrdGlobalData GD = LrdGlobalData.GetInstance();
 
         string stored_path = string.Empty;
         string opeName = string.Empty;
@@ -284,7 +284,7 @@ namespace Days.QueuedCommand
         #endregion
 
         // global data mananger
-        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+        LrdGlobalData GD = LrdGlobalData.GetInstance();
 
         object lockObj = new object();
         object tag = new object();
@@ -373,7 +373,7 @@ namespace Days.QueuedCommand
         #endregion
 
         // global data mananger
-        GarsavelGlobalData GD = GarsavelGlobalData.GetInstance();
+        LrdGlobalData GD = LrdGlobalData.GetInstance();
 
         object lockObj = new object();
         object tag = new object();

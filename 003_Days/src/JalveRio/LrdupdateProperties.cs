@@ -1,5 +1,5 @@
 using Days.JalveRio;
-using Days.GarsavelGlobalDataName;
+using Days.LrdGlobalDataName;
 using Days.GarsavelUtility;
 
 using System;
@@ -34,7 +34,7 @@ namespace Days.JalveRio
         /// </summary>
         public SetAutoCompleteItemsSourceHandler SetAutoCompleteItemsSource;
 
-        Days.GarsavelGlobalDataName.GarsavelGlobalData GD = Days.GarsavelGlobalDataName.GarsavelGlobalData.GetInstance();
+        Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
 
 
         Prop<string> propMaker = new Prop<string>();
