@@ -99,7 +99,7 @@ namespace Days.LrdGlobalDataName
         /// Runs the task as one of the program's background tasks and waits for it. The result's
         /// Item1 is true when the task was cancelled or failed; Item2 is its result.
         /// </summary>
-        public async Task<Tuple<bool, T>> TaskStart<T>(Task<T> task, string name)
+        public async Task<Tuple<bool, T>> TaskStart<T>(Task<T> task, string name = "")
         {
             AddTask(task, name);
             try
@@ -117,7 +117,7 @@ namespace Days.LrdGlobalDataName
         }
 
         /// <summary>As above for a task without result: true when it was cancelled or failed.</summary>
-        public async Task<bool> TaskStart(Task task, string name)
+        public async Task<bool> TaskStart(Task task, string name = "")
         {
             AddTask(task, name);
             try

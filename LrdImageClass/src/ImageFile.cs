@@ -18,9 +18,13 @@ namespace Days.LrdImageItem
         private static CancellationTokenSource offlineSource;
 
         private ILrdContentDB db;
+        private ILrdAssetReader reader;
+        private string fileName;
+        private double frameWidth, frameHeight;
         private ReaderWriterLockSlim lockObject = new ReaderWriterLockSlim();
         private BitmapSource normalBitmap;
-        private bool hasAlbum, alreadyImport, nonDisplay, check;
+        private bool hasAlbum, alreadyImport, nonDisplay;
+        private bool? check;
         private int favorite;
         private DateTime dtime;
 
@@ -45,13 +49,18 @@ namespace Days.LrdImageItem
             this.db = db;
             using (ILrdAssetReader reader = db.GetAssetReader(id))
             {
-                Filename = reader.GetName();
+                fileName = reader.GetName();
                 FilePath = reader.GetURI();
                 Comment = reader.GetComment();
                 FileSizeDetail = (long)reader.GetDataSize();
                 favorite = reader.GetFavorite();
                 HaveGPS = reader.HaveGpsLocation();
-                switch (reader.GetAssetType())
+                AssetType = reader.GetAssetType();
+                using (CtsFraction rate = reader.GetFrameRate())
+                {
+                    if (rate != null && rate.nDenominator != 0) FrameRate = ((double)rate.nNumerator / rate.nDenominator).ToString("0.##") + "p";
+                }
+                switch (AssetType)
                 {
                     case LrdAssetType.Video: mediaType = MediaType.Movie; break;
                     case LrdAssetType.Image: mediaType = MediaType.Picture; break;
@@ -79,8 +88,8 @@ namespace Days.LrdImageItem
         }
 
         public LrdAssetID Guid { get; set; }
+        public LrdAssetType AssetType { get; private set; }
         public MediaType mediaType { get; private set; }
-        public string Filename { get; set; }
         public string FilePath { get; private set; }
         public string Comment { get; set; }
         public long FileSizeDetail { get; private set; }
@@ -94,6 +103,33 @@ namespace Days.LrdImageItem
         public int ChildrenCount { get; set; }
         public uint ChildrenMaxCount { get; set; }
         public List<string> UserTags { get; set; }
+        public string Duration { get; set; }
+        public string FrameRate { get; set; }
+        /// <summary>The check box state; null when undecided.</summary>
+        public bool? checkItem
+        {
+            get { return check; }
+            set { check = value; Notify("checkItem"); }
+        }
+        /// <summary>The check box state kept while the list is rebuilt.</summary>
+        public bool bCheckItem { get; set; }
+
+        /// <summary>The clip name; set to null, it is read again from the asset.</summary>
+        public string FileName
+        {
+            get
+            {
+                if (fileName == null && Guid != null && db != null) fileName = Read(r => r.GetName());
+                return fileName;
+            }
+            set { fileName = value; Notify("FileName"); }
+        }
+
+        public Size sFrameSize
+        {
+            get { return new Size(frameWidth, frameHeight); }
+            set { frameWidth = value.Width; frameHeight = value.Height; }
+        }
 
         public DateTime DTime
         {
@@ -101,15 +137,10 @@ namespace Days.LrdImageItem
             set { dtime = value; Notify("DTime"); }
         }
 
-        public bool checkItem
-        {
-            get { return check; }
-            set { check = value; Notify("checkItem"); }
-        }
-
         public int MyFavoriteCount
         {
             get { return favorite; }
+            set { favorite = value; Notify("MyFavoriteCount"); }
         }
 
         public Visibility HasAlbum
@@ -160,18 +191,36 @@ namespace Days.LrdImageItem
         }
 
         /// <summary>Drops the thumbnail so that the thumbnail thread makes it again.</summary>
-        public void ResetBitmapThumbanil(bool notify)
+        public void ResetBitmapThumbanil(bool notify = false)
         {
             normalBitmap = null;
-            if (notify) Notify("Image");
+            if (notify) ThumbNailpathUpdate();
+        }
+
+        /// <summary>Tells the views that the thumbnail changed.</summary>
+        public void ThumbNailpathUpdate()
+        {
+            Notify("Image");
+        }
+
+        /// <summary>The reader later reads go through; null: a new one from the database each time.</summary>
+        public void SetReader(ILrdAssetReader reader)
+        {
+            this.reader = reader;
+        }
+
+        private T Read<T>(Func<ILrdAssetReader, T> read)
+        {
+            if (reader != null) return read(reader);
+            using (ILrdAssetReader r = db.GetAssetReader(Guid))
+            {
+                return read(r);
+            }
         }
 
         public void ResetHaveGPS()
         {
-            using (ILrdAssetReader reader = db.GetAssetReader(Guid))
-            {
-                HaveGPS = reader.HaveGpsLocation();
-            }
+            HaveGPS = Read(r => r.HaveGpsLocation());
             Notify("HaveGPS");
         }
 
@@ -187,11 +236,7 @@ namespace Days.LrdImageItem
 
         public void NotifyFavorite()
         {
-            using (ILrdAssetReader reader = db.GetAssetReader(Guid))
-            {
-                favorite = reader.GetFavorite();
-            }
-            Notify("MyFavoriteCount");
+            MyFavoriteCount = Read(r => r.GetFavorite());
         }
 
         public void UpdateDuration()
@@ -228,10 +273,13 @@ namespace Days.LrdImageItem
             }
         }
 
+        /// <summary>The dispose that waitDispose started, null before.</summary>
+        public Task Dispose_Task { get; private set; }
+
         /// <summary>Waits until no thumbnail is being written, then disposes.</summary>
         public Task waitDispose()
         {
-            return Task.Run(() => Dispose());
+            return Dispose_Task = Task.Run(() => Dispose());
         }
 
         public void Dispose()

@@ -10,8 +10,6 @@ namespace Days.LrdImageItem
         Picture,
         Movie,
         Audio,
-        Gif,
-        Stack,
         Header_Date,
         Folder,
         Unknown,

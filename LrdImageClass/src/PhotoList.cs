@@ -34,7 +34,7 @@ namespace Days.LrdImageItem
 
         public int CheckCount
         {
-            get { lock (addlock) return Items.Count(p => p.checkItem); }
+            get { lock (addlock) return Items.Count(p => p.checkItem == true); }
         }
 
         public void baseAdd(ImageFile item)
@@ -80,6 +80,18 @@ namespace Days.LrdImageItem
             lock (addlock) return Items.FirstOrDefault(p => p.Guid != null && p.Guid.id == id);
         }
 
+        /// <summary>The files (of any list) that have the IDs.</summary>
+        public static List<ImageFile> FindItem(IEnumerable<ImageFile> files, IEnumerable<LrdAssetID> ids)
+        {
+            return Find(files, ids.Select(p => p.id));
+        }
+
+        private static List<ImageFile> Find(IEnumerable<ImageFile> files, IEnumerable<ulong> ids)
+        {
+            var set = new HashSet<ulong>(ids);
+            return files.Where(p => p.Guid != null && set.Contains(p.Guid.id)).ToList();
+        }
+
         public ImageFile FindItem(LrdAssetID id)
         {
             return id == null ? null : FindItem(id.id);
@@ -87,13 +99,37 @@ namespace Days.LrdImageItem
 
         public List<ImageFile> FindItem(IEnumerable<ulong> ids)
         {
-            var set = new HashSet<ulong>(ids);
-            lock (addlock) return Items.Where(p => p.Guid != null && set.Contains(p.Guid.id)).ToList();
+            lock (addlock) return Find(Items, ids);
         }
 
         public List<ImageFile> FindItem(IEnumerable<LrdAssetID> ids)
         {
-            return FindItem(ids.Select(p => p.id));
+            lock (addlock) return FindItem(Items, ids);
+        }
+
+        /// <summary>Puts the file in the slot (a day of the calendar) and tells the views.</summary>
+        public void AddIndex(ImageFile item, int index)
+        {
+            lock (addlock) this[index] = item;
+        }
+
+        /// <summary>As AddIndex without telling the views (ListUpdate does that later).</summary>
+        public void AddSIndex(ImageFile item, int index)
+        {
+            lock (addlock) Items[index] = item;
+        }
+
+        /// <summary>Adds the files, giving way to the caller's thread every hundred files.</summary>
+        public async Task AddRangeAsync(IEnumerable<ImageFile> files, CancellationToken ct, bool notify)
+        {
+            int n = 0;
+            foreach (var file in files)
+            {
+                if (ct.IsCancellationRequested) break;
+                if (notify) baseAdd(file); else AddNoNotify(file);
+                if (++n % 100 == 0) await Task.Yield();
+            }
+            if (!notify) ListUpdate();
         }
 
         public bool Remove(LrdAssetID id, out ImageFile removeitem)
@@ -117,17 +153,10 @@ namespace Days.LrdImageItem
         public void RemoveRange(ILrdAssetIDVector ids)
         {
             if (ids == null) return;
-            foreach (var item in FindItem(ids))
-            {
-                lock (addlock) base.Remove(item);
-            }
+            RemoveRange(FindItem(ids));
         }
 
-        /// <summary>
-        /// Removes the items from the list that the view shows; the view keeps its scroll place
-        /// on the item before the first removed one.
-        /// </summary>
-        public void RemoveRange<TItem, TList>(IEnumerable<ImageFile> list, ISelectedAssetList<TItem, TList> view, bool animate)
+        public void RemoveRange(IEnumerable<ImageFile> list)
         {
             foreach (var item in list.ToList())
             {
@@ -135,9 +164,16 @@ namespace Days.LrdImageItem
             }
         }
 
+        /// <summary>Removes the items from the list that the view shows.</summary>
+        public void RemoveRange<TItem, TList>(IEnumerable<ImageFile> list, ISelectedAssetList<TItem, TList> view, bool animate)
+        {
+            RemoveRange(list);
+        }
+
         /// <summary>
-        /// Inserts the assets at their indexes (as far as the list reaches) when their media type
-        /// is the one shown (Null: all) and they are not in the list yet; returns the added items.
+        /// Inserts the assets at their indexes (as far as the list reaches) when they are not in
+        /// the list yet; returns the added items. The items take their media type from the
+        /// database, whatever type the caller names.
         /// </summary>
         public List<ImageFile> AddRange<TItem, TList>(IEnumerable<KeyValuePair<int, LrdAssetID>> list, ISelectedAssetList<TItem, TList> view, ILrdContentDB db, MediaType mtype, bool notify)
         {
@@ -146,7 +182,6 @@ namespace Days.LrdImageItem
             {
                 if (FindItem(pair.Value) != null) continue;
                 var file = new ImageFile(pair.Value, db);
-                if (mtype != MediaType.Null && file.mediaType != mtype) continue;
                 lock (addlock)
                 {
                     int index = Math.Min(Math.Max(pair.Key, 0), Items.Count);

@@ -425,7 +425,7 @@ namespace Days.ClientApplication
 									Application.Current.Dispatcher.Invoke(() =>
 									{
 										// UIに対する操作を自分の処理として呼び出せる
-										if (LrdMessage.LrdShowYesNoMessage( null, lrdCoreException.ToString(), "(m1320)Abandonment because ILrdCoreException announced when searching " + iFile.assID.id.ToString(CultureInfo.InvariantCulture), true,
+										if (LrdMessage.LrdShowYesNoMessage( null, lrdCoreException.ToString(), "(m1320)Abandonment because ILrdCoreException announced when searching " + iFile.Guid.id.ToString(CultureInfo.InvariantCulture), true,
 											LrdMessageBox.LrdMessageBox.Buttons_OK, LrdMessageBox.LrdMessageBox.Icon_Error ) == LrdMessageBox.LrdMessageBox.Result_Yes)
 										{
 											//	何もしない（あっても、なくても良い処理）
@@ -479,10 +479,10 @@ namespace Days.ClientApplication
 				if (bTimeline)
 				{
 					// -1, 3 and 7 let every media type through. Any other value filters by bit:
-					// 0x01 pictures, 0x02 videos, 0x04 stacks. Example: 5 passes pictures and
-					// stacks but not videos.
+					// 0x01 pictures, 0x02 videos, 0x04 audio. Example: 5 passes pictures and
+					// audio but not videos.
 					if ((ShowItem == -1 || ShowItem == 3 || ShowItem == 7)
-						|| ((ShowItem & 0x01) > 0 && iFile.mediaType == MediaType.picture) || ((ShowItem & 0x02) > 0 && iFile.mediaType == MediaType.video) || ((ShowItem & 0x04) > 0 && iFile.mediaType == MediaType.stack))
+						|| ((ShowItem & 0x01) > 0 && iFile.mediaType == MediaType.Picture) || ((ShowItem & 0x02) > 0 && iFile.mediaType == MediaType.Movie) || ((ShowItem & 0x04) > 0 && iFile.mediaType == MediaType.Audio))
 					{
 						//	日付のヘッダーがなければ、付ける
 						//	朝から夕方までの撮影で、割とハマリやすいです
@@ -492,7 +492,7 @@ namespace Days.ClientApplication
 						// item older than the new one, or a date header for an earlier day, and
 						// the new item goes just before it. Example: list [header 5/3, 5/3 18:00,
 						// header 5/2, 5/2 09:00] and a new 5/3 12:00 item lands at index 2.
-						ImageFile retValue = PL.FirstOrDefault( p => ( p.mediaType != MediaType.dateheader && p.DTime < iFile.DTime ) || ( p.mediaType == MediaType.dateheader &&  p.DTime.Date < iFile.DTime.Date) );
+						ImageFile retValue = PL.FirstOrDefault( p => ( p.mediaType != MediaType.Header_Date && p.DTime < iFile.DTime ) || ( p.mediaType == MediaType.Header_Date &&  p.DTime.Date < iFile.DTime.Date) );
 						
 						// Nothing older exists, so the item and a header for its date are appended
 						// at the end.
@@ -539,9 +539,9 @@ namespace Days.ClientApplication
 					}
 					else
 					{
-						if ((ShowItem & 0x01) > 0 && iFile.mediaType == MediaType.picture
-							|| (ShowItem & 0x02) > 0 && iFile.mediaType == MediaType.video
-							|| (ShowItem & 0x04) > 0 && iFile.mediaType == MediaType.stack )
+						if ((ShowItem & 0x01) > 0 && iFile.mediaType == MediaType.Picture
+							|| (ShowItem & 0x02) > 0 && iFile.mediaType == MediaType.Movie
+							|| (ShowItem & 0x04) > 0 && iFile.mediaType == MediaType.Audio )
 						{
 							GD.PL.baseAdd( iFile );
 						}

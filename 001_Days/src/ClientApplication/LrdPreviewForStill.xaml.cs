@@ -393,8 +393,8 @@ namespace Days.ClientApplication
                 return j.mediaType;
             }
 
-            // Without an item the page reports Still.
-            return LrdImageItem.MediaType.Still;
+            // Without an item the page reports Picture.
+            return LrdImageItem.MediaType.Picture;
         }
 
         private void PreviewPaneImage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -108,8 +108,8 @@ namespace Days.ClientApplication
             {
                 return _imgfile.mediaType;
             }
-            // TYPE_BMP is returned when the DataContext is not an ImageFile.
-            return LrdImageItem.MediaType.TYPE_BMP;
+            // Picture is returned when the DataContext is not an ImageFile.
+            return LrdImageItem.MediaType.Picture;
         }
 
         public LrdPreviewForVideo()

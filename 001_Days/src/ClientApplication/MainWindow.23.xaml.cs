@@ -187,10 +187,10 @@ namespace Days.ClientApplication
                         UploadList.Clear();
                         return true;
                     }
-                    // Only items with a non-zero id are checked, and only an OfflineSync value
+                    // Only items with a non-zero id are checked, and only an Offline value
                     // equal to true blocks the upload.
                     if (p.Guid != null && p.Guid.id != 0)
-                        return p.OfflineSync == true;
+                        return p.Offline == true;
                     return false;
                 });
 

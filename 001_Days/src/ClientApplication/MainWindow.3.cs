@@ -844,7 +844,7 @@ namespace Days.ClientApplication
         {
             ImageFile file = GetPreviewImage();
             if (file == null || 
-                (file.mediaType != MediaType.Video && file.mediaType != MediaType.Clip))
+                file.mediaType != MediaType.Movie)
                 return;
 
             // Player commands are enabled only for video or clip items, and only in full screen or

@@ -329,7 +329,7 @@ namespace Days.ClientApplication
 							// Runs on the UI context: the videos in view have their thumbnails
 							// reset and queued first, then the remaining library videos are reset
 							// in the background under addlock.
-							var videoList = GetViewdImageFile().Where(p => p != null && p.mediaType == MediaType.LRD_MT_VIDEO);
+							var videoList = GetViewdImageFile().Where(p => p != null && p.mediaType == MediaType.Movie);
 
 							if (videoList != null && videoList.Count() > 0)
 							{
@@ -363,7 +363,7 @@ namespace Days.ClientApplication
 									}
 
 									GD.PL.AsParallel()
-										.Where(p => p != null && p.mediaType == MediaType.LRD_MT_VIDEO && !list.Contains(p))
+										.Where(p => p != null && p.mediaType == MediaType.Movie && !list.Contains(p))
 										.ForAll(item =>
 										{
 											if (item != null)

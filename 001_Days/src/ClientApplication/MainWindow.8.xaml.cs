@@ -443,7 +443,7 @@ namespace Days.ClientApplication
             }
 
             ImageFile ifile = GetPreviewImage();
-            if (ifile == null || ifile.mediaType != MediaType.MOVIE)
+            if (ifile == null || ifile.mediaType != MediaType.Movie)
             {
                 return;
             }
@@ -514,7 +514,7 @@ namespace Days.ClientApplication
             var ifile = GetPreviewImage();
             // Runs on a worker thread, so every precondition is checked again here rather than
             // relying on the CanExecute result.
-            if (ifile == null || ifile.mediaType != MediaType.MOVIE)
+            if (ifile == null || ifile.mediaType != MediaType.Movie)
             {
                 return false;
             }
@@ -1230,14 +1230,14 @@ namespace Days.ClientApplication
              */
             if ((ifile.Guid == null && ifile.media == null) ||
                 (previewImageFile != null && ifile.Guid == previewImageFile.Guid) ||
-                (ifile.mediaType != MediaType.IMAGE && ifile.mediaType != MediaType.MOVIE && ifile.mediaType != MediaType.AUDIO))
+                (ifile.mediaType != MediaType.Picture && ifile.mediaType != MediaType.Movie && ifile.mediaType != MediaType.Audio))
             {
                 return;
             }
 
             bool bStilImageDispose = true;
             // A still image closes the player; movie and audio keep it open.
-            if (ifile.mediaType == MediaType.MOVIE || ifile.mediaType == MediaType.AUDIO)
+            if (ifile.mediaType == MediaType.Movie || ifile.mediaType == MediaType.Audio)
             {
                 bStilImageDispose = false;
             }

@@ -117,7 +117,7 @@ namespace Days.ClientApplication
             // Library reads run on a worker task. Each await resumes on the UI thread, so the
             // controls below are created and added on the dispatcher.
             var albumIDVector = await
-                System.Threading.Tasks.Task.Factory.StartNew(() => GD.LrdLibrary.GetAllAlbumIDVector());
+                System.Threading.Tasks.Task.Factory.StartNew(() => GD.DB.GetAlbumIDs());
             ILrdAlbumIDVector field = albumIDVector;
             var itemEdit = default(LrdAlbumEditBox);
             LrdAlbumID albumID2 = null;
@@ -132,7 +132,7 @@ namespace Days.ClientApplication
                     // Fetch each album on a worker, one at a time, so the order of the ID vector
                     // is kept. The using block disposes the album once its name has been read.
                     // Only the ID is stored on the item.
-                    ILrdAssetAlbum album1 = await System.Threading.Tasks.Task.Factory.StartNew(() => GD.LrdLibrary.GetSpecificAlbum(albumID));
+                    ILrdAssetAlbum album1 = await System.Threading.Tasks.Task.Factory.StartNew(() => GD.DB.GetAlbum(albumID));
                     using (album1)
                     {
                         var item = album.AddItem<LrdAlbumID>(await GetAlbumName(album1), albumID, 0);
@@ -179,7 +179,7 @@ namespace Days.ClientApplication
             if (sub1 != null) sub1.IsExpanded = ((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).Sidebar_SmartAlbum_Expand;
 
             var smartalbumIDVector = await
-                System.Threading.Tasks.Task.Factory.StartNew(() => GD.LrdLibrary.GetAllSmartCatalogIDVector());
+                System.Threading.Tasks.Task.Factory.StartNew(() => GD.DB.GetSmartCatalogIDs());
             ILrdSmartCatalogIDVector smartfield = smartalbumIDVector;
             var itemsmartEdit = default(LrdAlbumEditBox);
             LrdSmartCatalogID smartalbumID2 = null;
@@ -195,7 +195,7 @@ namespace Days.ClientApplication
             {
                 foreach (var smartalbumID in smartfield)
                 {
-                    ILrdAssetSmartCatalog smartalbum1 = await System.Threading.Tasks.Task.Factory.StartNew(() => GD.LrdLibrary.GetSpecificSmartCatalog(smartalbumID));
+                    ILrdAssetSmartCatalog smartalbum1 = await System.Threading.Tasks.Task.Factory.StartNew(() => GD.DB.GetSmartCatalog(smartalbumID));
                     using (smartalbum1)
                     {
                         var itemsmart = smartalbum.AddItem<LrdSmartCatalogID>(smartalbum1.GetName(), smartalbumID, 0);

@@ -194,7 +194,7 @@ namespace Days.ClientApplication
                         // that is no newer than it, or before the first day header of an earlier
                         // day. Example: with items at 14:00 and 09:00 on one day, a 10:00 item
                         // lands just before the 09:00 item.
-                        ImageFile tmpItem = GD.PL.FirstOrDefault(p => { if ((p.mediaType) != MediaType.DateTime && p.DTime <= iFile.DTime) { return true; } else if ((p.mediaType) == MediaType.DateTime) { return p.DTime.Date < iFile.DTime.Date; } else return false; });
+                        ImageFile tmpItem = GD.PL.FirstOrDefault(p => { if ((p.mediaType) != MediaType.Header_Date && p.DTime <= iFile.DTime) { return true; } else if ((p.mediaType) == MediaType.Header_Date) { return p.DTime.Date < iFile.DTime.Date; } else return false; });
                         // No such item means the new file is the oldest, so it goes at the end
                         // under its own day header.
                         if (tmpItem == null)
@@ -296,8 +296,8 @@ namespace Days.ClientApplication
                     // Bit 1 selects movies, bit 2 photos, bit 4 GIFs; items of other media types
                     // are never added under a filter.
                     if (((ShowItem & 1) > 0 && iFile.mediaType == LrdImageItem.MediaType.Movie) ||
-                        ((ShowItem & 2) > 0 && iFile.mediaType == LrdImageItem.MediaType.Photo) ||
-                        ((ShowItem & 4) > 0 && iFile.mediaType == LrdImageItem.MediaType.Gif))
+                        ((ShowItem & 2) > 0 && iFile.mediaType == LrdImageItem.MediaType.Picture) ||
+                        ((ShowItem & 4) > 0 && iFile.mediaType == LrdImageItem.MediaType.Audio))
                     {
                         GD.PL.baseAdd(ifile);
                     }

@@ -73,12 +73,11 @@ namespace Days.ClientApplication
 					LrdImageItem.MediaType mt = (LrdImageItem.MediaType) value;
 					switch (mt)
 					{
-						// The Video enum value is shown with the photo label.
-						case LrdImageItem.MediaType.Video:
+						case LrdImageItem.MediaType.Picture:
 							return Days.Properties.Resources.RES_v02_strPhoto;
 						case LrdImageItem.MediaType.Movie:
 							return Days.Properties.Resources.RES_v02_strMovie;
-						case LrdImageItem.MediaType.Sound:
+						case LrdImageItem.MediaType.Audio:
 							return Days.Properties.Resources.RES_v03_strAudio;
 					}
 					return "";

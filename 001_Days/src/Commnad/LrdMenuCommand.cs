@@ -1443,7 +1443,7 @@ namespace Days.Commnad
                                 foreach (var item2 in cid)
                                 {
                                     var imageFile = this.GD.PL.FindItem(item2);
-                                    if (imageFile.mediaType == MediaType.kMediaTypeVideo)
+                                    if (imageFile.mediaType == MediaType.Movie)
                                     {
                                         var asset = imageFile.GetAsset();
                                         var clippingType = asset.GetClipType();
@@ -2306,7 +2306,7 @@ namespace Days.Commnad
 						}, cinfo.Item2));
 
 						await Application.Current.Dispatcher.BeginInvoke(new Action<List<KeyValuePair<int, LrdAssetID>>>((arg) => {
-							addToListActionNotNotify(arg, this, main, MediaType.kMediaTypeImage, true);
+							addToListActionNotNotify(arg, this, main, MediaType.Picture, true);
 							main.SetNumberOfAsset(223);
 						}), tmp.Item2);
 					}

@@ -111,7 +111,7 @@ namespace Days.Converter
                 var argTuple = arg as Tuple<ImageFile, Image>;
                 ImageFile Imagefile = argTuple.Item1;
                 Image im = argTuple.Item2;
-                if (Imagefile == null || Imagefile.mediaType == MediaType.unknown)
+                if (Imagefile == null || Imagefile.mediaType == MediaType.Unknown)
                 {
                     // An unknown media type clears the image and skips locking, so the finally
                     // block still runs ExitReadLock without a matching EnterReadLock.

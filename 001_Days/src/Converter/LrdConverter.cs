@@ -58,7 +58,7 @@ namespace Days.Converter
             {
                 // The order of checks matters: date headers come first, then items imported from
                 // media, then duplicate groups. Everything else uses the normal template.
-                if (imageFile.mediaType == MediaType.header)
+                if (imageFile.mediaType == MediaType.Header_Date)
                 {
                     return Resources.DateTimeHeader;
                 }
