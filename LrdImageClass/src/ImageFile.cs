@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -15,7 +17,7 @@ namespace Days.LrdImageItem
     /// </summary>
     public class ImageFile : INotifyPropertyChanged, IDisposable
     {
-        private static CancellationTokenSource offlineSource;
+        private static BlockingCollection<ImageFile> offlineQueue;
 
         private ILrdContentDB db;
         private ILrdAssetReader reader;
@@ -24,7 +26,7 @@ namespace Days.LrdImageItem
         private ReaderWriterLockSlim lockObject = new ReaderWriterLockSlim();
         private BitmapSource normalBitmap;
         private bool hasAlbum, alreadyImport, nonDisplay;
-        private bool? check;
+        private bool? check, offline;
         private int favorite;
         private DateTime dtime;
 
@@ -40,8 +42,9 @@ namespace Days.LrdImageItem
         }
 
         /// <summary>
-        /// Reads name, type, date, size, favourite and hidden state of the asset. A date given
-        /// here (not MinValue) stands instead of the shooting date.
+        /// Reads name, path, comment, size, favourite, GPS state, frame rate, type and shooting
+        /// date of the asset; a date given here (not MinValue) stands instead of the shooting
+        /// date. While the offline thread runs, it then looks whether the file exists.
         /// </summary>
         public ImageFile(LrdAssetID id, DateTime time, ILrdContentDB db)
         {
@@ -79,6 +82,8 @@ namespace Days.LrdImageItem
                     }
                 }
             }
+            var queue = offlineQueue;
+            if (queue != null && !queue.IsAddingCompleted) queue.TryAdd(this);
         }
 
         public ImageFile(BitmapFrame frame, MediaType type)
@@ -98,7 +103,6 @@ namespace Days.LrdImageItem
         public bool bImport { get; set; }
         public bool bFileSystemDB { get; set; }
         public bool Hidden { get; set; }
-        public bool Offline { get; set; }
         public bool HaveGPS { get; private set; }
         public int ChildrenCount { get; set; }
         public uint ChildrenMaxCount { get; set; }
@@ -135,6 +139,13 @@ namespace Days.LrdImageItem
         {
             get { return dtime; }
             set { dtime = value; Notify("DTime"); }
+        }
+
+        /// <summary>True when the asset's file is missing; null until the offline thread looked.</summary>
+        public bool? Offline
+        {
+            get { return offline; }
+            set { offline = value; Notify("Offline"); }
         }
 
         public int MyFavoriteCount
@@ -258,19 +269,31 @@ namespace Days.LrdImageItem
             return header;
         }
 
-        /// <summary>Starts the offline checks of the items; DisposeOfflineThread stops them.</summary>
+        /// <summary>
+        /// Starts the thread that looks whether the files of the items made from the database
+        /// exist and sets their Offline; DisposeOfflineThread ends it.
+        /// </summary>
         public static void CreateOfflineThread()
         {
-            offlineSource = new CancellationTokenSource();
+            var queue = offlineQueue = new BlockingCollection<ImageFile>();
+            var thread = new Thread(() =>
+            {
+                foreach (var item in queue.GetConsumingEnumerable())
+                {
+                    Uri uri;
+                    if (Uri.TryCreate(item.FilePath, UriKind.Absolute, out uri) && uri.IsFile)
+                        item.Offline = !File.Exists(uri.LocalPath);
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         public static void DisposeOfflineThread()
         {
-            if (offlineSource != null)
-            {
-                offlineSource.Cancel();
-                offlineSource = null;
-            }
+            var queue = offlineQueue;
+            offlineQueue = null;
+            if (queue != null) queue.CompleteAdding();
         }
 
         /// <summary>The dispose that waitDispose started, null before.</summary>
