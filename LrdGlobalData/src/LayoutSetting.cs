@@ -21,8 +21,8 @@ namespace Days.LrdGlobalDataName
         public int WindowStateValue = 0;
         public double ZoomSlider = 0;
         public double CalendarSlider = 0;
-        public string CurrentView = "";
-        public string CurrentSelectedSideItem = "";
+        public string CurrentView = "modeThumbnail";
+        public string CurrentSelectedSideItem = "All";
         public ulong CurrentSelectedAlbum = 0;
         public string CurrentSelectedFolder = "";
         public string[] LastOpenFolder;
