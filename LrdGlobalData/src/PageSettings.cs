@@ -65,7 +65,8 @@ namespace Days.LrdGlobalDataName
     /// <summary>Settings, "Import" page (GD[LrdGlobalConst.ImportPage]).</summary>
     public class ImportPageDlg
     {
-        public string strImportFolder = "";
+        /// <summary>Where imports go; the user's pictures folder at first.</summary>
+        public string strImportFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
         public bool bVerifyData = false;
     }
 
