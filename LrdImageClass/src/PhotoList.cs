@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Data;
 using System.Windows.Threading;
 
 namespace Days.LrdImageItem
@@ -12,11 +13,12 @@ namespace Days.LrdImageItem
     /// <summary>
     /// The items a view shows (GD.PL is the main window's list), filled from the content database.
     /// The ...NoNotify members change the list without telling the views; ListUpdate then tells
-    /// them once.
+    /// them once. Workers may change the list too: the views take addlock while they read it.
     /// </summary>
     public class PhotoList : ObservableCollection<ImageFile>
     {
         public readonly object addlock = new object();
+        /// <summary>The database the items are read from when a caller names none.</summary>
         private ILrdContentDB db;
         private bool dropFrame;
 
@@ -25,9 +27,10 @@ namespace Days.LrdImageItem
 
         public PhotoList()
         {
+            BindingOperations.EnableCollectionSynchronization(this, addlock);
         }
 
-        public PhotoList(ILrdContentDB db)
+        public PhotoList(ILrdContentDB db) : this()
         {
             this.db = db;
         }
@@ -181,7 +184,7 @@ namespace Days.LrdImageItem
             foreach (var pair in list.OrderBy(p => p.Key))
             {
                 if (FindItem(pair.Value) != null) continue;
-                var file = new ImageFile(pair.Value, db);
+                var file = new ImageFile(pair.Value, db ?? this.db);
                 lock (addlock)
                 {
                     int index = Math.Min(Math.Max(pair.Key, 0), Items.Count);
@@ -219,7 +222,7 @@ namespace Days.LrdImageItem
         /// </summary>
         public Task RefreshAsync(ILrdAssetIDTimeVector ids, CancellationToken ct, ILrdContentDB db, Dispatcher dispatcher, bool bClearNotify, bool bSystem, bool bFromImportDevice)
         {
-            return Task.Run(() => Show(Read(ids, ct, db, bSystem, bFromImportDevice), ct, dispatcher, bClearNotify), ct);
+            return Task.Run(() => Show(Read(ids, ct, db ?? this.db, bSystem, bFromImportDevice), ct, dispatcher, bClearNotify), ct);
         }
 
         /// <summary>As above, with a date header before the items of each day.</summary>
@@ -232,7 +235,7 @@ namespace Days.LrdImageItem
                 {
                     using (var ids = group.GetAssetIDTimes())
                     {
-                        var day = Read(ids, ct, db, bSystem, bFromImportDevice);
+                        var day = Read(ids, ct, db ?? this.db, bSystem, bFromImportDevice);
                         if (day.Count == 0) continue;
                         files.Add(ImageFile.CreateDateTimeHeader(day[0].DTime));
                         files.AddRange(day);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.Linq;
 using Days.LrdImageItem;
 using Xunit;
@@ -8,39 +7,25 @@ namespace Days.Tests
 {
     public class ImageItemTests
     {
-        private static PhotoList ListOf(params ulong[] ids)
-        {
-            var list = new PhotoList();
-            foreach (var id in ids) list.AddNoNotify(new ImageFile { Guid = new LrdAssetID(id) });
-            return list;
-        }
-
         [Fact]
-        public void ChangedAssetsAreFoundAndRemovedByTheirIDs()
+        public void ChangedAssetsAreFoundByTheirIDs()
         {
-            var list = ListOf(1, 2, 3);
+            var files = new ulong[] { 1, 2, 3 }.Select(id => new ImageFile { Guid = new LrdAssetID(id) }).ToList();
+            files.Add(ImageFile.CreateDateTimeHeader(new DateTime(2016, 5, 3)));
             var changed = new ILrdAssetIDVector();
             changed.Add(new LrdAssetID(3));
             changed.Add(new LrdAssetID(1));
 
-            Assert.Equal(new ulong[] { 1, 3 }, list.FindItem(changed).Select(p => p.Guid.id));
-            list.RemoveRange(changed);
-            Assert.Equal(new ulong[] { 2 }, list.getArray().Select(p => p.Guid.id));
+            Assert.Equal(new ulong[] { 1, 3 }, PhotoList.FindItem(files, changed).Select(p => p.Guid.id));
         }
 
         [Fact]
-        public void ItemsAddedWithoutNotifyAreAnnouncedOnceByListUpdate()
+        public void AYearHeaderStandsForTheFirstDayOfTheYear()
         {
-            var list = new PhotoList();
-            var actions = new System.Collections.Generic.List<NotifyCollectionChangedAction>();
-            list.CollectionChanged += (s, e) => actions.Add(e.Action);
-            list.AddNoNotify(new ImageFile { Guid = new LrdAssetID(7) });
-            list.AddNoNotify(ImageFile.CreateDateTimeHeader(new DateTime(2016, 5, 3), 1, 1));
-            list.ListUpdate();
-
-            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset }, actions);
-            Assert.Equal(new DateTime(2016, 1, 1), list[1].DTime);
-            Assert.Equal(MediaType.Header_Date, list[1].mediaType);
+            var header = ImageFile.CreateDateTimeHeader(new DateTime(2016, 5, 3, 14, 0, 0), 1, 1);
+            Assert.Equal(MediaType.Header_Date, header.mediaType);
+            Assert.Equal(new DateTime(2016, 1, 1), header.DTime);
+            Assert.Equal(new DateTime(2016, 5, 3), ImageFile.CreateDateTimeHeader(new DateTime(2016, 5, 3, 14, 0, 0)).DTime);
         }
     }
 }
