@@ -76,10 +76,7 @@ namespace Days.LrdImageItem
                 }
                 else
                 {
-                    using (ILrdAssetTime t = reader.GetShootDate(true))
-                    {
-                        dtime = new DateTime(t.GetYear(), t.GetMonth(), t.GetDay(), t.GetHour(), t.GetMinute(), t.GetSecond());
-                    }
+                    dtime = ToDateTime(reader.GetShootDate(true));
                 }
             }
             var queue = offlineQueue;
@@ -127,6 +124,24 @@ namespace Days.LrdImageItem
                 return fileName;
             }
             set { fileName = value; Notify("FileName"); }
+        }
+
+        /// <summary>The file's extension without the dot.</summary>
+        public string Ext
+        {
+            get { return FilePath == null ? null : Path.GetExtension(new Uri(FilePath).LocalPath).TrimStart('.'); }
+        }
+
+        /// <summary>When the asset came into the library (read when a view shows it).</summary>
+        public DateTime RegisteredDate
+        {
+            get { return Guid == null || db == null ? new DateTime() : Read(r => ToDateTime(r.GetImportDate())); }
+        }
+
+        /// <summary>The file's name when it was imported.</summary>
+        public string ImportedName
+        {
+            get { return Guid == null || db == null ? null : Read(r => r.GetImportName()); }
         }
 
         public Size sFrameSize
@@ -218,6 +233,14 @@ namespace Days.LrdImageItem
         public void SetReader(ILrdAssetReader reader)
         {
             this.reader = reader;
+        }
+
+        private static DateTime ToDateTime(ILrdAssetTime t)
+        {
+            using (t)
+            {
+                return new DateTime(t.GetYear(), t.GetMonth(), t.GetDay(), t.GetHour(), t.GetMinute(), t.GetSecond());
+            }
         }
 
         private T Read<T>(Func<ILrdAssetReader, T> read)
