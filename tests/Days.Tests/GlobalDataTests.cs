@@ -64,5 +64,16 @@ namespace Days.Tests
             Assert.True(failed.Item1);
             gd.WaitTask();
         }
+
+        [Fact]
+        public void ClosingWaitsNotForAQueuedTaskThatWasDropped()
+        {
+            var gd = LrdGlobalData.GetInstance();
+            var dropped = gd.TaskStart(new Task(() => { }), "queued, never run");
+            Assert.Equal(2, gd.CDE.CurrentCount);
+            gd.CdeDec(1);
+            gd.WaitTask();
+            Assert.False(dropped.IsCompleted);
+        }
     }
 }
