@@ -245,7 +245,10 @@ namespace Days.LrdImageItem
             }, ct);
         }
 
-        /// <summary>The items of a device's in-memory database; reports its reading progress.</summary>
+        /// <summary>
+        /// The items of a device's in-memory database, marked as already imported when the main
+        /// database holds their file; reports its reading progress.
+        /// </summary>
         public List<ImageFile> RefreshDevice<T>(T list, CancellationToken ct, ILrdContentDB db, ILrdContentDB mainDb, Dispatcher dispatcher)
         {
             var ids = ((IEnumerable<LrdAssetID>)list).ToList();
@@ -253,7 +256,16 @@ namespace Days.LrdImageItem
             foreach (var id in ids)
             {
                 if (ct.IsCancellationRequested) break;
-                files.Add(new ImageFile(id, db) { bImport = true });
+                var file = new ImageFile(id, db) { bImport = true };
+                if (mainDb != null)
+                {
+                    using (var creator = mainDb.GetAssetCriteriaCreator())
+                    using (var criteria = creator.URI(file.FilePath))
+                    {
+                        if (mainDb.GetCountOfAsset(criteria) > 0) file.AlreadyImport = System.Windows.Visibility.Visible;
+                    }
+                }
+                files.Add(file);
                 if (DeviceReadingProcess != null) DeviceReadingProcess(files.Count, ids.Count);
             }
             return files;
