@@ -59,23 +59,23 @@ namespace Days.JalveRio
 		/// <summary>
 		/// Ids other than Maker, Model and Artist give an empty string.
 		/// </summary>
-		public static string GetMetaDataIDString(Days.LrdCoreDotNet.CtsMetaDataId id)
+		public static string GetMetaDataIDString(CtsMetaDataId id)
 		{
 			string strRet = string.Empty;
 
 			switch (id)
 			{
-				case Days.LrdCoreDotNet.CtsMetaDataId.Maker:
+				case CtsMetaDataId.CtsMetaDataId_DeviceMakerName:
 					{
 						strRet = "CtsMetaDataId_323";
 					}
 					break;
-				case Days.LrdCoreDotNet.CtsMetaDataId.Model:
+				case CtsMetaDataId.CtsMetaDataId_DeviceModelName:
 					{
 						strRet = "CtsMetaDataId_324";
 					}
 					break;
-				case Days.LrdCoreDotNet.CtsMetaDataId.Artist:
+				case CtsMetaDataId.CtsMetaDataId_Creator:
 					{
 						strRet = "CtsMetaDataId_308";
 					}
