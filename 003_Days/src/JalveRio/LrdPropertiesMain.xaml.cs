@@ -14,6 +14,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using Days.LrdPlugIn;
+using LrdCoreDotNet;
 
 namespace Days.JalveRio
 {
@@ -948,7 +949,7 @@ namespace Days.JalveRio
                                 if (ct.IsCancellationRequested)
                                     return null;
                                 var asset = arg as ILrdAsset;
-                                LrdAssetTime t;
+                                ILrdAssetTime t;
                                 t = (asset as ILrdAssetReader).GetImportDate();
                                 return
                                     t != null ? t.GetTimeString() : string.Empty;
