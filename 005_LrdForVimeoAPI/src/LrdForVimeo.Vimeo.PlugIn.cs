@@ -381,7 +381,7 @@ namespace LrdForVimeoAPI
             }
 
             if (Upload_ProgressChanged != null)
-                Upload_ProgressChanged((ulong)position, 0, out isCancelled);
+                Upload_ProgressChanged((ulong)position, 0, ref isCancelled);
             if (isCancelled)
             {
                 tokenSource.Cancel();
@@ -455,7 +455,7 @@ namespace LrdForVimeoAPI
             if (counter == 0)
             {
                 if (Upload_ProgressChanged != null)
-                    Upload_ProgressChanged((ulong)current, 0, out isCancelled);
+                    Upload_ProgressChanged((ulong)current, 0, ref isCancelled);
                 counter++;
             }
             else

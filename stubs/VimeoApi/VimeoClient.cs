@@ -2,8 +2,9 @@
 // members the Vimeo plug-in calls. Each call is an HTTP POST of a form (method=vimeo.…, format=json, the
 // consumer key, the token and the method's parameters) to the address that the application setting
 // "VimeoApiAddress" gives (appSettings of the program's .config); the reply is JSON with "stat":"ok" and
-// the method's fields. Requests are not OAuth-signed. With no address set every call fails: Login gives
-// false, the other calls throw WebException or give null.
+// the method's fields. Requests are not OAuth-signed. Sign-in: a request token, the page
+// "authorize?oauth_token=…" beside the address, then the verifier the browser brings back. With no
+// address set every call fails: Login gives false, the other calls throw WebException or give null.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -46,6 +47,10 @@ namespace Vimeo.API
         /// <summary>The signed-in user's id, set by Login.</summary>
         public string UserId { get; private set; }
 
+        /// <summary>The current token pair (the request token during the browser sign-in).</summary>
+        public string Token { get { return token; } }
+        public string TokenSecret { get { return tokenSecret; } }
+
         /// <summary>Signs in with a stored token pair.</summary>
         public bool Login(string token, string tokenSecret)
         {
@@ -69,12 +74,42 @@ namespace Vimeo.API
             }
         }
 
-        /// <summary>Exchanges the verifier of the browser sign-in for the access token pair.</summary>
+        /// <summary>
+        /// Gets a request token (vimeo.oauth.getRequestToken, the callback being the API address)
+        /// and gives the address of the page where the user allows it: "authorize?oauth_token=…"
+        /// beside the API address. Null on any failure.
+        /// </summary>
+        public string GetAuthorizeUrl()
+        {
+            try
+            {
+                string address = ConfigurationManager.AppSettings["VimeoApiAddress"];
+                var reply = Call("vimeo.oauth.getRequestToken", "oauth_callback", address);
+                token = Text(reply, "oauth_token");
+                tokenSecret = Text(reply, "oauth_token_secret");
+                return new Uri(new Uri(address), "authorize?oauth_token=" + HttpUtility.UrlEncode(token)).AbsoluteUri;
+            }
+            catch (WebException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Exchanges the verifier of the browser sign-in for the access token pair; on failure the
+        /// token stays as it was, and Login tells.
+        /// </summary>
         public void GetAccessToken(string verifier)
         {
-            var reply = Call("vimeo.oauth.getAccessToken", "oauth_verifier", verifier);
-            token = Text(reply, "oauth_token");
-            tokenSecret = Text(reply, "oauth_token_secret");
+            try
+            {
+                var reply = Call("vimeo.oauth.getAccessToken", "oauth_verifier", verifier);
+                token = Text(reply, "oauth_token");
+                tokenSecret = Text(reply, "oauth_token_secret");
+            }
+            catch (WebException)
+            {
+            }
         }
 
         public Ticket vimeo_videos_upload_getTicket()
