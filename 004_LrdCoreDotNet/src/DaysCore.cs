@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using LrdCoreDotNet;
 
 /// <summary>
 /// Static entry points into the native library through DaysCorePINVOKE. A wrapper built with

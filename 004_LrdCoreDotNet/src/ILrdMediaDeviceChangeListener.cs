@@ -90,7 +90,8 @@ public class ILrdMediaDeviceChangeListener : IDisposable {
     Attach = 1,
     Detach = 2,
     Import = 3,
-    Update = 4
+    Update = 4,
+    ReDiscover = 5
   }
 
   /// <summary>

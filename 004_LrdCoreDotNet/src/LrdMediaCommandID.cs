@@ -1,0 +1,7 @@
+/// <summary>
+/// The commands DaysCore.CreateMediaCommand makes.
+/// </summary>
+public enum LrdMediaCommandID {
+  kLrdMediaImportLogVerifyCommandID,
+  kLrdMediaImportLogDeleteCommandID
+}

@@ -1,0 +1,372 @@
+// Stand-in for the native core's device commands and import log commands: register the media files of
+// folders in the content database, transfer (bulk import) them to the import folder and register the
+// copies with an import log, refresh a folder, open a file for the player; verify an import log against
+// the disk and delete what an import brought. Progress listeners hear each step.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+internal partial class DaysCorePINVOKE {
+
+  /// <summary>The folder that transfers and bulk imports copy into (one subfolder per device and day).</summary>
+  internal static string ImportFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "Days");
+
+  /// <summary>The outcome of registering one file.</summary>
+  internal class Result {
+    internal ILrdRegisterResult.LrdRegisterResultStatus status;
+    internal ulong asset;
+  }
+
+  /// <summary>A device command: its node, its targets, its register settings and its results.</summary>
+  internal class DeviceCommand {
+    internal LrdMediaDeviceCommandID id;
+    internal Node node;
+    internal List<Node> nodes = new List<Node>();
+    internal List<string> assets = new List<string>();
+    internal HandleRef db;
+    internal ulong album;
+    internal int rating;
+    internal ulong[] tags = new ulong[0];
+    internal string deviceName, formatName;
+    internal bool recursive = true, verification;
+    internal List<KeyValuePair<string, Result>> results = new List<KeyValuePair<string, Result>>();
+    internal string opened;
+    internal volatile bool canceled;
+
+    internal List<string> Files() {
+      return nodes.SelectMany(n => MediaFiles(n.path, recursive)).Concat(assets.Where(File.Exists)).ToList();
+    }
+  }
+
+  /// <summary>What an import brought, as its log records it: each copy's size and time.</summary>
+  internal class ImportRecord {
+    internal string folder;
+    internal Dictionary<string, KeyValuePair<long, DateTime>> files = new Dictionary<string, KeyValuePair<long, DateTime>>(StringComparer.OrdinalIgnoreCase);
+    internal List<string> sources = new List<string>();
+  }
+
+  static readonly Dictionary<ulong, ImportRecord> importRecords = new Dictionary<ulong, ImportRecord>();
+
+  static bool Removable(Node n) {
+    return n.device.type == (int)LrdMediaDeviceType.kLrdMediaDeviceType_Removable || n.device.type == (int)LrdMediaDeviceType.kLrdMediaDeviceType_CD;
+  }
+
+  /// <summary>The command a node offers for an id, or IntPtr.Zero where it has none.</summary>
+  static IntPtr NewDeviceCommand(Node node, int id) {
+    LrdMediaDeviceCommandID cid = (LrdMediaDeviceCommandID)id;
+    if ((cid == LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport || cid == LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject) && !Removable(node))
+      return IntPtr.Zero;
+    return Put(new DeviceCommand { id = cid, node = node, deviceName = DisplayName(node) });
+  }
+
+  static IntPtr Query(HandleRef command, params LrdMediaDeviceCommandID[] ids) {
+    DeviceCommand c = Get<DeviceCommand>(command);
+    return c != null && ids.Contains(c.id) ? Put(c) : IntPtr.Zero;
+  }
+
+  public static IntPtr QueryRegisterCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag); }
+  public static IntPtr QueryTransferCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport); }
+  public static IntPtr QueryBulkImportCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport); }
+  public static IntPtr QueryOpenPlayerCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer); }
+  public static IntPtr ILrdMediaDeviceRegisterCommand_SWIGUpcast(IntPtr p) { return p; }
+  public static IntPtr ILrdMediaDeviceTransferCommand_SWIGUpcast(IntPtr p) { return p; }
+  public static IntPtr ILrdMediaDeviceBulkImportCommand_SWIGUpcast(IntPtr p) { return p; }
+  public static IntPtr ILrdMediaDeviceOpenPlayerCommand_SWIGUpcast(IntPtr p) { return p; }
+  public static void delete_ILrdMediaDeviceCommand(HandleRef self) { Delete(self); }
+  public static void delete_ILrdMediaDeviceRegisterCommand(HandleRef self) { Delete(self); }
+  public static void delete_ILrdMediaDeviceTransferCommand(HandleRef self) { Delete(self); }
+  public static void delete_ILrdMediaDeviceBulkImportCommand(HandleRef self) { Delete(self); }
+  public static void delete_ILrdMediaDeviceOpenPlayerCommand(HandleRef self) { Delete(self); }
+
+  public static bool ILrdMediaDeviceCommand_CanExecute(HandleRef self) {
+    DeviceCommand c = Get<DeviceCommand>(self);
+    switch (c.id) {
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject: return false;
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer: return c.assets.Any(File.Exists);
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag: return c.nodes.Concat(new[] { c.node }).Any(n => Directory.Exists(Path.Combine(n.path, "DCIM")));
+      default: return Directory.Exists(c.node.path);
+    }
+  }
+
+  public static bool ILrdMediaDeviceCommand_Execute__SWIG_0(HandleRef self, bool bAsync) {
+    return Call(() => Execute(Get<DeviceCommand>(self), null));
+  }
+
+  public static bool ILrdMediaDeviceCommand_Execute__SWIG_1(HandleRef self, HandleRef pListener) {
+    return Call(() => Execute(Get<DeviceCommand>(self), Get<Director>(pListener)));
+  }
+
+  public static void ILrdMediaDeviceCommand_Cancel(HandleRef self) { Get<DeviceCommand>(self).canceled = true; }
+  public static void ILrdMediaDeviceCommand_SetTarget(HandleRef self, HandleRef nodes) { Get<DeviceCommand>(self).nodes = new List<Node>(Get<List<Node>>(nodes)); }
+
+  /// <summary>The removable medium (card, disc) the command's node is on.</summary>
+  public static IntPtr ILrdMediaDeviceCommand_GetMedia(HandleRef self) {
+    Node n = Get<DeviceCommand>(self).node;
+    return Removable(n) ? NewMedia(n.device.root) : IntPtr.Zero;
+  }
+
+  public static void ILrdMediaDeviceRegisterCommand_SetTarget(HandleRef self, HandleRef assets) { Get<DeviceCommand>(self).assets = MediaAssetVectorPaths(assets).ToList(); }
+  public static void ILrdMediaDeviceTransferCommand_SetTarget(HandleRef self, HandleRef assets) { ILrdMediaDeviceRegisterCommand_SetTarget(self, assets); }
+  public static void ILrdMediaDeviceOpenPlayerCommand_SetTarget(HandleRef self, HandleRef assets) { ILrdMediaDeviceRegisterCommand_SetTarget(self, assets); }
+  public static IntPtr ILrdMediaDeviceRegisterCommand_GetRegisterInfoSetter(HandleRef self) { return Put(Get<DeviceCommand>(self)); }
+  public static IntPtr ILrdMediaDeviceTransferCommand_GetRegisterInfoSetter(HandleRef self) { return Put(Get<DeviceCommand>(self)); }
+  public static IntPtr ILrdMediaDeviceRegisterCommand_GetRegisterResult(HandleRef self) { return Put(Get<DeviceCommand>(self).results.ToList()); }
+  public static IntPtr ILrdMediaDeviceTransferCommand_GetRegisterResult(HandleRef self) { return ILrdMediaDeviceRegisterCommand_GetRegisterResult(self); }
+  public static IntPtr ILrdMediaDeviceBulkImportCommand_GetBulkCopyFile(HandleRef self) { return Put(Get<DeviceCommand>(self).Files()); }
+  public static void ILrdMediaDeviceBulkImportCommand_SetVerification(HandleRef self, bool bVerify) { Get<DeviceCommand>(self).verification = bVerify; }
+
+  public static IntPtr ILrdMediaDeviceOpenPlayerCommand_GetResult(HandleRef self) {
+    string path = Get<DeviceCommand>(self).opened;
+    return path == null ? IntPtr.Zero : NewMediaAsset(path);
+  }
+
+  // The register settings of a command.
+  public static void delete_ILrdMediaDeviceCommandRegisterInfoSetter(HandleRef self) { Delete(self); }
+  public static void ILrdMediaDeviceCommandRegisterInfoSetter_SetContentDB(HandleRef self, HandleRef db) { Get<DeviceCommand>(self).db = db; }
+  public static void ILrdMediaDeviceCommandRegisterInfoSetter_SetThumbnailManager(HandleRef self, HandleRef tm) { }
+
+  public static void ILrdMediaDeviceCommandRegisterInfoSetter_SetAssetMetadata(HandleRef self, HandleRef metadata) {
+    DeviceCommand c = Get<DeviceCommand>(self);
+    c.rating = MetadataRating(metadata);
+    c.tags = MetadataTags(metadata) ?? new ulong[0];
+  }
+
+  public static void ILrdMediaDeviceCommandRegisterInfoSetter_SetImportLogProperty(HandleRef self, string device_name, string format_name) {
+    DeviceCommand c = Get<DeviceCommand>(self);
+    c.deviceName = device_name;
+    c.formatName = format_name;
+  }
+
+  public static void ILrdMediaDeviceCommandRegisterInfoSetter_SetAlbum(HandleRef self, HandleRef albumID) { Get<DeviceCommand>(self).album = IDOf(albumID); }
+  public static void ILrdMediaDeviceCommandRegisterInfoSetter_SetNodeOption(HandleRef self, bool bRecursiveSearch) { Get<DeviceCommand>(self).recursive = bRecursiveSearch; }
+
+  static void Progress(Director listener, LrdMediaDeviceCommandProgressType type, int current, int total, string msg) {
+    Notify(listener, 0, (int)type, (uint)current, (uint)total, 0u, msg);
+  }
+
+  /// <summary>Registers a file with the command's settings and keeps the outcome.</summary>
+  static Result RegisterFile(HandleRef db, string path, int rating, ulong[] tags, ulong album) {
+    try {
+      bool existed;
+      ulong id = DBRegisterFile(db, path, rating, tags, album, out existed);
+      return new Result { asset = id, status = existed ? ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultDuplicate : ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultSuccess };
+    } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ILrdCoreException) {
+      return new Result { status = ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultError };
+    }
+  }
+
+  static bool Execute(DeviceCommand c, Director listener) {
+    c.canceled = false;
+    c.results.Clear();
+    switch (c.id) {
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register:
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag:
+        List<string> files = c.Files();
+        for (int i = 0; i < files.Count; i++) {
+          if (c.canceled) return false;
+          Progress(listener, LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Register, i, files.Count, files[i]);
+          c.results.Add(new KeyValuePair<string, Result>(files[i], RegisterFile(c.db, files[i], c.rating, c.tags, c.album)));
+        }
+        Progress(listener, LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Register, files.Count, files.Count, string.Empty);
+        return true;
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport:
+        return Transfer(c, listener);
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_RefreshEntireSubtree:
+        List<Node> nodes = c.nodes.Count > 0 ? c.nodes : new List<Node> { c.node };
+        for (int i = 0; i < nodes.Count; i++) {
+          if (c.canceled) return false;
+          Progress(listener, LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Register, i, nodes.Count, nodes[i].path);
+          NotifyNodeChanged(ConvertFilePathToURI(nodes[i].path));
+        }
+        return true;
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer:
+        c.opened = c.assets.FirstOrDefault(File.Exists);
+        return c.opened != null;
+      default:
+        return false;
+    }
+  }
+
+  /// <summary>A free name for a copy in a folder: name, name (2), name (3) ...</summary>
+  static string FreeName(string folder, string file) {
+    string name = Path.GetFileNameWithoutExtension(file), ext = Path.GetExtension(file), to = Path.Combine(folder, name + ext);
+    for (int n = 2; File.Exists(to); n++) to = Path.Combine(folder, name + " (" + n + ")" + ext);
+    return to;
+  }
+
+  /// <summary>Copies the targets' media files to the import folder, verifies the copies if asked,
+  /// registers them, and logs the import.</summary>
+  static bool Transfer(DeviceCommand c, Director listener) {
+    List<string> files = c.Files();
+    string folder = Path.Combine(ImportFolder, string.Join("_", (c.deviceName ?? "Import").Split(Path.GetInvalidFileNameChars())), DateTime.Now.ToString("yyyy-MM-dd"));
+    Directory.CreateDirectory(folder);
+    ImportRecord record = new ImportRecord { folder = folder };
+    List<string> copies = new List<string>();
+    for (int i = 0; i < files.Count; i++) {
+      if (c.canceled) return false;
+      Progress(listener, LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Transfer, i, files.Count, files[i]);
+      string to = FreeName(folder, files[i]);
+      try {
+        File.Copy(files[i], to);
+        if (c.verification) {
+          Progress(listener, LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Verify, i, files.Count, to);
+          if (!File.ReadAllBytes(files[i]).SequenceEqual(File.ReadAllBytes(to))) throw new IOException("The copy differs from " + files[i]);
+        }
+        copies.Add(to);
+        record.sources.Add(files[i]);
+      } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+        c.results.Add(new KeyValuePair<string, Result>(files[i], new Result { status = ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultError }));
+      }
+    }
+    Progress(listener, LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Transfer, files.Count, files.Count, string.Empty);
+    foreach (string to in copies) {
+      Result r = RegisterFile(c.db, to, c.rating, c.tags, c.album);
+      c.results.Add(new KeyValuePair<string, Result>(to, r));
+      FileInfo f = new FileInfo(to);
+      record.files[to] = new KeyValuePair<long, DateTime>(f.Length, f.LastWriteTimeUtc);
+    }
+    if (copies.Count > 0) {
+      ulong log = DBAddImportLog(c.db, c.deviceName + " " + DateTime.Now.ToString("g"), c.deviceName, c.formatName, ConvertFilePathToURI(folder),
+        (ulong)record.files.Values.Sum(v => v.Key), c.results.Where(r => r.Value.asset != 0).Select(r => r.Value.asset).ToArray());
+      lock (importRecords) importRecords[log] = record;
+    }
+    return true;
+  }
+
+  // ILrdRegisterResultsMap and ILrdRegisterResult
+  public static void delete_ILrdRegisterResultsMap(HandleRef self) { Delete(self); }
+  public static uint ILrdRegisterResultsMap_size(HandleRef self) { return (uint)Get<List<KeyValuePair<string, Result>>>(self).Count; }
+  public static IntPtr ILrdRegisterResultsMap_getkey(HandleRef self, int index) { return NewMediaAsset(Get<List<KeyValuePair<string, Result>>>(self)[index].Key); }
+  public static IntPtr ILrdRegisterResultsMap_getvalue(HandleRef self, int index) { return Put(Get<List<KeyValuePair<string, Result>>>(self)[index].Value); }
+  public static void delete_ILrdRegisterResult(HandleRef self) { Delete(self); }
+  public static int ILrdRegisterResult_GetResultStatus(HandleRef self) { return (int)Get<Result>(self).status; }
+
+  // ILrdBulkCopyFile: the files a bulk import would copy.
+  public static void delete_ILrdBulkCopyFile(HandleRef self) { Delete(self); }
+  public static ulong ILrdBulkCopyFile_GetTotalFileSize(HandleRef self) { return (ulong)Get<List<string>>(self).Sum(f => new FileInfo(f).Length); }
+
+  /// <summary>Whether an earlier import already brought these files (same name and size).</summary>
+  public static bool ExistBulkImage(HandleRef db, HandleRef bulk) {
+    List<string> files = Get<List<string>>(bulk);
+    lock (importRecords)
+      return files != null && files.Any(f => importRecords.Values.Any(r => r.sources.Any(s => Path.GetFileName(s) == Path.GetFileName(f) && File.Exists(s) && new FileInfo(s).Length == new FileInfo(f).Length)));
+  }
+
+  // The import log commands.
+  /// <summary>An import log command: its log, and after a verify what differs.</summary>
+  internal class LogCommand {
+    internal LrdMediaCommandID id;
+    internal HandleRef db;
+    internal ulong log;
+    internal string[] added = new string[0], deleted = new string[0], updated = new string[0];
+    internal volatile bool canceled;
+  }
+
+  public static IntPtr CreateMediaCommand(int id) {
+    return Call(() => {
+      if (!Enum.IsDefined(typeof(LrdMediaCommandID), id)) throw Error(unchecked((int)0x80070057), "No media command " + id);
+      return Put(new LogCommand { id = (LrdMediaCommandID)id });
+    });
+  }
+
+  static IntPtr QueryLog(HandleRef p, LrdMediaCommandID id) {
+    LogCommand c = Get<LogCommand>(p);
+    return c != null && c.id == id ? Put(c) : IntPtr.Zero;
+  }
+
+  public static IntPtr QueryImportLogVerifyCommandInterface(HandleRef p) { return QueryLog(p, LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID); }
+  public static IntPtr QueryImportLogDeleteCommandInterface(HandleRef p) { return QueryLog(p, LrdMediaCommandID.kLrdMediaImportLogDeleteCommandID); }
+  public static IntPtr ILrdMediaImportLogVerifyCommand_SWIGUpcast(IntPtr p) { return p; }
+  public static IntPtr ILrdMediaImportLogDeleteCommand_SWIGUpcast(IntPtr p) { return p; }
+  public static void delete_ILrdMediaCommand(HandleRef self) { Delete(self); }
+  public static void delete_ILrdMediaImportLogVerifyCommand(HandleRef self) { Delete(self); }
+  public static void delete_ILrdMediaImportLogDeleteCommand(HandleRef self) { Delete(self); }
+
+  public static void ILrdMediaImportLogVerifyCommand_SetImportLogID(HandleRef self, HandleRef db, HandleRef logID) {
+    LogCommand c = Get<LogCommand>(self);
+    c.db = db;
+    c.log = IDOf(logID);
+  }
+
+  public static void ILrdMediaImportLogDeleteCommand_SetImportLogID(HandleRef self, HandleRef db, HandleRef logID) { ILrdMediaImportLogVerifyCommand_SetImportLogID(self, db, logID); }
+  public static bool ILrdMediaCommand_CanExecute(HandleRef self) { LogCommand c = Get<LogCommand>(self); return Record(c.db, c.log) != null; }
+  public static void ILrdMediaCommand_Cancel(HandleRef self) { Get<LogCommand>(self).canceled = true; }
+
+  /// <summary>The record of an import: kept by the transfer that made it, else read from the
+  /// content database (the files of the log's assets, as they are now).</summary>
+  static ImportRecord Record(HandleRef db, ulong log) {
+    lock (importRecords) {
+      ImportRecord r;
+      if (importRecords.TryGetValue(log, out r)) return r;
+    }
+    ulong[] assets = DBImportLogAssets(db, log);
+    if (assets == null) return null;
+    ImportRecord record = new ImportRecord();
+    foreach (string path in assets.Select(a => DBAssetPath(db, a)).Where(p => p != null)) {
+      FileInfo f = new FileInfo(path);
+      record.files[path] = f.Exists ? new KeyValuePair<long, DateTime>(f.Length, f.LastWriteTimeUtc) : new KeyValuePair<long, DateTime>(-1, DateTime.MinValue);
+      record.folder = record.folder ?? f.DirectoryName;
+    }
+    return record;
+  }
+
+  /// <summary>Verify compares the record with the disk; delete removes the import's unchanged files,
+  /// their assets and the log.</summary>
+  public static bool ILrdMediaCommand_Execute(HandleRef self, HandleRef pListener) {
+    return Call(() => {
+      LogCommand c = Get<LogCommand>(self);
+      c.canceled = false;
+      ImportRecord r = Record(c.db, c.log);
+      if (r == null) return false;
+      c.deleted = r.files.Keys.Where(f => !File.Exists(f)).ToArray();
+      c.updated = r.files.Where(f => File.Exists(f.Key) && (new FileInfo(f.Key).Length != f.Value.Key || new FileInfo(f.Key).LastWriteTimeUtc != f.Value.Value)).Select(f => f.Key).ToArray();
+      c.added = r.folder != null && Directory.Exists(r.folder) ? MediaFiles(r.folder, true).Where(f => !r.files.ContainsKey(f)).ToArray() : new string[0];
+      if (c.id == LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID || c.canceled) return !c.canceled;
+      List<ulong> removed = new List<ulong>();
+      foreach (string f in r.files.Keys.Except(c.updated).Where(File.Exists)) {
+        if (c.canceled) return false;
+        ulong asset = DBFindAsset(c.db, f);
+        File.Delete(f);
+        if (asset != 0) removed.Add(asset);
+      }
+      DBRemoveAssets(c.db, removed.ToArray());
+      DBRemoveImportLog(c.db, c.log);
+      if (r.folder != null && Directory.Exists(r.folder) && !Directory.EnumerateFileSystemEntries(r.folder).Any()) Directory.Delete(r.folder);
+      lock (importRecords) importRecords.Remove(c.log);
+      return true;
+    });
+  }
+
+  public static IntPtr ILrdMediaImportLogVerifyCommand_GetVerifyImportLogResult(HandleRef self) { return Put(Get<LogCommand>(self)); }
+  public static void delete_ILrdImportLogVerifyResult(HandleRef self) { Delete(self); }
+  public static bool ILrdImportLogVerifyResult_HasDifference(HandleRef self) { LogCommand c = Get<LogCommand>(self); return c.added.Length + c.deleted.Length + c.updated.Length > 0; }
+  public static IntPtr ILrdImportLogVerifyResult_GetAddedFiles(HandleRef self) { return NewStringVector(Get<LogCommand>(self).added); }
+  public static IntPtr ILrdImportLogVerifyResult_GetDeletedFiles(HandleRef self) { return NewStringVector(Get<LogCommand>(self).deleted); }
+  public static IntPtr ILrdImportLogVerifyResult_GetUpdatedFiles(HandleRef self) { return NewStringVector(Get<LogCommand>(self).updated); }
+  public static IntPtr new_ILrdMediaCommandProgressListener() { return NewDirector(); }
+  public static void delete_ILrdMediaCommandProgressListener(HandleRef self) { Delete(self); }
+  public static void ILrdMediaCommandProgressListener_director_connect(HandleRef self) { }
+
+  /// <summary>Whether the import's files are still all there, unchanged, to be moved to the trash.</summary>
+  public static bool CanMoveToSystemTrashBox(HandleRef db, HandleRef logID) {
+    return Call(() => IsUnchanged(db, IDOf(logID)));
+  }
+
+  public static bool IsUnchangedBulkImageFiles(HandleRef db, HandleRef logID) {
+    return Call(() => IsUnchanged(db, IDOf(logID)));
+  }
+
+  static bool IsUnchanged(HandleRef db, ulong log) {
+    ImportRecord r = Record(db, log);
+    return r != null && r.files.All(f => File.Exists(f.Key) && new FileInfo(f.Key).Length == f.Value.Key && new FileInfo(f.Key).LastWriteTimeUtc == f.Value.Value);
+  }
+
+  public static bool HasFavoritesOrAlbum(HandleRef db, HandleRef logID) {
+    return Call(() => (DBImportLogAssets(db, IDOf(logID)) ?? new ulong[0]).Any(a => DBInFavoriteOrAlbum(db, a)));
+  }
+
+  /// <summary>Import logs have no icon of their own here.</summary>
+  public static IntPtr GetImportLogIcon(HandleRef db, HandleRef logID) { return IntPtr.Zero; }
+}

@@ -1,0 +1,235 @@
+// Stand-in for the native core's offline search, offline restore and duplicate search: registered assets
+// whose files are gone, re-linked to files found again; assets that are the same by name, size, date and
+// content id, as the search's flags ask. Their notifiers hear each step.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+
+internal partial class DaysCorePINVOKE {
+
+  /// <summary>An offline search: the assets to check and how far it has come.</summary>
+  internal class OfflineSearch {
+    internal HandleRef db;
+    internal ulong[] assets;
+    internal uint processed;
+    internal Director notifier;
+    internal volatile bool canceled;
+  }
+
+  public static IntPtr GetOfflineSearchExecuter(HandleRef db) {
+    return Call(() => Put(new OfflineSearch { db = db, assets = DBAssetIDs(db, new HandleRef(null, IntPtr.Zero)) }));
+  }
+
+  public static void delete_ILrdOfflineSearchExecuter(HandleRef self) { Delete(self); }
+  public static void ILrdOfflineSearchExecuter_Cancel(HandleRef self) { Get<OfflineSearch>(self).canceled = true; }
+  public static void ILrdOfflineSearchExecuter_SetProgressUpdater(HandleRef self, HandleRef pNotifier) { Get<OfflineSearch>(self).notifier = Get<Director>(pNotifier); }
+  public static uint ILrdOfflineSearchExecuter_GetCountOfTotalCheckAsset(HandleRef self) { return (uint)Get<OfflineSearch>(self).assets.Length; }
+  public static uint ILrdOfflineSearchExecuter_GetCountOfProcessedAsset(HandleRef self) { return Get<OfflineSearch>(self).processed; }
+
+  public static void ILrdOfflineSearchExecuter_Execute(HandleRef self) {
+    Call(() => {
+      OfflineSearch s = Get<OfflineSearch>(self);
+      foreach (ulong id in s.assets) {
+        if (s.canceled) break;
+        string path = DBAssetPath(s.db, id);
+        if (path != null && !File.Exists(path)) Notify(s.notifier, 0, NewAssetID(id));
+        s.processed++;
+        Notify(s.notifier, 1);
+      }
+    });
+  }
+
+  public static IntPtr new_ILrdOfflineSearchNotifier() { return NewDirector(); }
+  public static void delete_ILrdOfflineSearchNotifier(HandleRef self) { Delete(self); }
+  public static void ILrdOfflineSearchNotifier_OfflineNotifier(HandleRef self, HandleRef id) { }
+  public static void ILrdOfflineSearchNotifier_Update(HandleRef self) { }
+  public static void ILrdOfflineSearchNotifier_director_connect(HandleRef self, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_0 d0, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_1 d1) { Connect(self, d0, d1); }
+
+  /// <summary>A restore: the offline assets and the files they are to be re-linked to.</summary>
+  internal class Restore {
+    internal HandleRef db;
+    internal ulong[] assets;
+    internal Dictionary<ulong, string> to = new Dictionary<ulong, string>();
+    internal Director notifier;
+  }
+
+  /// <summary>One asset of a restore: its old file, its new one, and how they compare.</summary>
+  internal class RestoreInfo {
+    internal string from, to;
+    internal bool exists, notEqual;
+  }
+
+  public static IntPtr GetRestoreOfflineExecuter(HandleRef db, HandleRef ids, HandleRef tm) {
+    return Call(() => Put(new Restore { db = db, assets = IDsOf(ids) }));
+  }
+
+  public static void delete_ILrdRestoreOffline(HandleRef self) { Delete(self); }
+  public static void ILrdRestoreOffline_SetProgressUpdater(HandleRef self, HandleRef pNotifier) { Get<Restore>(self).notifier = Get<Director>(pNotifier); }
+
+  static RestoreInfo InfoOf(Restore r, ulong id) {
+    string from = DBAssetPath(r.db, id), to;
+    r.to.TryGetValue(id, out to);
+    ulong other = to == null ? 0 : DBFindAsset(r.db, to);
+    return new RestoreInfo { from = from, to = to ?? string.Empty, exists = other != 0 && other != id,
+      notEqual = to != null && !string.Equals(Path.GetFileName(from), Path.GetFileName(to), StringComparison.OrdinalIgnoreCase) };
+  }
+
+  public static IntPtr ILrdRestoreOffline_GetRestoreOfflineInfo(HandleRef self, HandleRef id) {
+    return Call(() => {
+      Restore r = Get<Restore>(self);
+      ulong asset = IDOf(id);
+      return r.assets.Contains(asset) ? Put(InfoOf(r, asset)) : IntPtr.Zero;
+    });
+  }
+
+  public static void ILrdRestoreOffline_SetRestoreFile(HandleRef self, HandleRef id, string path) {
+    Call(() => {
+      Restore r = Get<Restore>(self);
+      ulong asset = IDOf(id);
+      if (!r.assets.Contains(asset) || !File.Exists(path)) return;
+      r.to[asset] = path;
+      Notify(r.notifier, 0, NewAssetID(asset));
+    });
+  }
+
+  /// <summary>Looks in the folder and its subfolders for each asset's file by name.</summary>
+  public static void ILrdRestoreOffline_SetRestoreFolder(HandleRef self, string folder) {
+    Call(() => {
+      Restore r = Get<Restore>(self);
+      if (!Directory.Exists(folder)) return;
+      ILookup<string, string> found = Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).ToLookup(f => Path.GetFileName(f), StringComparer.OrdinalIgnoreCase);
+      foreach (ulong asset in r.assets) {
+        string from = DBAssetPath(r.db, asset);
+        string to = from == null ? null : found[Path.GetFileName(from)].FirstOrDefault();
+        if (to == null) continue;
+        r.to[asset] = to;
+        Notify(r.notifier, 0, NewAssetID(asset));
+      }
+    });
+  }
+
+  public static void ILrdRestoreOffline_CancelSetRestorePath(HandleRef self) { Get<Restore>(self).to.Clear(); }
+
+  static List<ulong> Targets(Restore r) {
+    return r.to.Keys.Where(a => !InfoOf(r, a).exists).ToList();
+  }
+
+  public static uint ILrdRestoreOffline_GetCountOfExecuteTarget(HandleRef self) { return (uint)Targets(Get<Restore>(self)).Count; }
+
+  public static void ILrdRestoreOffline_Execute(HandleRef self) {
+    Call(() => {
+      Restore r = Get<Restore>(self);
+      List<ulong> targets = Targets(r);
+      for (int i = 0; i < targets.Count; i++) {
+        DBSetAssetPath(r.db, targets[i], r.to[targets[i]]);
+        Notify(r.notifier, 1, NewAssetID(targets[i]), (uint)(i + 1), (uint)targets.Count);
+      }
+    });
+  }
+
+  public static void delete_ILrdRestoreOfflineInfo(HandleRef self) { Delete(self); }
+  public static string ILrdRestoreOfflineInfo_GetRestoreFromFilePath(HandleRef self) { return Get<RestoreInfo>(self).from; }
+  public static string ILrdRestoreOfflineInfo_GetRestoreToFilePath(HandleRef self) { return Get<RestoreInfo>(self).to; }
+  public static bool ILrdRestoreOfflineInfo_IsAlreadyExist(HandleRef self) { return Get<RestoreInfo>(self).exists; }
+  public static bool ILrdRestoreOfflineInfo_IsNotCompleteryEqual(HandleRef self) { return Get<RestoreInfo>(self).notEqual; }
+  public static IntPtr new_ILrdRestoreOfflineNotifier() { return NewDirector(); }
+  public static void delete_ILrdRestoreOfflineNotifier(HandleRef self) { Delete(self); }
+  public static void ILrdRestoreOfflineNotifier_SetRestoreNotifier(HandleRef self, HandleRef id) { }
+  public static void ILrdRestoreOfflineNotifier_ExecuteNotifier(HandleRef self, HandleRef id, uint countOfExecutedItems, uint countOfTotalItems) { }
+  public static void ILrdRestoreOfflineNotifier_director_connect(HandleRef self, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_0 d0, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_1 d1) { Connect(self, d0, d1); }
+
+  /// <summary>A duplicate search: its target, its type and flags (name 1, size 2, date 4, id 8), its progress.</summary>
+  internal class DuplicateSearch {
+    internal HandleRef db;
+    internal ulong[] target;
+    internal ILrdDuplicateSearchExecutor.SearchType type;
+    internal uint flags;
+    internal ILrdDuplicateSearchProgress.DuplicateSearchProgressType phase;
+    internal uint current, total;
+    internal Director notifier;
+    internal volatile bool canceled;
+  }
+
+  public static IntPtr GetDuplicateSearchExecutor(HandleRef db) {
+    return Put(new DuplicateSearch { db = db });
+  }
+
+  public static void delete_ILrdDuplicateSearchExecutor(HandleRef self) { Delete(self); }
+  public static void ILrdDuplicateSearchExecutor_SetSearchTarget(HandleRef self, HandleRef criteria) { DuplicateSearch s = Get<DuplicateSearch>(self); s.target = DBAssetIDs(s.db, criteria); }
+
+  public static void ILrdDuplicateSearchExecutor_SetSearchType(HandleRef self, int type, uint flags) {
+    DuplicateSearch s = Get<DuplicateSearch>(self);
+    s.type = (ILrdDuplicateSearchExecutor.SearchType)type;
+    s.flags = flags;
+  }
+
+  public static void ILrdDuplicateSearchExecutor_SetProgressUpdater(HandleRef self, HandleRef pNotifier) { Get<DuplicateSearch>(self).notifier = Get<Director>(pNotifier); }
+  public static void ILrdDuplicateSearchExecutor_Cancel(HandleRef self) { Get<DuplicateSearch>(self).canceled = true; }
+
+  /// <summary>The key an asset is compared by: the parts its flags ask for; null for a missing file.</summary>
+  static string DuplicateKey(string path, uint flags) {
+    FileInfo f = path == null ? null : new FileInfo(path);
+    if (f == null || !f.Exists) return null;
+    string key = string.Empty;
+    if ((flags & 1) != 0) key += f.Name.ToLowerInvariant() + "|";
+    if ((flags & 2) != 0) key += f.Length + "|";
+    if ((flags & 4) != 0) key += f.LastWriteTimeUtc.Ticks + "|";
+    if ((flags & 8) != 0)
+      using (MD5 md5 = MD5.Create())
+      using (FileStream s = f.OpenRead())
+        key += Convert.ToBase64String(md5.ComputeHash(s));
+    return key;
+  }
+
+  /// <summary>First reads each asset's key (SameFile), then groups them (Compare): every group of two
+  /// or more goes to the notifier. AllMatch compares the target among itself, Library compares it
+  /// with the whole library.</summary>
+  public static void ILrdDuplicateSearchExecutor_Execute(HandleRef self) {
+    Call(() => {
+      DuplicateSearch s = Get<DuplicateSearch>(self);
+      s.canceled = false;
+      ulong[] all = DBAssetIDs(s.db, new HandleRef(null, IntPtr.Zero));
+      ulong[] target = s.target ?? all;
+      ulong[] pool = s.type == ILrdDuplicateSearchExecutor.SearchType.Library ? all : target;
+      if (s.flags == 0) return;
+      List<KeyValuePair<string, ulong>> keys = new List<KeyValuePair<string, ulong>>();
+      s.phase = ILrdDuplicateSearchProgress.DuplicateSearchProgressType.SameFile;
+      s.total = (uint)pool.Length;
+      for (s.current = 0; s.current < pool.Length; s.current++) {
+        if (s.canceled) return;
+        try {
+          string key = DuplicateKey(DBAssetPath(s.db, pool[s.current]), s.flags);
+          if (key != null) keys.Add(new KeyValuePair<string, ulong>(key, pool[s.current]));
+        } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+        }
+        Notify(s.notifier, 0);
+      }
+      List<ulong[]> groups = keys.GroupBy(k => k.Key, k => k.Value).Select(g => g.ToArray()).Where(g => g.Length > 1 && g.Any(target.Contains)).ToList();
+      s.phase = ILrdDuplicateSearchProgress.DuplicateSearchProgressType.Compare;
+      s.total = (uint)groups.Count;
+      for (s.current = 0; s.current < groups.Count; s.current++) {
+        if (s.canceled) return;
+        Notify(s.notifier, 1, NewAssetIDVector(groups[(int)s.current]));
+        Notify(s.notifier, 0);
+      }
+    });
+  }
+
+  public static IntPtr ILrdDuplicateSearchExecutor_GetProgress(HandleRef self) {
+    DuplicateSearch s = Get<DuplicateSearch>(self);
+    return Put(new DuplicateSearch { phase = s.phase, current = s.current, total = s.total });
+  }
+
+  public static void delete_ILrdDuplicateSearchProgress(HandleRef self) { Delete(self); }
+  public static int ILrdDuplicateSearchProgress_GetProgressType(HandleRef self) { return (int)Get<DuplicateSearch>(self).phase; }
+  public static uint ILrdDuplicateSearchProgress_GetCurrent(HandleRef self) { return Get<DuplicateSearch>(self).current; }
+  public static uint ILrdDuplicateSearchProgress_GetTotal(HandleRef self) { return Get<DuplicateSearch>(self).total; }
+  public static IntPtr new_ILrdDuplicateSearchNotifier() { return NewDirector(); }
+  public static void delete_ILrdDuplicateSearchNotifier(HandleRef self) { Delete(self); }
+  public static void ILrdDuplicateSearchNotifier_Update(HandleRef self) { }
+  public static void ILrdDuplicateSearchNotifier_DuplicateNotifier(HandleRef self, HandleRef ids) { }
+  public static void ILrdDuplicateSearchNotifier_director_connect(HandleRef self, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_0 d0, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_1 d1) { Connect(self, d0, d1); }
+}
