@@ -47,7 +47,7 @@ namespace Days.ClientApplication
                     // A CD source drops register, export and open-with; other devices get them
                     // back at fixed slots 0, 3 and 4, so the slots assume the XAML order with
                     // preview between them.
-                    if (type == LrdMediaDeviceType.CD)
+                    if (type == LrdMediaDeviceType.kLrdMediaDeviceType_CD)
                     {
                         if (CMenu.Items.Contains(RegisterForFolder))
                             CMenu.Items.Remove(RegisterForFolder);

@@ -356,7 +356,7 @@ namespace Days.ClientApplication
                 // もし削除処理が通らない場合、削除ボタンをhideする
                 using (LrdImportLogID log = new LrdImportLogID(historyId))
                 {
-                    using (ILrdMediaCommand generalcommand = DaysCore.CreateMediaCommand((LrdMediaCommandID)(ulong)LrdMediaCommandID.IMPORT_LOG_COMMAND_GENERIC_DELETE))
+                    using (ILrdMediaCommand generalcommand = DaysCore.CreateMediaCommand((LrdMediaCommandID)(ulong)LrdMediaCommandID.kLrdMediaImportLogDeleteCommandID))
                     {
                         using (ILrdMediaImportLogDeleteCommand command = DaysCore.QueryImportLogDeleteCommandInterface(generalcommand))
                         {
@@ -372,7 +372,7 @@ namespace Days.ClientApplication
                     }
 
                     // もし整合性検査処理が通らない場合、検査ボタンをhideする
-                    using (ILrdMediaCommand generalcommand = DaysCore.CreateMediaCommand((LrdMediaCommandID)(ulong)LrdMediaCommandID.IMPORT_LOG_COMMAND_GENERIC_VERIFY_INTEGRITY))
+                    using (ILrdMediaCommand generalcommand = DaysCore.CreateMediaCommand((LrdMediaCommandID)(ulong)LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID))
                     {
                         using (ILrdMediaImportLogVerifyCommand command = DaysCore.QueryImportLogVerifyCommandInterface(generalcommand))
                         {
@@ -644,8 +644,8 @@ namespace Days.ClientApplication
                 LrdMediaDeviceType type = cur.GetDeviceMediaType();
                 switch (type)
                 {
-                    case LrdMediaDeviceType.LRD_MEDIA_DEVICE_TYPE_LRD:
-                    case LrdMediaDeviceType.LRD_MEDIA_DEVICE_TYPE_INTERNAL_HDD:
+                    case LrdMediaDeviceType.kLrdMediaDeviceType_Lrd:
+                    case LrdMediaDeviceType.kLrdMediaDeviceType_InternalHDD:
                         // LRD機器に持つパスか、Windows基幹機器の場合
                         if (!contextMenu.Items.Contains(FolderRegisterRoot))
                         {
@@ -674,8 +674,8 @@ namespace Days.ClientApplication
                             if (node2 != null)
                             {
                                 using (ILrdMediaDeviceCommand command = node2.GetCommand(
-                                    LrdMediaDeviceCommandID.LRD_MEDIA_DEVICE_NODE_COMMAND_EJECT,
-                                    LrdMediaDeviceCommandSource.LRD_MEDIA_DEVICE_COMMAND_SOURCE_SIDEBAR))
+                                    LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject,
+                                    LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_Sidebar))
                                 {
                                     using (ILrdMediaDeviceNodeVector vec = new ILrdMediaDeviceNodeVector())
                                     {
@@ -699,7 +699,7 @@ namespace Days.ClientApplication
                             // MTP cameras lose both the register submenu and the Explorer item.
                             // Later opens on other device types insert them again at fixed
                             // positions.
-                            if (type == LrdMediaDeviceType.LRD_MEDIA_DEVICE_TYPE_MTP_CAMERA)
+                            if (type == LrdMediaDeviceType.kLrdMediaDeviceType_MTPCamera)
                             {
                                 // Mtp機器に持つパスの場合
                                 if (contextMenu.Items.Contains(FolderRegisterRoot))

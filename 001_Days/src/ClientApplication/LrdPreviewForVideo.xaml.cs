@@ -715,7 +715,7 @@ namespace Days.ClientApplication
                     if (currentNode == null)
                         return;
 
-                    if (currentNode.GetDeviceMediaType() == LrdMediaDeviceType.kCameraPhoto)
+                    if (currentNode.GetDeviceMediaType() == LrdMediaDeviceType.kLrdMediaDeviceType_CameraPhoto)
                     {
                         // A running operation is cancelled first, so the device open queued below
                         // is the next operation. It is keyed by the asset URI.

@@ -96,7 +96,7 @@ namespace Days.ClientApplication
                 try
                 {
                     bool contains_dir_tag = true;
-                    using (var cmd = selectedNode.GetCommand(LrdMediaDeviceCommandID.LRD_MEDIA_COMMAND_ID_CONTAINS_DIR_TAG, LrdMediaDeviceCommandSource.LRD_MEDIA_COMMAND_SOURCE_INTERNAL))
+                    using (var cmd = selectedNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_Internal))
                     {
                         // A return here still runs the outer finally, so the loading marker that
                         // was already begun is always finished.
@@ -271,7 +271,7 @@ namespace Days.ClientApplication
                 // The node is recorded here so a later call for the same device returns early at
                 // the hash check above.
                 GD[Days.LrdConstant.LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] = node.SharedNode;
-                var cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LRD_MEDIA_COMMAND_ID_BULK_IMPORT_EXECUTE, LrdMediaDeviceCommandSource.LRD_MEDIA_COMMAND_SOURCE_INTERNAL);
+                var cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_Internal);
 
                 if (null == cmd)
                 {

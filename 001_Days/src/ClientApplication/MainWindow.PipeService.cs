@@ -224,7 +224,7 @@ namespace Days.ClientApplication {
 
 				System.Action<string, LrdMediaDeviceType> act = delegate (string uri2, LrdMediaDeviceType devType2) {
 					LrdConstant.LrdTreeNode treeMode = LrdConstant.LrdTreeNode.AddVideoRouter;
-					if (devType2 == LrdMediaDeviceType.MTP || devType2 == LrdMediaDeviceType.PTP) {
+					if (devType2 == LrdMediaDeviceType.kLrdMediaDeviceType_MTP || devType2 == LrdMediaDeviceType.kLrdMediaDeviceType_PTP) {
 						treeMode = LrdConstant.LrdTreeNode.Camera;
 					}
 					if (main.Sidebinding.treeview == null) {

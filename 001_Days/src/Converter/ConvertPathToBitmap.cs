@@ -208,7 +208,7 @@ namespace Days.Converter
                             if (node != null)
                             {
                                 LrdMediaDeviceType device_type = node.GetDeviceMediaType();
-                                if (device_type == LrdMediaDeviceType.plugin)
+                                if (device_type == LrdMediaDeviceType.kLrdMediaDeviceType_Plugin)
                                 {
                                     LrdOperationTask exlotask = GD[LrdGlobalConst.ExOpuTask] as LrdOperationTask;
                                     //進捗中のを中断しないとだめかもしれない

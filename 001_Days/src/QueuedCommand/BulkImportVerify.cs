@@ -108,7 +108,7 @@ namespace Days.QueuedCommand
                 {
                     // vcmd is used after cmd's using block ends, to read the result and to be
                     // disposed.
-                    using (ILrdMediaCommand cmd = DaysCore.CreateMediaCommand(LrdMediaCommandID.IMORT_LOG_VERIFY))
+                    using (ILrdMediaCommand cmd = DaysCore.CreateMediaCommand(LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID))
                     {
                         vcmd = DaysCore.QueryImportLogVerifyCommandInterface(cmd);
                         vcmd.SetImportLogID(GD.DB, id);

@@ -231,7 +231,7 @@ namespace Days.QueuedCommand
                         // configured one, and never a half-built command.
                         lock (lockObj)
                         {
-                            using (ILrdMediaDeviceCommand _cmd = DevRootNode.GetCommand(LrdMediaDeviceCommandID.BULK_IMPORT, LrdMediaDeviceCommandSource.BULK_IMPORT_COMMAND))
+                            using (ILrdMediaDeviceCommand _cmd = DevRootNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_Internal))
                             {
                                 if (_cmd == null)
                                 {
@@ -349,7 +349,7 @@ namespace Days.QueuedCommand
                             foreach (KeyValuePair<ILrdMediaAsset, ILrdRegisterResult> pair in ResultMap)
                             {
                                 ILrdRegisterResult.LrdRegisterResultStatus _status = pair.Value.GetResultStatus();
-                                if (_status == ILrdRegisterResult.LrdRegisterResultStatus.REGISTERED_NEW)
+                                if (_status == ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultSuccess)
                                 {
                                     NumRegSuc++;
                                 }
@@ -411,7 +411,7 @@ namespace Days.QueuedCommand
             try
             {
                 string str = string.Empty;
-                if (type == LrdMediaDeviceCommandProgressType.COMMAND_TRANSFER)
+                if (type == LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Transfer)
                 {
                     str = Days.Properties.Resources.RES_v03_strBulkImport;
                 }

@@ -159,7 +159,7 @@ namespace Days.QueuedCommand
                                 if (bCancel)
                                     return;
 
-                                using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_Register, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceInteractive))
+                                using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_UI))
                                 {
                                     if (cmd == null)
                                         return;

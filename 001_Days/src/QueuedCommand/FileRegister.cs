@@ -270,7 +270,7 @@ namespace Days.QueuedCommand
                         return;
 
                     // 処理を設定
-                    using (var c = node.thisNode.GetCommand(LrdMediaDeviceCommandID.import, LrdMediaDeviceCommandSource.UI))
+                    using (var c = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_UI))
                     {
                         if (c == null)
                             return;
@@ -329,11 +329,11 @@ namespace Days.QueuedCommand
 						foreach (var ent in map)
 						{
 							var st = ent.Value.GetResultStatus();
-							if (st == ILrdRegisterResult.LrdRegisterResultStatus.success)
+							if (st == ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultSuccess)
 							{
 								++successCount;
 							}
-							else if (st == ILrdRegisterResult.LrdRegisterResultStatus.duplicate_name)
+							else if (st == ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultDuplicate)
 							{
 								++nameConflictCount;
 								// Only the first duplicate-name asset is recorded. It is written
@@ -346,7 +346,7 @@ namespace Days.QueuedCommand
 										dic.Add(LrdCopyParamType.LocalPath, addedAssetID);
 								}
 							}
-							else if (st == ILrdRegisterResult.LrdRegisterResultStatus.failure)
+							else if (st == ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultError)
 							{
 								++notSupportCount;
 							}
@@ -535,7 +535,7 @@ namespace Days.QueuedCommand
 					return;
 				//  Cancel できるように
 				// 処理を設定
-				using (var c = node.thisNode.GetCommand(LrdMediaDeviceCommandID.dbr, LrdMediaDeviceCommandSource.UI))
+				using (var c = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_UI))
 				{
 					if (c == null)
 						return;

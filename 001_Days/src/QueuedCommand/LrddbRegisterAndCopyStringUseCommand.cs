@@ -255,10 +255,10 @@ namespace Days.QueuedCommand
                             // otherwise the tree node itself is registered remotely.
                             using (ILrdMediaDeviceCommand cmd = ///mod #9283
                                 issmart
-                                ? targetnode.GetCommand(LrdMediaDeviceCommandID.DEVICE_COMMAND_REGISTER,
-                                        LrdMediaDeviceCommandSource.REGISTER_SOURCE_LOCAL_DIRECTLY)
-                                : targetnode.GetCommand(LrdMediaDeviceCommandID.DEVICE_COMMAND_REGISTER,
-                                            LrdMediaDeviceCommandSource.REGISTER_SOURCE_REMOTE_DIRECTLY))
+                                ? targetnode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register,
+                                        LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_LocalDirectly)
+                                : targetnode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register,
+                                            LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_RemoteDirectly))
                             {
                                 // GetCommand may yield no command for this node; returning leaves
                                 // tcmd null, and the finally then skips disposal and the result
@@ -390,7 +390,7 @@ namespace Days.QueuedCommand
                         foreach (var item in map)
                         {
                             var resultStatus = item.Value.GetResultStatus();
-                            if (resultStatus == ILrdRegisterResult.LrdRegisterResultStatus.LrdMediaAsset_REGISTER_SUCCESS)
+                            if (resultStatus == ILrdRegisterResult.LrdRegisterResultStatus.LrdRegisterResultSuccess)
                             {
                                 storedSourcesCount++;
                             }
@@ -490,7 +490,7 @@ namespace Days.QueuedCommand
             {
                 string opeNameWithPhase = String.Empty;
                 // During the transfer phase the copy label is shown instead of the operation name.
-                if(type == LrdMediaDeviceCommandProgressType.DEVICE_COMMAND_PROGRESS_PHASE_TRANSFER) // コピー受付局面
+                if(type == LrdMediaDeviceCommandProgressType.kLrdMediaDeviceCommandProgress_Transfer) // コピー受付局面
                 {
                     opeNameWithPhase = Resources.RES_strCopy;
                 }

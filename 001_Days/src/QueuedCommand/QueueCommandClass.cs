@@ -18,7 +18,7 @@ using System.Windows.Threading;
 
 namespace Days.QueuedCommand
 {
-    public class GarsavelFileCopyClass : IGarsavelCopyNotifier, Days.ClientApplication.IGarsavelOperation {
+    public class GarsavelFileCopyClass : ILrdCopyNotifier, Days.ClientApplication.IGarsavelOperation {
         public void Open() {
             if (null != status) {
                 status.Visibility = Visibility.Visible;
@@ -83,7 +83,7 @@ namespace Days.QueuedCommand
             }
 
             ShowBallon.show(GarsavelBallonMessage.GARSAVEL_BMSG_CopyStart, stored_path);
-            IGarsavelCopyExecuteResult xx = null;
+            ILrdCopyExecuteResult xx = null;
             this.vec = new IGarsavelMediaVector();
             try {
                 IGarsavelThumbnailManager tm = GD[GarsavelGlobalConst.THUMBNAILMGR] as IGarsavelThumbnailManager;
@@ -93,7 +93,7 @@ namespace Days.QueuedCommand
                     IGarsavelMedia media = DaysCore.CreateMedia(asset, tm);
                     vec.Add(media);
                 }
-                exe = DaysCore.GetMediaCopyExecuter(vec, this.stored_path) as IGarsavelCopyExecuter;
+                exe = DaysCore.GetMediaCopyExecuter(vec, this.stored_path) as ILrdCopyExecuter;
                 exe.SetProgressUpdater(this);
                 // 취소
                 if (bCancel) return;
@@ -233,7 +233,7 @@ namespace Days.QueuedCommand
         // operation 이름을 반환하는 fct
         public string GetOperationName() { return this.opeName; }
 
-        IGarsavelCopyExecuter exe;
+        ILrdCopyExecuter exe;
 
         object UserInfo;
         IGarsavelContentDB db;
@@ -248,7 +248,7 @@ namespace Days.QueuedCommand
         // 진행 과정을 알려주는 fct
         public override void Update() {
             try {
-                if( null != this.UIUpdate) { this.UIUpdate(new Tuple<string, IGarsavelCopyExecuter>(this.opeName, this.exe), null); }
+                if( null != this.UIUpdate) { this.UIUpdate(new Tuple<string, ILrdCopyExecuter>(this.opeName, this.exe), null); }
                 GetSetStatusWindow();
             }
             catch(IGarsavelCoreException) { }
@@ -273,7 +273,7 @@ namespace Days.QueuedCommand
 
         #endregion
     }    
-    public class LrddDeviceRefreshCommand : IGarsavelMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
+    public class LrddDeviceRefreshCommand : ILrdMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
 
         #region IGarsavelOperation interface region
 
@@ -307,9 +307,9 @@ namespace Days.QueuedCommand
         public void Do(object arg) {
             if (null != this.UIBegin) {    UIBegin(null, null); }
             try {
-                IGarsavelMediaDeviceNode device = in_node.thisNode;
+                ILrdMediaDeviceNode device = in_node.thisNode;
                 lock(this.lockObj) {
-                    this.cmd = device.GetCommand(GarsavelMediaDeviceCommandID.GARSAVEL_MEDIADEVICECMD_REFRESH_ENTIRE_SUBTREE, GarsavelMediaDeviceCommandSource.GARSAVEL_MEDIADEVICECMDSRC_USER);
+                    this.cmd = device.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_RefreshEntireSubtree, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_UI);
                 }
                 if (cmd.CanExecute() && false == this.bCancel) {
                     this.cmd.Execute(this);
@@ -345,10 +345,10 @@ namespace Days.QueuedCommand
         // operation 이름을 반환하는 fct
         public string GetOperationName() { return null; }
 
-        IGarsavelMediaDeviceCommand cmd;
+        ILrdMediaDeviceCommand cmd;
 
         // 진행 과정을 알려주는 fct
-        public override void OnProgressChanged(GarsavelMediaDeviceCommandProgressType type, uint current, uint total, uint remainig_time, string msg) {
+        public override void OnProgressChanged(LrdMediaDeviceCommandProgressType type, uint current, uint total, uint remainig_time, string msg) {
 
             try {
                 if( null != this.UIUpdate ) {
@@ -361,7 +361,7 @@ namespace Days.QueuedCommand
         #endregion
         #endregion
     }
-    public class LrddDevicePlayerOpenCommand : IGarsavelMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
+    public class LrddDevicePlayerOpenCommand : ILrdMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
         object UIImageObject;
 
         #region IGarsavelOperation interface region
@@ -402,13 +402,13 @@ namespace Days.QueuedCommand
             }
             string str_Uri = arg as string;
             try {
-                IGarsavelMediaDeviceNode device = in_node.thisNode;
+                ILrdMediaDeviceNode device = in_node.thisNode;
                                 
                 lock(this.lockObj) {
                     if (bCancel) {
                         return;
                     }
-                    var zz = device.GetCommand(GarsavelMediaDeviceCommandID.GARSAVEL_MEDIADEVICECMD_OPEN_PLAYER, GarsavelMediaDeviceCommandSource.GARSAVEL_MEDIADEVICECMDSRC_PLAYLIST);
+                    var zz = device.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_Playlist);
                     try {
                         cmd = DaysCore.QueryOpenPlayerCommandInterface(zz);
                     }
@@ -495,10 +495,10 @@ namespace Days.QueuedCommand
         // operation 이름을 반환하는 fct
         public string GetOperationName() { return null; }
 
-        IGarsavelMediaDeviceOpenPlayerCommand cmd;
+        ILrdMediaDeviceOpenPlayerCommand cmd;
 
         // 진행 과정을 알려주는 fct
-        public override void OnProgressChanged(GarsavelMediaDeviceCommandProgressType type, uint current, uint total, uint remainig_time, string msg) {
+        public override void OnProgressChanged(LrdMediaDeviceCommandProgressType type, uint current, uint total, uint remainig_time, string msg) {
 
             try {
                 if (null != this.UIUpdate) { UIUpdate(null, null); }
