@@ -30,7 +30,7 @@ internal partial class DaysCorePINVOKE {
     internal int rating;
     internal ulong[] tags = new ulong[0];
     internal string deviceName, formatName;
-    internal bool recursive = true, verification;
+    internal bool recursive = true, verification, transfer;
     internal List<KeyValuePair<string, Result>> results = new List<KeyValuePair<string, Result>>();
     internal string opened;
     internal volatile bool canceled;
@@ -43,6 +43,7 @@ internal partial class DaysCorePINVOKE {
   /// <summary>What an import brought, as its log records it: each copy's size and time.</summary>
   internal class ImportRecord {
     internal string folder;
+    internal DateTime time = DateTime.UtcNow;
     internal Dictionary<string, KeyValuePair<long, DateTime>> files = new Dictionary<string, KeyValuePair<long, DateTime>>(StringComparer.OrdinalIgnoreCase);
     internal List<string> sources = new List<string>();
   }
@@ -67,7 +68,13 @@ internal partial class DaysCorePINVOKE {
   }
 
   public static IntPtr QueryRegisterCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag); }
-  public static IntPtr QueryTransferCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport); }
+  /// <summary>A register command asked for its transfer interface copies before it registers.</summary>
+  public static IntPtr QueryTransferCommandInterface(HandleRef p) {
+    IntPtr t = Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register);
+    if (t != IntPtr.Zero) Get<DeviceCommand>(t).transfer = true;
+    return t;
+  }
+
   public static IntPtr QueryBulkImportCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport); }
   public static IntPtr QueryOpenPlayerCommandInterface(HandleRef p) { return Query(p, LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer); }
   public static IntPtr ILrdMediaDeviceRegisterCommand_SWIGUpcast(IntPtr p) { return p; }
@@ -163,6 +170,7 @@ internal partial class DaysCorePINVOKE {
     switch (c.id) {
       case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register:
       case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag:
+        if (c.transfer) return Transfer(c, listener);
         List<string> files = c.Files();
         for (int i = 0; i < files.Count; i++) {
           if (c.canceled) return false;
@@ -196,11 +204,12 @@ internal partial class DaysCorePINVOKE {
     return to;
   }
 
-  /// <summary>Copies the targets' media files to the import folder, verifies the copies if asked,
-  /// registers them, and logs the import.</summary>
+  /// <summary>Copies the targets' media files, verifies the copies if asked, registers them, and
+  /// logs the import. Target folders go to the import folder; target files go to the command's folder.</summary>
   static bool Transfer(DeviceCommand c, Director listener) {
     List<string> files = c.Files();
-    string folder = Path.Combine(ImportFolder, string.Join("_", (c.deviceName ?? "Import").Split(Path.GetInvalidFileNameChars())), DateTime.Now.ToString("yyyy-MM-dd"));
+    string folder = c.assets.Count > 0 ? c.node.path
+      : Path.Combine(ImportFolder, string.Join("_", (c.deviceName ?? "Import").Split(Path.GetInvalidFileNameChars())), DateTime.Now.ToString("yyyy-MM-dd"));
     Directory.CreateDirectory(folder);
     ImportRecord record = new ImportRecord { folder = folder };
     List<string> copies = new List<string>();
@@ -303,7 +312,7 @@ internal partial class DaysCorePINVOKE {
     }
     ulong[] assets = DBImportLogAssets(db, log);
     if (assets == null) return null;
-    ImportRecord record = new ImportRecord();
+    ImportRecord record = new ImportRecord { time = DateTime.MinValue };
     foreach (string path in assets.Select(a => DBAssetPath(db, a)).Where(p => p != null)) {
       FileInfo f = new FileInfo(path);
       record.files[path] = f.Exists ? new KeyValuePair<long, DateTime>(f.Length, f.LastWriteTimeUtc) : new KeyValuePair<long, DateTime>(-1, DateTime.MinValue);
@@ -322,7 +331,7 @@ internal partial class DaysCorePINVOKE {
       if (r == null) return false;
       c.deleted = r.files.Keys.Where(f => !File.Exists(f)).ToArray();
       c.updated = r.files.Where(f => File.Exists(f.Key) && (new FileInfo(f.Key).Length != f.Value.Key || new FileInfo(f.Key).LastWriteTimeUtc != f.Value.Value)).Select(f => f.Key).ToArray();
-      c.added = r.folder != null && Directory.Exists(r.folder) ? MediaFiles(r.folder, true).Where(f => !r.files.ContainsKey(f)).ToArray() : new string[0];
+      c.added = r.folder != null && Directory.Exists(r.folder) ? MediaFiles(r.folder, true).Where(f => !r.files.ContainsKey(f) && File.GetCreationTimeUtc(f) > r.time).ToArray() : new string[0];
       if (c.id == LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID || c.canceled) return !c.canceled;
       List<ulong> removed = new List<ulong>();
       foreach (string f in r.files.Keys.Except(c.updated).Where(File.Exists)) {
