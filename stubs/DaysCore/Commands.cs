@@ -321,8 +321,8 @@ internal partial class DaysCorePINVOKE {
     return record;
   }
 
-  /// <summary>Verify compares the record with the disk; delete removes the import's unchanged files,
-  /// their assets and the log.</summary>
+  /// <summary>Verify compares the record with the disk; delete moves the import's unchanged files to
+  /// the recycle bin and removes their assets and the log.</summary>
   public static bool ILrdMediaCommand_Execute(HandleRef self, HandleRef pListener) {
     return Call(() => {
       LogCommand c = Get<LogCommand>(self);
@@ -334,13 +334,19 @@ internal partial class DaysCorePINVOKE {
       c.added = r.folder != null && Directory.Exists(r.folder) ? MediaFiles(r.folder, true).Where(f => !r.files.ContainsKey(f) && File.GetCreationTimeUtc(f) > r.time).ToArray() : new string[0];
       if (c.id == LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID || c.canceled) return !c.canceled;
       List<ulong> removed = new List<ulong>();
+      bool all = c.updated.Length == 0;
       foreach (string f in r.files.Keys.Except(c.updated).Where(File.Exists)) {
-        if (c.canceled) return false;
+        if (c.canceled) break;
         ulong asset = DBFindAsset(c.db, f);
-        File.Delete(f);
-        if (asset != 0) removed.Add(asset);
+        try {
+          Trash(f, false);
+          if (asset != 0) removed.Add(asset);
+        } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is OperationCanceledException) {
+          all = false;
+        }
       }
       DBRemoveAssets(c.db, removed.ToArray());
+      if (c.canceled || !all) return false;
       DBRemoveImportLog(c.db, c.log);
       if (r.folder != null && Directory.Exists(r.folder) && !Directory.EnumerateFileSystemEntries(r.folder).Any()) Directory.Delete(r.folder);
       lock (importRecords) importRecords.Remove(c.log);

@@ -199,10 +199,7 @@ internal partial class DaysCorePINVOKE {
       foreach (ulong id in IDsOf(ids)) {
         string path = DBAssetPath(db, id);
         try {
-          if (path != null && File.Exists(path)) {
-            if (bNuke) File.Delete(path);
-            else Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(path, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
-          }
+          if (path != null && File.Exists(path)) Trash(path, bNuke);
           removed.Add(id);
         } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is OperationCanceledException || e is PlatformNotSupportedException) {
           if (pending.Handle != IntPtr.Zero) AddAssetID(pending, id);
@@ -213,4 +210,10 @@ internal partial class DaysCorePINVOKE {
   }
 
   public static void MoveToSystemTrashBox__SWIG_1(HandleRef db, HandleRef ids, bool bNuke) { MoveToSystemTrashBox__SWIG_0(db, ids, bNuke, new HandleRef(null, IntPtr.Zero)); }
+
+  /// <summary>Deletes a file for good (nuke) or moves it to the system's recycle bin.</summary>
+  static void Trash(string path, bool nuke) {
+    if (nuke) File.Delete(path);
+    else Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(path, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+  }
 }

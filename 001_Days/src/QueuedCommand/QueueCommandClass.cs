@@ -156,7 +156,7 @@ namespace Days.QueuedCommand
 
             if (i != this.preIndex) {
                 try {
-                    bip = m.GetThumbnailPix(Int32.MinValue, GarsavelImageClass.DaysCore.GarsavelThumbnailSizeS, (int)(GarsavelImageClass.DaysCore.GarsavelThumbnailSizeS * 9 / 16), true);
+                    bip = m.GetThumbnailPix(Int32.MinValue, DaysCore.LrdThumbnailSizeS, (int)(DaysCore.LrdThumbnailSizeS * 9 / 16), true);
                     if( null != bip) {
                         bip.Freeze();
                     }
