@@ -211,9 +211,10 @@ internal partial class DaysCorePINVOKE {
 
   public static void MoveToSystemTrashBox__SWIG_1(HandleRef db, HandleRef ids, bool bNuke) { MoveToSystemTrashBox__SWIG_0(db, ids, bNuke, new HandleRef(null, IntPtr.Zero)); }
 
-  /// <summary>Deletes a file for good (nuke) or moves it to the system's recycle bin.</summary>
+  /// <summary>Deletes a file for good (nuke, or where there is no recycle bin) or moves it to the
+  /// system's recycle bin.</summary>
   static void Trash(string path, bool nuke) {
-    if (nuke) File.Delete(path);
+    if (nuke || Environment.OSVersion.Platform != PlatformID.Win32NT) File.Delete(path);
     else Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(path, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
   }
 }

@@ -95,7 +95,8 @@ internal partial class DaysCorePINVOKE {
     });
   }
 
-  /// <summary>Looks in the folder and its subfolders for each asset's file by name.</summary>
+  /// <summary>Looks in the folder and its subfolders for each asset's file by name, preferring a file
+  /// that no other asset is registered with.</summary>
   public static void ILrdRestoreOffline_SetRestoreFolder(HandleRef self, string folder) {
     Call(() => {
       Restore r = Get<Restore>(self);
@@ -103,7 +104,7 @@ internal partial class DaysCorePINVOKE {
       ILookup<string, string> found = Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).ToLookup(f => Path.GetFileName(f), StringComparer.OrdinalIgnoreCase);
       foreach (ulong asset in r.assets) {
         string from = DBAssetPath(r.db, asset);
-        string to = from == null ? null : found[Path.GetFileName(from)].FirstOrDefault();
+        string to = from == null ? null : found[Path.GetFileName(from)].OrderBy(f => DBFindAsset(r.db, f) != 0).FirstOrDefault();
         if (to == null) continue;
         r.to[asset] = to;
         Notify(r.notifier, 0, NewAssetID(asset));
