@@ -47,26 +47,26 @@ internal partial class DaysCorePINVOKE {
   internal static void AddAssetID(HandleRef ids, ulong id) { throw new NotImplementedException(); }     // appends to an ILrdAssetIDVector handle
   internal static IntPtr NewStringVector(IEnumerable<string> items) { throw new NotImplementedException(); }
   // Part 1's hooks: the content database behind an ILrdContentDB handle.
-  internal static ulong DBRegisterFile(HandleRef db, string path, int rating, ulong[] tags, ulong album, out bool existed) { throw new NotImplementedException(); } // adds an asset for the file (or refreshes the one with this path: existed) and returns its id
+  internal static ulong DBRegisterFile(HandleRef db, string path, int rating, ulong[] tags, ulong album, out bool existed) { throw new NotImplementedException(); } // adds an asset for the file with the rating, tags (null: none) and album (0: none) and returns its id; where an asset has this file already (existed) it reads the file again and returns that id
   internal static ulong DBFindAsset(HandleRef db, string path) { throw new NotImplementedException(); }   // the asset registered with this file, or 0
   internal static string DBAssetPath(HandleRef db, ulong asset) { throw new NotImplementedException(); }  // the asset's file, or null
   internal static void DBSetAssetPath(HandleRef db, ulong asset, string path) { throw new NotImplementedException(); } // re-links the asset to a file
-  internal static ulong[] DBAssetIDs(HandleRef db, HandleRef criteria) { throw new NotImplementedException(); } // the assets the criteria select; all assets for a null handle
-  internal static void DBRemoveAssets(HandleRef db, ulong[] assets) { throw new NotImplementedException(); }
-  internal static bool DBInFavoriteOrAlbum(HandleRef db, ulong asset) { throw new NotImplementedException(); }
-  internal static ulong DBAddImportLog(HandleRef db, string name, string deviceName, string formatName, string destinationURI, ulong dataSize, ulong[] assets) { throw new NotImplementedException(); } // a new import log (type bulk), its id
+  internal static ulong[] DBAssetIDs(HandleRef db, HandleRef criteria) { throw new NotImplementedException(); } // the assets (not in the trash) that the ILrdAssetCriteria handle selects; all of them for a null handle
+  internal static void DBRemoveAssets(HandleRef db, ulong[] assets) { throw new NotImplementedException(); }   // removes the assets from the database for good (their files are gone)
+  internal static bool DBInFavoriteOrAlbum(HandleRef db, ulong asset) { throw new NotImplementedException(); } // a favourite, or in an album
+  internal static ulong DBAddImportLog(HandleRef db, string name, string deviceName, string formatName, string destinationURI, ulong dataSize, ulong[] assets) { throw new NotImplementedException(); } // a new import log (type bulk, imported now, the assets it brought), its id
   internal static ulong[] DBImportLogAssets(HandleRef db, ulong log) { throw new NotImplementedException(); } // the assets the log brought; null for no such log
-  internal static void DBRemoveImportLog(HandleRef db, ulong log) { throw new NotImplementedException(); }
+  internal static void DBRemoveImportLog(HandleRef db, ulong log) { throw new NotImplementedException(); }  // marks the log deleted (its deleted date)
   internal static ulong DBAddSequence(HandleRef db, ulong[] stills) { throw new NotImplementedException(); } // a sequence asset of the stills, its id
   internal static ulong[] DBCancelSequence(HandleRef db, ulong sequence) { throw new NotImplementedException(); } // removes the sequence, gives back its stills
   // Part 2's hooks: media assets, media and registrar metadata.
   internal static IntPtr NewMediaAsset(string path) { throw new NotImplementedException(); }            // an ILrdMediaAsset handle for a file
   internal static string MediaAssetPath(HandleRef asset) { throw new NotImplementedException(); }       // the file behind an ILrdMediaAsset handle
-  internal static string[] MediaAssetVectorPaths(HandleRef assets) { throw new NotImplementedException(); }
+  internal static string[] MediaAssetVectorPaths(HandleRef assets) { throw new NotImplementedException(); } // the files of an ILrdMediaAssetVector handle
   internal static IntPtr NewMedia(string path) { throw new NotImplementedException(); }                 // an ILrdMedia handle for a file or a medium's root folder
-  internal static string[] MediaVectorPaths(HandleRef medias) { throw new NotImplementedException(); }
-  internal static int MetadataRating(HandleRef metadata) { throw new NotImplementedException(); }
-  internal static ulong[] MetadataTags(HandleRef metadata) { throw new NotImplementedException(); }
+  internal static string[] MediaVectorPaths(HandleRef medias) { throw new NotImplementedException(); }      // the files of an ILrdMediaVector handle
+  internal static int MetadataRating(HandleRef metadata) { throw new NotImplementedException(); }           // LrdAssetRegistrarMetadata.rating
+  internal static ulong[] MetadataTags(HandleRef metadata) { throw new NotImplementedException(); }        // the ids of LrdAssetRegistrarMetadata.tags; empty for none
   // DaysCore functions of parts 1 and 2.
   public static IntPtr MakeProcessTargetField(uint i, uint n) { throw new NotImplementedException(); }
   public static int GetField(HandleRef field) { throw new NotImplementedException(); }

@@ -103,7 +103,8 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdMediaDeviceManager(HandleRef self) { Delete(self); }
   public static IntPtr ILrdMediaDeviceManager_GetDevices(HandleRef self) { return Put(Devices().ToList()); }
 
-  /// <summary>Reads the drives again and tells the device listeners which came and which went.</summary>
+  /// <summary>Reads the drives again and tells the device listeners which went, which came and which
+  /// are found again.</summary>
   public static void ILrdMediaDeviceManager_RefreshDevices(HandleRef self) {
     Call(() => {
       List<Device> before, now = ReadDevices();
@@ -115,8 +116,9 @@ internal partial class DaysCorePINVOKE {
       }
       foreach (Device d in before.Where(b => !now.Any(n => n.root == b.root)))
         foreach (Director l in listeners) l.Call(0, (int)ILrdMediaDeviceChangeListener.ChangeType.Detach, ConvertFilePathToURI(d.root));
-      foreach (Device d in now.Where(n => !before.Any(b => b.root == n.root)))
-        foreach (Director l in listeners) l.Call(0, (int)ILrdMediaDeviceChangeListener.ChangeType.Attach, ConvertFilePathToURI(d.root));
+      foreach (Device d in now)
+        foreach (Director l in listeners)
+          l.Call(0, (int)(before.Any(b => b.root == d.root) ? ILrdMediaDeviceChangeListener.ChangeType.ReDiscover : ILrdMediaDeviceChangeListener.ChangeType.Attach), ConvertFilePathToURI(d.root));
     });
   }
 
