@@ -2,7 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Copies the files of its targets to the import folder and registers the copies.
+/// Copies the files of its targets (folders to the import folder, files to the command's folder) and
+/// registers the copies, with an import log.
 /// </summary>
 public class ILrdMediaDeviceTransferCommand : ILrdMediaDeviceCommand {
   private HandleRef swigCPtr;

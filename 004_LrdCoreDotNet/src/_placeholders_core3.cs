@@ -85,4 +85,11 @@ internal partial class DaysCorePINVOKE {
   public static string ConvertFrame2TimeCodeString(int frame, HandleRef info, bool df) { throw new NotImplementedException(); }
   public static int ConvertSec2Frame(ulong sec, HandleRef rate, int total) { throw new NotImplementedException(); }
   public static IntPtr GetUserSetting() { throw new NotImplementedException(); }
+  public static bool CanUseQuickSyncVideo() { throw new NotImplementedException(); }
+  public static string GetContentDBPath() { throw new NotImplementedException(); }
+  public static string GetThumbnailDBPath() { throw new NotImplementedException(); }
+  public static int LrdThumbnailSizeS_get() { return 0; }
+  public static int LrdThumbnailSizeM_get() { return 0; }
+  public static int LrdThumbnailPotisionNumerator_get() { return 0; }
+  public static int LrdThumbnailPotisionDenominator_get() { return 1; }
 }

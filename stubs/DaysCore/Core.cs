@@ -29,7 +29,7 @@ internal partial class DaysCorePINVOKE {
     return Put(new Director());
   }
 
-  static void Connect(HandleRef self, params Delegate[] calls) {
+  static void ConnectDirector(HandleRef self, params Delegate[] calls) {
     Director d = Get<Director>(self);
     if (d != null) d.calls = calls;
   }
@@ -87,8 +87,6 @@ internal partial class DaysCorePINVOKE {
   public static string LrdContentDBName() { return "Days.db"; }
   public static string LrdThumbnailFolderName() { return "Thumbnail"; }
   public static string LrdThumbnailDBName() { return "Thumbnail.db"; }
-  public static string GetContentDBPath() { return Path.Combine(dataFolder, LrdContentDBName()); }
-  public static string GetThumbnailDBPath() { return Path.Combine(dataFolder, LrdThumbnailFolderName(), LrdThumbnailDBName()); }
   public static ulong LrdSecondConstInvalid_get() { return ulong.MaxValue; }
 
   /// <summary>The licence error text: the format filled with the error code.</summary>
@@ -98,9 +96,6 @@ internal partial class DaysCorePINVOKE {
 
   /// <summary>There is no editor to start.</summary>
   public static bool LaunchEdius() { return false; }
-
-  /// <summary>The stand-in decodes nothing in hardware.</summary>
-  public static bool CanUseQuickSyncVideo() { return false; }
 
   // URIs: a file is known by its file:// URI.
   public static string ConvertURIToFilePath__SWIG_0(string uri, bool exception) {
@@ -240,10 +235,6 @@ internal partial class DaysCorePINVOKE {
   public static int CtsRecDateConstTimeZoneBits_get() { return 24; }
   public static int CtsRecDateConstTimeZoneDS_get() { return 0x40000000; }
   public static int CtsRecDateConstTimeZoneTM_get() { return unchecked((int)0x80000000); }
-  public static int LrdThumbnailSizeS_get() { return 160; }
-  public static int LrdThumbnailSizeM_get() { return 320; }
-  public static int LrdThumbnailPotisionNumerator_get() { return 1; }
-  public static int LrdThumbnailPotisionDenominator_get() { return 3; }
   public static int E_LRD_CANTOPENDBFILE_get() { return unchecked((int)0x8004A001); }
   public static int E_LRD_CANTCONVERTURI_get() { return unchecked((int)0x8004A002); }
   public static int E_LRD_INVALID_CRITERIAOPTION_get() { return unchecked((int)0x8004A003); }

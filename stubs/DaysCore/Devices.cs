@@ -272,15 +272,15 @@ internal partial class DaysCorePINVOKE {
   public static IntPtr new_ILrdMediaDeviceChangeListener() { return NewDirector(); }
   public static void delete_ILrdMediaDeviceChangeListener(HandleRef self) { Delete(self); }
   public static void ILrdMediaDeviceChangeListener_OnChangeListener(HandleRef self, int type, string uri) { }
-  public static void ILrdMediaDeviceChangeListener_director_connect(HandleRef self, ILrdMediaDeviceChangeListener.SwigDelegateILrdMediaDeviceChangeListener_0 d0) { Connect(self, d0); }
+  public static void ILrdMediaDeviceChangeListener_director_connect(HandleRef self, ILrdMediaDeviceChangeListener.SwigDelegateILrdMediaDeviceChangeListener_0 d0) { ConnectDirector(self, d0); }
   public static IntPtr new_ILrdMediaDeviceNodeChangeListener() { return NewDirector(); }
   public static void delete_ILrdMediaDeviceNodeChangeListener(HandleRef self) { Delete(self); }
   public static void ILrdMediaDeviceNodeChangeListener_OnChangeListener(HandleRef self, string uri) { }
-  public static void ILrdMediaDeviceNodeChangeListener_director_connect(HandleRef self, ILrdMediaDeviceNodeChangeListener.SwigDelegateILrdMediaDeviceNodeChangeListener_0 d0) { Connect(self, d0); }
+  public static void ILrdMediaDeviceNodeChangeListener_director_connect(HandleRef self, ILrdMediaDeviceNodeChangeListener.SwigDelegateILrdMediaDeviceNodeChangeListener_0 d0) { ConnectDirector(self, d0); }
   public static IntPtr new_ILrdMediaDeviceCommandProgressListener() { return NewDirector(); }
   public static void delete_ILrdMediaDeviceCommandProgressListener(HandleRef self) { Delete(self); }
   public static void ILrdMediaDeviceCommandProgressListener_OnProgressChanged(HandleRef self, int type, uint current, uint total, uint remaining_time, string msg) { }
-  public static void ILrdMediaDeviceCommandProgressListener_director_connect(HandleRef self, ILrdMediaDeviceCommandProgressListener.SwigDelegateILrdMediaDeviceCommandProgressListener_0 d0) { Connect(self, d0); }
+  public static void ILrdMediaDeviceCommandProgressListener_director_connect(HandleRef self, ILrdMediaDeviceCommandProgressListener.SwigDelegateILrdMediaDeviceCommandProgressListener_0 d0) { ConnectDirector(self, d0); }
 
   // ILrdMediaDeviceStore: the removable media and discs in the drives.
   public static void delete_ILrdMediaDeviceStore(HandleRef self) { Delete(self); }

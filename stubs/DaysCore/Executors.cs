@@ -89,7 +89,7 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdCopyNotifier(HandleRef self) { Delete(self); }
   public static void ILrdCopyNotifier_Update(HandleRef self) { }
   public static void ILrdCopyNotifier_CopyFinished(HandleRef self, string str) { }
-  public static void ILrdCopyNotifier_director_connect(HandleRef self, ILrdCopyNotifier.SwigDelegateILrdCopyNotifier_0 d0, ILrdCopyNotifier.SwigDelegateILrdCopyNotifier_1 d1) { Connect(self, d0, d1); }
+  public static void ILrdCopyNotifier_director_connect(HandleRef self, ILrdCopyNotifier.SwigDelegateILrdCopyNotifier_0 d0, ILrdCopyNotifier.SwigDelegateILrdCopyNotifier_1 d1) { ConnectDirector(self, d0, d1); }
 
   /// <summary>A register run over media assets: its progress, then the assets it added, found
   /// already registered (unless told not to check) and failed on.</summary>
@@ -138,7 +138,7 @@ internal partial class DaysCorePINVOKE {
   public static IntPtr new_ILrdRegisterNotifier() { return NewDirector(); }
   public static void delete_ILrdRegisterNotifier(HandleRef self) { Delete(self); }
   public static void ILrdRegisterNotifier_Update(HandleRef self) { }
-  public static void ILrdRegisterNotifier_director_connect(HandleRef self, ILrdRegisterNotifier.SwigDelegateILrdRegisterNotifier_0 d0) { Connect(self, d0); }
+  public static void ILrdRegisterNotifier_director_connect(HandleRef self, ILrdRegisterNotifier.SwigDelegateILrdRegisterNotifier_0 d0) { ConnectDirector(self, d0); }
 
   // Registering one media asset.
   public static IntPtr Register__SWIG_0(HandleRef db, HandleRef asset, HandleRef tm, HandleRef metadata) {

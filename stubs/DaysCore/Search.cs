@@ -46,7 +46,7 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdOfflineSearchNotifier(HandleRef self) { Delete(self); }
   public static void ILrdOfflineSearchNotifier_OfflineNotifier(HandleRef self, HandleRef id) { }
   public static void ILrdOfflineSearchNotifier_Update(HandleRef self) { }
-  public static void ILrdOfflineSearchNotifier_director_connect(HandleRef self, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_0 d0, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_1 d1) { Connect(self, d0, d1); }
+  public static void ILrdOfflineSearchNotifier_director_connect(HandleRef self, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_0 d0, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_1 d1) { ConnectDirector(self, d0, d1); }
 
   /// <summary>A restore: the offline assets and the files they are to be re-linked to.</summary>
   internal class Restore {
@@ -140,7 +140,7 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdRestoreOfflineNotifier(HandleRef self) { Delete(self); }
   public static void ILrdRestoreOfflineNotifier_SetRestoreNotifier(HandleRef self, HandleRef id) { }
   public static void ILrdRestoreOfflineNotifier_ExecuteNotifier(HandleRef self, HandleRef id, uint countOfExecutedItems, uint countOfTotalItems) { }
-  public static void ILrdRestoreOfflineNotifier_director_connect(HandleRef self, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_0 d0, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_1 d1) { Connect(self, d0, d1); }
+  public static void ILrdRestoreOfflineNotifier_director_connect(HandleRef self, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_0 d0, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_1 d1) { ConnectDirector(self, d0, d1); }
 
   /// <summary>A duplicate search: its target, its type and flags (name 1, size 2, date 4, id 8), its progress.</summary>
   internal class DuplicateSearch {
@@ -232,5 +232,5 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdDuplicateSearchNotifier(HandleRef self) { Delete(self); }
   public static void ILrdDuplicateSearchNotifier_Update(HandleRef self) { }
   public static void ILrdDuplicateSearchNotifier_DuplicateNotifier(HandleRef self, HandleRef ids) { }
-  public static void ILrdDuplicateSearchNotifier_director_connect(HandleRef self, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_0 d0, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_1 d1) { Connect(self, d0, d1); }
+  public static void ILrdDuplicateSearchNotifier_director_connect(HandleRef self, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_0 d0, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_1 d1) { ConnectDirector(self, d0, d1); }
 }
