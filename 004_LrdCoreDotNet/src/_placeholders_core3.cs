@@ -56,7 +56,7 @@ internal partial class DaysCorePINVOKE {
   internal static bool DBInFavoriteOrAlbum(HandleRef db, ulong asset) { throw new NotImplementedException(); } // a favourite, or in an album
   internal static ulong DBAddImportLog(HandleRef db, string name, string deviceName, string formatName, string destinationURI, ulong dataSize, ulong[] assets) { throw new NotImplementedException(); } // a new import log (type bulk, imported now, the assets it brought), its id
   internal static ulong[] DBImportLogAssets(HandleRef db, ulong log) { throw new NotImplementedException(); } // the assets the log brought; null for no such log
-  internal static void DBRemoveImportLog(HandleRef db, ulong log) { throw new NotImplementedException(); }  // marks the log deleted (its deleted date)
+  internal static void DBMarkImportLogDeleted(HandleRef db, ulong log) { throw new NotImplementedException(); }  // gives the log its deleted date (now)
   internal static ulong DBAddSequence(HandleRef db, ulong[] stills) { throw new NotImplementedException(); } // a sequence asset of the stills, its id
   internal static ulong[] DBCancelSequence(HandleRef db, ulong sequence) { throw new NotImplementedException(); } // removes the sequence, gives back its stills
   // Part 2's hooks: media assets, media and registrar metadata.

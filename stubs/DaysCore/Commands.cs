@@ -321,8 +321,8 @@ internal partial class DaysCorePINVOKE {
     return record;
   }
 
-  /// <summary>Verify compares the record with the disk; delete moves the import's unchanged files to
-  /// the recycle bin and removes their assets and the log.</summary>
+  /// <summary>Verify compares the record with the disk; delete moves the import's files that are
+  /// unchanged since to the recycle bin, removes their assets and marks the log deleted.</summary>
   public static bool ILrdMediaCommand_Execute(HandleRef self, HandleRef pListener) {
     return Call(() => {
       LogCommand c = Get<LogCommand>(self);
@@ -334,7 +334,7 @@ internal partial class DaysCorePINVOKE {
       c.added = r.folder != null && Directory.Exists(r.folder) ? MediaFiles(r.folder, true).Where(f => !r.files.ContainsKey(f) && File.GetCreationTimeUtc(f) > r.time).ToArray() : new string[0];
       if (c.id == LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID || c.canceled) return !c.canceled;
       List<ulong> removed = new List<ulong>();
-      bool all = c.updated.Length == 0;
+      bool all = true;
       foreach (string f in r.files.Keys.Except(c.updated).Where(File.Exists)) {
         if (c.canceled) break;
         ulong asset = DBFindAsset(c.db, f);
@@ -347,7 +347,7 @@ internal partial class DaysCorePINVOKE {
       }
       DBRemoveAssets(c.db, removed.ToArray());
       if (c.canceled || !all) return false;
-      DBRemoveImportLog(c.db, c.log);
+      DBMarkImportLogDeleted(c.db, c.log);
       if (r.folder != null && Directory.Exists(r.folder) && !Directory.EnumerateFileSystemEntries(r.folder).Any()) Directory.Delete(r.folder);
       lock (importRecords) importRecords.Remove(c.log);
       return true;
@@ -364,9 +364,12 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdMediaCommandProgressListener(HandleRef self) { Delete(self); }
   public static void ILrdMediaCommandProgressListener_director_connect(HandleRef self) { }
 
-  /// <summary>Whether the import's files are still all there, unchanged, to be moved to the trash.</summary>
+  /// <summary>Whether some of the import's files are still there to be moved to the trash.</summary>
   public static bool CanMoveToSystemTrashBox(HandleRef db, HandleRef logID) {
-    return Call(() => IsUnchanged(db, IDOf(logID)));
+    return Call(() => {
+      ImportRecord r = Record(db, IDOf(logID));
+      return r != null && r.files.Keys.Any(File.Exists);
+    });
   }
 
   public static bool IsUnchangedBulkImageFiles(HandleRef db, HandleRef logID) {
