@@ -35,8 +35,10 @@ internal partial class DaysCorePINVOKE {
     internal string opened;
     internal volatile bool canceled;
 
+    /// <summary>The media files of the targets; without targets, those of the command's own node.</summary>
     internal List<string> Files() {
-      return nodes.SelectMany(n => MediaFiles(n.path, recursive)).Concat(assets.Where(File.Exists)).ToList();
+      List<Node> folders = nodes.Count == 0 && assets.Count == 0 ? new List<Node> { node } : nodes;
+      return folders.SelectMany(n => MediaFiles(n.path, recursive)).Concat(assets.Where(File.Exists)).ToList();
     }
   }
 
