@@ -41,12 +41,50 @@ internal partial class DaysCorePINVOKE {
     // Registration, for the register and import engines of the stand-in.
 
     internal Asset Register(string path, ulong importLog) {
-      var fi = new System.IO.FileInfo(path);
-      var a = new Asset { db = this, id = NewId(), path = path, name = fi.Name, importLog = importLog, type = TypeOf(path) };
-      if (fi.Exists) { a.size = (ulong)fi.Length; a.shoot = a.lastWrite = fi.LastWriteTime; }
+      var a = new Asset { db = this, id = NewId(), path = path, name = Path.GetFileName(path), importLog = importLog, type = TypeOf(path) };
+      Read(a);
       lock (this) assets[a.id] = a;
       Changed(importLog != 0 ? AssetChangeType.kLrsdMACTAssetImported : AssetChangeType.kLrsdMACTAssetCreated, a.id);
       return a;
+    }
+
+    /// <summary>Reads the size and dates of the asset's file (again).</summary>
+    internal static void Read(Asset a) {
+      var fi = new System.IO.FileInfo(a.path);
+      if (fi.Exists) { a.size = (ulong)fi.Length; a.shoot = a.lastWrite = fi.LastWriteTime; }
+    }
+
+    /// <summary>The asset registered with this file, or null.</summary>
+    internal Asset FindAsset(string path) {
+      lock (this) return assets.Values.FirstOrDefault(a => string.Equals(a.path, path, StringComparison.OrdinalIgnoreCase));
+    }
+
+    // Still sequences: the stills leave the list for the one asset that stands for them, and come back when it is cancelled.
+
+    internal Asset AddSequence(IEnumerable<ulong> ids) {
+      Asset seq;
+      lock (this) {
+        var stills = ids.Where(assets.ContainsKey).Select(i => assets[i]).OrderBy(a => a.shoot).ThenBy(a => a.id).ToList();
+        Asset first = stills[0];
+        seq = new Asset { db = this, id = NewId(), path = first.path, name = first.name, type = LrdAssetType.Video, clip = LrdClipType.ClipType_Still_Sequence,
+          shoot = first.shoot, lastWrite = first.lastWrite, size = (ulong)stills.Sum(a => (decimal)a.size), cx = first.cx, cy = first.cy, stills = stills };
+        foreach (Asset a in stills) assets.Remove(a.id);
+        assets[seq.id] = seq;
+      }
+      Changed(AssetChangeType.kLrsdMACTAssetDeleted, seq.stills.Select(a => a.id).ToArray());
+      Changed(AssetChangeType.kLrsdMACTAssetCreated, seq.id);
+      return seq;
+    }
+
+    internal List<Asset> CancelSequence(Id id) {
+      Asset seq = GetAsset(id);
+      lock (this) {
+        assets.Remove(seq.id);
+        foreach (Asset a in seq.stills) assets[a.id] = a;
+      }
+      Changed(AssetChangeType.kLrsdMACTAssetDeleted, seq.id);
+      Changed(AssetChangeType.kLrsdMACTAssetCreated, seq.stills.Select(a => a.id).ToArray());
+      return seq.stills;
     }
 
     /// <summary>The asset type of a file by its extension, as the media layer knows it (MediaFiles.cs).</summary>
@@ -302,7 +340,12 @@ internal partial class DaysCorePINVOKE {
     // The database file.
 
     public string GetPath() { return path; }
-    public void OpenInMemory(string uri) { path = uri; inMemory = true; }
+    /// <summary>A database of a device folder's media files (a device's view before its import).</summary>
+    public void OpenInMemory(string uri) {
+      path = uri;
+      inMemory = true;
+      foreach (string file in MediaFiles(MediaPath(uri), false)) Register(file, 0);
+    }
     public bool IsInMemory() { return inMemory; }
     public void SetManagedSoftwareName(string name) { software = name; }
     public string GetManagedSoftwareName() { return software; }

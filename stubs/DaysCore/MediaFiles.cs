@@ -288,6 +288,13 @@ internal partial class DaysCorePINVOKE {
     Call(() => Get<Vec>(self).RemoveAt(index));
   }
 
+  // ILrdMediaVector: the media a copy executer copies.
+  internal static IntPtr new_ILrdMediaVector() { return Put(new Vec()); }
+  internal static void delete_ILrdMediaVector(HandleRef h) { Delete(h); }
+  internal static void ILrdMediaVector_Add(HandleRef self, HandleRef x) { Call(() => Get<Vec>(self).Add(Get<object>(x))); }
+  internal static uint ILrdMediaVector_size(HandleRef self) { return (uint)Get<Vec>(self).Count; }
+  internal static IntPtr ILrdMediaVector_getitem(HandleRef self, int index) { return Call(() => Put(Get<Vec>(self)[index])); }
+
   internal static void delete_CtsMetaDataIdVector(HandleRef jarg1) {
     Delete(jarg1);
   }

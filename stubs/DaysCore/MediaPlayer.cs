@@ -97,6 +97,10 @@ internal partial class DaysCorePINVOKE {
   internal static IntPtr LrdCreateMediaPlayer() { return Put(new Player()); }
   internal static IntPtr LrdCreateMediaPlayerView() { return Put(new PlayerView()); }
   internal static string ConvertFrame2TimeCodeString(int frame, HandleRef info, bool bDefaultDF) { return TimeCode(frame); }
+  /// <summary>The frame at sec seconds at the rate, within the clip's frames.</summary>
+  internal static int ConvertSec2Frame(ulong sec, HandleRef rate, int totalFrames) {
+    return Call(() => (int)Math.Max(0, Math.Min(sec * Get<Fraction>(rate).Value, totalFrames - 1)));
+  }
 
   // ILrdMediaPlayer
   internal static void delete_IGarsavelMediaPlayer(HandleRef h) {

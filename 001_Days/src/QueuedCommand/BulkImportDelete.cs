@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Days.LrdConstant;
-using LrdCoreDotNetCLR;
+using LrdCoreDotNet;
 using Days.LrdGlobalDataName;
 using Days.ClientApplication;
 using System;
@@ -14,7 +14,7 @@ namespace Days.QueuedCommand
 	/// Queued job that verifies one import log, hands the result to the UI, then blocks until the
 	/// user answers before deleting that log.
 	/// </summary>
-	public class BulkImportDelete: LrdCoreDotNetCLR.ILrdMediaCommandProgressListener, ILrdOperation
+	public class BulkImportDelete: ILrdMediaCommandProgressListener, ILrdOperation
 	{
 		UIUpdateHandler _OnUpdateHandler;
 		public event UIUpdateHandler UIUpdate
@@ -53,7 +53,7 @@ namespace Days.QueuedCommand
 		
 		LrdGlobalData GD = LrdGlobalData.GetInstance();
 
-	    LrdCoreDotNetCLR.ILrdMediaImportLogDeleteCommand dcmd = null;
+	    ILrdMediaImportLogDeleteCommand dcmd = null;
 
 		object UserInfo = null;
 		
@@ -118,8 +118,8 @@ namespace Days.QueuedCommand
 				
 				if(bCancel) return;
 
-				using (LrdCoreDotNetCLR.ILrdMediaCommand cmd01 = LrdCoreDotNetCLR.DaysCore.CreateMediaCommand(LrdCoreDotNetCLR.LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID)){
-				using (LrdCoreDotNetCLR.ILrdMediaImportLogVerifyCommand vcmd = LrdCoreDotNetCLR.DaysCore.QueryImportLogVerifyCommandInterface(cmd01) ){
+				using (ILrdMediaCommand cmd01 = DaysCore.CreateMediaCommand(LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID)){
+				using (ILrdMediaImportLogVerifyCommand vcmd = DaysCore.QueryImportLogVerifyCommandInterface(cmd01) ){
 				
 					vcmd.SetImportLogID(GD.DB, id);
 					if ( vcmd.CanExecute() )
@@ -134,13 +134,13 @@ namespace Days.QueuedCommand
 
 					vcmd.SetImportLogID(GD.DB, id);
 
-					using (LrdCoreDotNetCLR.ILrdImportLogVerifyResult resImport = vcmd.GetVerifyImportLogResult()){
+					using (ILrdImportLogVerifyResult resImport = vcmd.GetVerifyImportLogResult()){
 
 						if(_OnUpdateHandler != null)
 						{
 							// The verify result is disposed as soon as the handler returns, so
 							// handlers must read it synchronously and not keep it.
-							_OnUpdateHandler(new Tuple<LrdCoreDotNetCLR.ILrdImportLogVerifyResult, LrdImportLogID>(resImport, id), null);
+							_OnUpdateHandler(new Tuple<ILrdImportLogVerifyResult, LrdImportLogID>(resImport, id), null);
 						}
 
 					}
@@ -153,13 +153,13 @@ namespace Days.QueuedCommand
 				
 				if(bCancel || csource.IsCancellationRequested) return;
 
-				using (LrdCoreDotNetCLR.ILrdMediaCommand cmd1 = LrdCoreDotNetCLR.DaysCore.CreateMediaCommand(LrdCoreDotNetCLR.LrdMediaCommandID.kLrdMediaImportLogDeleteCommandID)){
+				using (ILrdMediaCommand cmd1 = DaysCore.CreateMediaCommand(LrdMediaCommandID.kLrdMediaImportLogDeleteCommandID)){
 
 					// Assigned under the lock so Cancel either sees no delete command yet or sees
 					// a ready one it can cancel.
 					lock(lockObj)
 					{
-						dcmd = LrdCoreDotNetCLR.DaysCore.QueryImportLogDeleteCommandInterface(cmd1);
+						dcmd = DaysCore.QueryImportLogDeleteCommandInterface(cmd1);
 						dcmd.SetImportLogID(GD.DB, id);
 					}
 
@@ -178,7 +178,7 @@ namespace Days.QueuedCommand
 				}
 
 			}
-			catch(LrdCoreDotNetCLR.ILrdCoreException ex)
+			catch(ILrdCoreException ex)
 			{
 				Application.Current.Dispatcher.BeginInvoke((Action)(() => 
 				{
