@@ -84,7 +84,7 @@ namespace Days.QueuedCommand
 
             ShowBallon.show(LrdBallonMessage.StartCopy, stored_path);
             ILrdCopyExecuteResult xx = null;
-            this.vec = new IGarsavelMediaVector();
+            this.vec = new ILrdMediaVector();
             try {
                 ILrdThumbnailManager tm = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
 
@@ -241,7 +241,7 @@ namespace Days.QueuedCommand
         bool bCancel = false;
 
         GarsavelStatusControl status;
-        IGarsavelMediaVector vec;
+        ILrdMediaVector vec;
         int cnt = 0;
         BitmapSource bip;
 
