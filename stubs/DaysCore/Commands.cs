@@ -1,7 +1,7 @@
 // Stand-in for the native core's device commands and import log commands: register the media files of
 // folders in the content database, transfer (bulk import) them to the import folder and register the
 // copies with an import log, refresh a folder, open a file for the player; verify an import log against
-// the disk and delete what an import brought. The content database is part 1's (ContentDB.Database.cs):
+// the disk and delete what an import brought. The database is the content database (ContentDB.Database.cs):
 // an import log records its assets, and their size and dates as registered. Progress listeners hear each step.
 using System;
 using System.Collections.Generic;

@@ -237,12 +237,9 @@ internal partial class DaysCorePINVOKE {
   }
   internal static IntPtr LrdMediaSourceResolver_CreateSources(string uri) {
     var media = new List<Media>();
-    string folder = MediaPath(uri);
-    if (Directory.Exists(folder)) {
-      foreach (string file in Directory.GetFiles(folder)) {
-        Media m = OpenMedia(file);
-        if (m != null) media.Add(m);
-      }
+    foreach (string file in MediaFiles(MediaPath(uri), false)) {
+      Media m = OpenMedia(file);
+      if (m != null) media.Add(m);
     }
     return Put(new Vec(media));
   }
