@@ -97,8 +97,14 @@ internal partial class DaysCorePINVOKE {
   /// <summary>The object behind a director: the delegates that its proxy connected, called back by the stand-in.</summary>
   internal class Listener {
     public Delegate[] callbacks = new Delegate[0];
+    /// <summary>Calls the override in the slot (none after LrdCoreDisableCallbacks); its exception is the caller's.</summary>
     public void Call(int slot, params object[] args) {
-      if (slot < callbacks.Length && callbacks[slot] != null) callbacks[slot].DynamicInvoke(args);
+      if (callbacksDisabled || slot >= callbacks.Length || callbacks[slot] == null) return;
+      try {
+        callbacks[slot].DynamicInvoke(args);
+      } catch (System.Reflection.TargetInvocationException e) {
+        throw e.InnerException;
+      }
     }
   }
 
@@ -119,6 +125,7 @@ internal partial class DaysCorePINVOKE {
     public Fraction rate = new Fraction();
     public bool interlaced, hidden, trashed, gps, gpx;
     public Dictionary<string, AdditionalInfo> infos = new Dictionary<string, AdditionalInfo>();
+    public List<Asset> stills = new List<Asset>();   // the stills a still sequence stands for
 
     public Id GetID() { return new Id(id); }
     public string GetURI() { return new Uri(path).AbsoluteUri; }
@@ -147,6 +154,7 @@ internal partial class DaysCorePINVOKE {
     public void SetComment(string comment) { this.comment = comment; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
     public void DeleteGpxCoordinate() { gpx = gps = false; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
     public Asset GetStillSequenceOperation() { return this; }
+    public void Relink(string path) { this.path = path; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
     public void SetFrameRate(Fraction f) { rate = new Fraction { num = f.num, den = f.den }; db.Changed(AssetChangeType.kLrsdMACTAssetFrameRate, id); }
     public string Extension { get { return Path.GetExtension(path).TrimStart('.').ToUpperInvariant(); } }
     public bool Exists { get { return File.Exists(path) || Directory.Exists(path); } }
@@ -232,7 +240,7 @@ internal partial class DaysCorePINVOKE {
     public ILrdImportLog.LrdImportLogProcessType GetImportType() { return type; }
     public ulong GetDataSize() { lock (db) return (ulong)Assets.Sum(a => (decimal)a.size); }
     public bool IncludeNotSetTag(string category) { lock (db) return Assets.Any(a => !db.HasTagOf(a, category)); }
-    IEnumerable<Asset> Assets { get { return db.assets.Values.Where(a => a.importLog == id); } }
+    internal IEnumerable<Asset> Assets { get { return db.assets.Values.Where(a => a.importLog == id); } }
   }
 
   internal class TrashBox {
