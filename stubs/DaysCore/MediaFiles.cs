@@ -237,12 +237,9 @@ internal partial class DaysCorePINVOKE {
   }
   internal static IntPtr LrdMediaSourceResolver_CreateSources(string uri) {
     var media = new List<Media>();
-    string folder = MediaPath(uri);
-    if (Directory.Exists(folder)) {
-      foreach (string file in Directory.GetFiles(folder)) {
-        Media m = OpenMedia(file);
-        if (m != null) media.Add(m);
-      }
+    foreach (string file in MediaFiles(MediaPath(uri), false)) {
+      Media m = OpenMedia(file);
+      if (m != null) media.Add(m);
     }
     return Put(new Vec(media));
   }
@@ -287,6 +284,13 @@ internal partial class DaysCorePINVOKE {
   internal static void ILrdMediaAssetVector_RemoveAt(HandleRef self, int index) {
     Call(() => Get<Vec>(self).RemoveAt(index));
   }
+
+  // ILrdMediaVector: the media a copy executer copies.
+  internal static IntPtr new_ILrdMediaVector() { return Put(new Vec()); }
+  internal static void delete_ILrdMediaVector(HandleRef h) { Delete(h); }
+  internal static void ILrdMediaVector_Add(HandleRef self, HandleRef x) { Call(() => Get<Vec>(self).Add(Get<object>(x))); }
+  internal static uint ILrdMediaVector_size(HandleRef self) { return (uint)Get<Vec>(self).Count; }
+  internal static IntPtr ILrdMediaVector_getitem(HandleRef self, int index) { return Call(() => Put(Get<Vec>(self)[index])); }
 
   internal static void delete_CtsMetaDataIdVector(HandleRef jarg1) {
     Delete(jarg1);
