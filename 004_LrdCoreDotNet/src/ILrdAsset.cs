@@ -88,6 +88,11 @@ public class ILrdAsset : ILrdAssetReader {
     return ret;
   }
 
+  public virtual void SetGpxCoordinate(double latitude, double longitude) {
+    DaysCorePINVOKE.ILrdAsset_SetGpxCoordinate(swigCPtr, latitude, longitude);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
   public virtual void DeleteGpxCoordinate() {
     DaysCorePINVOKE.ILrdAsset_DeleteGpxCoordinate(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();

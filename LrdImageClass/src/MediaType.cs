@@ -14,5 +14,6 @@ namespace Days.LrdImageItem
         Folder,
         Unknown,
         AnalyzeFailed,
+        eDocumentType,
     }
 }

@@ -9,6 +9,12 @@ namespace Days.LrdUtility
     /// <summary>Texts made for the screen.</summary>
     public static class LrdGUIHelper
     {
+        /// <summary>The date the views file an asset under (its shooting date).</summary>
+        public static System.DateTime GetDisplayDate(Days.LrdImageItem.ImageFile file)
+        {
+            return file.DTime;
+        }
+
         /// <summary>The text with each of chars replaced by replacement.</summary>
         public static string ReplaceChars(string text, char[] chars, string replacement)
         {

@@ -1054,6 +1054,10 @@ internal partial class DaysCorePINVOKE {
     return Call(() => Get<Asset>(self).HaveGpxLocation());
   }
 
+  internal static void ILrdAsset_SetGpxCoordinate(HandleRef self, double latitude, double longitude) {
+    Call(() => Get<Asset>(self).SetGpxCoordinate(latitude, longitude));
+  }
+
   internal static void ILrdAsset_DeleteGpxCoordinate(HandleRef self) {
     Call(() => Get<Asset>(self).DeleteGpxCoordinate());
   }

@@ -118,6 +118,7 @@ internal partial class DaysCorePINVOKE {
     public int favorite, rotation, cx, cy;
     public Fraction rate = new Fraction();
     public bool interlaced, hidden, trashed, gps, gpx;
+    public double latitude, longitude;
     public Dictionary<string, AdditionalInfo> infos = new Dictionary<string, AdditionalInfo>();
 
     public Id GetID() { return new Id(id); }
@@ -145,6 +146,7 @@ internal partial class DaysCorePINVOKE {
     public AdditionalInfo GetAdditionalInfo(string name) { AdditionalInfo i; return infos.TryGetValue(name, out i) ? i : null; }
     public void SetName(string name) { this.name = name; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
     public void SetComment(string comment) { this.comment = comment; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
+    public void SetGpxCoordinate(double lat, double lon) { latitude = lat; longitude = lon; gpx = gps = true; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
     public void DeleteGpxCoordinate() { gpx = gps = false; db.Changed(AssetChangeType.kLrsdMACTAssetUpdated, id); }
     public Asset GetStillSequenceOperation() { return this; }
     public void SetFrameRate(Fraction f) { rate = new Fraction { num = f.num, den = f.den }; db.Changed(AssetChangeType.kLrsdMACTAssetFrameRate, id); }

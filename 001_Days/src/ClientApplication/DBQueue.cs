@@ -1,4 +1,3 @@
-using LIT.Anniversary.ContentDatabase;
 using System.Linq;
 
 namespace Days.ClientApplication

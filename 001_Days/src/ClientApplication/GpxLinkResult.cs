@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
-using Lrd.ImageClass;
 
 
 using System.Windows;
@@ -14,14 +13,7 @@ using System.Windows.Threading;
 using System.Runtime.Serialization.Json;
 using System.Security.Cryptography;
 using System.Web;
-using Days.WebService;
 using Days.LrdImageItem;
-using Days.LrdExifTagItem;
-using Days.JsonInfo;
-using Days.ClientData;
-using Days.GlobalData;
-using Days.Constant;
-using Days.PlugInManager;
 
 
 namespace Days.ClientApplication

@@ -16,4 +16,5 @@ namespace Days.ClientApplication
     public delegate void SetProgressBarValue(uint current, uint total);
     public delegate void NoPramNoReturnHandler();
     public delegate void ListBarUpdateHander();
+    public delegate void GPXAddMapToPropertyHandler(System.Collections.Generic.List<GpxLinkResult> list);
 }

@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace Days
+{
+    /// <summary>Win32 functions the views call directly.</summary>
+    public static class LrdNative
+    {
+        /// <summary>One contact of a WM_TOUCH message (x and y in hundredths of a pixel).</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct TOUCHINPUT
+        {
+            public int x;
+            public int y;
+            public IntPtr hSource;
+            public int dwID;
+            public int dwFlags;
+            public int dwMask;
+            public int dwTime;
+            public IntPtr dwExtraInfo;
+            public int cxContact;
+            public int cyContact;
+        }
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [Out] TOUCHINPUT[] pInputs, int cbSize);
+
+        /// <summary>Shortens path with an ellipsis to at most cchMax characters.</summary>
+        [DllImport("shlwapi.dll", CharSet = CharSet.Auto)]
+        public static extern uint PathCompactPathEx([Out] StringBuilder pszOut, string szPath, uint cchMax, int dwFlags);
+    }
+}
