@@ -11,7 +11,6 @@ using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.JalveRio;
-using Days.LrdImageClass;
 using Microsoft.Win32;
 using System.Globalization;
 using System.Runtime.InteropServices;

@@ -13,7 +13,6 @@ using System.Windows.Threading;
 using System.Windows.Markup;
 using System.Windows.Shell;
 
-using Days.Controls;
 using Days.Tools;
 using Days.JalveRio;
 using Days.LrdImageItem;

@@ -15,34 +15,18 @@ using System.Windows.Media.Effects;
 using System.Windows.Resources;
 using System.Windows.Threading;
 
-using Days.LrdCallbackThreadDispatcher;
 using Days.JalveRio;
 using Days.LrdConstant;
-using Days.LrdContainerDialogBox;
-using Days.ILrdCoreException;
-using Days.LrdDragImage;
 using Days.LrdGlobalDataName;
-using Days.LrdIME;
-using Days.LrdImageClass;
 using Days.LrdImageItem;
-using Days.LrdLicenseChecker;
-using Days.LrdMetadataControl;
-using Days.LrdOperationIdleHandler;
 using Days.LrdPageTransitions;
-using Days.LrdPlugInManager;
-using Days.LrdPythonExecutor;
-using Days.LrdQRcodeApi;
-using Days.LrdQueuedCommand;
-using Days.LrdThumbanilApi;
-using Days.LrdUIManager;
-using Days.LrdUIManager.LrdSaveDialog;
 using Days.LrdUtility;
 using Days.QueuedCommand;
 
 namespace Days.ClientApplication
 {
     // Interaction logic for MainWindow.xaml
-    public partial class MainWindow : Window, IDisposable, IComponentConnector, IStyleConnector
+    public partial class MainWindow : Window, IDisposable
     {
         #region TestCode
         private void KeyDown_MainWindow(object sender, KeyEventArgs e)

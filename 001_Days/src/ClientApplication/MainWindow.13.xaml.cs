@@ -16,8 +16,6 @@ using System.Windows.Interop;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Days.LrdApplicationMoniter;
-using Days.LrdCatalogTree;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;

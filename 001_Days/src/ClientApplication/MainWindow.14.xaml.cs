@@ -1,13 +1,7 @@
-using Days.ClientApplication.Inport;
-using Days.ClientApplication.Sidebar;
-using Days.Dialogs;
 using Days.LrdConstant;
-using Days.LrdCore;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdPageTransitions;
-using Days.LrdPlugInFramework;
-using Days.GalsaVia;
 using Days.QueuedCommand;
 using Days.Tools;
 using Days.LrdUtility;
@@ -19,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
-using Thumbnail.Caching;
 using Brushes = System.Windows.Media.Brushes;
 using Forms = System.Windows.Forms;
 using Size = System.Windows.Size;
@@ -30,14 +23,9 @@ using System.Runtime.Remoting;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System.Windows.Media;
 using System.Reflection;
-using Days.LrdUploaderUtil;
-using Days.LrdPlugInManager;
-using Days.LrdConnect;
-using Days.LrdUploaderApplication.Collections;
 using System.Windows.Shapes;
 using System.Threading.Tasks;
 using System.Threading;
-using Day5;
 
 /////////////////////////////////////////////////////////////////////
 namespace Days.ClientApplication
@@ -886,30 +874,5 @@ namespace Days.ClientApplication
             return bRet;
         }
 
-        #region xaml信号を結ぶメソッド
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Days;component/mainwindow.xaml", System.UriKind.Relative);
-
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler)
-        {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        #endregion
     }
 }

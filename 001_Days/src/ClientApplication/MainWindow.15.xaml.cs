@@ -11,7 +11,6 @@ using Days.JalveRio;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System.ServiceModel;
-using Days.LrdGlobalData;
 
 
 namespace Days.ClientApplication

@@ -18,33 +18,23 @@ using System.IO;
 using Days.LrdImageItem;
 using System.Threading;
 
-using Days.Dialog;
-using Days.LrdCalendarStompAgent;
 using Days.LrdConstant;
 using Days.LrdUtility;
-using Days.LrdFilterItem;
 using Days.LrdGlobalDataName;
 
 using Days.Commnad;
-using RecordDlg;
 
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using Days.LrdList;
 
-using RollerLib;
 using Days.JalveRio;
-using Days.LrdWin32API;
 
 
 using System.Windows.Forms.Integration;
 using System.Runtime.InteropServices;
-using Controller;
 
 using Forms = System.Windows.Forms;
-using Days.LrdPlugInManager;
-using Days.Chapter;
 
 namespace Days.ClientApplication
 {

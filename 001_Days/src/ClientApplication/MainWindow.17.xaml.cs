@@ -12,21 +12,14 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Shell;
 using System.Windows.Threading;
-using Days.ClientApplication.Contents;
-using Days.Controls;
-using Days.Layout;
-using Days.Layout.Organizer;
-using Days.Layout.PerformancePage;
 using Days.JalveRio;
-using Days.ServiceProvider;
 using Days.Tools;
-using LrdGlobalClass;
 using Microsoft.WindowsAPICodePack.Shell;
 using Days.ICommandAsync;
 
 namespace Days.ClientApplication
 {
-	public partial class MainWindow : Window, IDisposable, IComponentConnector, IStyleConnector
+	public partial class MainWindow : Window, IDisposable
 	{
 		/// <summary>
 		/// Plain data row for import history and deleted items. Date, delDate and pathURI are kept
@@ -157,12 +150,6 @@ namespace Days.ClientApplication
 			{
 				return 0;
 			}
-		}
-
-		public double RoationPreview
-		{
-			get;
-			set;
 		}
 
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Days.ClientApplication
     /// <summary>
     /// MainWindow.xaml에 대한 상호 작용 논리
     /// </summary>
-    public partial class MainWindow : Window, IDisposable, IComponentConnector, IStyleConnector
+    public partial class MainWindow : Window, IDisposable
     {
         /// <summary>
         /// 메일, 문의 후 이벤트 처리

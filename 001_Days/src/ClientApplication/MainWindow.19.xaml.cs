@@ -127,8 +127,6 @@ namespace Days.ClientApplication
             }
         }
 
-        bool bAddRemovingFavorite = false;
-
         private async void AddRemoveFavoriteNode(object sender, RoutedEventArgs e)
         {
             try

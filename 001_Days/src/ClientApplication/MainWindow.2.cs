@@ -10,13 +10,11 @@ using Microsoft.WindowsAPICodePack.Shell;
 
 namespace Days.ClientApplication
 {
-	using Days.TrialMode;
 	using Days.JalveRio;
 	using System.Windows.Media.Animation;
 	using System.Windows.Controls;
 	using System.Windows.Input;
 	using System.Diagnostics;
-	using Days.LrdPreloadPageObject;
 	using Days.LrdGlobalDataName;
 	using Days.Properties;
 	using System.Windows.Media.Effects;

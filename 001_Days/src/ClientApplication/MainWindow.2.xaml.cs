@@ -10,47 +10,22 @@ using System.ServiceModel;
 using System.Drawing.Imaging;
 using System.Security.Cryptography;
 
-using Days.ClientApplication.MainWindowViewer;
-using Days.ClientApplication.Setting;
-using Days.ClientApplication.ClientDefine;
-using Days.ClientApplication.ViewModel;
 
 using Days.LrdConstant;
-using Days.LrdGlobalData;
-using Days.LrdGlobalData.GD;
-using Days.LrdGlobalData.View;
-using Days.LrdGlobalData.Utility;
-using Days.LrdGlobalData.Global;
 
-using Days.GalsaVia.Effects;
-using Days.GalsaVia.Tabs.SearchTabViewModel;
 
-using Days.JalveRio.Controls;
-using Days.JalveRio.UiControls;
-using Days.JalveRio.Dialog;
-using static Days.JalveRio.FolderTreeViewModel;
 
-using Days.PlugInManager;
-using Days.WpfControlManager;
-using Days.CustomizedComponent;
 using Days.QueuedCommand;
-using Days.GraphicsManager;
 
 using Days.LrdImageItem;
 using System.Windows.Controls.Primitives;
 
 using System.Runtime.CompilerServices;
 
-using Days.ShellRelation.CopyTool;
-using Days.ClientApplication.Setting.SubPage;
-using Days.ClientApplication.MainPage;
-using Days.ClientApplication.SnapPage;
-using Days.ClientApplication.Setting.UserControls;
-using Days.ClientCommon;
 
 namespace Days.ClientApplication
 {
-    public partial class MainWindow : System.Windows.Window, System.IDisposable, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MainWindow : System.Windows.Window, System.IDisposable
     {
         /// <summary>
         /// Maps a sort order to the number that is stored for it. Each USER_ value is its plain

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Lrd.CoreDotNet;
 using Days.JalveRio;
 using Days.Commnad;
 using Days.LrdConstant;

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace Days.ClientApplication
 {
-    public partial class MainWindow : System.Windows.Window, System.IDisposable, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MainWindow : System.Windows.Window, System.IDisposable
     {
         /// <summary>
         /// Handles the duplicate-search button. The search runs off the UI thread on

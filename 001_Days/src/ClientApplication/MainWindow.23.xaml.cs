@@ -18,38 +18,10 @@ using System.ServiceModel;
 
 using Days.Commnad;
 using Days.GetFunction;
-using Days.LrdCommon;
 using Days.JalveRio;
 using Days.LrdConstant;
-using Days.LrdDatabase;
-using Days.LrdIMS;
-using Days.LrdMessage;
-using Days.LrdImageControl;
 using Days.LrdImageItem;
 using Days.LrdGlobalDataName;
-using Days.LrdGrid;
-using Days.LrdIMSClass;
-using Days.LrdMouseNavigation;
-using Days.LrdPopup;
-using Days.LrdSection;
-using Days.LrdSideBar;
-using Days.LrdThreadPool;
-using Days.LrdToolTip;
-using Days.LrdUIProgress;
-using Days.LrdUIProgressControl;
-using Days.LrdUIThemes;
-using Days.LrdViewer;
-using Days.LrdViewer.IMCPROFILE;
-using Days.LrdViewer.LUTPROFILE;
-using Days.LrdViewer.PLACEMENT;
-using Days.LrdWrapPanel;
-using Days.LrdWindowName;
-using Days.LrdWindowExplorer;
-using Days.LrdWindowSetting;
-using Days.LrdDialog;
-using Days.LrdWcfServer;
-using Days.UploadWindow;
-using Days.LrdServerSetting;
 
 
 namespace Days.ClientApplication

@@ -7,15 +7,9 @@ using System.Windows.Shell;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using Days.JalveRio;
-using Days.JalveRio.LrdListView;
-using Days.JalveRio.LrdListView.LrdGridView;
-using Days.GalsaVia;
 
 using static Days.LrdConstant.LrdGlobalConst;
 
-using Days.LrdCoreModule;
-using Days.LrdImageClass;
-using Days.LrdPlugInManager;
 
 using Microsoft.Win32;
 

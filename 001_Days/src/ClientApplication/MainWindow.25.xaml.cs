@@ -122,24 +122,6 @@ namespace Days.ClientApplication
 				}
 			}
 		}
-		private async void SetNumberOfAssetImportHistory(LrdImportLogID id, LrdAlbumEditBox box)
-		{
-			// When Item1 is set, the highlight is left unchanged. Otherwise Item2 turns the
-			// highlight on or off.
-			Tuple<bool, bool> result = await GD.TaskStart(Task.Factory.StartNew(new Func<object, bool>(HasImportLogNewAssets), new LrdImportLogID(id.id)), MethodBase.GetCurrentMethod().Name);
-			if (result.Item1)
-			{
-				return;
-			}
-			if (result.Item2)
-			{
-				box.bChangeColor = true;
-			}
-			else
-			{
-				box.bChangeColor = false;
-			}
-		}
 		/// <summary>
 		/// The text change is awaited first, so the player reopens on the updated video.
 		/// </summary>

@@ -11,7 +11,6 @@ using System.Windows.Threading;
 using System.ComponentModel;
 using System.Threading.Tasks;
 
-using DaysCore = Days.LrdCoreLibrary.LrdCore;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System.IO;
@@ -20,16 +19,12 @@ using Days.LrdConstant;
 using Days.Properties;
 using Days.LrdGlobalDataName;
 
-using Lrd.Log;
 using Days.JalveRio;
 using Days.LrdImageItem;
 using Days.Commnad;
-using Days.Performance;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 
-using Days.LrdUtil;
-using Days.LrdMenu;
 
 namespace Days.ClientApplication
 {

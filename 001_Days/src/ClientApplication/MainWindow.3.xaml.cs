@@ -1,5 +1,4 @@
 using Days.JalveRio;
-using GalsaVia.Dialog;
 using Days.Tools;
 using System;
 using System.Collections.Concurrent;
@@ -22,11 +21,8 @@ using System.Web.Script.Serialization;
 using Days.LrdConstant;
 using Days.LrdImageItem;
 using Days.LrdGlobalDataName;
-using Days.LrdLog;
 using Days.LrdUtility;
 using Days.QueuedCommand;
-using Days.ClientApplication.Scheduler;
-using Days.Const;
 using System.Runtime.ExceptionServices;
 
 namespace Days.ClientApplication

@@ -1,15 +1,9 @@
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.LrdGPSPosition;
 using Days.JalveRio;
 using JalveRio;
-using LrdCoreClass;
 using LrdCoreDotNet;
-using LrdCoreDotNet.MessageManagement;
-using LrdGlobalData;
-using LrdImageClass;
 using GalsaVia;
-using GalsaVia.AssetViewer;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
@@ -22,17 +16,9 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using WForms = System.Windows.Forms;
-using LrdImageGlue;
-using Days.LrdMonitor;
 using Days.ClientApplication;
 using System.Runtime.CompilerServices;
-using Days.Database.Asset;
-using Days.Database.ClientDB;
 using System.Diagnostics.CodeAnalysis;
-using Days.Database.DataSource;
-using LrdPlugInManager;
-using LrdExternalApplicationConfig;
-using Days.Database.Config;
 
 namespace Days.ClientApplication
 {

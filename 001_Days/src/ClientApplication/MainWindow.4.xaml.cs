@@ -1,14 +1,6 @@
 using Days.LrdConstant;
-using Days.LrdContextMenu;
-using Days.LrdCore;
 using Days.LrdGlobalDataName;
-using Days.LrdHelper;
 using Days.LrdImageItem;
-using Days.LrdListBar;
-using Days.LrdPanel;
-using Days.LrdPanelName;
-using Days.LrdPlugInManager;
-using Days.GalsaVia;
 using Days.LrdUtility;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;

@@ -9,21 +9,16 @@ using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdUtility;
 using Days.LrdGlobalDataName;
-using Days.LrdMessageBox;
 using Days.LrdImageItem;
 
-using LrdSerializeClass;
 
-using LrdSystemCore;
 
-using Days.ImageClass;
 
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using System.Windows.Interop;
 
-using Day.InputNewAlbum;
 using System.Windows.Markup;
 using System.Data;
 
@@ -36,21 +31,15 @@ using System.Reflection;
 
 using System.Runtime.CompilerServices;
 
-using Days.LrdDbObject;
 using System.Windows.Markup.Primitives;
-using LrdUtilityDotNet;
-using LrdImageClass;
 using Days.ClientApplication;
-using Days.LrdScrollViewer;
-using GalsaViaWrap;
-using Days.LrdCommInterface;
 
 namespace Days.ClientApplication
 {
     /// <summary>
     /// MainWindow.xaml の相互作用ロジック
     /// </summary>
-    public partial class MainWindow : System.Windows.Window, System.IDisposable, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MainWindow : System.Windows.Window, System.IDisposable
     {
         #region メンバ
 

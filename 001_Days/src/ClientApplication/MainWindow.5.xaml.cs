@@ -1,11 +1,8 @@
 using Days.JalveRio;
-using static Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using JalveRio;
-using LrdCommonQTControl;
-using LrdImageClass;
 using GalsaVia;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
@@ -19,14 +16,6 @@ using System.Windows.Threading;
 
 namespace Days.ClientApplication
 {
-    using Days.LrdPlugInManager;
-    using FileIOWork;
-    using LrdGlobalData;
-    using LrdGlobalQTData;
-    using LrdGlobalSearchInfoData;
-    using LrdInterface;
-    using LrdMediaDevice;
-    using LrdWmpDLLManager;
     using Microsoft.Win32;
     using System.IO;
     using System.Threading;

@@ -6,14 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 
-using LrdCore;
-using LrdImageClass;
-using LrdPlugInManager;
 using Days.LrdImageItem;
 using Days.LrdConstant;
 using Days.Commnad;
 
-using LrdImageView;
 using Days.LrdGlobalDataName;
 using System.Threading.Tasks;
 using Microsoft.WindowsAPICodePack.Shell;
@@ -92,8 +88,6 @@ namespace Days.ClientApplication
 
             await GD.TaskStart(Task.Factory.StartNew(wu, stillType), System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
-
-        static int _RegisterEndProcCount = 0;
 
         /// <summary>
         /// Each call bumps _RegisterEndProcCount and drops it after its insert work, so when

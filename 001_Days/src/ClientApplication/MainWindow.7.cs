@@ -189,17 +189,6 @@ namespace Days.ClientApplication
             }
         }
 
-        // C#ぽくないんでほんとはやりたくなかったんですが…。
-        System.Collections.Generic.IEnumerable<ulong> GetDragIDList(System.Collections.IList list)
-        {
-            // Lazy sequence: IDs are produced only when enumerated, and items without a Guid are
-            // skipped.
-            foreach (var item in list) {
-                var p = item as LrdImageItem.ImageFile;
-                if (p.Guid == null) continue;
-                yield return p.Guid.id;
-            }
-        }
         #endregion
     }
 }

@@ -31,25 +31,18 @@ using System.Runtime.InteropServices;
 using Days.LrdUtility;
 using Days.Tools;
 
-using Days.LrdDataGrid;
 using Days.JalveRio;
-using Days.LrdValidInput;
 using Days.LrdImageItem;
-using Days.LrdExtendFunction;
-using Days.LrdDebug;
 using Days.SettingWindow;
 
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 
 using Days.QueuedCommand;
-using Days.LrdTimelineWindow;
 using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
 
 using System.Reflection;
-using Days.LrdMediaDB;
-using Days.LrdModuleWrapper;
 
 namespace Days.ClientApplication
 {

@@ -22,7 +22,6 @@ using System.Windows.Shell;
 using System.Windows.Threading;
 using System.IO;
 using System.Xml.Serialization;
-using Days.Status;
 
 using Days.Tools;
 using Microsoft.WindowsAPICodePack.Shell;
@@ -34,11 +33,8 @@ using DataGrid = System.Windows.Controls.DataGrid;
 using NForm = System.Windows.Forms;
 using OleDb = System.Data.OleDb;
 
-using Days.SpotLight;
-using Days.KeywordControl;
 using Days.LrdUtility;
 using Days.JalveRio;
-using Days.LrdThumbnail;
 using DaysCoreDotNet;
 using Days.LrdImageItem;
 using GalsaVia;

@@ -1,17 +1,6 @@
-using LrdImageClass;
-using LrdImageControl;
-using LrdTreeView;
-using LrdTreeViewItem;
 using Days.JalveRio;
-using Days.LrdCustomControl;
-using Days.LrdFindWindow;
 using Days.LrdGlobalDataName;
-using Days.LrdPopup;
-using Days.LrdTask;
 using Days.Properties;
-using Days.Sample;
-using Days.TasksWindow;
-using Days.VideoPlayer;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Days.LrdConstant;
 using System;

@@ -16,12 +16,9 @@ using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;
-using Days.LrdWait;
-using Days.LrdWindow;
 using Days.QueuedCommand;
 using Days.Tools;
 
-using Days.GalsaVia;
 
 namespace Days.ClientApplication
 {

@@ -7,7 +7,6 @@ using Days.LrdImageItem;
 using System.Collections.Generic;
 using Days.LrdConstant;
 using Days.JalveRio;
-using Days.GarsavelUtility;
 using System.Linq;
 using ShowTaskClear = System.Tuple<bool, ILrdAssetCriteria, ILrdAssetCriteria>;
 using System.Windows.Controls;

@@ -72,26 +72,6 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// 退避リストから、各Viewのコレクションを削除していく
-        /// </summary>
-        /// <param name="list">LrdAssetIDのリスト</param>
-        private IEnumerable<ImageFile> EnumRemoveFromList(List<LrdAssetID> list)
-        {
-            foreach (LrdAssetID assetid in list)
-            {
-                ImageFile removeitem;
-                // Only assets that GD.PL actually removed are yielded; IDs not present are skipped
-                // silently. Nothing is removed until the caller enumerates the sequence, because
-                // the method is an iterator.
-                bool bret = GD.PL.Remove(assetid, out removeitem);
-                if (bret)
-                {
-                    yield return removeitem;
-                }
-            }
-        }
-
-        /// <summary>
         /// アルバムDrop処理
         /// </summary>
         /// <param name="sender">sender</param>

@@ -1,0 +1,9 @@
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.19.xaml.cs.
+namespace Days.ClientApplication
+{
+    public partial class MainWindow
+    {
+        // bAddRemovingFavorite: the build keeps MainWindow.xaml.cs's public field, which LrdContextMenu reads.
+        bool bAddRemovingFavorite = false;
+    }
+}

@@ -1,0 +1,26 @@
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.25.xaml.cs.
+namespace Days.ClientApplication
+{
+    public partial class MainWindow
+    {
+        // SetNumberOfAssetImportHistory that highlights logs with new assets (HasImportLogNewAssets exists nowhere): the build keeps MainWindow.ShowThumbnail.cs's, which counts the log's assets like the other SetNumberOfAsset members.
+		private async void SetNumberOfAssetImportHistory(LrdImportLogID id, LrdAlbumEditBox box)
+		{
+			// When Item1 is set, the highlight is left unchanged. Otherwise Item2 turns the
+			// highlight on or off.
+			Tuple<bool, bool> result = await GD.TaskStart(Task.Factory.StartNew(new Func<object, bool>(HasImportLogNewAssets), new LrdImportLogID(id.id)), MethodBase.GetCurrentMethod().Name);
+			if (result.Item1)
+			{
+				return;
+			}
+			if (result.Item2)
+			{
+				box.bChangeColor = true;
+			}
+			else
+			{
+				box.bChangeColor = false;
+			}
+		}
+    }
+}
