@@ -382,7 +382,7 @@ namespace Days.ClientApplication
             if (w != null)
             {
                 ImageFile ifile = this.DataContext as ImageFile;
-                w.OpenOperationPopupProcess(sender, ifile, false);
+                w.SpecifiedContextEvent(sender, ifile, false);
             }
         }
         public LrdImageItem.MediaType GetMediaType()

@@ -372,7 +372,7 @@ namespace Days.ClientApplication
             if (mainwindow != null)
             {
                 LrdImageItem.ImageFile imageFile = this.DataContext as LrdImageItem.ImageFile;
-                mainwindow.OpenOperationPopupProcess(sender, imageFile);
+                mainwindow.SpecifiedContextEvent(sender, imageFile);
             }
         }
 

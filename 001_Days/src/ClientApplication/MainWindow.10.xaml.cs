@@ -333,7 +333,7 @@ namespace Days.ClientApplication
             {
                 // The refresh runs only in thumbnail view. Any other page mode is skipped, and a
                 // null result from FindItem shows up only as a caught NullReferenceException.
-                if ((LrdViewMode)GD[(LrdGlobalConst)Masters.CurrentPageData] == LrdViewMode.modeThumbnail)
+                if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeThumbnail)
                 {
                     var file = GD.PL.FindItem(ids);
 
@@ -516,7 +516,7 @@ namespace Days.ClientApplication
 
             // The value 7 means photos (1), movies (2) and audio (4) are all shown, so this
             // command toggles between showing every type and showing none.
-            if ((int)GD[(LrdGlobalConst)Masters.CurrentImageType] == bvalue)
+            if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == bvalue)
             {
                 // Uncheck
                 ChangeUncheckAllMode();
@@ -568,7 +568,7 @@ namespace Days.ClientApplication
             int bvalue = 2;
             // Each type is one bit in the current image type value. The command only flips the
             // checkbox, and its Checked or Unchecked handler then changes the bit.
-            if (((int)GD[(LrdGlobalConst)Masters.CurrentImageType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 ShowMovies.IsChecked = false;
             }
@@ -581,11 +581,11 @@ namespace Days.ClientApplication
         private void ShowMovieOnly(object sender, RoutedEventArgs e)
         {
             int bvalue = 2;
-            if (((int)GD[(LrdGlobalConst)Masters.CurrentImageType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 // Clearing any bit also unchecks "all". Setting a bit rechecks "all" only when the
                 // value becomes 7, for example 3 with audio (4) added.
-                GD[(LrdGlobalConst)Masters.CurrentImageType] = (int)GD[(LrdGlobalConst)Masters.CurrentImageType] & (~bvalue);
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & (~bvalue);
                 if (ShowMoviesPhotos.IsChecked == true)
                 {
                     uncheckedShowMoviesPhotos();
@@ -593,11 +593,11 @@ namespace Days.ClientApplication
             }
             else
             {
-                GD[(LrdGlobalConst)Masters.CurrentImageType] = (int)GD[(LrdGlobalConst)Masters.CurrentImageType] | bvalue;
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] | bvalue;
                 //FOR CHECK ALL_TYPE_VALUE
                 int allvalue = 7;
 
-                if ((int)GD[(LrdGlobalConst)Masters.CurrentImageType] == allvalue)
+                if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == allvalue)
                 {
                     checkedShowMoviesPhotos();
                 }
@@ -609,7 +609,7 @@ namespace Days.ClientApplication
         private void ShowAudioOnly_Command(object sender, RoutedEventArgs e)
         {
             int bvalue = 4;
-            if (((int)GD[(LrdGlobalConst)Masters.CurrentImageType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 ShowAudios.IsChecked = false;
             }
@@ -622,9 +622,9 @@ namespace Days.ClientApplication
         private void ShowAudioOnly(object sender, RoutedEventArgs e)
         {
             int bvalue = 4;
-            if (((int)GD[(LrdGlobalConst)Masters.CurrentImageType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
-                GD[(LrdGlobalConst)Masters.CurrentImageType] = (int)GD[(LrdGlobalConst)Masters.CurrentImageType] & (~bvalue);
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & (~bvalue);
                 if (ShowMoviesPhotos.IsChecked == true)
                 {
                     uncheckedShowMoviesPhotos();
@@ -632,11 +632,11 @@ namespace Days.ClientApplication
             }
             else
             {
-                GD[(LrdGlobalConst)Masters.CurrentImageType] = (int)GD[(LrdGlobalConst)Masters.CurrentImageType] | bvalue;
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] | bvalue;
                 //FOR CHECK ALL_TYPE_VALUE
                 int allvalue = 7;
 
-                if ((int)GD[(LrdGlobalConst)Masters.CurrentImageType] == allvalue)
+                if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == allvalue)
                 {
                     checkedShowMoviesPhotos();
                 }
@@ -648,7 +648,7 @@ namespace Days.ClientApplication
         private void ShowPhotosOnly_Command(object sender, RoutedEventArgs e)
         {
             int bvalue = 1;
-            if (((int)GD[(LrdGlobalConst)Masters.CurrentImageType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 ShowPhotos.IsChecked = false;
             }
@@ -661,9 +661,9 @@ namespace Days.ClientApplication
         private void ShowPhotosOnly(object sender, RoutedEventArgs e)
         {
             int bvalue = 1;
-            if (((int)GD[(LrdGlobalConst)Masters.CurrentImageType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
-                GD[(LrdGlobalConst)Masters.CurrentImageType] = (int)GD[(LrdGlobalConst)Masters.CurrentImageType] & (~bvalue);
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & (~bvalue);
                 if (ShowMoviesPhotos.IsChecked == true)
                 {
                     uncheckedShowMoviesPhotos();
@@ -671,11 +671,11 @@ namespace Days.ClientApplication
             }
             else
             {
-                GD[(LrdGlobalConst)Masters.CurrentImageType] = (int)GD[(LrdGlobalConst)Masters.CurrentImageType] | bvalue;
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] | bvalue;
                 //FOR CHECK ALL_TYPE_VALUE
                 int allvalue = 7;
 
-                if ((int)GD[(LrdGlobalConst)Masters.CurrentImageType] == allvalue)
+                if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == allvalue)
                 {
                     checkedShowMoviesPhotos();
                 }
@@ -808,7 +808,7 @@ namespace Days.ClientApplication
             else
             {
                 Import.IsEnable = true;
-                if ((LrdViewMode)GD[(LrdGlobalConst)Masters.CurrentPageData] == LrdViewMode.VIEW_IMPORT)
+                if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.VIEW_IMPORT)
                 {
                     Import.IsEnable = false;
                 }
@@ -935,9 +935,9 @@ namespace Days.ClientApplication
 
             // With no sidebar set, the settings open on the generic page. Only the import sidebar
             // selects another page.
-            if (GD[(LrdGlobalConst)Masters.CurrentSideBar] != null)
+            if (GD[LrdGlobalConst.CurrentSideBar] != null)
             {
-                LrdCurrentSideBar cs = (LrdCurrentSideBar)GD[(LrdGlobalConst)Masters.CurrentSideBar];
+                LrdCurrentSideBar cs = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                 switch (cs)
                 {
                     case LrdCurrentSideBar.Import:
@@ -1027,7 +1027,7 @@ namespace Days.ClientApplication
                 return;
             }
             ImageFile dat = item.DataContext as ImageFile;
-            OpenOperationPopupProcess(sender, dat, bTouchDownOperationButton);
+            SpecifiedContextEvent(sender, dat, bTouchDownOperationButton);
             // The touch flag set by the TouchDown handler is used for one popup only, then
             // cleared.
             bTouchDownOperationButton = false;
@@ -1060,58 +1060,6 @@ namespace Days.ClientApplication
         public ContextMenu GetMenu()
         {
             return menu;
-        }
-
-        /// <summary>
-        /// Display processing of pop-up operation
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="dat"></param>
-        /// <param name="bTouchDownEvent"></param>
-        internal async void OpenOperationPopupProcess(object sender, ImageFile dat, bool bTouchDownEvent = false)
-        {
-            if (dat == null)
-            {
-                return;
-            }
-            // The short delay lets the click or touch that raised this call finish first, so that
-            // the open-menu check below sees the state after that input.
-            await Task.Delay(10);
-
-
-            // A menu that is already open is left as is, so a second right-click or touch during
-            // the short delay does not rebuild or replace it.
-            if (Masters.Instance.IsContextMenuOpen()) //Already opened the context menu
-            {
-                return;
-            }
-            menu = HighLevelImageFile.GetContextMenu();
-            if (menu.Template == null)
-            {
-                HighLevelImageFile.CreateMenu(menu);
-            }
-
-            Tuple<LrdCommandSource, ImageFile> mdat = new Tuple<LrdCommandSource, ImageFile>(LrdCommandSource.Menu, dat);
-            // The dictionary can come back empty even when several thumbnails are selected,
-            // because the multi-selection branch fills it in a dispatcher callback that runs only
-            // after the await has returned. An empty result makes the shortcut text be cleared
-            // below.
-            var selectedDic = await CreateSelectedItemDictironay(mdat);
-            SetShortcutText(menu,false);
-            if(selectedDic.Count == 0)
-            {
-                // The shortcut text is first set and then cleared again when nothing was
-                // collected, so the menu never shows shortcuts that have no items to act on.
-                SetShortcutText(menu, true);
-            }
-
-            var list = HighLevelImageFile.UpdateMenu(menu, mdat, sender, this, selectedDic, bTouchDownEvent);
-            if (list != null && list.Count > 0)
-            {
-                // Metadata key shortcuts are bound only when UpdateMenu returns at least one
-                // entry. A null or empty list leaves the menu without those bindings.
-                Masters.BindRelationalMetadataKeyShorCut(menu);
-            }
         }
 
         internal bool PopupIsOpen()

@@ -55,5 +55,58 @@ namespace Days.ClientApplication
             });
             return dicDats;
         }
+
+        // OpenOperationPopupProcess, a context menu over HighLevelImageFile and Masters (which exist nowhere): the key, the thumbnail's menu icon and the preview's menu button open the main line's menu, SpecifiedContextEvent (MainWindow.26.xaml.cs).
+        /// <summary>
+        /// Display processing of pop-up operation
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="dat"></param>
+        /// <param name="bTouchDownEvent"></param>
+        internal async void OpenOperationPopupProcess(object sender, ImageFile dat, bool bTouchDownEvent = false)
+        {
+            if (dat == null)
+            {
+                return;
+            }
+            // The short delay lets the click or touch that raised this call finish first, so that
+            // the open-menu check below sees the state after that input.
+            await Task.Delay(10);
+
+
+            // A menu that is already open is left as is, so a second right-click or touch during
+            // the short delay does not rebuild or replace it.
+            if (Masters.Instance.IsContextMenuOpen()) //Already opened the context menu
+            {
+                return;
+            }
+            menu = HighLevelImageFile.GetContextMenu();
+            if (menu.Template == null)
+            {
+                HighLevelImageFile.CreateMenu(menu);
+            }
+
+            Tuple<LrdCommandSource, ImageFile> mdat = new Tuple<LrdCommandSource, ImageFile>(LrdCommandSource.Menu, dat);
+            // The dictionary can come back empty even when several thumbnails are selected,
+            // because the multi-selection branch fills it in a dispatcher callback that runs only
+            // after the await has returned. An empty result makes the shortcut text be cleared
+            // below.
+            var selectedDic = await CreateSelectedItemDictironay(mdat);
+            SetShortcutText(menu,false);
+            if(selectedDic.Count == 0)
+            {
+                // The shortcut text is first set and then cleared again when nothing was
+                // collected, so the menu never shows shortcuts that have no items to act on.
+                SetShortcutText(menu, true);
+            }
+
+            var list = HighLevelImageFile.UpdateMenu(menu, mdat, sender, this, selectedDic, bTouchDownEvent);
+            if (list != null && list.Count > 0)
+            {
+                // Metadata key shortcuts are bound only when UpdateMenu returns at least one
+                // entry. A null or empty list leaves the menu without those bindings.
+                Masters.BindRelationalMetadataKeyShorCut(menu);
+            }
+        }
     }
 }

@@ -360,10 +360,10 @@ namespace Days.ClientApplication
 		/// </summary>
 		public static readonly LrdCommnadAsync UpLoadCommandif = new LrdCommnadAsync(delegate(object arg0)
 		{
-			return MainWindow.NeedUpdateUpload(arg0).Result;
-		}, (object arg01, CancellationToken arg02) => MainWindow.CanUploadVideo2(arg01, arg02).Result, delegate(object arg1)
+			return MainWindow.IsSelectionChangedFromUpload().Result;
+		}, (object arg01, CancellationToken arg02) => MainWindow.CanStartUpload(arg02).Result, delegate(object arg1)
 		{
-			MainWindow.UploadFileClick_Command2(arg1);
+			MainWindow.UploadCurrentSelection();
 		});
 
 		/// <summary>

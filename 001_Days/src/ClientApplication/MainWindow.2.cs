@@ -456,6 +456,19 @@ namespace Days.ClientApplication
 				}));
 				return;
 			}
+			if(obj.Command == LrdMessage.InsertNewDeviceSelect) {
+				// "/import <path>" of a second launch: open the device in the folder tree and import from it.
+				Application.Current.Dispatcher.BeginInvoke(new Action(() => {
+					if(WindowState == System.Windows.WindowState.Minimized)
+						WindowState = System.Windows.WindowState.Normal;
+					Activate();
+					string path = obj.SendData as string;
+					if(Sidebinding.treeview == null || path == null) return;
+					Sidebinding.treeview.SetFirstFolder(DaysCore.ConvertFilePathToURI(path));
+					ImportDevice(this, EventArgs.Empty);
+				}));
+				return;
+			}
 			return;
 		}
 

@@ -276,10 +276,10 @@ namespace Days.ClientApplication
         /// <param name="sender">メニューの表示先</param>
         /// <param name="dat">対象ファイル</param>
         /// <param name="bTouchDownEvent">タッチ操作によるものか</param>
-        private async void SpecifiedContextEvent(
+        internal async void SpecifiedContextEvent(
             object sender,
             LrdImageItem.ImageFile dat,
-            bool bTouchDownEvent)
+            bool bTouchDownEvent = false)
         {
             Dictionary<string, LrdAssetID> retList = null;
 

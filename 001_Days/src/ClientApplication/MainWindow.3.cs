@@ -738,7 +738,7 @@ namespace Days.ClientApplication
 
         private void OpenThumbnailContextMenu(object sender, RoutedEventArgs e)
         {
-            OpenOperationPopupProcess(null, GetPreviewImage(), false);
+            SpecifiedContextEvent(null, GetPreviewImage(), false);
         }
 
         private void ViewModeChanged(object seder, SelectionChangedEventArgs e)

@@ -33,7 +33,7 @@ namespace Days.ClientApplication
             // duplicate entries.
             AlbumPane.Children.Clear();
             var back = new LrdAlbumTextBlock {Name = "AllItems"};
-            back.SetContent("All", Resources.RES_strAllItems, LrdIconResources.LrdAllItemPath,
+            back.SetContent("All", Properties.Resources.RES_strAllItems, GarsavelIconResources.GarsavelAllItemPath,
                 Visibility.Collapsed);
             back.TextMouseLeftButtonDown += ChangeThumbnailToAllfiles;
             back.DropItem += AllDropItem;
@@ -50,7 +50,7 @@ namespace Days.ClientApplication
 
             //...MyFavorite
             var myfav = new LrdAlbumTextBlock {Name = "MyFaivorite"};
-            myfav.SetContent("MyFaivorite", Resources.RES_strMyfavorite, LrdIconResources.LrdFavoritePath,
+            myfav.SetContent("MyFaivorite", Properties.Resources.RES_strMyfavorite, GarsavelIconResources.GarsavelFavoritePath,
                 Visibility.Collapsed);
             myfav.TextMouseLeftButtonDown += ChangeThumbnailToMyFavoriteOnly;
             myfav.DropItem += DropItemInMyFraforite;
@@ -67,8 +67,8 @@ namespace Days.ClientApplication
             var trash = new LrdAlbumTextBlock {Name = "TrashBox"};
             // The trash entry is the only fixed entry built with Visibility.Visible. It is also
             // the only one that gets the right-hand menu icon below.
-            trash.SetContent(Resources.RES_v02_strTrashBox_neutral, Resources.RES_strTrashBox,
-                LrdIconResources.LrdTrashPath, Visibility.Visible);
+            trash.SetContent(Properties.Resources.RES_v02_strTrashBox_neutral, Properties.Resources.RES_strTrashBox,
+                GarsavelIconResources.GarsavelTrashPath, Visibility.Visible);
             trash.TextMouseLeftButtonDown += ChangeThumbnailToTrashBox;
             trash.DropItem += TrashBoxDrop;
             trash.SelectedChanged += ChangeSelectSidebarItem;
@@ -90,13 +90,13 @@ namespace Days.ClientApplication
                 Vis = Visibility.Visible
             };
             album.LostFocusEvent += new LrdAlbumExpander.LostFocusEditboxEvent(LostFocusEditBox);
-            album.Header = Resources.RES_strSmartFolder;
+            album.Header = Properties.Resources.RES_strSmartFolder;
             var resource4 = new Binding("RES_strSmartFolder");
             resource4.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             resource4.Source = CultureResources.GetPrivider;
             album.SetBinding(LrdAlbumExpander.HeaderProperty, resource4);
 
-            album.Img = LrdIconResources.LrdAlbumPath;
+            album.Img = GarsavelIconResources.GarsavelAlbumPath;
             album.ClickedAddButton += ClickAddEvent;
             album.AllowDrop = true;
             album.Drop += AlbumDrop_ForNode;
@@ -158,13 +158,13 @@ namespace Days.ClientApplication
             };
             smartalbum.LostFocusEvent += new LrdAlbumExpander.LostFocusEditboxEvent(LostFocusEditBox);
 
-            smartalbum.Header = Resources.RES_v02_strSmartCatalog;
+            smartalbum.Header = Properties.Resources.RES_v02_strSmartCatalog;
             var resource5 = new Binding("RES_v02_strSmartCatalog");
             resource5.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             resource5.Source = CultureResources.GetPrivider;
             smartalbum.SetBinding(LrdAlbumExpander.HeaderProperty, resource5);
 
-            smartalbum.Img = LrdIconResources.LrdAlbumPath;
+            smartalbum.Img = GarsavelIconResources.GarsavelAlbumPath;
             smartalbum.ClickedAddButton += new LrdAlbumExpander.AddButtonClicked(Button_Click_New);
             smartalbum.SmartAlbumFlg();
             smartalbum.DropItem += AlbumDropItems;

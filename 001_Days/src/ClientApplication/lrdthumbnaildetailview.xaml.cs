@@ -1308,7 +1308,7 @@ namespace Days.ClientApplication
 						ImageFile ifile = boxItem.Content as ImageFile;
 						// Tells the popup whether this right-click came from a touch, then clears
 						// the flag.
-						mainWindow.OpenOperationPopupProcess(sender, ifile, bTouchDownEvent);
+						mainWindow.SpecifiedContextEvent(sender, ifile, bTouchDownEvent);
 						bTouchDownEvent = false;
 					}
 			}

@@ -35,7 +35,7 @@ namespace Days.DeskTopStyle {
 
 					ImageFile imageFile = listBoxItem.Content as ImageFile;
 
-					window.OpenOperationPopupProcess( sender, imageFile, bTouchDownEvent );
+					window.SpecifiedContextEvent( sender, imageFile, bTouchDownEvent );
 
 					// The flag is cleared after every popup request, so the next right-click is
 					// treated as mouse input unless another TouchDown arrives first.
