@@ -123,14 +123,6 @@ namespace Days.ClientApplication
         }
 
 
-        private async void SwitchItemsVisible(bool bVisible)
-        {
-            if (bCheckBypass)
-                return;
-
-            await switchItemVisibleTaskFactory.StartNew(SwitchItemsVisibleWork, bVisible);
-        }
-
 
         private async void RemoveFromAlbumClicked(object sender, RoutedEventArgs e)
         {

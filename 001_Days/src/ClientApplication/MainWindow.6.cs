@@ -256,7 +256,7 @@ namespace Days.ClientApplication
                 {
                     // The selection is copied to an array before the task starts, so the worker
                     // gets a fixed set of items.
-                    tpRet = await GD.TaskStart(Task.Factory.StartNew(object2 => setGPSTaskWork(object2), vecEnumerabe.ToArray()), string.Empty);
+                    tpRet = await GD.TaskStart(Task.Factory.StartNew(object2 => RegisterGPXImp(object2), vecEnumerabe.ToArray()), string.Empty);
 
                     // Item2 is the failure flag: true means an error, which also triggers the
                     // warning below.

@@ -70,7 +70,7 @@ namespace Days.ClientApplication
             trash.SetContent(Properties.Resources.RES_v02_strTrashBox_neutral, Properties.Resources.RES_strTrashBox,
                 GarsavelIconResources.GarsavelTrashPath, Visibility.Visible);
             trash.TextMouseLeftButtonDown += ChangeThumbnailToTrashBox;
-            trash.DropItem += TrashBoxDrop;
+            trash.DropItem += OnTrashDrop;
             trash.SelectedChanged += ChangeSelectSidebarItem;
             var resource3 = new Binding("RES_strTrashBox");
             resource3.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -101,7 +101,7 @@ namespace Days.ClientApplication
             album.AllowDrop = true;
             album.Drop += AlbumDrop_ForNode;
             album.SetAlbumFlg();
-            album.DropItem += AlbumDropItems;
+            album.DropItem += ImageViewTrash_OnDrop;
             album.ChangeItemOrder += AblumOrderChange;
             album.Dragging = LibraryDragging;
 
@@ -167,7 +167,7 @@ namespace Days.ClientApplication
             smartalbum.Img = GarsavelIconResources.GarsavelAlbumPath;
             smartalbum.ClickedAddButton += new LrdAlbumExpander.AddButtonClicked(Button_Click_New);
             smartalbum.SmartAlbumFlg();
-            smartalbum.DropItem += AlbumDropItems;
+            smartalbum.DropItem += ImageViewTrash_OnDrop;
             smartalbum.ChangeSmartItemOrder += SmartAblumOrderChange;
             smartalbum.Dragging = LibraryDragging;
 

@@ -200,7 +200,7 @@ namespace Days.ClientApplication
         /// Sidebar handler for all registered files. The flag and the same-section check make a
         /// repeat click or a re-entrant call a no-op.
         /// </summary>
-        private async void ChangeThumbnailToAllfiles(object sender, MouseButtonEventArgs e)
+        private async void ChangeThumbnailToAllfiles(object sender, RoutedEventArgs e)
         {
             MethodInfo_CALL("");
             if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.All)
@@ -217,21 +217,6 @@ namespace Days.ClientApplication
                 // pending PrevView restore ends the call after UpdateViewMode.
                 GD[LrdGlobalConst.LbName_RealViewMode] = null;
 
-                var cnd = GetAssetCriteriaForRegisteredData();
-                // Runs after the criteria change. It reloads a fresh setting from GD and applies
-                // it only when that sort is by creation time, in either direction; any other sort
-                // leaves Order as it is.
-                cnd.SetPostAssetCriteriaChanged(delegate() // 検索条件が変更された後に前回ソートタイプがCREATEDのAssetOrderを更新
-                {
-                    LrdAssetOrderSetting PreOrder = new LrdAssetOrderSetting();
-                    PreOrder.Init(GD);
-                    if (PreOrder.Order == AssetOrderItem.CREATED ||
-                        PreOrder.Order == AssetOrderItem.CREATED_DESCENDING)
-                    {
-                        this.Order.Reload(PreOrder.Order);
-                    }
-                });
-
                 UpdateThumbanil(e);
                 // The flag is cleared right after the update. There is no try/finally, so an
                 // exception thrown above leaves it set and blocks further sidebar switches.
@@ -240,7 +225,7 @@ namespace Days.ClientApplication
             MethodInfo_END("");
         }
 
-        private async void ChangeThumbnailToMyFavoriteOnly(object sender, MouseButtonEventArgs e)
+        private async void ChangeThumbnailToMyFavoriteOnly(object sender, RoutedEventArgs e)
         {
             if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.Favorite)
             {
@@ -251,26 +236,12 @@ namespace Days.ClientApplication
                 PrepareNewSidebarItem(sender as UIElement, false);
                 GD[LrdGlobalConst.LbName_RealViewMode] = null;
 
-                var cnd = GetAssetCriteriaForRegisteredData();
-                // Same flow as all files, plus the favourites filter on the same criteria object.
-                cnd.EnableMyFavorite = true;
-                cnd.SetPostAssetCriteriaChanged(delegate() // 検索条件が変更された後に前回ソートタイプがCREATEDのAssetOrderを更新
-                {
-                    LrdAssetOrderSetting PreOrder = new LrdAssetOrderSetting();
-                    PreOrder.Init(GD);
-                    if (PreOrder.Order == AssetOrderItem.CREATED ||
-                        PreOrder.Order == AssetOrderItem.CREATED_DESCENDING)
-                    {
-                        this.Order.Reload(PreOrder.Order);
-                    }
-                });
-
                 UpdateThumbanil(e);
                 bRunningMove2PrevAsync = false;
             }
         }
 
-        private async void ChangeThumbnailToTrashBox(object sender, MouseButtonEventArgs e)
+        private async void ChangeThumbnailToTrashBox(object sender, RoutedEventArgs e)
         {
             MethodInfo_CALL("");
             if (!bRunningMove2PrevAsync && CurrentSideBarItem != LrdCurrentSideBar.Trash)

@@ -109,5 +109,38 @@ namespace Days.ClientApplication
 
         // NonDisplayList: the same field is built from MainWindow.ImportManager.cs beside its accessors.
         private List<Tuple<int, ImageFile>> NonDisplayList;
+
+        // Lines of ChangeThumbnailToAllfiles (criteria through GetAssetCriteriaForRegisteredData, AssetOrderItem and an
+        // LrdAssetOrderSetting with Init/Reload, which exist nowhere); the section is shown from CurrentSideBarItem as the others are:
+                var cnd = GetAssetCriteriaForRegisteredData();
+                // Runs after the criteria change. It reloads a fresh setting from GD and applies
+                // it only when that sort is by creation time, in either direction; any other sort
+                // leaves Order as it is.
+                cnd.SetPostAssetCriteriaChanged(delegate() // 検索条件が変更された後に前回ソートタイプがCREATEDのAssetOrderを更新
+                {
+                    LrdAssetOrderSetting PreOrder = new LrdAssetOrderSetting();
+                    PreOrder.Init(GD);
+                    if (PreOrder.Order == AssetOrderItem.CREATED ||
+                        PreOrder.Order == AssetOrderItem.CREATED_DESCENDING)
+                    {
+                        this.Order.Reload(PreOrder.Order);
+                    }
+                });
+
+        // Lines of ChangeThumbnailToMyFavoriteOnly (criteria through GetAssetCriteriaForRegisteredData, AssetOrderItem and an
+        // LrdAssetOrderSetting with Init/Reload, which exist nowhere); the section is shown from CurrentSideBarItem as the others are:
+                var cnd = GetAssetCriteriaForRegisteredData();
+                // Same flow as all files, plus the favourites filter on the same criteria object.
+                cnd.EnableMyFavorite = true;
+                cnd.SetPostAssetCriteriaChanged(delegate() // 検索条件が変更された後に前回ソートタイプがCREATEDのAssetOrderを更新
+                {
+                    LrdAssetOrderSetting PreOrder = new LrdAssetOrderSetting();
+                    PreOrder.Init(GD);
+                    if (PreOrder.Order == AssetOrderItem.CREATED ||
+                        PreOrder.Order == AssetOrderItem.CREATED_DESCENDING)
+                    {
+                        this.Order.Reload(PreOrder.Order);
+                    }
+                });
     }
 }

@@ -23,5 +23,219 @@ namespace Days.ClientApplication
                 }
             }
         }
+
+        // TrashBoxDrop: another version's trash drop (slot exclusion drives, LogicalDriveInfo, DeleteInfoExclude exist nowhere); the sidebar's trash takes drops with OnTrashDrop (MainWindow.18.xaml.cs).
+        /// <summary>
+        /// Slot Assignの除外ドライブイベントハンドラ ドラッグアンドドロップ
+        /// </summary>
+        /// <param name="sender">sender</param>
+        /// <param name="e">DragEventArgs</param>
+        private async void TrashBoxDrop(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.StringFormat))
+            {
+                // The drop is only accepted when the event source is a TreeView whose selected
+                // item is a logical drive; any other target returns without doing anything.
+                TreeView tree = e.Source as TreeView;
+                if (tree == null) return;
+                TreeViewItem item = tree.SelectedItem as TreeViewItem;
+
+                if (item == null)
+                    return;
+
+                FolderTreeViewModel.LogicalDriveInfo driveitem = item.DataContext as FolderTreeViewModel.LogicalDriveInfo;
+
+                if (driveitem == null)
+                    return;
+
+                try
+                {
+                    // The dragged payload is read from the UnicodeText slot but cast to a sequence
+                    // of ImageFile; if the cast fails p is null and the foreach throws
+                    // NullReferenceException, which is caught below so the drop is ignored.
+                    IEnumerable<ImageFile> p = e.Data.GetData(DataFormats.UnicodeText) as IEnumerable<ImageFile>;
+                    List<ulong> idlist = new List<ulong>();
+                    foreach (var v in p)
+                    {
+                        idlist.Add(v.Guid.id);
+                    }
+                    await DeleteInfoExclude(idlist);
+                }
+                catch (InvalidCastException)
+                {
+                    return;
+                }
+                catch (NullReferenceException)
+                {
+                    return;
+                }
+                catch (ILrdCoreException)
+                {
+                    return;
+                }
+            }
+        }
+
+        // AlbumDropItems: another version's album drop (playlist tab, CDB, GD.SDIRI, DeleteInfoExclude exist nowhere); the sidebar's albums take drops with ImageViewTrash_OnDrop (MainWindow.19.xaml.cs).
+        /// <summary>
+        /// アルバムDrop処理
+        /// </summary>
+        /// <param name="sender">sender</param>
+        /// <param name="e">DragEventArgs</param>
+        private async void AlbumDropItems(object sender, DragEventArgs e)
+        {
+            try
+            {
+                if (ExistDroppedDataGridRow(e.Data))
+                {
+                    return;
+                }
+                object obj = GetPLTabItem();
+                if (obj == null) { return; };
+                // A drop is accepted only when the playlist tab reports the value 3 or a
+                // TreeViewItem; every other tab state returns early.
+                if (obj as int? != 3 && obj as TreeViewItem == null) { return; };
+
+                var list = new List<ulong>();
+
+                // Modifier keys choose the action: Ctrl copies, Shift does nothing, Alt appends,
+                // and no modifier moves. Ctrl is tested first, so Ctrl+Alt copies.
+                if ((e.KeyStates & DragDropKeyStates.ControlKey) == DragDropKeyStates.ControlKey)
+                {
+                    /// コピー
+
+                    ///選んだ値を端からList<ulong>に詰め込む
+                    TreeView tree = e.OriginalSource as TreeView;
+                    // A null OriginalSource tree means the drop came from the album view;
+                    // otherwise the selected node in the input-folder tree is the destination.
+                    if (tree == null) // アルバムビュー
+                    {
+                        var itemslist = GetCurrentPostionFromPL(GD.PL);
+                        list = itemslist.Select((p) => { return p.Item2; }).ToList();
+                    }
+                    else // 入力ファイル
+                    {
+                        TreeViewItem destitem = tree.SelectedItem as TreeViewItem;
+                        FolderTreeViewModel.TreeNode filenode = destitem.DataContext as FolderTreeViewModel.TreeNode;
+
+                        if (filenode == null)
+                            return;
+
+                        Dictionary<LrdCopyParamType, object> obj2 = new Dictionary<LrdCopyParamType, object>();
+                        obj2.Add(LrdCopyParamType.Node, destitem.DataContext);
+
+                        // The playlist snapshot is built on a worker thread, but the copy itself
+                        // is invoked back on the dispatcher at Send priority because it works with
+                        // UI-owned objects; the await keeps the handler from continuing until that
+                        // copy has run.
+                        await Task.Run(() => {
+                            LrdMenuCommand mc = new LrdMenuCommand();
+                            var itemslist = GetCurrentPostionFromPL(GD.PL);
+                            this.Dispatcher.Invoke(
+                                DispatcherPriority.Send,
+                                new Action(() => { mc.CopyToRegisterFiles_Main(filenode, itemslist.Select((p) => { return p.Item2; }).ToList(), obj2); }));
+                        });
+                    }
+                }
+                else if ((e.KeyStates & DragDropKeyStates.ShiftKey) == DragDropKeyStates.ShiftKey)
+                {
+                    /// エラーのため何もしない
+                }
+                else if ((e.KeyStates & DragDropKeyStates.AltKey) == DragDropKeyStates.AltKey)
+                {
+                    // 追加
+                    /// 一旦ディレクトリ情報を保存/
+                    TreeView tree = e.OriginalSource as TreeView;
+                    if (tree == null) // アルバムビュー
+                    {
+                        var itemslist = GetCurrentPostionFromPL(GD.PL);
+                        List<LrdAssetID> thumbnaillist = new List<LrdAssetID>();
+                        foreach (var vv in itemslist)
+                        {
+                            thumbnaillist.Add(new LrdAssetID(vv.Item2));
+                        }
+                        // Assets are added to GD.SDIRI only when CDB.Branch() returns true; the
+                        // exclusion cleanup below runs either way.
+                        bool b = CDB.Branch();
+                        if (b)
+                        {
+                            GD.SDIRI.AddAsset(LrdAssetType.Image, thumbnaillist);
+                        }
+                        ///exifなど削除を呼び出し
+                        await DeleteInfoExclude(thumbnaillist, false);
+                    }
+                    else // 入力ファイル
+                    {
+                        TreeViewItem destitem = tree.SelectedItem as TreeViewItem;
+                        FolderTreeViewModel.TreeNode filenode = destitem.DataContext as FolderTreeViewModel.TreeNode;
+
+                        if (filenode == null)
+                            return;
+
+                        Dictionary<LrdCopyParamType, object> obj2 = new Dictionary<LrdCopyParamType, object>();
+                        obj2.Add(LrdCopyParamType.Node, destitem.DataContext);
+                        // AppendIn marks this as the Alt (append) variant of the copy; apart from
+                        // this flag it matches the Ctrl path.
+                        obj2.Add(LrdCopyParamType.AppendIn, true);
+
+                        await Task.Run(() =>
+                        {
+                            var itemslist = GetCurrentPostionFromPL(GD.PL);
+                            LrdMenuCommand mc = new LrdMenuCommand();
+                            this.Dispatcher.Invoke(
+                                 DispatcherPriority.Send,
+                                 new Action(() => { mc.CopyToRegisterFiles_Main(filenode, itemslist.Select((p) => { return p.Item2; }).ToList(), obj2); }));
+                        });
+                    }
+                }
+                else
+                {
+                    /// ムーブ
+                    TreeView tree = e.OriginalSource as TreeView;
+                    if (tree == null) // アルバムビュー
+                    {
+                        var itemslist = GetCurrentPostionFromPL(GD.PL);
+                        var thumbnaillist = itemslist.Select((p) => { return p.Item2; });
+                        ///exifなど削除を呼び出し
+                        var thumbnailcleanlist = CleanUpContet(thumbnaillist);
+                        List<LrdAssetID> thumbnaillist2 = new List<LrdAssetID>();
+                        foreach (var vv in thumbnailcleanlist)
+                        {
+                            thumbnaillist2.Add(new LrdAssetID(vv));
+                        }
+                        bool b = CDB.Branch();
+                        if (b)
+                        {
+                            GD.SDIRI.AddAsset(LrdAssetType.Image, thumbnaillist2);
+                        }
+                    }
+                    else // 入力ファイル
+                    {
+                        TreeViewItem destitem = tree.SelectedItem as TreeViewItem;
+                        FolderTreeViewModel.TreeNode filenode = destitem.DataContext as FolderTreeViewModel.TreeNode;
+
+                        if (filenode == null)
+                            return;
+
+                        Dictionary<LrdCopyParamType, object> obj2 = new Dictionary<LrdCopyParamType, object>();
+                        obj2.Add(LrdCopyParamType.Node, destitem.DataContext);
+
+                        await Task.Run(() =>
+                        {
+                            var itemslist = GetCurrentPostionFromPL(GD.PL);
+                            LrdMenuCommand mc = new LrdMenuCommand();
+                            this.Dispatcher.Invoke(
+                                DispatcherPriority.Send,
+                                new Action(() => { mc.CopyToRegisterFiles_Main(filenode, itemslist.Select((p) => { return p.Item2; }).ToList(), obj2); }));
+                        });
+                        ///exifなど削除を呼び出し
+                        await DeleteInfoExclude(list);
+                    }
+                }
+            }
+            catch (NullReferenceException)
+            {
+            }
+        }
     }
 }

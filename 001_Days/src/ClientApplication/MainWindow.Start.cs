@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+using Days.JalveRio;
+using Days.LrdConstant;
+using Days.LrdGlobalDataName;
+using Days.LrdImageItem;
+using Days.LrdUtility;
+
+namespace Days.ClientApplication
+{
+    /// <summary>
+    /// The start-up steps that the constructor and Loaded_mainWindow hand on, and the small members
+    /// that the sidebar, the queued commands and the key bindings call.
+    /// </summary>
+    public partial class MainWindow : Window, IDisposable
+    {
+        /// <summary>
+        /// End of the constructor, off the UI thread: opens the pipe that a second launch of the
+        /// program talks to (RecieveEvent).
+        /// </summary>
+        private void xy()
+        {
+            SetupMulticamImportListener();
+        }
+
+        /// <summary>
+        /// Posted by Loaded_mainWindow: commands and keys, the property pane, the sidebar and, once
+        /// the App's device task has its manager, the folder tree; then the start view mode.
+        /// </summary>
+        private async void RestoreViewState()
+        {
+            InitializeMenu();
+            InitPropertyPane();
+            makeSideBar();
+            if (ap.initTask != null)
+                await ap.initTask;
+            if (ap.deviceTask != null)
+                await ap.deviceTask;
+            mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
+            MakeTreeView();
+            UpdateTimecodeMode();
+        }
+
+        /// <summary>Puts the tray icon that Loaded_mainWindow made on this window.</summary>
+        private void AttachNotifyIcon()
+        {
+            LrdNotifyIcon notifyIcon = GD[LrdGlobalConst.notify] as LrdNotifyIcon;
+            if (notifyIcon != null)
+                notifyIcon.Attach(this);
+        }
+
+        /// <summary>Starts the thread that makes the assets' thumbnails.</summary>
+        private void Void_ThumRegToAsset()
+        {
+            SetupThumbnailManager();
+        }
+
+        /// <summary>
+        /// The caches that the import and register callbacks read: imported files per device and
+        /// folders being registered.
+        /// </summary>
+        private void AddFormatCacheRegeist()
+        {
+            if (!(GD[LrdGlobalConst.WPF_IMPORTED_CACHE] is List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>))
+                GD[LrdGlobalConst.WPF_IMPORTED_CACHE] = new List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>();
+            if (!(GD[LrdGlobalConst.REGISTER_FOLDER_LIST] is List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>))
+                GD[LrdGlobalConst.REGISTER_FOLDER_LIST] = new List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>();
+        }
+
+        /// <summary>The user chose another language: the sidebar, the panes and the import history.</summary>
+        private void ChangeCultureInfo(CultureInfo info)
+        {
+            RefreshAll_Language(info);
+            ImportHistrory_ChangeCultureInfo(info);
+        }
+
+        /// <summary>
+        /// End of a register or copy task (ProgressbarStart's pair): hides the library's progress
+        /// bar, releases the folder node the task held and shows the new assets.
+        /// </summary>
+        internal void ProgressbarEnd(object obj, EventArgs e)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action<object>((arg) =>
+            {
+                FolderTreeViewModel.TreeNode node = null;
+                Dictionary<LrdCopyParamType, object> options = arg as Dictionary<LrdCopyParamType, object>;
+                if (options != null && options.ContainsKey(LrdCopyParamType.Node))
+                    node = options[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
+                if (node != null)
+                {
+                    var registerlist = GD[LrdGlobalConst.REGISTER_FOLDER_LIST] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                    if (registerlist != null)
+                        registerlist.RemoveAll(k => k.Key == node.thisNode.GetURI());
+                    node.SubRefNode();
+                }
+                CloseProgressAndUpdateThumbAndCount(arg);
+            }), obj);
+        }
+
+        /// <summary>Shows the current page again and the sidebar's counts (after a register, an import).</summary>
+        private void UpdateThumAndCount(object arg)
+        {
+            UpdateThumbnailViewForPageUpdate();
+            SetNumberOfAsset();
+        }
+
+        /// <summary>
+        /// Before a sidebar section opens: with bCancel the running view update stops; the item
+        /// becomes the one selected entry of the sidebar.
+        /// </summary>
+        private Task PrepareNewSidebarItem(object item, bool bCancel)
+        {
+            if (bCancel)
+                UpdateViewCancel();
+            LrdAlbumTextBlock textBlock = item as LrdAlbumTextBlock;
+            if (textBlock != null)
+                textBlock.IsSelected = true;
+            LrdAlbumEditBox editBox = item as LrdAlbumEditBox;
+            if (editBox != null)
+                editBox.IsSelected = true;
+            ClearAndSetCurretSideBarItem(item);
+            return Task.FromResult(true);
+        }
+
+        /// <summary>Debug trace of a sidebar handler's entry and exit.</summary>
+        private void MethodInfo_CALL(string text, [CallerMemberName] string method = "")
+        {
+            System.Diagnostics.Debug.WriteLine(method + " call " + text);
+        }
+
+        private void MethodInfo_END(string text, [CallerMemberName] string method = "")
+        {
+            System.Diagnostics.Debug.WriteLine(method + " end " + text);
+        }
+
+        /// <summary>Ctrl+H: hides the selected items, or shows them again (ChangeNonDisplayCondition).</summary>
+        private void SwitchNonDisplayItem(object sender, ExecutedRoutedEventArgs e)
+        {
+            List<ImageFile> images = GetCurrentSelectionItems().OfType<ImageFile>().ToList();
+            switchItemVisibleTaskFactory.StartNew(ChangeNonDisplayCondition,
+                new Tuple<Tuple<LrdCommandSource, ImageFile>, List<ImageFile>>(GetCommandTargetImageFile(sender, e), images));
+        }
+    }
+}
