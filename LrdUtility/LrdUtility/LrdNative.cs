@@ -7,7 +7,7 @@ namespace Days
     /// <summary>Win32 calls shared by the program and the common controls: IME state, touch input, path shortening.</summary>
     public static class LrdNative
     {
-        /// <summary>One touch point of a WM_TOUCH message; x and y are in hundredths of a screen pixel.</summary>
+        /// <summary>One contact of a WM_TOUCH message (x and y in hundredths of a pixel).</summary>
         [StructLayout(LayoutKind.Sequential)]
         public struct TOUCHINPUT
         {
@@ -24,7 +24,8 @@ namespace Days
         }
 
         [DllImport("user32.dll")]
-        public static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [In, Out] TOUCHINPUT[] pInputs, int cbSize);
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [Out] TOUCHINPUT[] pInputs, int cbSize);
 
         [DllImport("imm32.dll")]
         public static extern int ImmGetContext(IntPtr hWnd);
@@ -35,6 +36,7 @@ namespace Days
         [DllImport("imm32.dll")]
         public static extern bool ImmReleaseContext(IntPtr hWnd, int hIMC);
 
+        /// <summary>Shortens path with an ellipsis to at most cchMax characters.</summary>
         [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
         public static extern uint PathCompactPathEx([Out] StringBuilder pszOut, string szPath, uint cchMax, int dwFlags);
     }

@@ -609,17 +609,17 @@ namespace Days.JalveRio
                                                         // Interlaced material shows twice the frame rate,
                                                         // i.e. the field rate. Example: 29.97 frames per
                                                         // second shows as "59.94".
-                                                        if (vinfo.GetFieldOrder() == CtsField.Progressive)
+                                                        if (vinfo.GetFieldOrder() == CtsField.CtsFieldProgressive)
                                                             dat.FrameRate = frameRate.ToString("##.00");
                                                         else
                                                             dat.FrameRate = (2f * frameRate).ToString("##.00");
 
                                                         CtsField field = vinfo.GetFieldOrder();
-                                                        if (field == CtsField.Progressive)
+                                                        if (field == CtsField.CtsFieldProgressive)
                                                             dat.FieldOrder = global::JalveRio.Properties.Resources.RES_strProgressive;
-                                                        else if (field == CtsField.Lower)
+                                                        else if (field == CtsField.CtsFieldLower)
                                                             dat.FieldOrder = global::JalveRio.Properties.Resources.RES_strLower;
-                                                        else if (field == CtsField.Upper)
+                                                        else if (field == CtsField.CtsFieldUpper)
                                                             dat.FieldOrder = global::JalveRio.Properties.Resources.RES_strUpper;
                                                         dat.videostream = vinfo.GetVideoFormat();
                                                         videoVisibility = Visibility.Visible;
