@@ -481,6 +481,22 @@ namespace Days.JalveRio
             }
             return durationString;
         }
+        /// <summary>
+        /// Adds the dropped assets to the album; the album line is updated when the shown asset was
+        /// one of those the album took.
+        /// </summary>
+        public void AddAsset(LrdAlbumID albumId, ulong[] ids)
+        {
+            using (ILrdAssetIDVector vec = new ILrdAssetIDVector())
+            using (ILrdAssetAlbum album = this.GD.DB.GetAlbum(albumId))
+            {
+                foreach (ulong id in ids)
+                    vec.Add(new LrdAssetID(id));
+                using (ILrdAssetIDVector added = album.AddAssets(vec))
+                    UpdateAlbum(added);
+            }
+        }
+
         public void UpdateAlbum(ILrdAssetIDVector list)
         {
             if (this.InputAssets.Count == 1)
