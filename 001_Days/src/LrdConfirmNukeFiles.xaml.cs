@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.ComponentModel;
-using Days.LrdConstantName;
 using Days.LrdGlobalDataName;
 
 namespace Days

@@ -327,9 +327,19 @@ namespace Days.ClientApplication {
 
         private void SetEvent() {
             // Queued rather than run at once, so the rebinding happens after the current script
-            // call or popup close has finished; agu is not shown here, so what it binds is not
-            // stated.
+            // call or popup close has finished.
             System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)agu);
+        }
+
+        // Binds the map page's mouse moves and releases to the drag handlers, once per document.
+        private void agu() {
+            HTMLDocumentEvents2_Event doc = WebB.Document as HTMLDocumentEvents2_Event;
+            if (doc == null)
+                return;
+            doc.onmousemove -= WebB_MouseMove;
+            doc.onmousemove += WebB_MouseMove;
+            doc.onmouseup -= WebB_MouseUp;
+            doc.onmouseup += WebB_MouseUp;
         }
 
         private void WebB_MouseMove(IHTMLEventObj e) {

@@ -12,8 +12,8 @@ namespace Days.ClientApplication
         /// <summary>
         /// Shared by all instances; created once when the type is first used.
         /// </summary>
-        static BitmapFrame nonfav = BitmapFrame.Create(new Uri(LrdIconResources.LrdNoFavoriteStarImage));
-        static BitmapFrame fav = BitmapFrame.Create(new Uri(LrdIconResources.LrdFavoriteStarImage));
+        static BitmapFrame nonfav = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelNoFavoriteStarImage));
+        static BitmapFrame fav = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelFavoriteStarImage));
 
         public delegate void ChangeEventHandler();
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Shapes;
 
 //GUID
-using Days.LrdGUID;
 
 //Global定義
 using Days.LrdConstant;
@@ -18,7 +17,6 @@ using Days.JalveRio;
 using Days.Properties;
 
 //Image扱うやつ
-using Days.LrdImage;
 using Days.Tools;
 using System.Windows.Media;
 using System.Windows.Input;

@@ -508,7 +508,7 @@ namespace Days.ClientApplication
             ResourceDictionary brushLight;
             ResourceDictionary resd;
             ResourceDictionary brush;
-            GalsaVia.LrdIconResources iconResources;
+            GalsaVia.GarsavelIconResources iconResources;
 
             resdLight = Application.LoadComponent(new Uri("/GalsaVia;component/GV_Colour_RD_dark.xaml", UriKind.Relative)) as ResourceDictionary;
             brushLight = Application.LoadComponent(new Uri("/GalsaVia;component/GV_Brush_RD.xaml", UriKind.Relative)) as ResourceDictionary;
@@ -518,7 +518,7 @@ namespace Days.ClientApplication
             brush = Application.LoadComponent(new Uri("/GalsaVia;component/GV_Brush_RD.xaml", UriKind.Relative)) as ResourceDictionary;
 
             //IconResources
-            iconResources = this.TryFindResource(@"IconResources") as GalsaVia.LrdIconResources;
+            iconResources = this.TryFindResource(@"IconResources") as GalsaVia.GarsavelIconResources;
 
             //メイン
             //!bcolor = ダーク : ブラック

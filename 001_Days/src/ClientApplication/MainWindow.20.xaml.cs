@@ -304,7 +304,7 @@ namespace Days.ClientApplication
                     var image_source = LrdGUIHelper.GetFolderIcon(node.thisNode);
                     if (null == image_source)
                     {
-                        a.Img = GalsaVia.LrdIconResources.LrdFolderImagePath;
+                        a.Img = GalsaVia.GarsavelIconResources.GarsavelFolderImagePath;
                     } else {
                         a.SetBitmap(image_source);
                     }

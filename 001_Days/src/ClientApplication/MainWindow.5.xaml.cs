@@ -227,7 +227,7 @@ namespace Days.ClientApplication
         {
             LrdAlbumTextBlock tb = new LrdAlbumTextBlock();
             tb.Name = "OfflineSearch";
-            tb.SetContent("Offline", Properties.Resources.RES_v02_strOffline, LrdIconResources.LrdOfflinePath, Visibility.Visible);
+            tb.SetContent("Offline", Properties.Resources.RES_v02_strOffline, GarsavelIconResources.GarsavelOfflinePath, Visibility.Visible);
             tb.TextMouseLeftButtonDown += ChangeThumbnailToOffLine;
             tb.SelectedChanged += ChangeSelectSidebarItem;
             tb.RemoveDevice = OfflineCancel;
@@ -286,7 +286,7 @@ namespace Days.ClientApplication
         {
             LrdAlbumTextBlock tb = new LrdAlbumTextBlock();
             tb.Name = "DuplicateSearch";
-            tb.SetContent("Duplicate", Properties.Resources.RES_v07_strSearchDup, LrdIconResources.LrdDupliate, Visibility.Visible);
+            tb.SetContent("Duplicate", Properties.Resources.RES_v07_strSearchDup, GarsavelIconResources.GarsavelDupliate, Visibility.Visible);
             tb.TextMouseLeftButtonDown += ChangeThumbnailToDuplicateClips;
             tb.SelectedChanged += ChangeSelectSidebarItem;
             tb.RemoveDevice = DuplicateCancel;

@@ -126,7 +126,7 @@ namespace Days.ClientApplication
         /// </summary>
         internal void SetNoImage()
         {
-            var bitmap = BitmapFrame.Create(new Uri(LrdIconResources.LrdOfflineImagePath));
+            var bitmap = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelOfflineImagePath));
             ImageFile ifile = new ImageFile(bitmap, MediaType.AnalyzeFailed);
             ifile.Guid = new LrdAssetID();
 

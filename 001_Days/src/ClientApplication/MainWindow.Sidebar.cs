@@ -33,7 +33,7 @@ namespace Days.ClientApplication
             // duplicate entries.
             AlbumPane.Children.Clear();
             var back = new LrdAlbumTextBlock {Name = "AllItems"};
-            back.SetContent("All", Resources.RES_strAllItems, LrdIconResources.LrdAllItemPath,
+            back.SetContent("All", Resources.RES_strAllItems, GarsavelIconResources.GarsavelAllItemPath,
                 Visibility.Collapsed);
             back.TextMouseLeftButtonDown += ChangeThumbnailToAllfiles;
             back.DropItem += AllDropItem;
@@ -50,7 +50,7 @@ namespace Days.ClientApplication
 
             //...MyFavorite
             var myfav = new LrdAlbumTextBlock {Name = "MyFaivorite"};
-            myfav.SetContent("MyFaivorite", Resources.RES_strMyfavorite, LrdIconResources.LrdFavoritePath,
+            myfav.SetContent("MyFaivorite", Resources.RES_strMyfavorite, GarsavelIconResources.GarsavelFavoritePath,
                 Visibility.Collapsed);
             myfav.TextMouseLeftButtonDown += ChangeThumbnailToMyFavoriteOnly;
             myfav.DropItem += DropItemInMyFraforite;
@@ -68,7 +68,7 @@ namespace Days.ClientApplication
             // The trash entry is the only fixed entry built with Visibility.Visible. It is also
             // the only one that gets the right-hand menu icon below.
             trash.SetContent(Resources.RES_v02_strTrashBox_neutral, Resources.RES_strTrashBox,
-                LrdIconResources.LrdTrashPath, Visibility.Visible);
+                GarsavelIconResources.GarsavelTrashPath, Visibility.Visible);
             trash.TextMouseLeftButtonDown += ChangeThumbnailToTrashBox;
             trash.DropItem += TrashBoxDrop;
             trash.SelectedChanged += ChangeSelectSidebarItem;
@@ -96,7 +96,7 @@ namespace Days.ClientApplication
             resource4.Source = CultureResources.GetPrivider;
             album.SetBinding(LrdAlbumExpander.HeaderProperty, resource4);
 
-            album.Img = LrdIconResources.LrdAlbumPath;
+            album.Img = GarsavelIconResources.GarsavelAlbumPath;
             album.ClickedAddButton += ClickAddEvent;
             album.AllowDrop = true;
             album.Drop += AlbumDrop_ForNode;
@@ -164,7 +164,7 @@ namespace Days.ClientApplication
             resource5.Source = CultureResources.GetPrivider;
             smartalbum.SetBinding(LrdAlbumExpander.HeaderProperty, resource5);
 
-            smartalbum.Img = LrdIconResources.LrdAlbumPath;
+            smartalbum.Img = GarsavelIconResources.GarsavelAlbumPath;
             smartalbum.ClickedAddButton += new LrdAlbumExpander.AddButtonClicked(Button_Click_New);
             smartalbum.SmartAlbumFlg();
             smartalbum.DropItem += AlbumDropItems;

@@ -16,5 +16,6 @@ namespace Days.ClientApplication
     public delegate void SetProgressBarValue(uint current, uint total);
     public delegate void NoPramNoReturnHandler();
     public delegate void ListBarUpdateHander();
+    public delegate void UpdatePriverHandle(ILrdMediaPlayer player);
     public delegate void GPXAddMapToPropertyHandler(System.Collections.Generic.List<GpxLinkResult> list);
 }

@@ -52,9 +52,9 @@ namespace Days.ClientApplication
 
         public event UIEndHander UIEnd;
 
-        private readonly BitmapFrame defstill = BitmapFrame.Create(new Uri(LrdIconResources.LrdPhotoImageURI));
-        private readonly BitmapFrame defmovie = BitmapFrame.Create(new Uri(LrdIconResources.LrdVideoImageURI));
-        private readonly BitmapFrame defaudio = BitmapFrame.Create(new Uri(LrdIconResources.LrdAudioThumbPath));
+        private readonly BitmapFrame defstill = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelPhotoImageURI));
+        private readonly BitmapFrame defmovie = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelVideoImageURI));
+        private readonly BitmapFrame defaudio = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelAudioThumbPath));
 
         private MainWindow main;
 

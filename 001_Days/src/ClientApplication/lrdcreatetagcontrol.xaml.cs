@@ -81,8 +81,8 @@ namespace Days.ClientApplication
         /// favorite category.
         /// </summary>
         private ulong faiv_level;
-        private static System.Windows.Media.Imaging.BitmapFrame nonfav = System.Windows.Media.Imaging.BitmapFrame.Create(new Uri(LrdIconResources.LrdNoFavoriteStarImage));
-        private static System.Windows.Media.Imaging.BitmapFrame fav = System.Windows.Media.Imaging.BitmapFrame.Create(new Uri(LrdIconResources.LrdFavoriteStarImage));
+        private static System.Windows.Media.Imaging.BitmapFrame nonfav = System.Windows.Media.Imaging.BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelNoFavoriteStarImage));
+        private static System.Windows.Media.Imaging.BitmapFrame fav = System.Windows.Media.Imaging.BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelFavoriteStarImage));
 
         public LrdCreateTagControl()
         {

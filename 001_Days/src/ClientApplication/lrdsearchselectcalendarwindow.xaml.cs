@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Days.Properties;
-using Days.ClientApplication.Menu;
 using System.Globalization;
 using System.Linq;
 

@@ -43,7 +43,7 @@ namespace Days.Converter
         /// </summary>
         private static LimitedConcurrencyLevelTaskScheduler rrTs = new LimitedConcurrencyLevelTaskScheduler(1);
         private static TaskFactory ttTf = new TaskFactory(rrTs);
-        private static BitmapFrame defbitmap = BitmapFrame.Create(new Uri(LrdIconResources.LrdOfflineImagePath));
+        private static BitmapFrame defbitmap = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelOfflineImagePath));
         private static Task tsk = null;
         private static CancellationTokenSource source = null;
 

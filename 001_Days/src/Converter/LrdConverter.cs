@@ -39,10 +39,10 @@ namespace Days.Converter
         public static Uri stillUri = new Uri("pack://application:,,,/Days;component/Preview/LrdPreviewForStill.xaml");
         public static Uri moviewUri = new Uri("pack://application:,,,/Days;component/Preview/LrdPreviewForVideo.xaml");
 
-        public static BitmapFrame defnull = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdEmptyImagePath));
-        public static BitmapFrame defstill = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdPhotoImageURI));
-        public static BitmapFrame defmovie = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdVideoImageURI));
-        public static BitmapFrame defaudio = BitmapFrame.Create(new Uri(GalsaVia.LrdIconResources.LrdAudioThumbPath));
+        public static BitmapFrame defnull = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelEmptyImagePath));
+        public static BitmapFrame defstill = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelPhotoImageURI));
+        public static BitmapFrame defmovie = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelVideoImageURI));
+        public static BitmapFrame defaudio = BitmapFrame.Create(new Uri(GalsaVia.GarsavelIconResources.GarsavelAudioThumbPath));
         public static LrdGlobalData GD = LrdGlobalData.GetInstance();
 
         public static GeometryDrawing offfavorite = Application.Current.MainWindow.FindResource("NonFavoriteStar") as GeometryDrawing;

@@ -6,11 +6,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using Days.LrdImageItem;
-using Days.GalsaVia.ProgressBar;using System.Windows.Media.Animation;
-using Days.LrdPlugInManager;using Days.JalveRio;
-using Days.LrdCoreDotNet;
+using System.Windows.Media.Animation;
+using Days.JalveRio;
 using Days.LrdConstant;
-using ImageDB2;
 using Days.LrdGlobalDataName;namespace Days.ClientApplication
 {
     /// <summary>

@@ -2,21 +2,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using Days.LrdPlugInManager;
-using Days.LrdImageBrightAdjust;
 using System.Windows.Data;using System.Windows.Media.Animation;
-using Days.GalsaVia.ProgressBar;using ImageDB3;
 using Days.JalveRio;
 using Days.ClientApplication;
-using Days.LrdPlugInManager.MenuL;
-using Days.LrdPlugInManager.ToolTip;
-using Days.LrdPlugInManager.LrdPopUpWindow;
-using Days.GalsaVia.MessageBox;
-using Days.DAL;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.LrdPreview;using Microsoft.Win32;
+using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;namespace Days.ClientApplication
 {
