@@ -1801,4 +1801,18 @@ internal partial class DaysCorePINVOKE {
   internal static IntPtr ILrdContentDB_GetAssetAlbumNameFilterByCriteria(HandleRef self, HandleRef criteria) {
     return Call(() => Put(Get<ContentDB>(self).GetAssetAlbumNameFilterByCriteria(Get<Criteria>(criteria))));
   }
+
+  // DaysCore: a time of now, a database that is opened afterwards (OpenInMemory), a day's first asset.
+
+  internal static IntPtr CreateAssetTime() {
+    return Put(new Time(DateTime.Now));
+  }
+
+  internal static IntPtr LrdCreateContentDB() {
+    return Put(new ContentDB());
+  }
+
+  internal static IntPtr GetRepresentativeAsset(HandleRef day) {
+    return Call(() => { Vec times = Get<DayGroup>(day).times; return times.Count == 0 ? IntPtr.Zero : Put(times[0]); });
+  }
 }
