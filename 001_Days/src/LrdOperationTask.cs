@@ -334,7 +334,7 @@ namespace Days
                                 ILrdOperation operation = retObject.Item2;
                                 operation.Cancel();
                                 retObject.Item1.Wait(20);                                
-                                Days.LrdUtility.DispatcherHelper.DoEvents();
+                                PritaRex.GarsavelOauth2.DispatcherHelper.DoEvents();
                             }
                         }
                         else

@@ -10,10 +10,8 @@ using System.Windows.Media.Effects;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System.ComponentModel;
 using System.IO;
-using wpf_controls;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.ClientApplication.userControl;
 using Days.Properties;
 
 namespace Days.ClientApplication

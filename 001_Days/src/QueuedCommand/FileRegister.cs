@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Days.ClientApplication;
-using Days.LrdError;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;

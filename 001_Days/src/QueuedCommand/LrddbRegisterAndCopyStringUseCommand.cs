@@ -1,11 +1,8 @@
 using Days.ClientApplication;
-using Days.DBAccess;
-using Days.Interface.MediaDeviceItemCacheModule;
 using static Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.PlugInManager;
 using Days.Properties;
 using System;
 using System.Collections.Generic;

@@ -2,10 +2,8 @@ using Days.ClientApplication;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.GarsavelImageClass;
 using Days.Properties;
 using Days.QueuedCommand;
-using Days.SearchFuncUI;
 using System;
 using System.IO;
 using System.Linq;
@@ -18,7 +16,7 @@ using System.Windows.Threading;
 
 namespace Days.QueuedCommand
 {
-    public class GarsavelFileCopyClass : ILrdCopyNotifier, Days.ClientApplication.IGarsavelOperation {
+    public class GarsavelFileCopyClass : ILrdCopyNotifier, Days.ILrdOperation {
         public void Open() {
             if (null != status) {
                 status.Visibility = Visibility.Visible;
@@ -48,7 +46,7 @@ namespace Days.QueuedCommand
             this.db = _db;
 
             // status window 열기
-            this.status = new GarsavelStatusControl();
+            this.status = new LrdStatusControl();
 
             // status window 초기 설정
             this.status.UpThumbanil.Width = 120;
@@ -240,7 +238,7 @@ namespace Days.QueuedCommand
 
         bool bCancel = false;
 
-        GarsavelStatusControl status;
+        LrdStatusControl status;
         ILrdMediaVector vec;
         int cnt = 0;
         BitmapSource bip;
@@ -273,7 +271,7 @@ namespace Days.QueuedCommand
 
         #endregion
     }    
-    public class LrddDeviceRefreshCommand : ILrdMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
+    public class LrddDeviceRefreshCommand : ILrdMediaDeviceCommandProgressListener, Days.ILrdOperation {
 
         #region IGarsavelOperation interface region
 
@@ -361,7 +359,7 @@ namespace Days.QueuedCommand
         #endregion
         #endregion
     }
-    public class LrddDevicePlayerOpenCommand : ILrdMediaDeviceCommandProgressListener, Days.ClientApplication.IGarsavelOperation {
+    public class LrddDevicePlayerOpenCommand : ILrdMediaDeviceCommandProgressListener, Days.ILrdOperation {
         object UIImageObject;
 
         #region IGarsavelOperation interface region
