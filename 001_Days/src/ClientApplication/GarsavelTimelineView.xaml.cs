@@ -27,7 +27,7 @@ namespace Days.ClientApplication
     /// GarsavelTimelineView.xaml 
     /// </summary>
     /// 
-    public partial class GarsavelTimelineView : GarsavelThumbnailViewBase, ISelectedAssetList<ListBoxItem, ListBox>
+    public partial class GarsavelTimelineView : LrdThumbnailViewBase, ISelectedAssetList<ListBoxItem, ListBox>
     {
         const string key_TopItemInfo = "TimelineView_TopItemInfo";
 

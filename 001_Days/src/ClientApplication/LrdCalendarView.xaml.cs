@@ -5,9 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using Days.LrdManager;
-using Days.LrdCodeLibrary;
-using Days.LrdInterface;
 
 namespace Days.ClientApplication
 {

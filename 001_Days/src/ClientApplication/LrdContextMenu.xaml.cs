@@ -1,4 +1,3 @@
-using Days.Function;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;

@@ -8,7 +8,7 @@ using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.QueuedCommand;
-using LrdPlugInManager;
+using LrdCoreDotNet;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Dialogs.Controls;
 
@@ -277,7 +277,7 @@ namespace Days.ClientApplication
                             foldername = GetDirectory(result);
 
                             //ファイルコピー
-                            LrdFileCopyClass assets = new LrdFileCopyClass(Properties.Resources.RES_strCopy, this.GD.DB, null);
+                            GarsavelFileCopyClass assets = new GarsavelFileCopyClass(Properties.Resources.RES_strCopy, this.GD.DB, null);
                             //コピー先
                             assets.SetStoreFolder(foldername);
                             //コピー終了ハンドラ追加

@@ -13,9 +13,7 @@ using Microsoft.WindowsAPICodePack.Shell;
 using Days.LrdConstant;
 using JalveRio;
 using Days.LrdImageItem;
-using LrdSideBar;
 using Days.LrdGlobalDataName;
-using LrdHelp;
 using System.Xml.Serialization;
 using Days.Tools;
 

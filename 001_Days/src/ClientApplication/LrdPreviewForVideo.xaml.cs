@@ -8,15 +8,12 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Days.LrdConstant;
-using Days.LrdObject;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.Tools;
 using Days.QueuedCommand;
-using static Days.QueuedCommand.LrdOperationTaskEx;
 using System.Collections.Generic;
 using static Days.JalveRio.FolderTreeViewModel;
-using static Days.LrdGlobalDataName.LrdLogManager;
 
 
 namespace Days.ClientApplication

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using Days.JalveRio;
 using Days.LrdConstant;
-using Days.LrdException;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;

@@ -14,7 +14,6 @@ using Days.JalveRio;
 using Days.LrdGlobalDataName;
 using Days.LrdConstant;
 using Days.LrdImageItem;
-using Days.LrdImageClass;
 using Days.Tools;
 
 namespace Days.ClientApplication

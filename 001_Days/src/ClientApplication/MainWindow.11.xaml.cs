@@ -445,7 +445,7 @@ namespace Days.ClientApplication
                     // of the ListBox's.
                     if (v != null)          { v.ScrollIntoView(ifile); return; }
 
-                    var _v = uPage as LrdTimelineView;
+                    var _v = uPage as GarsavelTimelineView;
                     if (_v != null)         { _v.ScrollIntoView(ifile); }
                 }
                 return;
@@ -655,7 +655,7 @@ namespace Days.ClientApplication
 
         internal void ResetViewScrollPosition()
         {
-            LrdTimelineView.ResetInitialScrollPosition();
+            GarsavelTimelineView.ResetInitialScrollPosition();
             LrdThumbnailView.ResetInitialScrollPosition();
         }
 

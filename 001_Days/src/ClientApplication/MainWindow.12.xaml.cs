@@ -147,7 +147,7 @@ namespace Days.ClientApplication
             // would leave the old page reachable through its event lists.
             var control = pageViewMode.CurrentPage;
             // delete control in management system
-            var tl = control as LrdTimelineView;
+            var tl = control as GarsavelTimelineView;
             if (tl != null)
             {
                 tl.ThumbnailClicked -= new ClickedThumbnail(ClickedThumbnailProp);
@@ -209,7 +209,7 @@ namespace Days.ClientApplication
             // generate new user control screens
             if (strMode == Days.LrdConstant.LrdViewMode.modeTimeline)
             {
-                var tml = new LrdTimelineView(date.Date);
+                var tml = new GarsavelTimelineView(date.Date);
                 tml.ThumbnailClicked += new ClickedThumbnail(ClickedThumbnailProp);
                 tml.DoubleClick += new DoubleClickHandler(DoubleClickedImage);
                 tml.KeyDownShowThumnail += new KeyDownThumnailHandler(SetPreviewImage);

@@ -1,4 +1,3 @@
-using LIT.Anniversary.ContentDatabase;
 using Days.JalveRio;
 using System;
 using System.Windows;
@@ -9,7 +8,6 @@ using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using System.Linq;
 using System.Threading.Tasks;
-using Days.LrdImageClass;
 using System.Runtime;
 using System.Collections;
 using System.Windows.Input;

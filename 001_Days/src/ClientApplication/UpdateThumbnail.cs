@@ -2,7 +2,6 @@ using Days.LrdGlobalDataName;
 using Days.LrdConstant;
 using Days.LrdImageItem;
 using Days.Tools;
-using LrdPlugInSDK;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,12 +14,10 @@ using Lib = Days.JalveRio.LrdMessageBox;
 
 namespace Days.ClientApplication
 {
-    using Days.ClientApplication.UploadServerStub;
     using Days.LrdConstant;
     using Days.LrdGlobalDataName;
     using Days.LrdImageItem;
     using Days.LrdPlugIn;
-    using Days.GalsaVia;
     using Days.Properties;
     using Days.Tools;
     using Days.LrdUtility;

@@ -28,7 +28,7 @@ namespace Days.ClientApplication
 {
 	#region DetailFunction
 
-	public class LrdThumbnailDetailView : LrdThumbnailViewBase, LrdImageItem.ISelectedAssetList<ListViewItem, ListView>
+	public partial class LrdThumbnailDetailView : LrdThumbnailViewBase, LrdImageItem.ISelectedAssetList<ListViewItem, ListView>
 	{
 		#region Property
 

@@ -194,7 +194,7 @@ namespace Days.ClientApplication
 
             LrdOperationTask imporTask = GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask;
             ope = imporTask.PeekLrdOperation();
-            var up2 = ope as Days.QueuedCommand.LrdFileCopyClass;
+            var up2 = ope as Days.QueuedCommand.GarsavelFileCopyClass;
             if (up2 != null)
             {
                 up2.Open();

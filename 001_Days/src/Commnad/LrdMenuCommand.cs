@@ -1278,7 +1278,7 @@ namespace Days.Commnad
 				{
 					string outfolder = decideFolder.FileName;
 
-					var command = new LrdFileCopyClass(Properties.Resources.RES_strCopy, GD.DB);
+					var command = new GarsavelFileCopyClass(Properties.Resources.RES_strCopy, GD.DB);
 					command.SetStoreFolder(outfolder);
 					var queue = GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
 

@@ -1,7 +1,5 @@
-using LIT.Anniversary.ContentDatabase;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.LrdImageClass;
 using Days.LrdImageItem;
 using Microsoft.WindowsAPICodePack.Shell;
 using System;
