@@ -40,6 +40,12 @@ public class ILrdRegisterResult : IDisposable {
     return ret;
   }
 
+  public virtual LrdAssetID GetAssetID() {
+    LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdRegisterResult_GetAssetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public enum LrdRegisterResultStatus {
     LrdRegisterResultSuccess,
     LrdRegisterResultDuplicate,

@@ -246,6 +246,7 @@ internal partial class DaysCorePINVOKE {
   public static IntPtr ILrdRegisterResultsMap_getvalue(HandleRef self, int index) { return Put(Get<List<KeyValuePair<string, Result>>>(self)[index].Value); }
   public static void delete_ILrdRegisterResult(HandleRef self) { Delete(self); }
   public static int ILrdRegisterResult_GetResultStatus(HandleRef self) { return (int)Get<Result>(self).status; }
+  public static IntPtr ILrdRegisterResult_GetAssetID(HandleRef self) { return Put(new Id(Get<Result>(self).asset)); }
 
   // ILrdBulkCopyFile: the files a bulk import would copy.
   public static void delete_ILrdBulkCopyFile(HandleRef self) { Delete(self); }
