@@ -46,7 +46,7 @@ namespace Days
         /// async void: exceptions not caught below are raised on the caller's context. After
         /// SetCompleted nothing new is queued.
         /// </summary>
-        public async void addOperation(ILrdOperation operation, Object obj)
+        public async void addOperation(ILrdOperation operation, Object obj = null)
         {
             Task t = null;
             bool bException = false;

@@ -92,6 +92,9 @@ namespace Days.LrdImageItem
         public LrdAssetID Guid { get; set; }
         public LrdAssetType AssetType { get; private set; }
         public MediaType mediaType { get; private set; }
+
+        /// <summary>The media of a device's file that the library does not hold; null for the library's assets.</summary>
+        public ILrdMediaAsset media { get; set; }
         public string FilePath { get; private set; }
         public string Comment { get; set; }
         public long FileSizeDetail { get; private set; }

@@ -9,6 +9,13 @@ namespace Days.LrdUtility
     /// <summary>Texts made for the screen.</summary>
     public static class LrdGUIHelper
     {
+        /// <summary>The size a frame is shown at: its width stretched by the pixel aspect ratio.</summary>
+        public static System.Windows.Size GetDisplayFrameSize(SIZE size, CtsFraction pixelAspect)
+        {
+            double aspect = pixelAspect.nNumerator > 0 && pixelAspect.nDenominator > 0 ? (double)pixelAspect.nNumerator / pixelAspect.nDenominator : 1.0;
+            return new System.Windows.Size(size.cx * aspect, size.cy);
+        }
+
         /// <summary>The date the views file an asset under (its shooting date).</summary>
         public static System.DateTime GetDisplayDate(Days.LrdImageItem.ImageFile file)
         {

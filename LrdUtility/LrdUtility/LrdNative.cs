@@ -14,10 +14,10 @@ namespace Days
             public int x;
             public int y;
             public IntPtr hSource;
-            public int dwID;
-            public int dwFlags;
-            public int dwMask;
-            public int dwTime;
+            public uint dwID;
+            public uint dwFlags;
+            public uint dwMask;
+            public uint dwTime;
             public IntPtr dwExtraInfo;
             public int cxContact;
             public int cyContact;

@@ -22,7 +22,7 @@ namespace Days.ClientApplication
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    public delegate void LoadedThumbNailWindowHnadler(object sender, RoutedEventArgs e);
+    public delegate void LoadedThumbNailWindowHnadler(object sender = null, RoutedEventArgs e = null);
     /// <summary>
     /// DropItemHandler
     /// </summary>

@@ -18,6 +18,7 @@ namespace Days.ClientApplication
     using Days.LrdGlobalDataName;
     using Days.LrdImageItem;
     using Days.LrdPlugIn;
+    using GalsaVia;
     using Days.Properties;
     using Days.Tools;
     using Days.LrdUtility;

@@ -377,7 +377,7 @@ namespace Days.ClientApplication
     /// </summary>
     public class ShowBallon
     {
-        public static void show(LrdBallonMessage message, object obj)
+        public static void show(LrdBallonMessage message, object obj = null)
         {
             LrdGlobalDataName.LrdGlobalData GD = LrdGlobalDataName.LrdGlobalData.GetInstance();
             LrdNotifyIcon lni = GD[LrdGlobalConst.notify] as LrdNotifyIcon;

@@ -66,7 +66,7 @@ namespace Days.DeskTopStyle {
 
 				// Web-PDF items are deselected as soon as they become selected, so they never stay
 				// in the list's selection.
-				if( imageFile != null && imageFile.mediaType == MediaType.WEB_PDF ) {
+				if( imageFile != null && imageFile.mediaType == MediaType.eDocumentType ) {
 					listBoxItem.IsSelected = false;
 				}
 			}

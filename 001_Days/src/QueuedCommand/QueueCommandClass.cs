@@ -187,7 +187,7 @@ namespace Days.QueuedCommand
                         if ( cnt < 2) { return ; }
                         if (null == Application.Current) return;
                         var mm = Application.Current.MainWindow;
-                        var s = GarsavelUtility.ScreenClass.CurrentScreen(mm);
+                        var s = LrdUtility.ScreenClass.CurrentScreen(mm);
                         var d = s.WorkingArea;
                         var hPtr = new WindowInteropHelper(Application.Current.MainWindow);
                         var g = System.Drawing.Graphics.FromHwnd(hPtr.Handle);
@@ -419,7 +419,7 @@ namespace Days.QueuedCommand
                     if (null == cmd) return ;
                 }
 
-                using(var targetMediaSource = new IGarsavelMediaAssetVector())
+                using(var targetMediaSource = new ILrdMediaAssetVector())
                 {
                     using (var mediaAsset = LrdMediaSourceResolver.CreateSource(str_Uri))
                         {
