@@ -423,8 +423,7 @@ namespace Days.ClientApplication
 									Application.Current.Dispatcher.Invoke(() =>
 									{
 										// UIに対する操作を自分の処理として呼び出せる
-										if (LrdMessage.LrdShowYesNoMessage( null, lrdCoreException.ToString(), "(m1320)Abandonment because ILrdCoreException announced when searching " + iFile.Guid.id.ToString(CultureInfo.InvariantCulture), true,
-											LrdMessageBox.LrdMessageBox.Buttons_OK, LrdMessageBox.LrdMessageBox.Icon_Error ) == LrdMessageBox.LrdMessageBox.Result_Yes)
+										if (LrdCreateMessagebox.createMessagebox(LrdCreateMessage.Warning, "(m1320)Abandonment because ILrdCoreException announced when searching " + iFile.Guid.id.ToString(CultureInfo.InvariantCulture) + Environment.NewLine + lrdCoreException.ToString()) == true)
 										{
 											//	何もしない（あっても、なくても良い処理）
 										}

@@ -20,15 +20,12 @@ using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.LrdServiceHelperName;
 using Days.LrdUIImageWindow;
 using Days.LrdUtility;
 using Days.ViewItem;
 using GalsaVia;
 using Microsoft.WindowsAPICodePack.Shell;
 
-using LrdCommonTag = System.Collections.Generic.List<Days.LrdServiceHelperName.Criteria>;
-using LrdCommonTagCableList = System.Collections.Generic.List<System.Collections.Generic.List<Days.LrdServiceHelperName.Criteria>>;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Media.Effects;
 
