@@ -46,7 +46,7 @@ namespace Days
         /// async void: exceptions not caught below are raised on the caller's context. After
         /// SetCompleted nothing new is queued.
         /// </summary>
-        public async void addOperation(ILrdOperation operation, Object obj)
+        public async void addOperation(ILrdOperation operation, Object obj = null)
         {
             Task t = null;
             bool bException = false;
@@ -334,7 +334,7 @@ namespace Days
                                 ILrdOperation operation = retObject.Item2;
                                 operation.Cancel();
                                 retObject.Item1.Wait(20);                                
-                                Days.LrdUtility.DispatcherHelper.DoEvents();
+                                PritaRex.GarsavelOauth2.DispatcherHelper.DoEvents();
                             }
                         }
                         else

@@ -14,12 +14,11 @@ using Lib = Days.JalveRio.LrdMessageBox;
 
 namespace Days.ClientApplication
 {
-    using Days.ClientApplication.UploadServerStub;
     using Days.LrdConstant;
     using Days.LrdGlobalDataName;
     using Days.LrdImageItem;
     using Days.LrdPlugIn;
-    using Days.GalsaVia;
+    using GalsaVia;
     using Days.Properties;
     using Days.Tools;
     using Days.LrdUtility;
@@ -52,9 +51,9 @@ namespace Days.ClientApplication
 
         public event UIEndHander UIEnd;
 
-        private readonly BitmapFrame defstill = BitmapFrame.Create(new Uri(LrdIconResources.LrdPhotoImageURI));
-        private readonly BitmapFrame defmovie = BitmapFrame.Create(new Uri(LrdIconResources.LrdVideoImageURI));
-        private readonly BitmapFrame defaudio = BitmapFrame.Create(new Uri(LrdIconResources.LrdAudioThumbPath));
+        private readonly BitmapFrame defstill = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelPhotoImageURI));
+        private readonly BitmapFrame defmovie = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelVideoImageURI));
+        private readonly BitmapFrame defaudio = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelAudioThumbPath));
 
         private MainWindow main;
 

@@ -194,7 +194,7 @@ namespace Days.ClientApplication
 
             LrdOperationTask imporTask = GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask;
             ope = imporTask.PeekLrdOperation();
-            var up2 = ope as Days.QueuedCommand.LrdFileCopyClass;
+            var up2 = ope as Days.QueuedCommand.GarsavelFileCopyClass;
             if (up2 != null)
             {
                 up2.Open();
@@ -377,7 +377,7 @@ namespace Days.ClientApplication
     /// </summary>
     public class ShowBallon
     {
-        public static void show(LrdBallonMessage message, object obj)
+        public static void show(LrdBallonMessage message, object obj = null)
         {
             LrdGlobalDataName.LrdGlobalData GD = LrdGlobalDataName.LrdGlobalData.GetInstance();
             LrdNotifyIcon lni = GD[LrdGlobalConst.notify] as LrdNotifyIcon;

@@ -6,13 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using Days.ClientApplication;
-using Days.Exceptions;
 using Days.LrdConstant;
-using Days.LrdCoreCommon;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.PlugInPlayer;
-using Days.PreviewForXXX;
 using Days.QueuedCommand;
 using Days.Tools;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
@@ -20,7 +16,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Converters;
 using GalsaVia;
-using Days.Controller;
 using System.Windows.Threading;
 using System.Threading;
 using System.Threading.Tasks;
@@ -43,7 +38,7 @@ namespace Days.Converter
         /// </summary>
         private static LimitedConcurrencyLevelTaskScheduler rrTs = new LimitedConcurrencyLevelTaskScheduler(1);
         private static TaskFactory ttTf = new TaskFactory(rrTs);
-        private static BitmapFrame defbitmap = BitmapFrame.Create(new Uri(LrdIconResources.LrdOfflineImagePath));
+        private static BitmapFrame defbitmap = BitmapFrame.Create(new Uri(GarsavelIconResources.GarsavelOfflineImagePath));
         private static Task tsk = null;
         private static CancellationTokenSource source = null;
 
