@@ -795,7 +795,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void UpdateImportdestinationLabel()
         {
-            ImportDestinationLabel.Text = LrdFileOperation.GetImportFolderPath();
+            ImportDestinationLabel.Text = ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).strImportFolder;
             ImportDestinationLabel.ToolTip = ImportDestinationLabel.Text;
             importInfoParam.ChangeDrive();
             // Import is turned off when the used space plus the selected items would fill the

@@ -317,7 +317,7 @@ namespace Days.ClientApplication
 
             return calendarDate;
         }
-        private void ViewLoaded_QueryData()
+        private void ViewLoaded_QueryData(object sender = null, RoutedEventArgs e = null)
         {
             // The library-workplace branch with active search criteria refreshes with false; all
             // other non-duplicate cases pass true. Core exceptions thrown during the query are

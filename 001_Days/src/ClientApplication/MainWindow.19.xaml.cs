@@ -294,7 +294,7 @@ namespace Days.ClientApplication
                     }
                 }
 
-                await Application.Current.Dispatcher.BeginInvoke(new Action<object>(ShowRegisteredItem),
+                await Application.Current.Dispatcher.BeginInvoke(new Action<object>(CloseProgressAndUpdateThumbAndCount),
                                                                  new object[] { target });
             }
             catch (InvalidOperationException ex)

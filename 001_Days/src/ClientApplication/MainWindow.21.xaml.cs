@@ -51,7 +51,7 @@ namespace Days.ClientApplication
 
                     var albumNumber = await
                         GD.TaskStart(
-                            Task.Factory.StartNew(ExecuteSmartCatalog,
+                            Task.Factory.StartNew(CalculateNumberOfAssetsInAlbum,
                                 new Tuple<LrdAlbumID, ILrdAssetSmartCatalog>(albumid, GD.DB.GetSmartCatalog(id))),
                             MethodInfo.GetCurrentMethod().Name);
 
@@ -109,7 +109,7 @@ namespace Days.ClientApplication
 
                 var selection = GetCurrentSelectionItems();
 
-                await importCheckTF.StartNew(SetImportCheckState, new Tuple<IList, ImageFile>(selection, image));
+                await importCheckTF.StartNew(CalculateDuplicateFile, new Tuple<IList, ImageFile>(selection, image));
             }
             catch (NullReferenceException)
             {

@@ -51,7 +51,7 @@ namespace Days.ClientApplication
             // below need no dispatching.
             Tuple<bool, Tuple<bool, Days.JalveRio.LrdAlbumTextBlock>> searchResult = await this.GD.TaskStart(
                 this.DupTaskFactory.StartNew(
-                    new Func<object, Tuple<bool, Days.JalveRio.LrdAlbumTextBlock>>(this.RunDuplicateSearch),
+                    new Func<object, Tuple<bool, Days.JalveRio.LrdAlbumTextBlock>>(this.DupulicateCheck),
                     new Tuple<ILrdDuplicateSearchExecutor, Days.JalveRio.LrdAlbumTextBlock>(executor, textBlock)),
                 MethodBase.GetCurrentMethod().Name);
             // Item1 being true ends the handler without touching the progress bar, so that entry

@@ -32,7 +32,7 @@ namespace Days.ClientApplication
                         // more typing follows.
                         Tuple<string, LrdAssetID> param = new Tuple<string, LrdAssetID>(tb.Text, file.Guid);
                         // Every text change starts its own save task.
-                        await GD.TaskStart(Task.Factory.StartNew(xo, param), MethodBase.GetCurrentMethod().Name);
+                        await GD.TaskStart(Task.Factory.StartNew(ChangeAssetNoteText, param), MethodBase.GetCurrentMethod().Name);
                     }
                 }
             }

@@ -723,14 +723,14 @@ namespace Days.ClientApplication
             var tokenSource = new CancellationTokenSource();
             Task task = null;
 
-            ILrdAssetCriteria NonDispCri = this.ChangeNonDispCriteria(flag.bPassNonParam);
+            ILrdAssetCriteria NonDispCri = ChangeNonDispCriteria(flag.bPassNonParam);
             using (var creator = GD.DB.GetAssetCriteriaCreator())
             {
                 if (aCriteria != null)
                 {
                     // The photo or movie type filter always comes first. A null criterion from the
                     // caller becomes just that filter.
-                    using (var blankCri = this.GetShowPhotoMovieFlag(flag.bPassTypeCriteria))
+                    using (var blankCri = GetShowPhotoMovieFlag(flag.bPassTypeCriteria))
                     {
                         if (aCriteria != null)
                             aCriteria = creator.And(blankCri, aCriteria);
@@ -738,7 +738,7 @@ namespace Days.ClientApplication
                 }
                 else
                 {
-                    aCriteria = this.GetShowPhotoMovieFlag(flag.bPassTypeCriteria);
+                    aCriteria = GetShowPhotoMovieFlag(flag.bPassTypeCriteria);
                 }
             }
             // This default argument is used when the sidebar matches no case, but SBMenu_exe then

@@ -86,7 +86,7 @@ namespace Days.ClientApplication
         {
             StillType stillType = ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillType;
 
-            await GD.TaskStart(Task.Factory.StartNew(wu, stillType), System.Reflection.MethodBase.GetCurrentMethod().Name);
+            await GD.TaskStart(Task.Factory.StartNew(SaveStillImageImp, stillType), System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Days.ClientApplication
             // be posted again.
             if (Interlocked.Decrement(ref _RegisterEndProcCount) == 0)
             {
-                await Application.Current.Dispatcher.BeginInvoke(new Action(wv));
+                await Application.Current.Dispatcher.BeginInvoke(new Action(InternalSetNumberOfAsset0));
             }
         }
 

@@ -665,7 +665,7 @@ namespace Days.ClientApplication
                 },
             };
             
-            using (var cri = ChangeNonDispCriteria(bAll: false))
+            using (var cri = ChangeNonDispCriteria(bPassNonParam: false))
             {
                 try
                 {
@@ -707,7 +707,7 @@ namespace Days.ClientApplication
 
         internal async void SetNumberOfAssetAlbumFromItem(LrdAlbumID _id)
         {
-            using (var cri = AlbumMakeCriteria(from: null,album_id: _id))
+            using (var cri = AlbumMakeCriteria(tup: null,id: _id))
             {
                 var assetCount = await GD.DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
 

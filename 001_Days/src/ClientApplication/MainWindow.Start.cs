@@ -14,6 +14,9 @@ using Days.LrdUtility;
 
 namespace Days.ClientApplication
 {
+    /// <summary>Told by the menu commands which items they took out of the view.</summary>
+    internal delegate void RemoveImageFileHandler(List<ImageFile> list);
+
     /// <summary>
     /// The start-up steps that the constructor and Loaded_mainWindow hand on, and the small members
     /// that the sidebar, the queued commands and the key bindings call.
