@@ -813,7 +813,7 @@ namespace Days.ClientApplication
                                 innerNode.UpdateChild();
                                 main.clearDb();
                                 GD.PL.baseClear();
-                                main.TreeView_SelectedChanged_sub(innerNode);
+                                main.ChangeSidebarSource(innerNode);
                             }
                         }), i);
                     };

@@ -177,7 +177,7 @@ namespace Days.ClientApplication
                 // Non-root folders share the tree's own context menu.
                 node.TreeViewItem.ContextMenu = this.Sidebinding.treeview.Tree.ContextMenu;
             }
-            this.TreeView_SelectedChanged_sub(node);
+            this.ChangeSidebarSource(node);
         }
         /// <summary>
         /// 휴지통으로 끌어 놓기 처리

@@ -188,7 +188,7 @@ namespace Days.ClientApplication
         /// ソースの表示を切り替える
         /// </summary>
         /// <param name="node"></param>
-        private async void ChangeSidebarSource(Days.JalveRio.FolderTreeViewModel.TreeNode node)
+        internal async void ChangeSidebarSource(Days.JalveRio.FolderTreeViewModel.TreeNode node)
         {
             try
             {

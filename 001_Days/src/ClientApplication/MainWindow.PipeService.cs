@@ -190,7 +190,7 @@ namespace Days.ClientApplication {
 				if (currentNode != null && currentNode.device != null) {
 					string uri = currentNode.device.GetURI();
 					if (!string.IsNullOrEmpty(uri) && uri.Equals(nodeUri)) {
-						main.TreeView_SelectedChanged_sub(footterNode);
+						main.ChangeSidebarSource(footterNode);
 					}
 				}
 			}), new object[] { });

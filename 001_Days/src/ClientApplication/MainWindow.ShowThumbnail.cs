@@ -6,6 +6,7 @@ using System.Windows;
 using Days.LrdImageItem;
 using System.Collections.Generic;
 using Days.LrdConstant;
+using Days.LrdUtility;
 using Days.JalveRio;
 using System.Linq;
 using ShowTaskClear = System.Tuple<bool, ILrdAssetCriteria, ILrdAssetCriteria>;

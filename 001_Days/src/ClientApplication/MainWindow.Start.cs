@@ -149,5 +149,40 @@ namespace Days.ClientApplication
             switchItemVisibleTaskFactory.StartNew(ChangeNonDisplayCondition,
                 new Tuple<Tuple<LrdCommandSource, ImageFile>, List<ImageFile>>(GetCommandTargetImageFile(sender, e), images));
         }
+
+        /// <summary>The import bar counts of the current list, read when the imported items are shown or hidden.</summary>
+        internal int CurrentPhotoListCheckedNumber;
+        internal int CurrentPhotoListSelectedNumber;
+
+        /// <summary>The whole size of the device or folder chosen for import (CalTotalSize) is what a bulk import takes.</summary>
+        private void UpdateTotalSpace(ulong size)
+        {
+            importInfoParam.BulkItemSizeInt = size;
+            importInfoParam.BulkItemSize = importInfoParam.GetSizeString(size);
+        }
+
+        /// <summary>Assets dropped on the favourites entry become favourites of the given level.</summary>
+        private void DropItemInMyFraforiteSub(IEnumerable<ulong> ids, int favorite)
+        {
+            if (ids == null)
+                return;
+            using (var vector = new ILrdAssetIDVector(ids.Select(id => new LrdAssetID(id)).ToArray()))
+                GD.DB.AddFavoriteAsset(vector, favorite);
+            SetNumberOfAsset();
+        }
+
+        /// <summary>
+        /// Sets the number of import logs the sidebar lists (settings, view page); true when it
+        /// changed and the list was made again.
+        /// </summary>
+        private async Task<bool> UpdateSetHistory(uint count, bool force)
+        {
+            var page = GD[LrdGlobalConst.ViewPage] as ViewPageDlg;
+            if (page == null || (page.TheNumberOfHistory == count && !force))
+                return false;
+            page.TheNumberOfHistory = count;
+            await MakeDeviceImportLogList();
+            return true;
+        }
     }
 }
