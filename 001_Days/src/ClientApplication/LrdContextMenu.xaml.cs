@@ -566,9 +566,9 @@ namespace Days.ClientApplication
             System.Windows.Controls.ContextMenu contextMenu = menuItem.Parent as System.Windows.Controls.ContextMenu;
             if (contextMenu == null)
                 return;
-            // The Tag is passed through unchecked, so a null or zero id reaches NewAlbumFromSmart
+            // The Tag is passed through unchecked, so a null or zero id reaches AlbumCreateTagClicked_Local
             // as it is.
-            main.NewAlbumFromSmart((LrdSmartCatalogID)contextMenu.Tag);
+            main.AlbumCreateTagClicked_Local(sender, e, (LrdSmartCatalogID)contextMenu.Tag);
 
         }
 

@@ -274,11 +274,11 @@ namespace Days.ClientApplication
                 {
                     if (albumBox.Tag is LrdAlbumID)
                     {
-                        RemoveAlbum(albumBox.Tag as LrdAlbumID);
+                        await new LrdMenuCommand().RemoveAlbumCommand(albumBox.Tag as LrdAlbumID);
                     }
                     else if (albumBox.Tag is LrdSmartCatalogID)
                     {
-                        RemoveSmartAlbum(albumBox.Tag as LrdSmartCatalogID);
+                        await new LrdMenuCommand().RemoveSmartAlbumCommand(albumBox.Tag as LrdSmartCatalogID);
                     }
                 }
             }

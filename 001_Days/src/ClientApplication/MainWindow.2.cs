@@ -684,7 +684,7 @@ namespace Days.ClientApplication
 						not_canceled = !(bool)copy_params[LrdCopyParamType.Canceled];
 					}
 					ImportCancelfromTask(device_node, not_canceled);
-					MakeDeviceImportLogList();
+					SetImportLogSelletedFromRect();
 				} catch {
 				} finally {
 					if(source_node != null) {

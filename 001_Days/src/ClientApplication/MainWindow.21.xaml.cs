@@ -21,7 +21,7 @@ namespace Days.ClientApplication
         /// LoadingMarker.Begin is called outside the try so that the finally block always pairs it
         /// with exactly one Finish, even when an exception is swallowed below.
         /// </summary>
-        private async void AlbumCreateTagClicked_Local(object sender, RoutedEventArgs e, LrdSmartCatalogID id = null)
+        internal async void AlbumCreateTagClicked_Local(object sender, RoutedEventArgs e, LrdSmartCatalogID id = null)
         {
             LoadingMarker.Begin();
             try
@@ -198,7 +198,7 @@ namespace Days.ClientApplication
                 isExpanded = true;
             }
 
-            await MakeDeviceImportLogList();
+            await SetImportLogSelletedFromRect();
 
             // history_import is read again after the list is built, because the earlier reference
             // may have been null.

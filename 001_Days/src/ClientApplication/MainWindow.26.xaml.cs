@@ -59,7 +59,7 @@ namespace Days.ClientApplication
                 // The search-menu handler is called only while row 2 has a non-zero height.
                 if (ThumbnailViewPane.RowDefinitions[2].ActualHeight != 0)
                 {
-                    Button_Click_SearchMenu(null, null);
+                    SetSmartView(null, null);
                 }
                 distHegiht = 165;
 

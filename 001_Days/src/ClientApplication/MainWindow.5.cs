@@ -118,7 +118,7 @@ namespace Days.ClientApplication
                     if (CheckOpenedSmartSearchBar(LrdViewRowDefine.RESULT) == true)//検索バーが開いているなら消す。
                         OpenCloseImportHistorySearchBar(false);
                     if (CheckOpenedSmartSearchBar(LrdViewRowDefine.DETAIL) == true)//検索バーが開いているなら消す。
-                        Button_Click_SearchMenu(null, null);
+                        SetSmartView(null, null);
                     if ((CheckOpenedSmartSearchBar(LrdViewRowDefine.STATUS) == true) && (CurrentSideBarItem != LrdCurrentSideBar.Duplicate))
                     {
                         OpenCloseDuplicateSearchBar(false);

@@ -757,162 +757,8 @@ namespace Days.ClientApplication
         }
 
 
-        private async void RemoveAlbum(LrdAlbumID id)
-        {
-            ILrdContentDB db = GetCurrentDB();
-            if (db != null)
-            {
-                using (var ui = db.GetUIAsset())
-                {
-                    var res = await TaskUpdateUI(ui, db.GetReadThreadID());
-                    // A UI read error ends the removal before anything in the database is touched.
-                    if (res == LrdGlobalConst.ReadUIError) return;
-
-                    if (ui == null) return;
-
-                    using (LrdAssetAlbum album = db.GetAlbum(id))
-                    {
-                        if (album == null) return;
-                        // The folder of the album's first asset decides which folder search is
-                        // reflected back into the database before the album is deleted.
-                        ulong Aid = album.GetAsset(0);
-                        string directory = ui.GetFilePath(Aid, LrdCommonQTFunction2.IsFullScreen());
-
-                        if (directory != null)
-                        {
-                            var dirInfo = new DirectoryInfo(directory);
-                            using (LrdSearchCondition cond = new LrdSearchCondition())
-                            {
-                                cond.SetIncludedFolder(dirInfo.Parent.FullName);
-                                using (ILrdAssetIDVector avec = ui.Search(cond))
-                                {
-                                    db.ReflectSearch(avec);
-                                }
-                            }
-                        }
-                        db.RemoveAlbum(id);
-                    }
 
 
-
-                }
-
-
-
-                // The order is saved again from the sidebar items so the stored album order
-                // matches what the user sees after the removal.
-                var list = Sidebinding.album.INItems();
-                using (ILrdAlbumIDVector alist = new ILrdAlbumIDVector())
-                {
-                    foreach (LrdAlbumEditBox a in list)
-                    {
-                        alist.Add(a.Tag as LrdAlbumID);
-                    }
-
-                    db.SetAlbumOrder(alist);
-                }
-            }
-
-
-        }
-
-
-
-
-        private async void RemoveSmartAlbum(LrdSmartCatalogID id)
-        {
-            ILrdContentDB db = GetCurrentDB();
-            if (db == null) return;
-
-            ILrdContentDB db_copy;
-            ILrdAssetUI ui;
-            using (var thum = GD.GD.AsyncOperations)
-            using (id.get_ptr())
-            {
-                // Any earlier run of the removal operation is cleared first, then this call waits
-                // for it to finish before the UI asset and database copy are read from its
-                // results.
-                thum.clear_run(LrdGlobalConst.RemoveSmartCatalogOperation, new LrdGlobalData.LrdGlobalData.ObjectData(LrdGlobalConst.TokenName_Param, typeof(LrdAssetSmartSearch)) { data = id });
-                await thum.addWaitExecAsync(LrdGlobalConst.RemoveSmartCatalogOperation);
-                ui = thum.getOperationCurrentData(LrdGlobalConst.RemoveSmartCatalogOperation, LrdGlobalConst.AssetUI_Critical) as ILrdAssetUI;
-                db_copy = thum.getOperationCurrentData(LrdGlobalConst.RemoveSmartCatalogOperation, LrdGlobalConst.GetDB) as ILrdContentDB;
-
-            }
-            // Waiting for the read thread to finish before refreshing the view means the thumbnail
-            // update sees the database after the removal operation, not partway through it.
-            ILrdReadThread reth = db.GetReadThread();
-            if (reth != null)
-            {
-                await Task.Run(() =>
-                {
-                    reth.JoinOnReadFinished();
-                });
-                reth.Dispose();
-            }
-            // 最終状態を更新する
-            if (CurrentSideBarItem == LrdCurrentSideBar.Smart)
-            {
-                LrdSmartSearchControl.UpdateSmartSearch(LrdGlobalConst.SmartCNDchanged);
-                CheckOrderParameter();
-                UpdateThumbnail.Update();
-                 
-            }
-
-            List<LrdSmartCatalogID> needRemove = new List<LrdSmartCatalogID>();
-            try
-            {
-                #region SmartSort
-                if (Smartsortsetting(id))
-                {
-                    using (var lsvsc = db.FindSmartCatalogs())
-                    {
-                        foreach (var scid in lsvsc)
-                        {
-                            // 無効なスマートカタログを解放する
-                            if (scid.id == id.id) continue;
-                            if (Smartsortsetting(scid) == false) continue;
-
-
-                            // A catalog that still has linked assets is kept; only empty ones that
-                            // pass Smartsortsetting are removed.
-                            if (db.GetLinkedAssetIDToSmartCatalog(scid).Count > 0) continue;
-
-
-                            needRemove.Add(scid);
-                        }
-                        foreach (var scid in needRemove)
-                        {
-                            db.RemoveSmartCatalog(scid);
-                        }
-
-                        ILrdSmartCatalogIDVector array = new ILrdSmartCatalogIDVector();
-                        array.Add(GD.DB.FindSmartCatalogs().ToArray());
-
-                        //CatalogIDをクリア
-                        object SM2 = (int)LrdCommonMenuArray.SM2;
-                        GD[SM2] = null;
-
-                        GD.DB.SetSmartCatalogOrder(array);
-
-                        array.Dispose();
-
-
-
-                    }
-
-                }
-                #endregion
-
-            }
-            finally
-            {
-                // The catalog IDs collected for removal are disposed here even when removal or
-                // reordering throws, so each one is released once whether or not the database call
-                // succeeded.
-                foreach (var i in needRemove) { i.Dispose(); }
-            }
-
-        }
 
 
         /// <summary>
@@ -1056,76 +902,11 @@ namespace Days.ClientApplication
                     // The condition editor opens on the UI thread only after row 1 of the
                     // thumbnail pane has collapsed to zero height, meaning the view refresh has
                     // run.
-                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { Button_Click_SearchMenu(e.Tag, null); }));
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { SetSmartView(e.Tag, null); }));
 
                 });
 
             }
-
-        }
-
-        /// <summary>
-        /// スマートカタログから新しいスマートアルバムを作る
-        /// </summary>
-        /// <param name="id">選択するアルバムID</param>
-        internal async void NewAlbumFromSmart(LrdSmartCatalogID id)
-        {
-            // 再度スマートアルバムを作成
-            Button_Click_New(null, null);
-
-            LrdSmartSearchInfo cui;
-            LrdAssetSmartSearch search;
-            ILrdAssetIDVector Aidv;
-            ILrdAssetIDVector Aidv_save;
-            ILrdAssetIDVector AidvFinal;
-
-
-            ILrdAssetSmartCatalog sc = GD.DB.GetSmartCatalog(id);
-
-            cui = LrdGenericFunctions.LRD_GenerateCatalogIDToSearchInfoConditions(sc.GetSmartCatalogID());
-            search = (cui as LrdSmartSearchInfo).GetSearch();
-
-
-            Aidv = search.GetResult();
-            Aidv_save = search.GetBeforeResult();
-            // The current and earlier search results are combined, and that set decides the media
-            // category.
-            AidvFinal = Aidv + Aidv_save;
-
-            List<ulong> lFindAssetID = new List<ulong>();
-            List<ulong> lFindAssetID2 = new List<ulong>();
-
-            sc.GetLinkedAssets(lFindAssetID);
-            sc.GetLinkedAssetsInEx(lFindAssetID2);
-
-            MediaCategory FindBeforeMC = AssetTypeControl.GetMediaCategory(AidvFinal);
-            // When the category cannot be found, large-movie mode is used.
-            MediaCategory MC; if (FindBeforeMC == MediaCategory.InvalidValue) MC = MediaCategory.LargeMovieMode; else { MC = FindBeforeMC; }
-
-            Swmr_ValueWrapper<LrdSmartSearchInfoDataChange> sync_swmr = InitializeSmartSearchListSWMR();
-            using (ILrdAssetIDVector al1 = new ILrdAssetIDVector())
-            using (ILrdAssetIDVector al2 = new ILrdAssetIDVector())
-            {
-                foreach (var li in lFindAssetID) al1.Add(li);
-                foreach (var li in lFindAssetID2) al2.Add(li);
-
-                // 起動時に解析するときは非同期、、。
-                Task t = Task.Run(() =>
-                {
-                    sync_swmr.exclusive_do(tkn => tkn.SetSearchResult(search));
-                });
-                // The search result is set on a worker thread, and it is finished before the
-                // display is calculated from AidvFinal.
-                await t;
-                Calculate_SmartHyoji(AidvFinal, FindBeforeMC, MC, true);
-                sync_swmr.exclusive_do(tkn => tkn.set_AllFiles(AidvFinal), false);
-                sync_swmr.exclusive_do(tkn => tkn.setSmartCatalogId(LrdGenericFunctions.LRD_CopySmartCatalogIDInfo(LrdSmartSearchControl.GetCatalogIDCInfo())));
-                sync_swmr.exclusive_do(tkn => tkn.setIncremental(search.get_incremental()));
-                sync_swmr.exclusive_do(tkn => tkn.set_LinkedAssets(al1));
-                sync_swmr.exclusive_do(tkn => tkn.set_LinkedAssetsInEx(al2));
-            }
-
-
 
         }
 
@@ -1141,7 +922,7 @@ namespace Days.ClientApplication
                 // the block ends.
                 LrdAlbumEditBox al = Sidebinding.smart.GetItem(scID);
                 SmartAlbumTagClickedHook(al, null);
-                Button_Click_SearchMenu(scID, null);
+                SetSmartView(scID, null);
             }
         }
 

@@ -61,7 +61,7 @@ namespace Days.ClientApplication
                 // a user click.
                 if (CheckOpenedSmartSearchBar(LrdViewRowDefine.SmartSearchBar))
                 {
-                    this.Button_Click_SearchMenu(null, null);
+                    this.SetSmartView(null, null);
                 }
 
                 // The core language switch runs off the UI thread and must finish before the

@@ -222,7 +222,7 @@ namespace Days.ClientApplication
             // The device import log list is built only when import history is enabled in the view
             // page dialog.
             if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).ImpotrHistoryCheck)
-                await MakeDeviceImportLogList();
+                await SetImportLogSelletedFromRect();
 
             makeSystemFolderStructure();
             // Reopen the previous section only when no watch folder is mounted. With a mounted

@@ -181,7 +181,7 @@ namespace Days.ClientApplication
             if (page == null || (page.TheNumberOfHistory == count && !force))
                 return false;
             page.TheNumberOfHistory = count;
-            await MakeDeviceImportLogList();
+            await SetImportLogSelletedFromRect();
             return true;
         }
     }
