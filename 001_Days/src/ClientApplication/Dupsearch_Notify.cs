@@ -123,11 +123,11 @@ namespace Days.ClientApplication
                         UpdateThumbnail.InsertItems(arg as List<ulong>, false);
                         
 
-                        // ImportClick is invoked on the UI thread with null sender and args after
+                        // Checked_ImportBar is invoked on the UI thread with null sender and args after
                         // thumbnails are inserted.
                         Application.Current.Dispatcher.BeginInvoke(new Action<object, RoutedEventArgs>((arg0, arg1) =>
                         {
-                            main.ImportClick(arg0, arg1);
+                            main.Checked_ImportBar();
                         }), new object[2]);
                     })
                     ,  list), "");

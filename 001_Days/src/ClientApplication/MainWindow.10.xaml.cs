@@ -753,7 +753,7 @@ namespace Days.ClientApplication
         /// <summary>
         /// Change the import control bar to visible.
         /// </summary>
-        private async void Checked_ImportBar()
+        internal async void Checked_ImportBar()
         {
             LrdThumbnailDetailView scrl = pageViewMode.CurrentPage as LrdThumbnailDetailView;
             if (scrl != null)

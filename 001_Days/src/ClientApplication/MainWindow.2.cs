@@ -474,20 +474,6 @@ namespace Days.ClientApplication
 
 
 		#region Importing from card reader, iPhone ...
-		internal async void ImportClick(object sender, RoutedEventArgs e) {
-			TransferGrid.Visibility = Visibility.Hidden;
-			TransferProgressGrid.Visibility = Visibility.Visible;
-			LoadingMarker.Begin();
-
-			var result = await GD.UIDot.CallAsync(new LrdCommonUIObjects.TupleObject(LrdCommonUIObjects.UIState.STATE_IMPORT_WIZARD, sender as UIElement, null));
-
-			// A null or false result means the wizard did not start an import, so the progress
-			// display is reset.
-			if(result == null || (result is bool == true && (bool)result == false)) {
-				ProgressbarImport(null, null);
-			}
-			return;
-		}
 
 		internal void ImportingLabel(object tup) {
 			LoadingMarker.Begin();

@@ -345,43 +345,6 @@ namespace Days.ClientApplication
             }
         }
 
-        /// <summary>
-        /// 全体の項目数を計算する
-        /// </summary>
-        private async void SetAllItemCount(ILrdAssetCriteria cri, ILrdContentDB DB)
-        {
-            if (null != this.Sidebinding && null != this.Sidebinding.allmenu)
-            {
-                var task = await GD.TaskStart(SetNumberTF.StartNew(() =>
-                {
-                    uint count = 0;
-                    try
-                    {
-                        count = DB.GetCountOfAsset(cri);
-                    }
-                    finally
-                    {
-                        // The page number is refreshed in finally so that it still runs when the
-                        // count throws. cri is disposed here because this method takes ownership
-                        // of it.
-                        if (this.CurrentSideBarItem == LrdCurrentSideBar.LRD_CUR_SIDEBAR_FILE)
-                        {
-                            ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
-                        }
-
-                        if (null != cri)
-                        {
-                            cri.Dispose();
-                        }
-                    }
-
-                    return count;
-                }), System.Reflection.MethodBase.GetCurrentMethod().Name);
-
-                this.Sidebinding.allmenu.SetCount(task.Item2);
-            }
-        }
-
         void AlbumAddMediaItems_AlbumUp(object m_Album, List<LrdAssetID> list, uint num, uint allSameAlbumNum)
         {
             try

@@ -78,7 +78,7 @@ namespace Days.ClientApplication {
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)AddFavoriteif, new System.Windows.Input.ExecutedRoutedEventHandler(AddfavoriteForNode)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegisterAndAddFavorteif, new System.Windows.Input.ExecutedRoutedEventHandler(CopyToRegisterFolederAndAddfavorte)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegisterAndCreateCatalogif, new System.Windows.Input.ExecutedRoutedEventHandler(CopyAndRegisterAndCreateCatalog)));
-            this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)Ejectif, new System.Windows.Input.ExecutedRoutedEventHandler(EjectMethod)));
+            this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)Ejectif, new System.Windows.Input.ExecutedRoutedEventHandler(EjectSelectedDevice)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdOSDDisplay, new System.Windows.Input.ExecutedRoutedEventHandler(OsdOnOffUpdate)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdZebraDisplay, new System.Windows.Input.ExecutedRoutedEventHandler(OnZebraDisplay)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdSnapShot, new System.Windows.Input.ExecutedRoutedEventHandler(OnSnapShot), new System.Windows.Input.CanExecuteRoutedEventHandler(CanSnapShot)));

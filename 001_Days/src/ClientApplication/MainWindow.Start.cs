@@ -184,5 +184,21 @@ namespace Days.ClientApplication
             await SetImportLogSelletedFromRect();
             return true;
         }
+
+        /// <summary>Ejectif (the folder menu's Eject): ejects the device of the folder tree's selected node.</summary>
+        private void EjectSelectedDevice(object sender, ExecutedRoutedEventArgs e)
+        {
+            var node = Sidebinding.treeview == null ? null : Sidebinding.treeview.Tree.SelectedItem as FolderTreeViewModel.TreeNode;
+            if (node == null || node.thisNode == null)
+                return;
+            using (ILrdMediaDeviceCommand command = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_Sidebar))
+            using (ILrdMediaDeviceNodeVector vec = new ILrdMediaDeviceNodeVector())
+            {
+                vec.Add(node.thisNode);
+                command.SetTarget(vec);
+                if (command.CanExecute())
+                    command.Execute(false);
+            }
+        }
     }
 }

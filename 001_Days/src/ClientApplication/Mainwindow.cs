@@ -769,66 +769,6 @@ namespace Days.ClientApplication
 
         //取り出しボタン
 
-        /// <summary>
-        /// 取り外しボタンクリックイベント(ツールバーのauto機能)
-        /// </summary>
-        /// <param name="sender">sender</param>
-        /// <param name="e">RoutedEventArgs</param>
-        protected async void EjectMethod(object sender, RoutedEventArgs e)
-        {
-            MainWindow mw = sender as MainWindow;
-            if (mw == null)
-            {
-                return;
-            }
-            string path = GD[LrdConstant.LrdGlobalConst.LAST_ELECTED_DIRPATH] as string;
-            LrdConstant.LrdFileSystemStatus b = GD.evwatch.status;
-            bool isMemory = GD.evwatch.IsRemovableDevice(path);
-            ///素材の有無で外すシーケンス分岐
-            if ((b == LrdConstant.LrdFileSystemStatus.MountedIsZero && isMemory) ||
-               (b == LrdConstant.LrdFileSystemStatus.MountedIsZero && !isMemory))
-            {
-
-                Sidebinding.sideerrorLabel.Text = Properties.Resources.RES_v03_strEjecting;
-                Sidebinding.eject2.ImageResourceKey = "button.eject_02a";
-                // On failure the label and icon are restored and the method returns before the
-                // file-system watcher is stopped; the watcher stops only after a successful
-                // unmount.
-                bool bret = await GD.evwatch.UnMount(Lrd.FullPath.Drive(path, true));
-                if (!bret)
-                {
-                    Sidebinding.sideerrorLabel.Text = Properties.Resources.RES_v03_strSafeEject;
-                    Sidebinding.eject2.ImageResourceKey = "button.eject_01a";
-                    return;
-                }
-            }
-            else
-            {
-                if (LrdCreateMessagebox.createMessagebox(LrdConstant.LrdCreateMessage.CAUSION_EJECT,
-                   null) == true)//強制的に取り外しますか？を表示する
-                {
-                    Sidebinding.sideerrorLabel.Text = Properties.Resources.RES_v03_strEjecting;
-                    Sidebinding.eject2.ImageResourceKey = "button.eject_02a";
-                    // Before a forced unmount the watcher status is set to MountedIsZero, and it
-                    // stays that way even when the unmount fails.
-                    GD.evwatch.status = LrdConstant.LrdFileSystemStatus.MountedIsZero;
-                    bool bret = await GD.evwatch.UnMount(Lrd.FullPath.Drive(path, true));
-                    if (!bret)
-                    {
-                        Sidebinding.sideerrorLabel.Text = Properties.Resources.RES_v03_strSafeEject;
-                        Sidebinding.eject2.ImageResourceKey = "button.eject_01a";
-                        return;
-                    }
-                }
-                else
-                {
-                    return;
-                }
-            }
-
-            FileSystemWatcherHelper.StopService();
-        }
-
         #endregion
 
         #region 再生設定ページボタンイベント

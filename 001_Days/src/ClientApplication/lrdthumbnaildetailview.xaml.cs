@@ -1115,7 +1115,7 @@ namespace Days.ClientApplication
 			if (Application.Current != null)
 			{
 				var mainWindow = Application.Current.MainWindow as MainWindow;
-				mainWindow?.ImportClick(sender, e);
+				mainWindow?.Checked_ImportBar();
 			}
 		}
 
@@ -1344,7 +1344,7 @@ namespace Days.ClientApplication
 						}
 					}
 
-					mainWindow.ImportClick(chk, e);
+					mainWindow.Checked_ImportBar();
 				}
 				finally
 				{
