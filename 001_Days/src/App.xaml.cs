@@ -258,10 +258,10 @@ namespace Days
                             // Positional list: sidebar, catalog, asset, type. Missing values are
                             // sent as empty strings so positions stay fixed.
                             List<string> list = new List<string>();
-                            list.Add(GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_SIDEBAR]);
+                            list.Add((string)GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_SIDEBAR]);
                             if (GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_CATALOG] != null)
                             {
-                                list.Add(GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_CATALOG]);
+                                list.Add((string)GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_CATALOG]);
                             }
                             else
                             {
@@ -269,7 +269,7 @@ namespace Days
                             }
                             if (GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_ASSET] != null)
                             {
-                                list.Add(GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_ASSET]);
+                                list.Add((string)GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_ASSET]);
                             }
                             else
                             {
@@ -277,7 +277,7 @@ namespace Days
                             }
                             if (GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_TYPE] != null)
                             {
-                                list.Add(GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_TYPE]);
+                                list.Add((string)GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_TYPE]);
                             }
                             else
                             {

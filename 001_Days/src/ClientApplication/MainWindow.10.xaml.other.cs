@@ -108,5 +108,113 @@ namespace Days.ClientApplication
                 Masters.BindRelationalMetadataKeyShorCut(menu);
             }
         }
+
+        // EndOfTextChanged: another version's tag edit (Days.Reality, GetMetaEditor, LrdString exist nowhere); the property pane's tags are saved by UpdateUserTag (MainWindow.25.xaml.cs).
+        /// <summary>
+        /// When the properties text fucos is lost
+        /// </summary>
+        /// <param name="tagid"></param>
+        /// <param name="text"></param>
+        /// <param name="list"></param>
+        /// <returns></returns>
+        public async Task<LrdTagID> EndOfTextChanged(LrdTagID tagid, string text, ILrdAssetIDVector list)
+        {
+            AckTextChange();
+            // A null list returns the tag unchanged, after the text change has already been
+            // acknowledged.
+            if (list == null)
+                return tagid;
+            await Task.Factory.StartNew(() =>
+            {
+                ILrdPeriod p = null;
+                try
+                {
+                    // Creator, description (also Field14) and event name (also Field19) share one
+                    // pattern: the first id opens the editor and keeps the returned period in p,
+                    // and every other id is closed and reopened with its own editor. Other tag ids
+                    // write nothing, but the method still returns tagid.
+                    if (tagid == Days.Reality.LrdTagID.CTS_TAGID_Creator)
+                    {
+                        for (int count = 0; count < list.Count; count++)
+                        {
+                            LrdAssetID id = list[count];
+                            using (var editor = GD.DB.GetMetaEditor())
+                            {
+                                if (count == 0)
+                                {
+                                    editor.Open(id, false);
+                                    p = editor.SetString(Days.Reality.CtsMetaDataId.METAID_Creator, new LrdString(text), editor.Root);
+                                }
+                                else
+                                {
+                                    editor.Close();
+                                    editor.Open(id, false);
+                                    editor.SetString(Days.Reality.CtsMetaDataId.METAID_Creator, new LrdString(text), editor.Root);
+                                }
+                                editor.Close();
+                            }
+                            // This runs once per id inside the loop and passes the whole list each
+                            // time, so with 3 ids the thumbnails are refreshed 3 times.
+                            EndMetaTag(list.Select(i => new LrdAssetID(i.id)).ToList(), Days.Reality.CtsMetaDataId.METAID_Creator);
+                        }
+                    }
+                    else if (tagid == Days.Reality.LrdTagID.CTS_TAGID_Description || tagid == Days.Reality.LrdTagID.CTS_TAGID_Field14)
+                    {
+                        for (int count = 0; count < list.Count; count++)
+                        {
+                            LrdAssetID id = list[count];
+                            using (var editor = GD.DB.GetMetaEditor())
+                            {
+                                if (count == 0)
+                                {
+                                    editor.Open(id, false);
+                                    p = editor.SetString(Days.Reality.CtsMetaDataId.METAID_Description, new LrdString(text), editor.Root);
+                                }
+                                else
+                                {
+                                    editor.Close();
+                                    editor.Open(id, false);
+                                    editor.SetString(Days.Reality.CtsMetaDataId.METAID_Description, new LrdString(text), editor.Root);
+                                }
+                                editor.Close();
+                            }
+                            EndMetaTag(list.Select(i => new LrdAssetID(i.id)).ToList(), Days.Reality.CtsMetaDataId.METAID_Description);
+                        }
+                    }
+                    else if (tagid == Days.Reality.LrdTagID.CTS_TAGID_EventName || tagid == Days.Reality.LrdTagID.CTS_TAGID_Field19)
+                    {
+                        for (int count = 0; count < list.Count; count++)
+                        {
+                            LrdAssetID id = list[count];
+                            using (var editor = GD.DB.GetMetaEditor())
+                            {
+                                if (count == 0)
+                                {
+                                    editor.Open(id, false);
+                                    p = editor.SetString(Days.Reality.CtsMetaDataId.METAID_EventName, new LrdString(text), editor.Root);
+                                }
+                                else
+                                {
+                                    editor.Close();
+                                    editor.Open(id, false);
+                                    editor.SetString(Days.Reality.CtsMetaDataId.METAID_EventName, new LrdString(text), editor.Root);
+                                }
+                                editor.Close();
+                            }
+                            EndMetaTag(list.Select(i => new LrdAssetID(i.id)).ToList(), Days.Reality.CtsMetaDataId.METAID_EventName);
+                        }
+                    }
+                }
+                finally
+                {
+                    // Only the period from the first id is kept, and it is disposed after all ids
+                    // are written, even when a write throws.
+                    if (p != null)
+                        p.Dispose();
+                }
+            });
+            return tagid;
+
+        }
     }
 }

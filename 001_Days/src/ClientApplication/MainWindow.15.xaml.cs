@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Threading;
 using System.Windows.Forms;
 using Days.JalveRio;
+using Days.LrdConstant;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System.ServiceModel;

@@ -122,5 +122,112 @@ namespace Days.ClientApplication
 				}
 			}
 		}
+		private async Task<LrdTagID> UpdateUserTag(LrdTagID tagid, string text, ILrdAssetIDVector list)
+		{
+			if (tagid == null)
+			{
+				LrdTagID new_tagid = null;
+				try
+				{
+					ILrdContentDB db = GD.DB;
+					if (db == null)
+					{
+						return null;
+					}
+					string separator = ") :";
+					// Text of the form "(key) :value" gives a metadata tag. For "(Camera) :X" the
+					// separator is at 7, so the key is "Camera" and the value is "X".
+					int separator_index = text.IndexOf(separator);
+					if (separator_index == -1)
+					{
+						// Without a separator, the text is matched against the values of existing
+						// "GPX" tags. A match creates the new tag under "GPX", otherwise under an
+						// empty name.
+						new_tagid = await Task.Factory.StartNew((object r) =>
+						{
+							string tag_text = r as string;
+							using (ILrdTagCriteriaCreator creator = db.GetTagCriteriaCreator())
+							{
+								using (ILrdTagCriteria criteria = creator.Name("GPX"))
+								{
+									using (ILrdTagIDVector tag_ids = db.GetTagIDs(criteria))
+									{
+										return tag_ids.FirstOrDefault((LrdTagID p) =>
+										{
+											using (ILrdAssetTag tag = db.GetTag(p))
+											{
+												return tag.GetValue() == tag_text;
+											}
+										});
+									}
+								}
+							}
+						}, text);
+						if (new_tagid == null)
+						{
+							new_tagid = db.CreateTag("", text, list);
+						}
+						else
+						{
+							new_tagid = db.CreateTag("GPX", text, list);
+						}
+					}
+					else
+					{
+						string key = text.Substring(1, separator_index - 1);
+						string value = text.Substring(separator_index + separator.Length, text.Length - (separator_index + separator.Length));
+						new_tagid = db.CreateTag(LrdStringConvert.GetMetaDataIDString(key), value, list);
+					}
+				}
+				catch (ILrdCoreException)
+				{
+					// A core failure returns null without refreshing any views.
+					return null;
+				}
+				if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeThumbnail)
+				{
+					foreach (LrdAssetID asset_id in list)
+					{
+						ImageFile image = GD.PL.FindItem(asset_id);
+						if (image != null)
+						{
+							// Clearing the cached user tags and reading them again makes each
+							// thumbnail reload its tags.
+							image.UserTags = null;
+							_ = image.UserTags;
+						}
+					}
+				}
+				// The tag views are refreshed on the UI thread before the new id is returned.
+				await Application.Current.Dispatcher.BeginInvoke(new Action(RefreshTagsAfterCreate));
+				return new_tagid;
+			}
+			using (ILrdAssetTag tag = GD.DB.GetTag(tagid))
+			{
+				// Empty text removes the assets from the tag instead of storing an empty value.
+				if (!string.IsNullOrEmpty(text))
+				{
+					tag.SetValue(text);
+				}
+				else
+				{
+					tag.RemoveAssets(list);
+				}
+			}
+			if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeThumbnail)
+			{
+				foreach (LrdAssetID asset_id in list)
+				{
+					ImageFile image = GD.PL.FindItem(asset_id);
+					if (image != null)
+					{
+						image.UserTags = null;
+						_ = image.UserTags;
+					}
+				}
+			}
+			await Application.Current.Dispatcher.BeginInvoke(new Action(RefreshTagsAfterUpdate));
+			return tagid;
+		}
 	}
 }

@@ -61,7 +61,7 @@ namespace Days.ClientApplication
                         // thread can then still finish. The wait also stops if the task is still
                         // only WaitingToRun, because a cancelled token means it may never start.
                         while ((task.Wait(new TimeSpan(0, 0, 0, 0, 100)) == false && task.Status != TaskStatus.WaitingToRun))
-                            DispatcherHelper.DoEvents();
+                            PritaRex.GarsavelOauth2.DispatcherHelper.DoEvents();
                     }
                     catch (OperationCanceledException) { }
                     catch (AggregateException) { }

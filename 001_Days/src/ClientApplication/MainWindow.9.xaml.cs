@@ -943,7 +943,7 @@ namespace Days.ClientApplication
             if (this.pmain.CommentEnd != null) return;
 
             pmain.CommentEnd += new LrdPropertiesMain.EndofCommentChange(LoseFocusCommentBoxOfProperties);
-            pmain.TagEnd += this.EndOfTextChanged;
+            pmain.TagEnd += this.UpdateUserTag;
             pmain.SetFavorite += this.SetFavoriteFromProperties;
             pmain.SetClipName += this.SetClipNameFromProperties;
             pmain.EditShootDate += this.EditShootDate;

@@ -14,6 +14,14 @@ using Days.LrdUtility;
 
 namespace Days.ClientApplication
 {
+    /// <summary>The OSD text sizes of the settings' view page (ViewPageDlg.OSDSize).</summary>
+    internal enum OSD_SIZE
+    {
+        OSD_SIZE_S,
+        OSD_SIZE_M,
+        OSD_SIZE_L
+    }
+
     /// <summary>Told by the menu commands which items they took out of the view.</summary>
     internal delegate void RemoveImageFileHandler(List<ImageFile> list);
 
@@ -199,6 +207,25 @@ namespace Days.ClientApplication
                 if (command.CanExecute())
                     command.Execute(false);
             }
+        }
+
+        /// <summary>A tag was made: the import bar's tag lists offer it too, and the property pane shows it.</summary>
+        private async void RefreshTagsAfterCreate()
+        {
+            await imTag0.Initialize();
+            await imTag1.Initialize();
+            await imTag2.Initialize();
+            await imTag3.Initialize();
+            await imTag4.Initialize();
+            RefreshTagsAfterUpdate();
+        }
+
+        /// <summary>A tag's value changed: the property pane shows the selected assets again.</summary>
+        private void RefreshTagsAfterUpdate()
+        {
+            List<LrdAssetID> ids = PropertiesPane.Tag as List<LrdAssetID>;
+            if (ids != null)
+                AssetSelectedPropDisplay(ids);
         }
     }
 }
