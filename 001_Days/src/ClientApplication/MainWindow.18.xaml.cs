@@ -150,7 +150,7 @@ namespace Days.ClientApplication
                 this.GD.PL.Clear();
                 if (node.IsFavorite)
                 {
-                    var menu = this.TryFindResource("FolderContextMenuForFavorite") as ContextMenu;
+                    var menu = this.TryFindResource("folderStack2") as ContextMenu;
                     if (node.TreeViewItem != null)
                     {
                         node.TreeViewItem.ContextMenu = menu;
@@ -158,7 +158,7 @@ namespace Days.ClientApplication
                 }
                 else if (node.RootNodeType == LrdRootNodeType.LrdRootNodeTypeComputer)
                 {
-                    var menu = this.TryFindResource("FolderContextMenuForComputer") as ContextMenu;
+                    var menu = this.TryFindResource("folderCoumputer") as ContextMenu;
                     if (node.TreeViewItem != null)
                     {
                         node.TreeViewItem.ContextMenu = menu;

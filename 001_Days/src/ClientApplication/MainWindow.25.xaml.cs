@@ -90,7 +90,7 @@ namespace Days.ClientApplication
 								{
 									string item3 = await Task.Factory.StartNew(() => result_item.GetName());
 									LrdAlbumEditBox result = Sidebinding.history_import.AddItem(item3, id2, 0);
-									result.ContextMenu = Resources["ImportlogContextMenu"] as System.Windows.Controls.ContextMenu;
+									result.ContextMenu = Resources["ImportHistContextMenu"] as System.Windows.Controls.ContextMenu;
 									using (ILrdAssetTime item4 = await Task.Factory.StartNew(() => result_item.GetImportDate()))
 									{
 										// The DateTime constructor throws if the stored import

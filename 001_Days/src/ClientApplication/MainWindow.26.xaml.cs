@@ -312,17 +312,17 @@ namespace Days.ClientApplication
             if ((LrdConstant.LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar] ==
                 LrdConstant.LrdCurrentSideBar.LRD_FAVORITE_TRASHBOX)
             {
-                var data = Resources["LrdContextTrashboxR"];
+                var data = Resources["UITrashMenu"];
                 menu = data as ContextMenu;
             }
             else if (!dat.bFileSystemDB)
             {
-                var data = Resources["LrdContentNormalR"];
+                var data = Resources["UIStack"];
                 menu = data as ContextMenu;
             }
             else
             {
-                var data = Resources["LrdContentNormalRForFolder"];
+                var data = Resources["UIStackForFolder"];
                 menu = data as ContextMenu;
             }
 

@@ -165,7 +165,7 @@ namespace Days.ClientApplication
                     }
                     if (set == LrdCurrentSideBar.Trash)
                     {
-                        ((FrameworkElement)Sidebinding.trashmenu).ContextMenu = Resources["TrashboxContextMenu"] as System.Windows.Controls.ContextMenu;
+                        ((FrameworkElement)Sidebinding.trashmenu).ContextMenu = Resources["TrashContextMenu"] as System.Windows.Controls.ContextMenu;
                         ((FrameworkElement)Sidebinding.trashmenu).ContextMenu.Tag = this;
                     }
                     // Only the low 16 bits of the order number choose the sort button.

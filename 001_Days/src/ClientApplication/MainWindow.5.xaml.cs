@@ -846,7 +846,7 @@ namespace Days.ClientApplication
             string strNewSmartCatalog = Properties.Resources.RES_v02_strNewSmartCatalog;
             e.Value = strNewSmartCatalog;
             e.AlbumName = strNewSmartCatalog;
-            ContextMenu cm = this.Resources["SmartAlbumContextMenu"] as ContextMenu;
+            ContextMenu cm = this.Resources["SmartContextMenu"] as ContextMenu;
             e.ContextMenu = cm;
             e.MouseLeftDownBridge += SmartAlbumTagClickedHook;
 

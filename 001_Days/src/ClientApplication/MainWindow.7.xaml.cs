@@ -492,25 +492,6 @@ namespace Days.ClientApplication
 			ButtonClickSearch();
 		}
 
-		protected async void ImportSearch(object sender, RoutedEventArgs e)
-		{
-			// A true result from CheckImportDestination aborts the search.
-			if (await CheckImportDestination())
-			{
-				return;
-			}
-			await Task.Yield();
-
-			if (await GD.TaskStart(Task.Factory.StartNew(() =>
-				  {
-					  // 検索DirectoryPath
-					  SmartSearchImportDB(sender);
-				  }), System.Reflection.MethodBase.GetCurrentMethod().Name, true))
-			{
-				//検索終了
-			}
-		}
-
 		private bool ShowSearchCalendar(ref LrdSearchSelectCalendarWindow window)
 		{
 			var p = historyCalenderShowButton.PointToScreen(new System.Windows.Point(0, 0));

@@ -638,5 +638,25 @@ namespace Days.ClientApplication
 				}
 			}
 		}
+
+        // ImportSearch: CheckImportDestination and SmartSearchImportDB exist nowhere; Ctrl+Alt+F opens the import history's search bar (OpenCloseImportHistorySearchBar), whose text box searches (ImportHitSearch_textChange).
+		protected async void ImportSearch(object sender, RoutedEventArgs e)
+		{
+			// A true result from CheckImportDestination aborts the search.
+			if (await CheckImportDestination())
+			{
+				return;
+			}
+			await Task.Yield();
+
+			if (await GD.TaskStart(Task.Factory.StartNew(() =>
+				  {
+					  // 検索DirectoryPath
+					  SmartSearchImportDB(sender);
+				  }), System.Reflection.MethodBase.GetCurrentMethod().Name, true))
+			{
+				//検索終了
+			}
+		}
     }
 }

@@ -397,7 +397,7 @@ namespace Days.ClientApplication
                     newItem.Value = PresetText.Text;
                     newItem.AlbumName = PresetText.Text;
 
-                    var menu = this.Resources["SmartAlbumContextMenu"] as ContextMenu;
+                    var menu = this.Resources["SmartContextMenu"] as ContextMenu;
                     newItem.ContextMenu = menu;
                     newItem.MouseLeftDownBridge += SmartAlbumTagClickedHook;
 

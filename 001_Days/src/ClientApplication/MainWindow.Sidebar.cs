@@ -199,7 +199,7 @@ namespace Days.ClientApplication
                     using (smartalbum1)
                     {
                         var itemsmart = smartalbum.AddItem<LrdSmartCatalogID>(smartalbum1.GetName(), smartalbumID, 0);
-                        itemsmart.ContextMenu = Resources["SmartAlbumContextMenu"] as System.Windows.Controls.ContextMenu;
+                        itemsmart.ContextMenu = Resources["SmartContextMenu"] as System.Windows.Controls.ContextMenu;
                         // The context menu resource is shared, so its Tag ends up holding the ID
                         // of the last catalog added.
                         itemsmart.ContextMenu.Tag = smartalbumID;
@@ -329,7 +329,7 @@ namespace Days.ClientApplication
             LrdTreeViewCtrl tree = new LrdTreeViewCtrl();
             this.NaviGrid.Children.Add(tree);
             tree.Tree.SelectedItemChanged += TreeView_SelectedChanged;
-            tree.Tree.ContextMenu = this.TryFindResource("FolderContextMenu") as System.Windows.Controls.ContextMenu;
+            tree.Tree.ContextMenu = this.TryFindResource("folderStack") as System.Windows.Controls.ContextMenu;
             // Tag carries the window so the shared folder menu's handlers can reach it.
             tree.Tree.ContextMenu.Tag = this;
             this.Sidebinding.treeview = tree;
