@@ -96,7 +96,7 @@ namespace Days.ClientApplication
                 {
                     file.MyFavoriteCount = star;
                 }
-                SetNumberOfAsset(Physical.PAGE_FAVORITES);
+                SetNumberOfAsset(2u);
             }));
         }
         /// <summary>

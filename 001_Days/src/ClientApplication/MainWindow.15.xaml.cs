@@ -107,11 +107,6 @@ namespace Days.ClientApplication
             }
         }
 
-        private void OnSystemFolderThreadEnd(System.Threading.CancellationToken token, bool flag)
-        {
-            SystemFolder_ThreadEnd(token, flag);
-        }
-
         /// <summary>
         /// マルチスレッドで大量のアルバム追加を行うと、ThrmbnailViewの1枚数がバグる。
         /// 明確な原因は不明だが、画面が表示されていない状態で処理を行うと、アルバム挿入の速度が爆速になることによるものと想定。

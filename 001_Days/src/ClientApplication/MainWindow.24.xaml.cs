@@ -107,7 +107,7 @@ namespace Days.ClientApplication
                 DisableChangeType(Visibility.Hidden);
                 // The bar is animated from its current height to 215. The same 215 is stored below
                 // as the closing height, and the two values must stay equal.
-                ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSearchBar].ActualHeight, 215, LrdViewRowDefine.SmartSearchBar);
+                ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSearchBar].ActualHeight, 215, (int)LrdViewRowDefine.SmartSearchBar);
                 // A button press outside the search sidebar builds fresh default rows. The search
                 // sidebar and catalog senders restore criteria from the database instead.
                 if (sender is Button && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.Search) {

@@ -80,25 +80,6 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// システムフォルダを作成（音楽とビデオ）
-        /// </summary>
-        internal async void makeSystemFolderStructure()
-        {
-            var logPath = LrdGenericUserFunctions.LRD_GetApplicationFolderPath();
-            logPath = Path.Combine(logPath, "Days",LrdConsts.LrdSearchLogEnglishNameStr + GD.GD.LrdDBDLLinterface.get_file_ext_str());
-
-            string CacheDataPath = LrdGlobalConst.CacheDataFolderPath;
-
-            var logBytes = await LrdFileIO.LoadAsync(logPath);
-            var cacheBytes = await LrdFileIO.LoadAsync(CacheDataPath);
-            // The content database is built in the background and assigned when it is done; this
-            // method does not wait for it, so readers of SystemFolderContentDB can still see the
-            // previous value meanwhile.
-            Task.Run(() => GD.SystemFolderContentDB = LrdGenericUserFunctions.macBytes2contentDB(cacheBytes, logBytes));
-
-        }
-
-        /// <summary>
         ///  ギャラリーワイド表示
         /// </summary>
         /// <param name="bdrag"></param>
@@ -760,30 +741,6 @@ namespace Days.ClientApplication
 
 
 
-
-        /// <summary>
-        /// SystemFolderが作成されァイルシステムに反映されたときの処理
-        /// </summary>
-        /// <param name="ct">キャンセルトークン</param>
-        private async void SystemFolder_ThreadEnd(System.Threading.CancellationToken ct, bool flg)
-        {
-            CancellationTokenRegistration registration = ct.Register(async () =>
-            {
-                objCont.checkGetClips_Canceled = false;
-                //更新情報としてファイル移動状態を再取得する
-
-                var list = (await SetNumberOfAssetAllSmart(true));
-
-                MakeAlbumPane();
-                if (((System.Windows.Application.Current is App) && ((System.Windows.Application.Current as App).bWorkEnd == false)))
-                {
-                    LibraryDragging(false);
-                }
-
-
-            });
-
-        }
 
 
 

@@ -832,44 +832,7 @@ namespace Days.ClientApplication
             }
         }
 
-        private async void CheckHasBlankTagItem(LrdImportLogID id, LrdAlbumEditBox box)
-        {
-            // A separate ID copy is used and disposed here, so the ID stored in GD is not disposed
-            // by this check.
-            using (LrdImportLogID _temp = new LrdImportLogID(id.id))
-            {
-                LrdCategoryID _cat = (await Task.Run(() => { return this.GD.DB.CategoryOf(_temp); })).first;
-                if (_cat == null)
-                {
-                    LrdImportLogID target = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.CurrentSideBar];
-                    // With no category, the selected log is added to the thumbnail list as an
-                    // asset. With a category, only the sidebar label changes.
-                    if (_temp == target)
-                    {
-                        LrdAssetID[] assets = new LrdAssetID[] { target.ToLrdAssetID() };
-                        AddThumbnailListView(AssetCriteria, assets);
-                    }
-                }
-                else
-                {
-                    box.AlbumName = ((LrdCategoryID)_cat).ToLocalDayString();
-                }
-            }
-        }
-
         #region Thumbnail & CollectionView
-
-        internal void CheckHasBlank()
-        {
-            LrdImportLogID id = (LrdImportLogID)GD[LrdConstant.LrdGlobalConst.ImportLogID];
-            if (Sidebinding.history_import != null && id == null)
-                return;
-            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-            {
-                LrdAlbumEditBox box = Sidebinding.history_import.GetItem(id);
-                CheckHasBlankTagItem(id, box);
-            }));
-        }
 
         internal bool ImportLogClickedHook(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {

@@ -73,11 +73,11 @@ namespace Days.ClientApplication
 
                 if (Sidebinding.treeview != null)
                 {
-                    // The old tree is cleared and disposed first, so makeSystemFolderStructure
+                    // The old tree is cleared and disposed first, so MakeTreeView
                     // builds into an empty tree.
                     Sidebinding.treeview.ClearDispose();
 
-                    makeSystemFolderStructure();
+                    MakeTreeView();
                 }
 
                 if ((LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.KEMapView)

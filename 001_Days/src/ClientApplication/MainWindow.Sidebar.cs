@@ -224,7 +224,7 @@ namespace Days.ClientApplication
             if (((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).ImpotrHistoryCheck)
                 await SetImportLogSelletedFromRect();
 
-            makeSystemFolderStructure();
+            MakeTreeView();
             // Reopen the previous section only when no watch folder is mounted. With a mounted
             // folder, the folder tree chooses what is shown.
             if (GD[LrdGlobalConst.MOUNT_WATCH_FOLDER] == null)

@@ -41,20 +41,19 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Posted by Loaded_mainWindow: commands and keys, the property pane, the sidebar and, once
-        /// the App's device task has its manager, the folder tree; then the start view mode.
+        /// Posted by Loaded_mainWindow: commands and keys, the property pane and, once the App's
+        /// device task has its manager, the sidebar with its folder tree; then the start view mode.
         /// </summary>
         private async void RestoreViewState()
         {
             InitializeMenu();
             InitPropertyPane();
-            makeSideBar();
             if (ap.initTask != null)
                 await ap.initTask;
             if (ap.deviceTask != null)
                 await ap.deviceTask;
             mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
-            MakeTreeView();
+            makeSideBar();
             UpdateTimecodeMode();
         }
 
