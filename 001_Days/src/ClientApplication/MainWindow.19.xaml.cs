@@ -60,7 +60,7 @@ namespace Days.ClientApplication
                         bool ret =
                             await this.GD.TaskStart(
                                 Task.Factory.StartNew(
-                                    (o) => { pmain.AddAsset(new LrdAlbum(id), o as ulong[]); }, data.ToArray()),
+                                    (o) => { pmain.AddAsset(id, o as ulong[]); }, data.ToArray()),
                                 MethodInfo.GetCurrentMethod().Name);
                         // TaskStart returning true means the background add did not complete
                         // normally, so the asset count is left as it was.

@@ -18,6 +18,7 @@ using Days.LrdConstant;
 using Days.QueuedCommand;
 
 using Days.LrdImageItem;
+using static Days.JalveRio.FolderTreeViewModel;
 using System.Windows.Controls.Primitives;
 
 using System.Runtime.CompilerServices;

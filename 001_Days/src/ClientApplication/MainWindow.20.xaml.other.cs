@@ -331,5 +331,59 @@ namespace Days.ClientApplication
                 this.Sidebinding.allmenu.SetCount(task.Item2);
             }
         }
+
+        // AlbumAddMediaItems_AlbumUp: no caller; another version's album tree (AlbumtreeView, PrepareAlbumCollection, TreeItemBase exist nowhere).
+        void AlbumAddMediaItems_AlbumUp(object m_Album, List<LrdAssetID> list, uint num, uint allSameAlbumNum)
+        {
+            try
+            {
+                if (null != this.AlbumtreeView)
+                {
+                    var DB = this.GD.DB;
+
+                    using (var cri = ChangeNonDispCriteria(true))
+                    using (var criteria = DB.GetAssetCriteriaCreator())
+                    {
+                        // The task is not awaited. Reading task.Result blocks the UI thread until
+                        // the count is done, which keeps cri and criteria alive until their using
+                        // blocks end.
+                        var task = GD.TaskStart(SetNumberTF.StartNew((arg) =>
+                        {
+                            uint count = 0;
+                            LrdAlbumID id = arg as LrdAlbumID;
+                            using (var base_criteria = criteria.AlbumID(id))
+                            using (var c = criteria.And(base_criteria, cri))
+                            {
+                                count = DB.GetCountOfAsset(c);
+                            }
+
+                            if (null != GD[LrdGlobalConst.LbName_ActiveAlbumID])
+                            {
+                                LrdAlbumID open_id = (LrdAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID];
+                                // The thumbnail page number is refreshed only when the album being
+                                // counted is the one currently open.
+                                if (id == open_id)
+                                {
+                                    ThumbnailViewUpdatePageNumber(this.CurrentViewCriteria, false, this.TmpCTS.Token, DB);
+                                }
+                            }
+                            return count;
+                        }, m_Album), System.Reflection.MethodBase.GetCurrentMethod().Name);
+
+                        TreeItemBase treeitem = (this.AlbumtreeView.items as PrepareAlbumCollection).GetAlbumitem((LrdAlbumID)m_Album);
+                        if (null != treeitem)
+                        {
+                            treeitem.CountNumber = task.Result.Item2;
+                        }
+                    }
+
+                    this.AlbumtreeView.RefreshSelect();
+                }
+                return;
+            }
+            catch (ILrdCoreException)
+            {
+            }
+        }
     }
 }

@@ -269,5 +269,112 @@ namespace Days.ClientApplication
             });
 
         }
+
+        // MakeAlbumPane and SetNumberOfAssetAllSmart: their only caller was the other version's NewAlbumFromSmart; they count a 'new create' entry (SideBind.newCreate) that the sidebar does not have (the smart catalogs are counted by CalcNumberofAssetItemForAlbumDisp).
+        /// <summary>
+        /// 新規アルバムを作成する
+        /// </summary>
+        private async void MakeAlbumPane()
+        {
+            // The counts are gathered before the first entry is taken; the dictionary keeps the
+            // order in which newCreate and then each smart catalog were added, so the first entry
+            // is always the new-create box.
+            var listed = (await SetNumberOfAssetAllSmart(true));
+            if (listed != null&&listed .Count>0)
+            {
+                KeyValuePair<LrdAlbumEditBox,ulong> firstz=default(KeyValuePair<LrdAlbumEditBox, ulong>);
+
+                foreach (var item in listed) { firstz = item; break; }
+                // The default pair is the sentinel for "no entry found"; a real entry always has a
+                // non-null key, so it never compares equal.
+                if (firstz.Equals(default(KeyValuePair<LrdAlbumEditBox, ulong>)) == false)
+                {
+                    firstz.Key.IsSelected = true;
+                    firstz.Key.VisibleProgressBarAnimation(firstz.Value, (o) => {
+                        firstz.Key.DelteItemVisible = Visibility.Collapsed;
+                        AllSmartBusyAnimation(false);
+
+                        // 起動時にスマートが0のとき通常モードに変更
+                        if ((System.Windows.Application.Current.MainWindow as MainWindow).CurrentSideBarItem == LrdCurrentSideBar.Smart)
+                        {
+                            try
+                            {
+                                UInt64 catalogId = 0;
+                                if (GD[LrdGlobalConst.SmartCatalogID] != null) catalogId = ((LrdSmartCatalogID)GD[LrdGlobalConst.SmartCatalogID]).id;
+                                // A catalog ID of 0 means no smart catalog is selected, so the
+                                // sidebar falls back to the normal view instead of showing an
+                                // empty smart selection.
+                                if (catalogId == 0)
+                                {
+                                    (System.Windows.Application.Current.MainWindow as MainWindow).ClearAndSetCurretSideBarItem(null);
+                                    (System.Windows.Application.Current.MainWindow as MainWindow).CurrentSideBarItem = LrdCurrentSideBar.Normal;
+                                    (System.Windows.Application.Current.MainWindow as MainWindow).ChangeCurrentSidebarItem();
+                                }
+                            }
+
+                            catch (System.NullReferenceException)
+                            {
+                            }
+                        }
+                    });
+
+                }
+                listed.Clear();
+            }
+
+
+
+        }
+
+        // (see above)
+        /// <summary>
+        /// スマートカタログの数を設定する
+        /// </summary>
+        /// <param name="bUpdate">ファイル状態を再チェックするかどうか、真ならイベント強制起動</param>
+        async Task<Dictionary<LrdAlbumEditBox, ulong>> SetNumberOfAssetAllSmart(bool bUpdate)
+        {
+
+            Dictionary<LrdAlbumEditBox, ulong> dbRes = new Dictionary<LrdAlbumEditBox, ulong>();
+
+
+            List<LrdAlbumEditBox> list = new List<LrdAlbumEditBox>();
+
+            // With no sidebar binding an empty dictionary is returned; callers check Count before
+            // using the result.
+            if (Sidebinding != null)
+            {
+                list.Add(Sidebinding.newCreate);
+
+                if (Sidebinding.smart != null)
+                {
+                    list.AddRange(Sidebinding.smart.INItems());
+                }
+
+
+                await Task.Run(() =>
+                {
+                    foreach (var smart in list)
+                    {
+                        // Flags 16 and 128 are the same values passed for album and smart catalog
+                        // counts in the name-change handlers, so one call refreshes both kinds
+                        // together with flag 32.
+                        uint workflag = 16 | 32 | 128;
+                        ulong res = 0;
+                        // SetNumberOfAsset runs on the edit box's own dispatcher, because the
+                        // worker thread started by Task.Run must not touch WPF objects directly.
+                        smart.Dispatcher.Invoke(() => res = SetNumberOfAsset(workflag));
+
+                        // Entries are added only from this single worker thread, one at a time, so
+                        // the plain Dictionary is never written from two threads at once.
+                        dbRes.Add(smart, res);
+
+                    }
+
+                });
+
+            }
+            return dbRes;
+
+        }
     }
 }
