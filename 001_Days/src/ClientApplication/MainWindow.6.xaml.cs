@@ -68,7 +68,7 @@ namespace Days.ClientApplication {
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdShowAudioPanel, new System.Windows.Input.ExecutedRoutedEventHandler(ShowAudioPanel)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdChangeColorSpace, new System.Windows.Input.ExecutedRoutedEventHandler(ChangeColorSpace_Command)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdChangeSlateClamshell, new System.Windows.Input.ExecutedRoutedEventHandler(ChangeSlateClamshell)));
-            this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)AddFavoriteFolderif, new System.Windows.Input.ExecutedRoutedEventHandler(AddfavoriteFolder)));
+            this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)AddFavoriteFolderif, new System.Windows.Input.ExecutedRoutedEventHandler(AddRemoveFavoriteNode)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)FolderRegisterif, new System.Windows.Input.ExecutedRoutedEventHandler(RegisterFolders2)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegisterif, new System.Windows.Input.ExecutedRoutedEventHandler(CopyToRegisterFoleder)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegister2if, new System.Windows.Input.ExecutedRoutedEventHandler(CopyToRegisterFoleder)));

@@ -218,36 +218,6 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Favoriteフォルダ追加コマンドハンドラ
-        /// </summary>
-        /// <param name="sender">MainWindow</param>
-        /// <param name="e">RoutedEventArgs</param>
-        protected async void AddfavoriteFolder(object sender, RoutedEventArgs e)
-        {
-            if (Sidebinding.treeview == null)
-            {
-                return;
-            }
-
-            object obj = Sidebinding.treeview.Tree.SelectedItem;
-            if (obj == null)
-            {
-                return;
-            }
-
-            FolderTreeViewModel.TreeNode pdt = obj as FolderTreeViewModel.TreeNode;
-            if (pdt == null)
-            {
-                return;
-            }
-            // お気に入り
-            Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>();
-            options.Add(LrdCopyParamType.Node, pdt);
-
-            await LrddbRegisterNodeAndUpdate(pdt, options);
-        }
-
-        /// <summary>
         /// 選択中のフォルダを登録する
         /// </summary>
         /// <param name="sender">Mainウィンドウ</param>
