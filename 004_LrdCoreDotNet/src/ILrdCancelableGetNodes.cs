@@ -33,4 +33,16 @@ public class ILrdCancelableGetNodes : IDisposable {
       GC.SuppressFinalize(this);
     }
   }
+
+  public virtual ILrdMediaDeviceNodeVector GetNodes() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdCancelableGetNodes_GetNodes(swigCPtr);
+    ILrdMediaDeviceNodeVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceNodeVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual void Cancel() {
+    DaysCorePINVOKE.ILrdCancelableGetNodes_Cancel(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
 }

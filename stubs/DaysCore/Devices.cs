@@ -195,6 +195,8 @@ internal partial class DaysCorePINVOKE {
   public static string ILrdMediaDevice_GetURI(HandleRef self) { return ConvertFilePathToURI(Get<Device>(self).root); }
   public static int ILrdMediaDevice_GetMediaDeviceType(HandleRef self) { return Get<Device>(self).type; }
   public static void delete_ILrdMediaDeviceVector(HandleRef self) { Delete(self); }
+  public static uint ILrdMediaDeviceVector_size(HandleRef self) { return (uint)Get<List<Device>>(self).Count; }
+  public static IntPtr ILrdMediaDeviceVector_getitem(HandleRef self, int index) { return Call(() => Put(Get<List<Device>>(self)[index])); }
 
   // ILrdMediaDeviceNode
   public static void delete_ILrdMediaDeviceNode(HandleRef self) { Delete(self); }
@@ -234,9 +236,35 @@ internal partial class DaysCorePINVOKE {
 
   public static string ILrdMediaDeviceNode_GetDeviceURI(HandleRef self) { return ConvertFilePathToURI(Get<Node>(self).device.root); }
   public static IntPtr ILrdMediaDeviceNode_GetCancelableGetMediaAssets(HandleRef self) { return Put(Get<Node>(self)); }
-  public static IntPtr ILrdMediaDeviceNode_GetCancelableGetNodes(HandleRef self) { return Put(Get<Node>(self)); }
+  public static IntPtr ILrdMediaDeviceNode_GetCancelableGetNodes(HandleRef self) { return Put(new NodeFetch { node = Get<Node>(self) }); }
   public static void delete_ILrdCancelableGetMediaAssets(HandleRef self) { Delete(self); }
   public static void delete_ILrdCancelableGetNodes(HandleRef self) { Delete(self); }
+
+  /// <summary>A fetch of a node's child folders; once cancelled it reads no further folder.</summary>
+  internal class NodeFetch {
+    internal Node node;
+    internal volatile bool canceled;
+  }
+
+  /// <summary>The node's child folders, on the same device, sorted by name; an unreadable folder has none.</summary>
+  public static IntPtr ILrdCancelableGetNodes_GetNodes(HandleRef self) {
+    NodeFetch fetch = Get<NodeFetch>(self);
+    List<Node> nodes = new List<Node>();
+    try {
+      foreach (string d in Directory.GetDirectories(fetch.node.path).OrderBy(d => d, StringComparer.OrdinalIgnoreCase)) {
+        if (fetch.canceled) break;
+        nodes.Add(new Node { path = d, device = fetch.node.device });
+      }
+    } catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+    }
+    return Put(nodes);
+  }
+
+  /// <summary>The tree cancels from its own thread, also after the fetch's proxy is gone.</summary>
+  public static void ILrdCancelableGetNodes_Cancel(HandleRef self) {
+    NodeFetch fetch = Get<NodeFetch>(self);
+    if (fetch != null) fetch.canceled = true;
+  }
 
   public static void ILrdMediaDeviceNode_SetExpand(HandleRef self, bool expand) {
     lock (deviceLock) {
@@ -261,6 +289,7 @@ internal partial class DaysCorePINVOKE {
   public static void delete_ILrdMediaDeviceNodeVector(HandleRef self) { Delete(self); }
   public static void ILrdMediaDeviceNodeVector_Add(HandleRef self, HandleRef x) { Get<List<Node>>(self).Add(Get<Node>(x)); }
   public static uint ILrdMediaDeviceNodeVector_size(HandleRef self) { return (uint)Get<List<Node>>(self).Count; }
+  public static IntPtr ILrdMediaDeviceNodeVector_getitem(HandleRef self, int index) { return Call(() => Put(Get<List<Node>>(self)[index])); }
 
   // The directors of the device and node listeners.
   public static IntPtr new_ILrdMediaDeviceChangeListener() { return NewListener(); }
