@@ -33,11 +33,37 @@ namespace Days.Tests
             return db;
         }
 
+        // Copies a photo from a card folder into a folder of the library as a transfer does, in a new import log.
+        static LrdImportLogID Import(ILrdContentDB db, out string copy)
+        {
+            string card = Directory.CreateTempSubdirectory().FullName, to = Directory.CreateTempSubdirectory().FullName;
+            string photo = Path.Combine(card, "p.jpg");
+            File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            ILrdMediaDeviceManager devices = DaysCore.GetMediaDeviceManager();
+            using (ILrdMediaDeviceCommand cmd = devices.GetDeviceNode(DaysCore.ConvertFilePathToURI(to)).GetCommand(
+                LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register, LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_LocalDirectly))
+            {
+                ILrdMediaDeviceTransferCommand transfer = DaysCore.QueryTransferCommandInterface(cmd);
+                using (var setter = transfer.GetRegisterInfoSetter())
+                    setter.SetContentDB(db);
+                using (var assets = new ILrdMediaAssetVector())
+                {
+                    assets.Add(devices.GetMediaAsset(DaysCore.ConvertFilePathToURI(photo)));
+                    transfer.SetTarget(assets);
+                }
+                Assert.True(transfer.Execute(null));
+            }
+            copy = Path.Combine(to, "p.jpg");
+            using (var logs = db.GetImportLogCriteriaCreator())
+                return db.GetImportLogIDs(logs.RecentDate(1)).Single();
+        }
+
         static object Run(ILrdOperation op, object arg)
         {
             object end = null;
             if (op is CreateSequence c) c.UIEnd += (o, e) => end = o;
             if (op is CancelSequence d) d.UIEnd += (o, e) => end = o;
+            if (op is BulkImportVerify v) v.UIEnd += (o, e) => end = ((ILrdImportLogVerifyResult)o).GetDeletedFiles().Count;
             op.Do(arg);
             return end;
         }
@@ -64,6 +90,20 @@ namespace Days.Tests
 
             var one = (Tuple<ILrdRegisterAsSequenceResult.LrdRegisterAsSequenceResultStatus, ulong, List<LrdAssetID>>)Run(new CreateSequence("seq", db), stills);
             Assert.Equal(ILrdRegisterAsSequenceResult.LrdRegisterAsSequenceResultStatus.kLrdRegisterAsSequenceResult_NG_FEW, one.Item1);
+        }
+
+        // An import log is verified against the disk: a copy that was deleted since shows as a difference.
+        [Fact]
+        public void ImportLogIsVerified()
+        {
+            var db = Library(out var none);
+            LrdGlobalData.GetInstance().DB = db;
+            LrdImportLogID log = Import(db, out string copy);
+            var info = new Dictionary<LrdCopyParamType, object> { { LrdCopyParamType.ImportLogID, log } };
+
+            Assert.Equal(0, Run(new BulkImportVerify("verify", info), null));
+            File.Delete(copy);
+            Assert.Equal(1, Run(new BulkImportVerify("verify", info), null));
         }
     }
 }
