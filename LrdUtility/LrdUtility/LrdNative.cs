@@ -19,8 +19,8 @@ namespace Days
             public uint dwMask;
             public uint dwTime;
             public IntPtr dwExtraInfo;
-            public int cxContact;
-            public int cyContact;
+            public uint cxContact;
+            public uint cyContact;
         }
 
         [DllImport("user32.dll")]
