@@ -406,12 +406,12 @@ namespace Days.ClientApplication
             if (res)
             {
                 SetLogMessage("Took a snapshot.");
-                LrdMessageDlg.Show(Days.Properties.Resources.RES_strCaptureSucceed, LrdMessageLevel.Info);
+                System.Windows.MessageBox.Show(Days.Properties.Resources.RES_strCaptureSucceed, Days.Properties.Resources.RES_strConfirmation, MessageBoxButton.OK, MessageBoxImage.Information);
             }
             else
             {
                 SetLogMessage("Failed to take a snapshot.");
-                LrdMessageDlg.Show(Days.Properties.Resources.RES_strCaptureFailed, LrdMessageLevel.Warning);
+                System.Windows.MessageBox.Show(Days.Properties.Resources.RES_strCaptureFailed, Days.Properties.Resources.RES_strConfirmation, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
 
@@ -571,7 +571,7 @@ namespace Days.ClientApplication
                     bitmapEncoder.Frames.Add(BitmapFrame.Create(bs, null, bmp, null));
                     bitmapEncoder.Save(fs);
                     // Registration is queued only when the file is present after the save.
-                    // RegisterSnapshotEnd then runs when the queued registration finishes.
+                    // ProgressbarEnd then runs when the queued registration finishes.
                     if (File.Exists(outFile))
                     {
                         // 登録処理をキューに入れる
@@ -580,7 +580,7 @@ namespace Days.ClientApplication
                         param1.Add(LrdCopyParamType.Files, listFile.ToArray());
 
                         LrddbRegisterFile rfile = new LrddbRegisterFile(Days.Properties.Resources.RES_v03_strRegister, param1, null);
-                        rfile.UIEnd += new UIEndHander(RegisterSnapshotEnd);
+                        rfile.UIEnd += new UIEndHander(ProgressbarEnd);
                         oTask.addOperation(rfile, null);
                         return true;
                     }
@@ -590,96 +590,6 @@ namespace Days.ClientApplication
             // Reached when the file is missing after the save or when an IOException occurs; no
             // registration is queued in either case.
             return false;
-        }
-
-        /// <summary>
-        /// 登録終わり
-        /// </summary>
-        /// <param name="obj"></param>
-        /// <param name="e"></param>
-        protected async void RegisterSnapshotEnd(object obj, EventArgs e)
-        {
-            // The sender is always the LrddbRegisterFile queued in SaveAsStillImage.
-            LrdOperationResult opr = ((LrddbRegisterFile)obj).OperationResult;
-            try
-            {
-                await Task.Factory.StartNew(delegate()
-                {
-                    if (!opr.bError)
-                    {
-                        // A successful operation must still return an asset list; a missing list
-                        // or a list of the wrong type is reported as a registration failure.
-                        var regResult = opr.GetResult(LrdResultType.Assets);
-                        if (regResult == null)
-                        {
-                            LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
-                            return;
-                        }
-
-                        var outAssets = regResult as IList<ILrdAsset>;
-                        if (outAssets == null)
-                        {
-                            LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
-                            return;
-                        }
-                        foreach (LrdAsset asset in outAssets)
-                        {
-                            MyMediaFile ifile = new MyMediaFile(asset);
-                            // サムネイル作成予約し、保存しない
-                            ifile.requestThumnailnUpdate(GD.DC.ThumbnailManager, false);
-                            // アセットレジスト登録
-                            ProcResultCode timeCode = GD.DB.RegisterNas(asset);
-                            if (timeCode != ProcResultCode.OK)
-                            {
-                                ifile.Dispose();
-                                LrdMessageDlg.Show(timeCode.ToString(), LrdMessageLevel.Error);
-                                continue;
-                            }
-
-                            ifile.Guid = asset.GetGuid();
-                            // New snapshots are inserted at the head of the list so they appear
-                            // first.
-                            GD.PL.Insert(0, ifile);
-                            GD.TaskStart(Task.Factory.StartNew(() =>
-                            {
-                                ILrdContentDB gDB = GD.DB;
-                                using (LrdAssetID  aid = ifile.Guid)
-                                {
-                                    // The live-capture information import runs as its own named
-                                    // background task for each asset.
-                                    Days.QueuedCommand.DaysCore.LiveCaptureInfoImport(gDB, aid.id);
-                                }
-
-                                System.GC.Collect();
-                                System.GC.WaitForPendingFinalizers();
-                            }
-                                ), "SnapShot");
-                        }
-                    }
-                    else
-                    {
-                        // The message is inspected only when its exact runtime type is
-                        // ProcResultCode. Every error path shows the same failure message.
-                        if ((opr.message != null) && (opr.message.GetType() == typeof(ProcResultCode)))
-                        {
-                            var pcr = (ProcResultCode)(opr.message);
-                            if ((pcr == ProcResultCode.ERROR_NO_CONNECTION) || (pcr == ProcResultCode.ERROR_MAX_CONNECTION) ||
-                                (pcr == ProcResultCode.ERROR_NOT_INIT) || (pcr == ProcResultCode.ERROR_NODE_ID) ||
-                                (pcr == ProcResultCode.ERROR_NO_NETWORK) || (pcr == ProcResultCode.ERROR_NOT_LOGIN)
-                            )
-                            {
-                                LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
-                                return;
-                            }
-                        }
-                        LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
-                    }
-                });
-            }
-            catch { }
-            LrdTouchGC.Set();
-            // The asset count is refreshed after the background work, whatever its outcome.
-            SetNumberOfAsset((uint)(GD.PL.Count()));
         }
 
         /// <summary>

@@ -130,5 +130,96 @@ namespace Days.ClientApplication
             catch { }
             pmain.ClearGpsInfo();
         }
+
+        // RegisterSnapshotEnd: another version's end of a snapshot's registration (GD.DC, ILrdContentDB.RegisterNas, MyMediaFile, LiveCaptureInfoImport exist nowhere); the snapshot's register task ends with ProgressbarEnd, as the other register tasks do.
+        /// <summary>
+        /// 登録終わり
+        /// </summary>
+        /// <param name="obj"></param>
+        /// <param name="e"></param>
+        protected async void RegisterSnapshotEnd(object obj, EventArgs e)
+        {
+            // The sender is always the LrddbRegisterFile queued in SaveAsStillImage.
+            LrdOperationResult opr = ((LrddbRegisterFile)obj).OperationResult;
+            try
+            {
+                await Task.Factory.StartNew(delegate()
+                {
+                    if (!opr.bError)
+                    {
+                        // A successful operation must still return an asset list; a missing list
+                        // or a list of the wrong type is reported as a registration failure.
+                        var regResult = opr.GetResult(LrdResultType.Assets);
+                        if (regResult == null)
+                        {
+                            LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
+                            return;
+                        }
+
+                        var outAssets = regResult as IList<ILrdAsset>;
+                        if (outAssets == null)
+                        {
+                            LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
+                            return;
+                        }
+                        foreach (LrdAsset asset in outAssets)
+                        {
+                            MyMediaFile ifile = new MyMediaFile(asset);
+                            // サムネイル作成予約し、保存しない
+                            ifile.requestThumnailnUpdate(GD.DC.ThumbnailManager, false);
+                            // アセットレジスト登録
+                            ProcResultCode timeCode = GD.DB.RegisterNas(asset);
+                            if (timeCode != ProcResultCode.OK)
+                            {
+                                ifile.Dispose();
+                                LrdMessageDlg.Show(timeCode.ToString(), LrdMessageLevel.Error);
+                                continue;
+                            }
+
+                            ifile.Guid = asset.GetGuid();
+                            // New snapshots are inserted at the head of the list so they appear
+                            // first.
+                            GD.PL.Insert(0, ifile);
+                            GD.TaskStart(Task.Factory.StartNew(() =>
+                            {
+                                ILrdContentDB gDB = GD.DB;
+                                using (LrdAssetID  aid = ifile.Guid)
+                                {
+                                    // The live-capture information import runs as its own named
+                                    // background task for each asset.
+                                    Days.QueuedCommand.DaysCore.LiveCaptureInfoImport(gDB, aid.id);
+                                }
+
+                                System.GC.Collect();
+                                System.GC.WaitForPendingFinalizers();
+                            }
+                                ), "SnapShot");
+                        }
+                    }
+                    else
+                    {
+                        // The message is inspected only when its exact runtime type is
+                        // ProcResultCode. Every error path shows the same failure message.
+                        if ((opr.message != null) && (opr.message.GetType() == typeof(ProcResultCode)))
+                        {
+                            var pcr = (ProcResultCode)(opr.message);
+                            if ((pcr == ProcResultCode.ERROR_NO_CONNECTION) || (pcr == ProcResultCode.ERROR_MAX_CONNECTION) ||
+                                (pcr == ProcResultCode.ERROR_NOT_INIT) || (pcr == ProcResultCode.ERROR_NODE_ID) ||
+                                (pcr == ProcResultCode.ERROR_NO_NETWORK) || (pcr == ProcResultCode.ERROR_NOT_LOGIN)
+                            )
+                            {
+                                LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
+                                return;
+                            }
+                        }
+                        LrdMessageDlg.Show(Days.Properties.Resources.RES_v03_strRegisterFail, LrdMessageLevel.Error);
+                    }
+                });
+            }
+            catch { }
+            LrdTouchGC.Set();
+            // The asset count is refreshed after the background work, whatever its outcome.
+            SetNumberOfAsset((uint)(GD.PL.Count()));
+        }
     }
 }

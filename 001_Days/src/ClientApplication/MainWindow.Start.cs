@@ -226,5 +226,19 @@ namespace Days.ClientApplication
             if (ids != null)
                 AssetSelectedPropDisplay(ids);
         }
+
+        /// <summary>Before a snapshot: a playing player is paused, so the frame taken is the one shown.</summary>
+        private void OnMediaPlayerStateCheck()
+        {
+            ILrdMediaPlayer player = GetPlayerInstance();
+            if (player != null && player.GetState() == LrdMediaPlayerState.Play)
+                player.Pause();
+        }
+
+        /// <summary>Debug trace of a player action's outcome.</summary>
+        private void SetLogMessage(string text)
+        {
+            System.Diagnostics.Debug.WriteLine(text);
+        }
     }
 }
