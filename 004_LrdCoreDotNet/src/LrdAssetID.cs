@@ -72,6 +72,17 @@ public class LrdAssetID : IDisposable {
     return !(a == b);
   }
 
+  /// <summary>
+  /// An ID compared with an id value (0 is no asset): equal when its id is that value; no ID equals none.
+  /// </summary>
+  public static bool operator ==(LrdAssetID a, ulong b) {
+    return (object)a != null && a.id == b;
+  }
+
+  public static bool operator !=(LrdAssetID a, ulong b) {
+    return !(a == b);
+  }
+
   public override bool Equals(object obj) {
     LrdAssetID other = obj as LrdAssetID;
     return (object)other != null && other.id == id;

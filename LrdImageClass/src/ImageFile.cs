@@ -141,6 +141,46 @@ namespace Days.LrdImageItem
             get { return Guid == null || db == null ? new DateTime() : Read(r => ToDateTime(r.GetImportDate())); }
         }
 
+        /// <summary>The application's media settings (poster frame …), set by the main window at start.</summary>
+        public static ILrdMediaApplicationSettings MediaApplicationSettings { get; set; }
+
+        /// <summary>The camera's model, its maker and the creator: the asset's tag in the metadata's category; set to null, read again.</summary>
+        public string Model
+        {
+            get { if (model == null && Guid != null && db != null) model = ReadMetaTag("CtsMetaDataId_324"); return model; }
+            set { model = value; Notify("Model"); }
+        }
+
+        public string Maker
+        {
+            get { if (maker == null && Guid != null && db != null) maker = ReadMetaTag("CtsMetaDataId_323"); return maker; }
+            set { maker = value; Notify("Maker"); }
+        }
+
+        public string Creator
+        {
+            get { if (creator == null && Guid != null && db != null) creator = ReadMetaTag("CtsMetaDataId_308"); return creator; }
+            set { creator = value; Notify("Creator"); }
+        }
+
+        private string model, maker, creator;
+
+        private string ReadMetaTag(string category)
+        {
+            using (ILrdAsset asset = db.GetAsset(Guid))
+            using (ILrdTagIDVector ids = asset.GetTagIDs())
+            {
+                foreach (LrdTagID id in ids)
+                {
+                    using (ILrdAssetTag tag = db.GetTag(id))
+                    {
+                        if (tag.GetCategoryName() == category) return tag.GetValue();
+                    }
+                }
+            }
+            return string.Empty;
+        }
+
         /// <summary>The file's name when it was imported.</summary>
         public string ImportedName
         {

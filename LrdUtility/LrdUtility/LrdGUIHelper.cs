@@ -16,6 +16,14 @@ namespace Days.LrdUtility
             return new System.Windows.Size(size.cx * aspect, size.cy);
         }
 
+        /// <summary>The icon the system gives a device node (drive, folder), as a picture; null when it has none.</summary>
+        public static System.Windows.Media.Imaging.BitmapSource GetFolderIcon(ILrdMediaDeviceNode node)
+        {
+            System.IntPtr icon = node.GetIcon();
+            if (icon == System.IntPtr.Zero) return null;
+            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+        }
+
         /// <summary>The date the views file an asset under (its shooting date).</summary>
         public static System.DateTime GetDisplayDate(Days.LrdImageItem.ImageFile file)
         {

@@ -198,23 +198,6 @@ namespace Days.ClientApplication
 
         #region EditorProcess
 
-        /// <summary> 
-        /// Top level operation is executed when the focus is removed from the camera model name when thumbnail view and thumbnail view mode.
-        /// </summary> 
-        /// <param name="sender"></param> 
-        /// <param name="e"></param> 
-        private async void LoseFocusCommentBoxOfProperties(object sender, RoutedEventArgs e)
-        {
-
-            AckTextChange();
-            await Task.Factory.StartNew(() =>
-            {
-                TextBoxEx tbordateEx = sender as TextBoxEx;
-                if (tbordateEx == null)
-                    return;
-            });
-        }
-
         /// <summary>
         /// Update when the meta-tags are updated.
         /// </summary>
@@ -660,7 +643,7 @@ namespace Days.ClientApplication
             ApplyGridLengthh(ThumbnailViewPane, 0, importInfoParam.ActualHeight, 1);
             if (GD.PL.Count > 0)
             {
-                SetImportedItemVisible(importInfoParam.bCheckedToggleImortItem);
+                Task.Factory.StartNew(ChangeNonDisplayToImported, importInfoParam.bCheckedToggleImortItem);
             }
             if (scrl != null)
             {
@@ -673,14 +656,14 @@ namespace Days.ClientApplication
         /// </summary>
         private void ShowRegisterdItem(object sender, RoutedEventArgs e)
         {
-            SetImportedItemVisible(true);
+            Task.Factory.StartNew(ChangeNonDisplayToImported, true);
         }
         /// <summary>
         /// Change the visibility of imported items information.
         /// </summary>
         private void HideRegisterdItem(object sender, RoutedEventArgs e)
         {
-            SetImportedItemVisible(false);
+            Task.Factory.StartNew(ChangeNonDisplayToImported, false);
         }
 
         /// <summary>
@@ -731,8 +714,6 @@ namespace Days.ClientApplication
             if (ThumbnailViewPane.RowDefinitions[1].ActualHeight == 0)
                 return;
             distHegiht = 0;
-
-            GD[(LrdGlobalConst)Masters.LastButtonOperation] = null;
 
             ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[1].ActualHeight, distHegiht, 1);
 

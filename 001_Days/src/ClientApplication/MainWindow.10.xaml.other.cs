@@ -216,5 +216,26 @@ namespace Days.ClientApplication
             return tagid;
 
         }
+
+        // Lines of UnChecked_ImportBar: writes a key of another version (Masters.LastButtonOperation exists nowhere, and nothing reads it).
+            GD[(LrdGlobalConst)Masters.LastButtonOperation] = null;
+
+        // LoseFocusCommentBoxOfProperties: another version's comment handler (AckTextChange, TextBoxEx exist nowhere; its body saves nothing); the property pane's comment is saved on lost focus by Comment_TextChanged's work (ChangeAssetNoteText).
+        /// <summary> 
+        /// Top level operation is executed when the focus is removed from the camera model name when thumbnail view and thumbnail view mode.
+        /// </summary> 
+        /// <param name="sender"></param> 
+        /// <param name="e"></param> 
+        private async void LoseFocusCommentBoxOfProperties(object sender, RoutedEventArgs e)
+        {
+
+            AckTextChange();
+            await Task.Factory.StartNew(() =>
+            {
+                TextBoxEx tbordateEx = sender as TextBoxEx;
+                if (tbordateEx == null)
+                    return;
+            });
+        }
     }
 }

@@ -97,7 +97,7 @@ namespace Days.ClientApplication {
             UploadMenuItem.DataContext = (object)UpLoadCommandif;
         }
 
-        internal LrdAssetOrderSetting GetCurrentOrder() {
+        internal Days.LrdConstant.LrdAssetOrderSetting GetCurrentOrder() {
             return Order;
         }
 

@@ -466,13 +466,12 @@ namespace Days.ClientApplication
 
 		internal async void SetHistoryNumber(int t)
 		{
-			// The redo index is cleared only when the history update reports success.
+			// UpdateSetHistory lists the import logs again when their number changed.
 			if (!await UpdateSetHistory((uint)t, false))
 			{
 				return;
 			}
 
-			await Task.Factory.StartNew(() => ClearRedoIndex());
 		}
 
 		internal void SetTheNumberOfPageMain(int t)

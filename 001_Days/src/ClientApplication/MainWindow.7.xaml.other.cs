@@ -658,5 +658,8 @@ namespace Days.ClientApplication
 				//検索終了
 			}
 		}
+
+        // Lines of SetHistoryNumber: ClearRedoIndex exists nowhere.
+			await Task.Factory.StartNew(() => ClearRedoIndex());
     }
 }

@@ -967,8 +967,6 @@ namespace Days.ClientApplication
             {
                 return;
             }
-            // The result is cleared before the reference is dropped.
-            previewImageFile.Result = null;
             previewImageFile = null;
             // Passing false keeps the player open so a following movie or audio file can reuse it.
             if (bClosePlayer)

@@ -221,5 +221,9 @@ namespace Days.ClientApplication
             // The asset count is refreshed after the background work, whatever its outcome.
             SetNumberOfAsset((uint)(GD.PL.Count()));
         }
+
+        // Lines of ReleasePreviewImage: clears ImageFile.Result, which exists nowhere.
+            // The result is cleared before the reference is dropped.
+            previewImageFile.Result = null;
     }
 }

@@ -905,7 +905,7 @@ namespace Days.ClientApplication
             // are attached and the pane is added only once.
             if (this.pmain.CommentEnd != null) return;
 
-            pmain.CommentEnd += new LrdPropertiesMain.EndofCommentChange(LoseFocusCommentBoxOfProperties);
+            pmain.CommentEnd += new LrdPropertiesMain.EndofCommentChange((s, a) => Comment_TextChanged(s, null));
             pmain.TagEnd += this.UpdateUserTag;
             pmain.SetFavorite += this.SetFavoriteFromProperties;
             pmain.SetClipName += this.SetClipNameFromProperties;

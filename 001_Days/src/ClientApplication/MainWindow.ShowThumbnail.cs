@@ -485,7 +485,7 @@ namespace Days.ClientApplication
                             }
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                SetImportedItemVisible(IsDisplayImportedItem);
+                                Task.Factory.StartNew(ChangeNonDisplayToImported, IsDisplayImportedItem);
                                 GD.PL.ListUpdate();
                             }));
                         }
