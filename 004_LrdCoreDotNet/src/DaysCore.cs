@@ -76,6 +76,11 @@ public class DaysCore {
     return ret;
   }
 
+  public static string ConvertMediaIDToMediaString(LrdMediaDeviceType type) {
+    string ret = DaysCorePINVOKE.ConvertMediaIDToMediaString((int)type);
+    return ret;
+  }
+
   public static string LrdContentDBName() {
     string ret = DaysCorePINVOKE.LrdContentDBName();
     return ret;

@@ -80,6 +80,13 @@ public class ILrdMedia : IDisposable {
     return ICtsPix.ToBitmapSource(pix);
   }
 
+  /// <summary>The kind of device the media is (its media ID); hides object.GetType as the core's name does.</summary>
+  public new LrdMediaDeviceType GetType() {
+    LrdMediaDeviceType ret = (LrdMediaDeviceType)DaysCorePINVOKE.ILrdMedia_GetType(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public virtual string GetMeidaIDURI() {
     string ret = DaysCorePINVOKE.ILrdMedia_GetMeidaIDURI(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();

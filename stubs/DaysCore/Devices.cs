@@ -194,6 +194,24 @@ internal partial class DaysCorePINVOKE {
   public static IntPtr ILrdMediaDevice_GetRootNode(HandleRef self) { return Put(NodeOf(Get<Device>(self).root)); }
   public static string ILrdMediaDevice_GetURI(HandleRef self) { return ConvertFilePathToURI(Get<Device>(self).root); }
   public static int ILrdMediaDevice_GetMediaDeviceType(HandleRef self) { return Get<Device>(self).type; }
+
+  /// <summary>The kind of the device whose root a media is (a device command's media); Unknown for other media.</summary>
+  internal static int ILrdMedia_GetType(HandleRef self) {
+    Media m = Get<Media>(self);
+    Device d = Devices().FirstOrDefault(x => string.Equals(x.root, m.Path, StringComparison.OrdinalIgnoreCase));
+    return d != null ? d.type : (int)LrdMediaDeviceType.kLrdMediaDeviceType_Unknown;
+  }
+
+  /// <summary>A device kind as the import bar names it.</summary>
+  internal static string ConvertMediaIDToMediaString(int type) {
+    switch ((LrdMediaDeviceType)type) {
+      case LrdMediaDeviceType.kLrdMediaDeviceType_InternalHDD: return "Local disk";
+      case LrdMediaDeviceType.kLrdMediaDeviceType_Removable: return "Removable disk";
+      case LrdMediaDeviceType.kLrdMediaDeviceType_CD: return "CD/DVD";
+      case LrdMediaDeviceType.kLrdMediaDeviceType_Network: return "Network drive";
+      default: return "Media";
+    }
+  }
   public static void delete_ILrdMediaDeviceVector(HandleRef self) { Delete(self); }
   public static uint ILrdMediaDeviceVector_size(HandleRef self) { return (uint)Get<List<Device>>(self).Count; }
   public static IntPtr ILrdMediaDeviceVector_getitem(HandleRef self, int index) { return Call(() => Put(Get<List<Device>>(self)[index])); }

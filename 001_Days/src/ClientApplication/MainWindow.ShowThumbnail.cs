@@ -620,8 +620,7 @@ namespace Days.ClientApplication
                     var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     {
-                        this.txtTotalCountAll.Text = assetCount.ToString(); 
-                        this.txtTotalCountAllMask.Visibility = Visibility.Hidden; 
+                        this.Sidebinding.allmenu.SetCount(assetCount);
                     });
                 },
                 async (cri, DB) =>
@@ -629,8 +628,7 @@ namespace Days.ClientApplication
                     var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     { 
-                        this.Sidebinding.favo.txtTotalCountAll.Text = assetCount.ToString(); 
-                        this.Sidebinding.favo.txtTotalCountAllMask.Visibility = Visibility.Hidden; 
+                        this.Sidebinding.favoritemenu.SetCount(assetCount);
                     });
                 },
                 async (cri, DB) =>
@@ -638,7 +636,7 @@ namespace Days.ClientApplication
                     var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.TrashOnly);
                     BeginInvokeMethod(() =>
                     {
-                        this.Sidebinding.trash.TotalItemCount = assetCount;
+                        this.Sidebinding.trashmenu.SetCount(assetCount);
                     });
                 },
                 async (cri, DB) =>
@@ -660,8 +658,8 @@ namespace Days.ClientApplication
                     var count = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     {
-                        this.Sidebinding.ivxt.count_label.Content = Days.Properties.Resources.lblInteVertest + "[" + count.ToString() + "]";
-                        this.Sidebinding.ivxt.count_label.Visibility = Visibility.Visible;
+                        this.Sidebinding.smart.txtTotalCountAll.Text = count.ToString();
+                        this.Sidebinding.smart.txtTotalCountAllMask.Visibility = Visibility.Hidden;
                     });
                 },
             };

@@ -11,6 +11,7 @@ using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;
+using Days.QueuedCommand;
 
 namespace Days.ClientApplication
 {
@@ -55,6 +56,32 @@ namespace Days.ClientApplication
             mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
             makeSideBar();
             UpdateTimecodeMode();
+            RegisterFirstFolders();
+        }
+
+        /// <summary>
+        /// The folders chosen in the first start's dialog (LrdSetUpFirstRegisterDialog) are
+        /// registered with their subfolders, as the files opened from outside are in Loaded_mainWindow.
+        /// </summary>
+        private void RegisterFirstFolders()
+        {
+            List<string> folders = GD[LrdGlobalConst.PersistentFolder] as List<string>;
+            if (folders == null || mm == null)
+                return;
+            GD[LrdGlobalConst.PersistentFolder] = null;
+            List<ILrdMediaDeviceNode> nodes = new List<ILrdMediaDeviceNode>();
+            foreach (var folder in folders)
+            {
+                var node = mm.GetDeviceNode(DaysCore.ConvertFilePathToURI(folder));
+                if (node != null)
+                    nodes.Add(node);
+            }
+            Dictionary<LrdCopyParamType, object> options = new Dictionary<LrdCopyParamType, object>() { { LrdCopyParamType.Recursive, true } };
+            LrddbRegisterNode register = new LrddbRegisterNode(Properties.Resources.RES_v03_strRegister, options, null);
+            register.UIBegin += ProgressbarStart;
+            register.UIUpdate += UpdateLibrary2;
+            register.UIEnd += ProgressbarEnd;
+            oTask.addOperation(register, nodes);
         }
 
         /// <summary>Puts the tray icon that Loaded_mainWindow made on this window.</summary>
