@@ -51,6 +51,9 @@ namespace Days
             // reach Shutdown. Paths that never initialize the core set it to true, so teardown is
             // skipped.
             GD[LrdGlobalConst.LRD_GLOBAL_EXIT] = false;
+            // The main window unboxes these two at its start and its close: no update runs, no close is forced.
+            GD[LrdGlobalConst.UPDATE] = false;
+            GD[LrdGlobalConst.LrdForceCloseFlagID] = false;
 
             GD[LrdGlobalConst.MAINVIEWMODE] = LrdViewMode.LrdMAINWINDOW;
             GD[LrdGlobalConst.LRD_GLOBAL_SIDEBAR] = LrdCurrentSideBar.LrdEXPLORER;
