@@ -119,7 +119,7 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// End of a register or copy task (ProgressbarStart's pair): hides the library's progress
-        /// bar, releases the folder node the task held and shows the new assets.
+        /// bar, gives back the task's hold on its folder node and shows the new assets.
         /// </summary>
         internal void ProgressbarEnd(object obj, EventArgs e)
         {
@@ -134,7 +134,9 @@ namespace Days.ClientApplication
                     var registerlist = GD[LrdGlobalConst.REGISTER_FOLDER_LIST] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
                     if (registerlist != null)
                         registerlist.RemoveAll(k => k.Key == node.thisNode.GetURI());
-                    node.SubRefNode();
+                    // The hold a task took with AddRefNode is given back; the tree's own stays.
+                    if (node.nodeRefCount > 1)
+                        node.SubRefNode();
                 }
                 CloseProgressAndUpdateThumbAndCount(arg);
             }), obj);
