@@ -392,7 +392,7 @@ namespace Days.ClientApplication
 
             // The value 7 means photos (1), movies (2) and audio (4) are all shown, so this
             // command toggles between showing every type and showing none.
-            if ((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] == bvalue)
+            if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == bvalue)
             {
                 // Uncheck
                 ChangeUncheckAllMode();
@@ -444,7 +444,7 @@ namespace Days.ClientApplication
             int bvalue = 2;
             // Each type is one bit in the current image type value. The command only flips the
             // checkbox, and its Checked or Unchecked handler then changes the bit.
-            if (((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 ShowMovies.IsChecked = false;
             }
@@ -457,11 +457,11 @@ namespace Days.ClientApplication
         private void ShowMovieOnly(object sender, RoutedEventArgs e)
         {
             int bvalue = 2;
-            if (((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 // Clearing any bit also unchecks "all". Setting a bit rechecks "all" only when the
                 // value becomes 7, for example 3 with audio (4) added.
-                GD[LrdGlobalConst.CurrentlySelectedMediaType] = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & (~bvalue);
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & (~bvalue);
                 if (ShowMoviesPhotos.IsChecked == true)
                 {
                     uncheckedShowMoviesPhotos();
@@ -469,11 +469,11 @@ namespace Days.ClientApplication
             }
             else
             {
-                GD[LrdGlobalConst.CurrentlySelectedMediaType] = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType] | bvalue;
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] | bvalue;
                 //FOR CHECK ALL_TYPE_VALUE
                 int allvalue = 7;
 
-                if ((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] == allvalue)
+                if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == allvalue)
                 {
                     checkedShowMoviesPhotos();
                 }
@@ -485,7 +485,7 @@ namespace Days.ClientApplication
         private void ShowAudioOnly_Command(object sender, RoutedEventArgs e)
         {
             int bvalue = 4;
-            if (((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 ShowAudios.IsChecked = false;
             }
@@ -498,9 +498,9 @@ namespace Days.ClientApplication
         private void ShowAudioOnly(object sender, RoutedEventArgs e)
         {
             int bvalue = 4;
-            if (((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
-                GD[LrdGlobalConst.CurrentlySelectedMediaType] = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & (~bvalue);
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & (~bvalue);
                 if (ShowMoviesPhotos.IsChecked == true)
                 {
                     uncheckedShowMoviesPhotos();
@@ -508,11 +508,11 @@ namespace Days.ClientApplication
             }
             else
             {
-                GD[LrdGlobalConst.CurrentlySelectedMediaType] = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType] | bvalue;
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] | bvalue;
                 //FOR CHECK ALL_TYPE_VALUE
                 int allvalue = 7;
 
-                if ((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] == allvalue)
+                if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == allvalue)
                 {
                     checkedShowMoviesPhotos();
                 }
@@ -524,7 +524,7 @@ namespace Days.ClientApplication
         private void ShowPhotosOnly_Command(object sender, RoutedEventArgs e)
         {
             int bvalue = 1;
-            if (((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
                 ShowPhotos.IsChecked = false;
             }
@@ -537,9 +537,9 @@ namespace Days.ClientApplication
         private void ShowPhotosOnly(object sender, RoutedEventArgs e)
         {
             int bvalue = 1;
-            if (((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & bvalue) == bvalue)
+            if (((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & bvalue) == bvalue)
             {
-                GD[LrdGlobalConst.CurrentlySelectedMediaType] = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType] & (~bvalue);
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] & (~bvalue);
                 if (ShowMoviesPhotos.IsChecked == true)
                 {
                     uncheckedShowMoviesPhotos();
@@ -547,11 +547,11 @@ namespace Days.ClientApplication
             }
             else
             {
-                GD[LrdGlobalConst.CurrentlySelectedMediaType] = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType] | bvalue;
+                GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] | bvalue;
                 //FOR CHECK ALL_TYPE_VALUE
                 int allvalue = 7;
 
-                if ((int)GD[LrdGlobalConst.CurrentlySelectedMediaType] == allvalue)
+                if ((int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == allvalue)
                 {
                     checkedShowMoviesPhotos();
                 }

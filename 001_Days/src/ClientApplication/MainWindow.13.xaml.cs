@@ -426,7 +426,7 @@ namespace Days.ClientApplication
             }
 
             //Default
-            GD[LrdGlobalConst.CurrentlySelectedMediaType] = 0;
+            GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] = 0;
             // InitView is false while the checkboxes are set, so the Activated and check handlers
             // skip reloading. It is set back to true only after all three boxes are done.
             if ((ls.Photo_Video_flag & 1) == 1)

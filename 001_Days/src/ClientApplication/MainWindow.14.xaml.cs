@@ -423,7 +423,7 @@ namespace Days.ClientApplication
                     Lay.ThumbView_Width = distWidthOrig[3];
                 }
 
-                Lay.Photo_Video_flag = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType];
+                Lay.Photo_Video_flag = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA];
                 Lay.Properties_Expand = this.pmain.IsExpand;
             }
 

@@ -61,17 +61,17 @@ namespace Days.ClientApplication
 			var global_data = LrdGlobalData.GetInstance();
 			if(global_data[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == null) return null;
 
-			// Bit 2 selects photos, bit 1 movies and bit 4 audio. A flag of 6, for example, yields
-			// photo OR audio.
+			// Bit 1 selects photos, bit 2 movies and bit 4 audio, as the check boxes set them. A flag
+			// of 5, for example, yields photo OR audio.
 			int show_flag = (int)global_data[LrdGlobalConst.SELECTED_ASSET_CRITERIA];
 			using(var creator = global_data.DB.GetAssetCriteriaCreator()) {
 				ILrdAssetCriteria photo_criteria = null;
 				ILrdAssetCriteria movie_criteria = null;
 				ILrdAssetCriteria audio_criteria = null;
-				if((show_flag & 2) > 0) {
+				if((show_flag & 1) > 0) {
 					photo_criteria = creator.AssetType(LrdAssetType.Image);
 				}
-				if((show_flag & 1) > 0) {
+				if((show_flag & 2) > 0) {
 					movie_criteria = creator.AssetType(LrdAssetType.Video);
 				}
 				if((show_flag & 4) > 0) {

@@ -97,7 +97,7 @@ namespace Days.ClientApplication
             } else {
                 // The advance button state uses the same 1/2/4 bit mask. It supplies the default
                 // type filter when no saved criteria exist.
-                current_show_state = (int)GD[LrdGlobalConst.CurrentlySelectedMediaType];
+                current_show_state = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA];
                 // The import history bar shares the pane with this bar, so it is closed before
                 // this one opens.
                 if (CheckOpenedSmartSearchBar(LrdViewRowDefine.ImportSearchBar)) {
