@@ -43,7 +43,8 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// Posted by Loaded_mainWindow: commands and keys, the property pane and, once the App's
-        /// device task has its manager, the sidebar with its folder tree; then the start view mode.
+        /// tasks are done, the device listeners on the App's device manager (SetDeviceCallback), the
+        /// sidebar with its folder tree; then the start view mode.
         /// </summary>
         private async void RestoreViewState()
         {
@@ -51,8 +52,7 @@ namespace Days.ClientApplication
             InitPropertyPane();
             if (ap.initTask != null)
                 await ap.initTask;
-            if (ap.deviceTask != null)
-                await ap.deviceTask;
+            await SetDeviceCallback();
             mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
             makeSideBar();
             UpdateTimecodeMode();
