@@ -233,6 +233,8 @@ namespace Days
                 // The mutex stays held until Dispose closes it; a second launch must keep failing
                 // WaitOne for as long as this instance runs.
                 GC.KeepAlive(AppMutex);
+                // The main window that StartupUri opens next reads the settings in its constructor.
+                tsk.Wait();
                 // Returning here skips the Shutdown at the end, which only the second-instance and
                 // failure paths reach.
                 return;

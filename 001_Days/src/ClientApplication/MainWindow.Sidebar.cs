@@ -314,14 +314,14 @@ namespace Days.ClientApplication
                     {
                     }
                 }
-                else if (((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SIDEBAR_ITEM_FLAG] == LrdCurrentSideBar.FileSystem)
+                else if (((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
                     && !(string.IsNullOrEmpty(layout.CurrentSelectedFolder)))
                 {
                     mm = (ILrdMediaDeviceManager)GD[LrdGlobalConst.DeviceManager];
                     GD[LrdGlobalConst.MOUNT_DEVICE_NODE] = mm.GetDeviceNode(layout.CurrentSelectedFolder);
                     // Reset the flag after resolving the saved folder, so the next sidebar rebuild
                     // opens all items rather than the folder again.
-                    GD[LrdGlobalConst.CURRENT_SIDEBAR_ITEM_FLAG] = LrdCurrentSideBar.All;
+                    GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.All;
                 }
                 
             }
