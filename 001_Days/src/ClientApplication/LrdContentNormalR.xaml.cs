@@ -32,9 +32,9 @@ namespace Days.ClientApplication
         {
             CMenu = sender as ContextMenu;
             if (CMenu == null) return;
-            // Folder menu is rebuilt per open: entries are only adjusted on the workplace sidebar;
+            // Folder menu is rebuilt per open: entries are only adjusted in the folder view (LRD_IMPORT_FOLDER);
             // on other sidebars the items keep whatever state the last open left them in.
-            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.WorkPlace)
+            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
             {
                 MainWindow win = GetMainWindow();
                 if (win != null)

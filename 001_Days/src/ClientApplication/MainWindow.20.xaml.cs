@@ -210,7 +210,7 @@ namespace Days.ClientApplication
                 ChageCheckAllMode();
                 Import.IsEnable = false;
 
-                CheckToNeedClearPreview(LrdConstant.LrdCurrentSideBar.LRD_CUR_SIDEBAR_PATH);
+                CheckToNeedClearPreview(LrdConstant.LrdCurrentSideBar.LRD_IMPORT_FOLDER);
                 CheckOrderParameter();
 
                 var device = node.thisNode;

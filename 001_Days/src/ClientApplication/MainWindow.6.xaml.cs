@@ -71,7 +71,7 @@ namespace Days.ClientApplication {
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)AddFavoriteFolderif, new System.Windows.Input.ExecutedRoutedEventHandler(AddRemoveFavoriteNode)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)FolderRegisterif, new System.Windows.Input.ExecutedRoutedEventHandler(RegisterFolders2)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegisterif, new System.Windows.Input.ExecutedRoutedEventHandler(CopyToRegisterFoleder)));
-            this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegister2if, new System.Windows.Input.ExecutedRoutedEventHandler(CopyToRegisterFoleder)));
+            this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CopyAndRegister2if, new System.Windows.Input.ExecutedRoutedEventHandler(RegisterSelectedFilesWithTags)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)CreateCatalogif, new System.Windows.Input.ExecutedRoutedEventHandler(CreateCatalog)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)OpenCommand2if, new System.Windows.Input.ExecutedRoutedEventHandler(OpenFolderClick2)));
             this.CommandBindings.Add(new System.Windows.Input.CommandBinding((System.Windows.Input.ICommand)cmdRegisterCancel, new System.Windows.Input.ExecutedRoutedEventHandler(RegisterCancel)));
