@@ -114,7 +114,7 @@ namespace Days.ClientApplication
                     Dictionary<LrdCopyParamType, object> optN =
                         new Dictionary<LrdCopyParamType, object>();
                     optN.Add(LrdCopyParamType.Catalog, id);
-                    optN.Add(LrdCopyParamType.FilterAllClear, treeNode);
+                    optN.Add(LrdCopyParamType.Node, treeNode);
                     // The node's reference count is raised before the register operation is queued
                     // with it; the queued task holds the node for the length of the registration.
                     treeNode.AddRefNode();
@@ -348,7 +348,7 @@ namespace Days.ClientApplication
 
             var option = new Dictionary<LrdCopyParamType, object>();
             option.Add(LrdCopyParamType.Taglist, tags);
-            option.Add(LrdCopyParamType.FilterAllClear, node);
+            option.Add(LrdCopyParamType.Node, node);
             var cmd = new LrdMenuCommand();
             cmd.CopyToRegisterFiles_Main(node, assetIds, option);
         }

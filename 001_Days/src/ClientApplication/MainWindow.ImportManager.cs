@@ -113,8 +113,8 @@ namespace Days.ClientApplication
                 // Make parameter.
                 //---------------------------------------------------------
                 var param = new Dictionary<LrdCopyParamType, object>();
-                param.Add( LrdCopyParamType.GeneratePreview, tagdata );
-                param.Add( LrdCopyParamType.CurrentTreeItem, treenode );
+                param.Add( LrdCopyParamType.Taglist, tagdata );
+                param.Add( LrdCopyParamType.Node, treenode );
 
                 var cmd = new LrdMenuCommand();
                 cmd.CopyToRegisterFiles_Main( treenode, assetIDs, param );
@@ -143,9 +143,9 @@ namespace Days.ClientApplication
             }
 
             object param = null;
-            if( dict.ContainsKey( LrdCopyParamType.GeneratePreview ) )
+            if( dict.ContainsKey( LrdCopyParamType.Taglist ) )
             {
-                param = dict[ LrdCopyParamType.GeneratePreview ];
+                param = dict[ LrdCopyParamType.Taglist ];
             }
             var devHash = wp.get.GetURI();
             var uHash = wp.get.GetHashCode();
@@ -489,8 +489,8 @@ namespace Days.ClientApplication
             }
 
             var p = new Dictionary<LrdCopyParamType, object>();
-            p.Add( LrdCopyParamType.GeneratePreview, tagdata );
-            p.Add( LrdCopyParamType.CurrentTreeItem, treenode );
+            p.Add( LrdCopyParamType.Taglist, tagdata );
+            p.Add( LrdCopyParamType.Node, treenode );
 
             // Treenodeの参照カウント追加
             treenode.AddRefNode();
@@ -616,8 +616,8 @@ namespace Days.ClientApplication
                             // Create param.
                             //----------------------------------------------------
                             var p = new Dictionary<LrdCopyParamType, object>();
-                            p.Add(LrdCopyParamType.GeneratePreview, tagdata);
-                            p.Add(LrdCopyParamType.CurrentTreeItem, operateItem);
+                            p.Add(LrdCopyParamType.Taglist, tagdata);
+                            p.Add(LrdCopyParamType.Node, operateItem);
 
                             // Create command.
                             LrddbRegisterFileCommand lrdCommand = new LrddbRegisterFileCommand(Properties.Resources.RES_v03_strRegister, p, null);

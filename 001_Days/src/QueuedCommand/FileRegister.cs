@@ -55,9 +55,9 @@ namespace Days.QueuedCommand
 			// otherwise.
 			var p = UserInfo as Dictionary<LrdCopyParamType, object>;
 
-			if (p != null && p.ContainsKey(LrdCopyParamType.Device))
+			if (p != null && p.ContainsKey(LrdCopyParamType.Node))
 			{
-				var n = p[LrdCopyParamType.Device] as JalveRio.FolderTreeViewModel.TreeNode;
+				var n = p[LrdCopyParamType.Node] as JalveRio.FolderTreeViewModel.TreeNode;
 
 				if (n == null)
 					return null;
@@ -170,9 +170,9 @@ namespace Days.QueuedCommand
 							break;
 
 						// デバイスのノードを取得
-						case LrdCopyParamType.Device:
+						case LrdCopyParamType.Node:
 							object n = null;
-							dic.TryGetValue(LrdCopyParamType.Device, out n);
+							dic.TryGetValue(LrdCopyParamType.Node, out n);
 
 							// アルバム管理先のサムネイルを作成する必要があるので、ここでつつみこむ
 							if (n != null)
