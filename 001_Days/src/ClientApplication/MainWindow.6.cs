@@ -57,11 +57,11 @@ namespace Days.ClientApplication
                     // If the target dictionary is null or empty, no command is issued.
                     if (objDic != null && objDic.Count > 0)
                     {
-                        // Inside a collection the items are only removed from it; the facemark
+                        // In the trash the files are deleted (TrashCleanCommand); the facemark
                         // view does nothing; every other view sends them to the trash.
                         switch (cur)
                         {
-                            case LrdCurrentSideBar.KECollection:
+                            case LrdCurrentSideBar.Trash:
                                 objMenu.TrashCleanCommand(objDic);
                                 break;
                             case LrdCurrentSideBar.KEFacemark:
