@@ -120,9 +120,9 @@ namespace Days.ClientApplication
                 {
                     this.SetProgress(cnt1, cnt2);
                 }
-                // Files are marked as no longer offline only while the offline settings tab is
-                // active.
-                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LrdOfflineSetting) //오프라인 설정.
+                // Files are marked as no longer offline only while the offline section is
+                // shown.
+                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Offline) //오프라인 설정.
                 {
                     if (file != null)
                     {
