@@ -115,14 +115,14 @@ namespace Days.QueuedCommand
                     LrdAlbumID album_id = null;
                     int favorite_count = 0;
 
-                    // Only NodeOption, FavoriteItem and AlbumID are read from the parameter map
+                    // Only Recursive, FavoriteItem and AlbumID are read from the parameter map
                     // here. Every other key is ignored.
                     if (_dic != null)
                         foreach (KeyValuePair<LrdCopyParamType, object> _pair in _dic)
                         {
                             switch (_pair.Key)
                             {
-                                case LrdCopyParamType.NodeOption:
+                                case LrdCopyParamType.Recursive:
                                     bNodeOption = (bool)_pair.Value;
                                     break;
                                 case LrdCopyParamType.Favorite:

@@ -206,7 +206,7 @@ namespace Days.QueuedCommand
                                         continue;
                                     }
                                     continue;
-                                case LrdCopyParamType.NodeOption:
+                                case LrdCopyParamType.Recursive:
                                     // Unboxed directly; a NODE_OPTION value that is not a bool
                                     // throws InvalidCastException, which none of the catch clauses
                                     // in Do handle.
