@@ -34,7 +34,7 @@ namespace Days.Tests
         }
 
         // Copies a photo from a card folder into a folder of the library as a transfer does, in a new import log.
-        static LrdImportLogID Import(ILrdContentDB db, out string copy)
+        internal static LrdImportLogID Import(ILrdContentDB db, out string copy)
         {
             string card = Directory.CreateTempSubdirectory().FullName, to = Directory.CreateTempSubdirectory().FullName;
             string photo = Path.Combine(card, "p.jpg");
