@@ -293,7 +293,8 @@ internal partial class DaysCorePINVOKE {
   /// <summary>The import log of a database; null where it has none of that ID.</summary>
   static ImportLog LogOf(HandleRef db, HandleRef logID) {
     ContentDB d = Get<ContentDB>(db);
-    return d.Find(d.logs, Get<Id>(logID).id);
+    Id id = Get<Id>(logID);
+    return id == null ? null : d.Find(d.logs, id.id);
   }
 
   static List<Asset> AssetsOf(ImportLog log) {
