@@ -379,6 +379,23 @@ namespace Days.ClientApplication
                     yesNo = MessageBoxButton.OK;
                     break;
 
+                // The outcome of a sequence that CreateSequence could not make (LrdMenuCommand.setSequecneEnd).
+                case LrdCreateMessage.REGISTERSEQUENCE_SMALL:
+                    captionStrKey = Resources.RES_strError;
+                    titleStrKey = Resources.RES_strError;
+                    descriptionFormatStrKey = Resources.RES_v07_strErrorSequenceSmall;
+                    icon = SystemIcons.Error;
+                    yesNo = MessageBoxButton.OK;
+                    break;
+
+                case LrdCreateMessage.REGISTERSEQUENCE_LARGE:
+                    captionStrKey = Resources.RES_strError;
+                    titleStrKey = Resources.RES_strError;
+                    descriptionFormatStrKey = Resources.RES_v07_strErrorSequenceLarge;
+                    icon = SystemIcons.Error;
+                    yesNo = MessageBoxButton.OK;
+                    break;
+
                 case LrdCreateMessage.ErrorNotSupportVideoUpload:
                     captionStrKey = Resources.RES_strError;
                     titleStrKey = Resources.RES_strError;

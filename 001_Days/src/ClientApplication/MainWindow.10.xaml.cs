@@ -49,6 +49,7 @@ namespace Days.ClientApplication
         /// <param name="_currentText"></param>
         private async void UpdateFrameRate(ulong _id, string _currentText)
         {
+            await GD.TaskStart(System.Threading.Tasks.Task.Factory.StartNew(ApplyFrameRateForStillSequence, new Tuple<ulong, string>(_id, _currentText)), System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
         /// <summary>
         /// Extract GPS information from library

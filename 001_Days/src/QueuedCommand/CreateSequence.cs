@@ -53,8 +53,8 @@ namespace Days.QueuedCommand
 		public void Do(object argument)
 		{
 			ILrdRegisterAsSequenceResult res = null;
-			// A non-list argument gives null ids; the job still raises UIEnd, with an
-			// unknown-error status and a null list.
+			// A non-list argument gives null ids; the job then ends at once, without UIEnd
+			// (SequenceFunction, its only caller, always passes a list).
 			var ids = argument as List<LrdAssetID>;
 			try
 			{
