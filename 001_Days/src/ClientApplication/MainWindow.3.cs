@@ -301,7 +301,7 @@ namespace Days.ClientApplication
         {
             IList appliableItems = GetCurrentSelectionItems();
 
-            if (appliableItems != null && appliableItems.Count != 0 && GD[LrdGlobalConst.LKEY_CURRENT_ALBUM_LIST_ITEM] != null)
+            if (appliableItems != null && appliableItems.Count != 0 && GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
             {
                 e.CanExecute = true;
             }
@@ -312,7 +312,7 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            if (GD[LrdGlobalConst.LKEY_CURRENT_ALBUM_LIST_ITEM] != null)
+            if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
             {
                 e.CanExecute = true;
             }
