@@ -35,11 +35,11 @@ public class ILrdAssetFavorite : IDisposable {
   }
 
   /// <summary>
-  /// Favorite1 is the unmarked value (0), Favorite the mark (1); higher values are ratings.
+  /// Favorite is the unmarked value (0), Favorite1 the mark (1); higher values are ratings.
   /// </summary>
   public enum LrdFavoriteTypes {
-    Favorite1 = 0,
-    Favorite = 1
+    Favorite1 = 1,
+    Favorite = 0
   }
 
 }
