@@ -379,7 +379,7 @@ namespace Days.ClientApplication
         {
             try
             {
-                int ShowItem = (int)GD[LrdGlobalConst.kLrdGD_ShowListItem];
+                int ShowItem = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA];
                 // Only assets not yet in GD.PL are created and added, so an ID that is already
                 // listed is never added twice.
                 ImageFile iFile = GD.PL.FindItem(aid);
@@ -391,14 +391,14 @@ namespace Days.ClientApplication
                     ImageFile newFile = new ImageFile(aid, GD.DB);
                     await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        // ShowItem is a bit mask of media types: 0x1 video, 0x2 image, 0x4 audio.
+                        // ShowItem is a bit mask of media types: 0x1 image, 0x2 video, 0x4 audio.
                         // -1 or 0x7 means all three, so the file is added without checking its
                         // type. For example, ShowItem 0x5 adds videos and audio but not images.
                         if (ShowItem == -1 || ShowItem == 0x7)  // All or Image/Video/Audio
                             GD.PL.baseAdd(newFile);
                         else
-                        if (((ShowItem & 0x1) > 0 && newFile.mediaType == MediaType.Movie) ||
-                            (((ShowItem & 0x2) > 0) && newFile.mediaType == MediaType.Picture) ||
+                        if (((ShowItem & 0x2) > 0 && newFile.mediaType == MediaType.Movie) ||
+                            (((ShowItem & 0x1) > 0) && newFile.mediaType == MediaType.Picture) ||
                             ((ShowItem & 0x4) > 0) && newFile.mediaType == MediaType.Audio)
                         {
                             GD.PL.baseAdd(newFile);

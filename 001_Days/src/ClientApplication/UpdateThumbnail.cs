@@ -260,7 +260,7 @@ namespace Days.ClientApplication
             LrdGlobalData GD = LrdGlobalData.GetInstance();
             // Read before the early return so the filter uses the mode at queue time, not at
             // dispatch time.
-            int ShowItem = (int)GD[LrdGlobalConst.LrdModeTypeCheck];
+            int ShowItem = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA];
 
             if (bUpdateEnd)
             {
@@ -292,10 +292,10 @@ namespace Days.ClientApplication
                         return;
                     }
 
-                    // Bit 1 selects movies, bit 2 photos, bit 4 GIFs; items of other media types
+                    // Bit 1 selects photos, bit 2 movies, bit 4 audio; items of other media types
                     // are never added under a filter.
-                    if (((ShowItem & 1) > 0 && iFile.mediaType == LrdImageItem.MediaType.Movie) ||
-                        ((ShowItem & 2) > 0 && iFile.mediaType == LrdImageItem.MediaType.Picture) ||
+                    if (((ShowItem & 2) > 0 && iFile.mediaType == LrdImageItem.MediaType.Movie) ||
+                        ((ShowItem & 1) > 0 && iFile.mediaType == LrdImageItem.MediaType.Picture) ||
                         ((ShowItem & 4) > 0 && iFile.mediaType == LrdImageItem.MediaType.Audio))
                     {
                         GD.PL.baseAdd(ifile);
