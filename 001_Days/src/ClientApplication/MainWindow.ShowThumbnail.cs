@@ -339,7 +339,7 @@ namespace Days.ClientApplication
             {
                 LrdViewMode mode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-                if (mode == LrdViewMode.modeCalendar || mode == LrdViewMode.modeCalendar)
+                if (mode != LrdViewMode.modeCalendar && mode != LrdViewMode.modeTimeline)
                 {
                     using (var assetIDVec = ThumbnailViewGetAsset(cri, bTrash, bImportLog, ct, db))
                     {
