@@ -238,12 +238,7 @@ namespace Days.ClientApplication
 
         internal void UpdatePageNumber(uint tTotalCount, bool bupdate = false)
         {
-            // The list-detail view draws no page links, so the whole update is skipped there.
             LrdViewMode curView = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
-            if (curView == LrdViewMode.modeThumbnailDetail)
-            {
-                return;
-            }
 
 
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
