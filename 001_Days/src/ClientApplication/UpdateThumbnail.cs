@@ -113,7 +113,7 @@ namespace Days.ClientApplication
             {
                 var sortingValue = GD[LrdGlobalConst.CurrentView];
 
-                if ((LrdViewMode)sortingValue == LrdViewMode.modeCalendar)
+                if ((LrdViewMode)sortingValue == LrdViewMode.modeTimeline)
                 {
                     foreach (ulong aid in aids)
                     {
@@ -182,7 +182,7 @@ namespace Days.ClientApplication
                         }
                         LrdCurrentSideBar CSB = (LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar];
 
-                        bool ViewModeCheck = (LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeCalendar;
+                        bool ViewModeCheck = (LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeTimeline;
 
                         if (!ViewModeCheck)
                         {
