@@ -355,14 +355,14 @@ namespace Days.ClientApplication
 						if(gd_params[1] != String.Empty) {
 							// A malformed id is swallowed, leaving the sidebar type set but no
 							// shortcut item.
-							GD[LrdGlobalConst.CURRENT_SIDEBAR_SHORTCUT_ALBUM] = new LrdAlbumID(UInt64.Parse(gd_params[1], CultureInfo.InvariantCulture));
+							GD[LrdGlobalConst.LbName_ActiveAlbumID] = new LrdAlbumID(UInt64.Parse(gd_params[1], CultureInfo.InvariantCulture));
 						}
 					} catch(Exception) { }
 				} else if(gd_paramtype1 == "smartcatalog") {
 					try {
 						GD[LrdGlobalConst.CurrentSideBar] = LrdCurrentSideBar.Smart;
 						if(gd_params[1] != String.Empty) {
-							GD[LrdGlobalConst.CURRENT_SIDEBAR_SHORTCUT_SMARTCATALOG] = new LrdSmartCatalogID(UInt64.Parse(gd_params[1], CultureInfo.InvariantCulture));
+							GD[LrdGlobalConst.SmartCatalogID] = new LrdSmartCatalogID(UInt64.Parse(gd_params[1], CultureInfo.InvariantCulture));
 						}
 					} catch(Exception) { }
 				} else {
