@@ -115,13 +115,14 @@ namespace Days.QueuedCommand
                     LrdAlbumID album_id = null;
                     int favorite_count = 0;
 
-                    // Only NodeOption, FavoriteItem and AlbumID are read from the parameter map
+                    // Only NodeOption (or Recursive), FavoriteItem and AlbumID are read from the parameter map
                     // here. Every other key is ignored.
                     if (_dic != null)
                         foreach (KeyValuePair<LrdCopyParamType, object> _pair in _dic)
                         {
                             switch (_pair.Key)
                             {
+                                case LrdCopyParamType.Recursive:
                                 case LrdCopyParamType.NodeOption:
                                     bNodeOption = (bool)_pair.Value;
                                     break;
