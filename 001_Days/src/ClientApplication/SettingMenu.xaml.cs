@@ -35,7 +35,7 @@ namespace Days.ClientApplication
         /// animation runs on it at a time.
         /// </summary>
         Storyboard st = new Storyboard();
-        PageType nSelectType;
+        PageType? nSelectType;
         /// <summary>
         /// True from the start of a page switch until the height animation completes. While it is
         /// true, left-button drags do not move the window.
