@@ -310,7 +310,7 @@ namespace Days.ClientApplication
 
             // メニューを作る
             if ((LrdConstant.LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar] ==
-                LrdConstant.LrdCurrentSideBar.LRD_FAVORITE_TRASHBOX)
+                LrdConstant.LrdCurrentSideBar.Trash)
             {
                 var data = Resources["UITrashMenu"];
                 menu = data as ContextMenu;
