@@ -147,7 +147,7 @@ namespace Days.ClientApplication
             if (menuStrip != null)
             {
                 LrdOperationTask task = GD[LrdGlobalConst.UploadQueue] as LrdOperationTask;
-                LrdOperationTask imporTask = GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask;
+                LrdOperationTask imporTask = GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
                 // The status item is offered only while the upload or import queue holds at least
                 // one operation. It is re-inserted at the top, and removed again once both queues
                 // are empty.
@@ -192,7 +192,7 @@ namespace Days.ClientApplication
                 up.Open();
             }
 
-            LrdOperationTask imporTask = GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask;
+            LrdOperationTask imporTask = GD[LrdGlobalConst.CopyQueue] as LrdOperationTask;
             ope = imporTask.PeekLrdOperation();
             var up2 = ope as Days.QueuedCommand.GarsavelFileCopyClass;
             if (up2 != null)
