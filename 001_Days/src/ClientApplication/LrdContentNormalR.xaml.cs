@@ -240,7 +240,7 @@ namespace Days.ClientApplication
                     {
                         FileAssociation fa = new FileAssociation();
                         string path = fa.Get(ext);
-                        if (path != null
+                        if (!string.IsNullOrEmpty(path)
                             && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.Offline)
                         {
                             UIStack.Items.Add(OpenWithButton);
