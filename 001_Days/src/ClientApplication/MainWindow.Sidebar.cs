@@ -121,9 +121,9 @@ namespace Days.ClientApplication
             ILrdAlbumIDVector field = albumIDVector;
             var itemEdit = default(LrdAlbumEditBox);
             LrdAlbumID albumID2 = null;
-            if (GD[LrdGlobalConst.CURRENT_SMARTALBUM] != null)
+            if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
             {
-                albumID2 = (LrdAlbumID)GD[LrdGlobalConst.CURRENT_SMARTALBUM];
+                albumID2 = (LrdAlbumID)GD[LrdGlobalConst.LbName_ActiveAlbumID];
             }
             if (field != null)
             {
@@ -147,7 +147,7 @@ namespace Days.ClientApplication
                 }
                 // A saved album that is no longer in the library cannot be reselected, so fall
                 // back to all items instead of reopening an album that is gone.
-                if (GD[LrdGlobalConst.CURRENT_SMARTALBUM] != null && itemEdit == null && LastSideBar == LrdCurrentSideBar.Album)
+                if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null && itemEdit == null && LastSideBar == LrdCurrentSideBar.Album)
                     LastSideBar = LrdCurrentSideBar.All;
             }
             //Make Smart Album
@@ -242,7 +242,7 @@ namespace Days.ClientApplication
                 {
                     // Clear the stored album ID, then run the click hook with the remembered
                     // entry. The group is expanded so the reselected entry is visible.
-                    GD[LrdGlobalConst.CURRENT_SMARTALBUM] = null;
+                    GD[LrdGlobalConst.LbName_ActiveAlbumID] = null;
                     AlbumTagClickedHook(itemEdit, null);
                     var expanderSub1 = album.GetExpander();
                     if (expanderSub1 != null) expanderSub1.IsExpanded = true;
