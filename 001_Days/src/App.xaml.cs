@@ -89,6 +89,11 @@ namespace Days
 
             if (mutex)
             {
+                // The first instance opens the section the command line names (-SIDEBAR, -CATALOG or
+                // -SMARTCATALOG, -TYPE): the main window's constructor reads them as LibraryInteraction*.
+                GD[LrdGlobalConst.LibraryInteractionType] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_SIDEBAR];
+                GD[LrdGlobalConst.LibraryInteractionIDString] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_CATALOG];
+                GD[LrdGlobalConst.LibraryInteractionM] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_TYPE];
                 LrdGlobalDataName.LrdSerialize bk = new LrdSerialize();
                 var tsk = bk.ReadXml();
 
