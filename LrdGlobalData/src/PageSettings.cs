@@ -50,8 +50,8 @@ namespace Days.LrdGlobalDataName
     /// <summary>Settings, "General" page (GD[LrdGlobalConst.GenericPage]).</summary>
     public class GenericPageDlg
     {
-        /// <summary>Culture name of the user interface; null: the system's.</summary>
-        public string strLanguage;
+        /// <summary>Culture name of the user interface; the system's until the user picks one (the core's start and the language of the strings read it).</summary>
+        public string strLanguage = System.Globalization.CultureInfo.CurrentUICulture.Name;
         public bool bNonDisplay = false;
         public bool bOnlyNonDisplay = false;
         public bool bEnablePosterFrame = false;
