@@ -62,7 +62,7 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Runs InsertTimeLine on a pool thread; cancel and aggregate exceptions are swallowed, so
+        /// Runs InsertItems (the current view picks timeline or flat insertion) on a pool thread; cancel and aggregate exceptions are swallowed, so
         /// callers never see a failure.
         /// </summary>
         internal static async Task InsertItem(ulong _assetId)
@@ -76,7 +76,7 @@ namespace Days.ClientApplication
                 await Task.Factory.StartNew((arg) =>
                 {
                     ulong assetId = (ulong)arg;
-                    InsertTimeLine(assetId);
+                    InsertItems(new List<ulong> { assetId });
                 }
                 ,_assetId);
             }
