@@ -62,7 +62,7 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Runs InsertTimeLine on a pool thread; cancel and aggregate exceptions are swallowed, so
+        /// Runs InsertItems (the current view picks timeline or flat insertion) on a pool thread; cancel and aggregate exceptions are swallowed, so
         /// callers never see a failure.
         /// </summary>
         internal static async Task InsertItem(ulong _assetId)
@@ -76,7 +76,7 @@ namespace Days.ClientApplication
                 await Task.Factory.StartNew((arg) =>
                 {
                     ulong assetId = (ulong)arg;
-                    InsertTimeLine(assetId);
+                    InsertItems(new List<ulong> { assetId });
                 }
                 ,_assetId);
             }
@@ -113,7 +113,7 @@ namespace Days.ClientApplication
             {
                 var sortingValue = GD[LrdGlobalConst.CurrentView];
 
-                if ((LrdViewMode)sortingValue == LrdViewMode.modeCalendar)
+                if ((LrdViewMode)sortingValue == LrdViewMode.modeTimeline)
                 {
                     foreach (ulong aid in aids)
                     {
@@ -182,7 +182,7 @@ namespace Days.ClientApplication
                         }
                         LrdCurrentSideBar CSB = (LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar];
 
-                        bool ViewModeCheck = (LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeCalendar;
+                        bool ViewModeCheck = (LrdViewMode)GD[LrdGlobalConst.CurrentView] == LrdViewMode.modeTimeline;
 
                         if (!ViewModeCheck)
                         {
@@ -260,7 +260,7 @@ namespace Days.ClientApplication
             LrdGlobalData GD = LrdGlobalData.GetInstance();
             // Read before the early return so the filter uses the mode at queue time, not at
             // dispatch time.
-            int ShowItem = (int)GD[LrdGlobalConst.LrdModeTypeCheck];
+            int ShowItem = (int)GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA];
 
             if (bUpdateEnd)
             {
@@ -292,10 +292,10 @@ namespace Days.ClientApplication
                         return;
                     }
 
-                    // Bit 1 selects movies, bit 2 photos, bit 4 GIFs; items of other media types
+                    // Bit 1 selects photos, bit 2 movies, bit 4 audio; items of other media types
                     // are never added under a filter.
-                    if (((ShowItem & 1) > 0 && iFile.mediaType == LrdImageItem.MediaType.Movie) ||
-                        ((ShowItem & 2) > 0 && iFile.mediaType == LrdImageItem.MediaType.Picture) ||
+                    if (((ShowItem & 2) > 0 && iFile.mediaType == LrdImageItem.MediaType.Movie) ||
+                        ((ShowItem & 1) > 0 && iFile.mediaType == LrdImageItem.MediaType.Picture) ||
                         ((ShowItem & 4) > 0 && iFile.mediaType == LrdImageItem.MediaType.Audio))
                     {
                         GD.PL.baseAdd(ifile);
