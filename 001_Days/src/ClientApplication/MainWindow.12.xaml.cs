@@ -362,12 +362,12 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                // The paths go in under the AlbumIndex key, and registration runs as a queued
+                // The paths go in under the FilePath key, and registration runs as a queued
                 // operation. Its start, progress and end callbacks drive the progress bar and
                 // refresh the library.
                 var droppedFilePaths = e.Data.GetData(DataFormats.FileDrop, true) as string[];
                 var cmdArr = new Dictionary<LrdCopyParamType, object>();
-                cmdArr.Add(LrdCopyParamType.AlbumIndex, droppedFilePaths);
+                cmdArr.Add(LrdCopyParamType.FilePath, droppedFilePaths);
                 var lrd = new LrddbRegisterFile(Days.Properties.Resources.RES_v03_strRegister, cmdArr, null);
                 lrd.UIBegin += new UIBeginHandler(ProgressbarStart);
                 lrd.UIUpdate += new UIUpdateHandler(UpdateLibrary);

@@ -757,7 +757,7 @@ namespace Days.ClientApplication
 						string[] Dir = regist.ToArray();
 
 						var dic = new Dictionary<LrdCopyParamType, object>();
-						dic.Add(LrdCopyParamType.LRD_COPYPARAM_NORMALPATH, Dir);
+						dic.Add(LrdCopyParamType.FilePath, Dir);
 						var c = new LrddbRegisterFile(Properties.Resources.RES_v03_strRegister, dic);
 						c.UIBegin += ProgressbarStart;
 						c.UIUpdate += UpdateLibrary;

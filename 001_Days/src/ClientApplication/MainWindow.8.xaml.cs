@@ -577,7 +577,7 @@ namespace Days.ClientApplication
                         // 登録処理をキューに入れる
                         List<string> listFile = new List<string>(new string[] { outFile });
                         Dictionary<LrdCopyParamType, object> param1 = new Dictionary<LrdCopyParamType, object>();
-                        param1.Add(LrdCopyParamType.Files, listFile.ToArray());
+                        param1.Add(LrdCopyParamType.FilePath, listFile.ToArray());
 
                         LrddbRegisterFile rfile = new LrddbRegisterFile(Days.Properties.Resources.RES_v03_strRegister, param1, null);
                         rfile.UIEnd += new UIEndHander(ProgressbarEnd);
