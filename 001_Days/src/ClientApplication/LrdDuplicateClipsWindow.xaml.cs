@@ -296,7 +296,7 @@ namespace Days.ClientApplication
                     // With hidden clips excluded the target filters them out; otherwise
                     // acc.Search("") is used as the base criteria.
                     nonvisible = HiddenClips.IsChecked == false
-                        ? acc.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.NON_DISPLAY)
+                        ? acc.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.DISPLAY)
                         : acc.Search("");
 
                     // Without a scope the hidden-clip criteria alone is the target; with one, both
