@@ -56,7 +56,6 @@ namespace Days.LrdConstant
     PLAYBOX,
     ProdocutLog,
     Question,
-    Removed,
     Search,
     SearchSmart,
     SECTION,

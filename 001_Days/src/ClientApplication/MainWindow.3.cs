@@ -323,7 +323,7 @@ namespace Days.ClientApplication
             if (IsFullScreenAndIntersect)
                 return;
 
-            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Removed)
+            if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Trash)
             {
                 IList appliableItems = GetCurrentSelectionItems();
                 e.CanExecute = IsContainValidGuidImageFile(appliableItems);
@@ -338,7 +338,7 @@ namespace Days.ClientApplication
             LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-            if (sidabar == LrdCurrentSideBar.Removed || sidabar == LrdCurrentSideBar.Import)
+            if (sidabar == LrdCurrentSideBar.Trash || sidabar == LrdCurrentSideBar.Import)
             {
                 // These commands are disabled in calendar and timeline views even when the sidebar
                 // matches.
