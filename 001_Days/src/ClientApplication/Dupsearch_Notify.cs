@@ -115,7 +115,7 @@ namespace Days.ClientApplication
                 // The import view is refreshed only while the import sidebar is shown; otherwise
                 // IDs are only stored.
                 if ((null != GD[LrdGlobalConst.CurrentSideBar])
-                    && ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Import))
+                    && ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem))
                 {
                     UpdateThumbnail.bUpdateEnd = false;
                     GD.TaskStart(UpdateThumbnail.updateThumbTF.StartNew(((arg) =>

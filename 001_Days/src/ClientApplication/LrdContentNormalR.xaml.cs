@@ -32,9 +32,9 @@ namespace Days.ClientApplication
         {
             CMenu = sender as ContextMenu;
             if (CMenu == null) return;
-            // Folder menu is rebuilt per open: entries are only adjusted in the folder view (LRD_IMPORT_FOLDER);
+            // Folder menu is rebuilt per open: entries are only adjusted in the folder view (FileSystem);
             // on other sidebars the items keep whatever state the last open left them in.
-            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
             {
                 MainWindow win = GetMainWindow();
                 if (win != null)

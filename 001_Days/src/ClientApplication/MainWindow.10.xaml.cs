@@ -815,7 +815,7 @@ namespace Days.ClientApplication
                 LrdCurrentSideBar cs = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
                 switch (cs)
                 {
-                    case LrdCurrentSideBar.Import:
+                    case LrdCurrentSideBar.FileSystem:
                         type = PageType.Import;
                         break;
                 }

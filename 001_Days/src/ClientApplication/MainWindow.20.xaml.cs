@@ -210,7 +210,7 @@ namespace Days.ClientApplication
                 ChageCheckAllMode();
                 Import.IsEnable = false;
 
-                CheckToNeedClearPreview(LrdConstant.LrdCurrentSideBar.LRD_IMPORT_FOLDER);
+                CheckToNeedClearPreview(LrdConstant.LrdCurrentSideBar.FileSystem);
                 CheckOrderParameter();
 
                 var device = node.thisNode;

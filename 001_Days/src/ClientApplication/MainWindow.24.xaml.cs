@@ -49,7 +49,7 @@ namespace Days.ClientApplication
                 if( GD[LrdGlobalConst.CurrentSideBar] != null ) {
                     // Backup, import and NTRANS_LEARN views do not use catalogs or presets, so all
                     // three controls are hidden there.
-                    if( CurrentSideBarItem == LrdCurrentSideBar.BACKUP || CurrentSideBarItem == LrdCurrentSideBar.Import ||  CurrentSideBarItem == LrdCurrentSideBar.NTRANS_LEARN) {
+                    if( CurrentSideBarItem == LrdCurrentSideBar.BACKUP || CurrentSideBarItem == LrdCurrentSideBar.FileSystem ||  CurrentSideBarItem == LrdCurrentSideBar.NTRANS_LEARN) {
                         SmartRegister.Visibility = Visibility.Collapsed;
                         CatalogText.Visibility = Visibility.Collapsed;
                         PresetText.Visibility = Visibility.Collapsed;

@@ -338,7 +338,7 @@ namespace Days.ClientApplication
             LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-            if (sidabar == LrdCurrentSideBar.Trash || sidabar == LrdCurrentSideBar.Import)
+            if (sidabar == LrdCurrentSideBar.Trash || sidabar == LrdCurrentSideBar.FileSystem)
             {
                 // These commands are disabled in calendar and timeline views even when the sidebar
                 // matches.
@@ -373,7 +373,7 @@ namespace Days.ClientApplication
             LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-            if (sidabar == LrdCurrentSideBar.Import)
+            if (sidabar == LrdCurrentSideBar.FileSystem)
             {
                 if (viewMode != LrdViewMode.modeCalendar && viewMode != LrdViewMode.modeTimeline)
                 {

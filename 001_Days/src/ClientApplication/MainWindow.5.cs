@@ -109,7 +109,7 @@ namespace Days.ClientApplication
                     ShowAudios.IsEnabled = true;
                     ShowMoviesPhotos.IsEnabled = true;
                     SearchMenuButton.IsEnabled = true;
-                    if (CurrentSideBarItem != LrdCurrentSideBar.Import)
+                    if (CurrentSideBarItem != LrdCurrentSideBar.FileSystem)
                     {
                         RegisteredCheckBox.Visibility = Visibility.Collapsed;
                         UnChecked_ImportBar(obj, null);

@@ -71,7 +71,7 @@ namespace Days.ClientApplication
 		{
 			// Disabled in intersecting full screen or in the import-folder sidebar; otherwise
 			// enabled for exactly one valid selected item.
-			if (IsFullScreenAndIntersect || ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER))
+			if (IsFullScreenAndIntersect || ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem))
 			{
 				return;
 			}
@@ -289,7 +289,7 @@ namespace Days.ClientApplication
 			window = null;
 
 			// [RD] ドロップフレームの更新
-			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
 			{
 				UpdateImportdestinationLabel();
 			}
@@ -625,7 +625,7 @@ namespace Days.ClientApplication
 		{
 			// In the import-folder sidebar the command stays enabled even in intersecting full
 			// screen.
-			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
 			{
 				e.CanExecute = true;
 				return;
@@ -640,7 +640,7 @@ namespace Days.ClientApplication
 			var selectedTreeNode = default(Days.JalveRio.FolderTreeViewModel.TreeNode);
 
 			// サイドバー＞インポート中はコンテキストメニュー以外を使用する
-			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.LRD_IMPORT_FOLDER)
+			if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
 			{
 				var selectedItem = Sidebinding.treeview.Tree.SelectedItem;
 				if (selectedItem == null)

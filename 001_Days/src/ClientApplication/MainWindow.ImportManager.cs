@@ -244,7 +244,7 @@ namespace Days.ClientApplication
         {
             try
             {
-                if( CurrentSideBarItem == LrdCurrentSideBar.Import )
+                if( CurrentSideBarItem == LrdCurrentSideBar.FileSystem )
                 {
                     // Returns current treenode.
                     var item = Sidebinding.treeview.Tree.SelectedItem as TreeNode;
@@ -530,7 +530,7 @@ namespace Days.ClientApplication
                 var linqState = ( LrdCurrentSideBar? )this.GD[ LrdGlobalConst.CurrentSideBar ];
                 // Registration is only possible from the import side bar; any other side bar
                 // returns without action.
-                if( linqState == LrdCurrentSideBar.Import ) {
+                if( linqState == LrdCurrentSideBar.FileSystem ) {
                     item = Sidebinding.treeview.Tree.SelectedItem;
                     if( item == null ) {
                         return;

@@ -117,7 +117,7 @@ namespace Days.ClientApplication {
 			li.Add(id.id);
 			// New hits are shown at once only while the offline-search result sidebar is active;
 			// otherwise they are only collected.
-			if ((GD[LrdConstant.LrdGlobalConst.CurrentSideBar] != null) && ((LrdConstant.LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar] == LrdConstant.LrdCurrentSideBar.OfflineSearchResult)) {
+			if ((GD[LrdConstant.LrdGlobalConst.CurrentSideBar] != null) && ((LrdConstant.LrdCurrentSideBar)GD[LrdConstant.LrdGlobalConst.CurrentSideBar] == LrdConstant.LrdCurrentSideBar.Offline)) {
 				UpdateThumbnail.InsertItems(li, true);
 			}
 			

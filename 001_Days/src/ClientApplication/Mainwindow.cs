@@ -82,7 +82,7 @@ namespace Days.ClientApplication
             // With the input-folder sidebar active the target node is checked first: a node that
             // cannot register files only offers copy, and isCopy is forced to true whatever the
             // message box returns.
-            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.InputFolder)
+            if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem)
             {
                 if (Sidebinding.treeview == null)
                 {
