@@ -126,9 +126,6 @@ namespace Days.LrdConstant
     LRD_GLOBAL_SIDEBAR,
     LRD_GLOBAL_TEST,
     LRD_MEDIA_DEVICE_NODE_SHARED_BACUP,
-    LRD_OP_TASK,
-    LRD_PRE_OPEN_NODE,
-    LRD_PROG_OT_progressDataList,
     LrdAssetTypeID,
     LrdCommandMgr,
     LrdForceCloseFlagID,
@@ -163,7 +160,6 @@ namespace Days.LrdConstant
     UISearchCriteria,
     UPDATE,
     VerticalScrollEnable,
-    WPF_CURRENT_IMPORTSOURCE,
     WPF_IMPORTED_CACHE
 }
 }

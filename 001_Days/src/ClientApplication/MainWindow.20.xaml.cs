@@ -194,7 +194,7 @@ namespace Days.ClientApplication
             {
                 // Any running operation task that can be cancelled is stopped first, so it does
                 // not keep working against the database of the source being left.
-                var operation_task = GD[LrdGlobalConst.LRD_OP_TASK] as LrdOperationTask;
+                var operation_task = GD[LrdGlobalConst.PlayOpenQueue] as LrdOperationTask;
                 if (operation_task.CanCancel()) 
                 {
                     operation_task.Cancel();
@@ -222,7 +222,7 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                var nodeList = GD[LrdGlobalConst.LRD_PROG_OT_progressDataList]    as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                var nodeList = GD[LrdGlobalConst.WPF_IMPORTED_CACHE]    as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
                 var key = device.GetURI();
 
                 // ノードがprogressDataListに存在したらそのノードをDBにする
@@ -326,7 +326,7 @@ namespace Days.ClientApplication
                 this.SetCurrentDB(shared_db);
 
                 // 開いているnodeを記録しておく
-                GD[Days.LrdConstant.LrdGlobalConst.LRD_PRE_OPEN_NODE] = node;
+                GD[Days.LrdConstant.LrdGlobalConst.CurrentItem] = node;
 
                 // This uses the database chosen above, whether shared or newly created. is_new_db
                 // tells the register step which of the two cases applies.

@@ -130,7 +130,7 @@ namespace Days.ClientApplication
         /// <param name="dict">パラメータ</param>
         internal void RegisterImporting( Dictionary<LrdCopyParamType, object> dict )
         {
-            var wp = GD[ LrdGlobalConst.WPF_CURRENT_IMPORTSOURCE ] as shared_ref<ILrdMediaDeviceNode>;
+            var wp = GD[ LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP ] as shared_ref<ILrdMediaDeviceNode>;
             if( wp == null )
             {
                 return;
@@ -192,7 +192,7 @@ namespace Days.ClientApplication
         {
             // Get current device.
             if( dev == null ) {
-                var wp = GD[ LrdGlobalConst.WPF_CURRENT_IMPORTSOURCE ] as shared_ref<ILrdMediaDeviceNode>;
+                var wp = GD[ LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP ] as shared_ref<ILrdMediaDeviceNode>;
                 if( wp == null ) {
 
                     return;
