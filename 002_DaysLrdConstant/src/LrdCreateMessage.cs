@@ -52,11 +52,9 @@ namespace Days.LrdConstant
     HaveNotAboutPlayer,
     KEJScriptMessageWarnigAndSpace,
     NoAccountName,
-    NOT_EXIST_BULKIMPORTED,
     REGISTERSEQUENCE_LARGE,
     REGISTERSEQUENCE_SMALL,
     RepostDoubleMessage,
-    RUN_CANCEL,
     SetGpsDataNotify
   }
 }

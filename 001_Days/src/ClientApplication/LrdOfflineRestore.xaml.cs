@@ -393,7 +393,7 @@ namespace Days.ClientApplication
 
                 if (bMessageBoxShown)
                 {
-                    bool? result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.OfflineRestoreWarning, null);
+                    bool? result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ConfirmConsistency, null);
                     if (result == false)
                     {
                         return;

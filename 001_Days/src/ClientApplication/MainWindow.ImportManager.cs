@@ -266,7 +266,7 @@ namespace Days.ClientApplication
                         // 取込中断
                         // Ask menu
                         //------------------------
-                        result_cancel = LrdCreateMessagebox.createMessagebox( LrdCreateMessage.RUN_CANCEL, null );
+                        result_cancel = LrdCreateMessagebox.createMessagebox( LrdCreateMessage.CancelBulkImport, null );
                     }
                     else
                     {

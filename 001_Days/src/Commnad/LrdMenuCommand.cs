@@ -1678,7 +1678,7 @@ namespace Days.Commnad
 
         /// <summary>
         /// This runs a bulk import from a device node after confirmation. The existence check
-        /// starts first but is not awaited, so its result box can appear on its own.
+        /// starts first but is not awaited, so its result updates the box opened below.
         /// </summary>
         internal void BulkImportAction(JalveRio.FolderTreeViewModel.TreeNode node, Dictionary<LrdCopyParamType, Object> dict)
         {
@@ -1688,7 +1688,7 @@ namespace Days.Commnad
 
             CheckBulkImportImage(node);
 
-			var iResult = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImport, null);
+			var iResult = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CommonLoadingWithCancel, null);
             // Only an explicit false cancels. A null result goes ahead with the import.
             if (iResult == false) return;
 
@@ -1786,7 +1786,7 @@ namespace Days.Commnad
 			{
 				Application.Current.Dispatcher.BeginInvoke(new Action(() =>
 				{
-					LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImportVerify, null);
+					LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CommonOKWithoutClose, null);
 				}));
 			}
 		}
@@ -1836,7 +1836,7 @@ namespace Days.Commnad
 			{
 				Application.Current.Dispatcher.BeginInvoke(new Action(() =>
 				{
-					Nullable<bool> result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImportDelete, null);
+					Nullable<bool> result = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CommonLoadingWithCancel, null);
 
 					LrdOperationTask queue = this.GD[LrdGlobalConst.BulkVerifyDelQueue] as LrdOperationTask;
 					if (queue == null)
@@ -2071,7 +2071,7 @@ namespace Days.Commnad
 			}
 			else
 			{
-				LrdCreateMessagebox.createMessagebox(LrdCreateMessage.NOT_EXIST_BULKIMPORTED, null);
+				LrdCreateMessagebox.createMessagebox(LrdCreateMessage.BulkImport, null);
 			}
 		}
 
