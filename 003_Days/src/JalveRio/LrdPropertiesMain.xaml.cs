@@ -1846,7 +1846,7 @@ namespace Days.JalveRio
                 ShareColumn.Children.Remove(m_btn2);
                 if (CreateMessageBox != null)
                     CreateMessageBox(
-                    Days.LrdConstant.LrdCreateMessage.CancelationSetGpsData, null);
+                    Days.LrdConstant.LrdCreateMessage.GPXDataDelete, null);
                 if (SetHasGpsForDetailView != null)
                     SetHasGpsForDetailView(InputAssets[0].id);
             }
@@ -1858,7 +1858,7 @@ namespace Days.JalveRio
                 m_btn2.ContextMenu = null;
                 if (CreateMessageBox != null)
                     CreateMessageBox(
-                    Days.LrdConstant.LrdCreateMessage.SetGpsDataNotify, null);
+                    Days.LrdConstant.LrdCreateMessage.UsingEXIFGEOData, null);
             }
         }
 
