@@ -237,7 +237,7 @@ namespace Days.ClientApplication
                             {
                                 App.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
-                                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.EC_033, null);
+                                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorSameTag, null);
                                 }));
                                 newstring = argument.Item1.AlbumName;
                             }
