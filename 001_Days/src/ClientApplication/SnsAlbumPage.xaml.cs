@@ -297,7 +297,7 @@ namespace Days.ClientApplication
                     ClosePopUp();
 
                     // 重複メッセージを表示
-                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.RepostDoubleMessage, null);
+                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.SameAccountWarning, null);
 
                     return null;
                 }
