@@ -351,7 +351,7 @@ namespace Days.ClientApplication
                     // fits the selection.
                     if (data.Count > 0)
                     {
-                        LrdCreateMessagebox.createMessagebox(LrdCreateMessage.NoAccountName, null);
+                        LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CreateAccountIsNoSupportFileInforamtion, null);
                     }
                     return false;
                 }
