@@ -1710,7 +1710,7 @@ namespace Days.JalveRio
             catch (System.Exception ex)
             {
                 if (CreateMessageBox != null)
-                    CreateMessageBox(Days.LrdConstant.LrdCreateMessage.HaveNotAboutPlayer, ex.Message);
+                    CreateMessageBox(Days.LrdConstant.LrdCreateMessage.Warning, ex.Message);
             }
         }
 
@@ -1879,7 +1879,7 @@ namespace Days.JalveRio
             catch (System.Exception ex)
             {
                 if (CreateMessageBox != null)
-                    CreateMessageBox(Days.LrdConstant.LrdCreateMessage.HaveNotAboutPlayer, ex.Message);
+                    CreateMessageBox(Days.LrdConstant.LrdCreateMessage.Warning, ex.Message);
             }
         }
 
