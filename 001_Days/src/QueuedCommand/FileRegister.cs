@@ -357,7 +357,7 @@ namespace Days.QueuedCommand
 					// conflicts gives the finish message with 2.
 					if (notSupportCount == 0 && nameConflictCount > 0)
 					{
-						ShowBallon.show(LrdBallonMessage.NameConflictImportFile);
+						ShowBallon.show(LrdBallonMessage.AlreadyExistRegister);
 					}
 					else
 						ShowBallon.show(LrdBallonMessage.FinishImportFile, notSupportCount);
