@@ -360,7 +360,7 @@ namespace Days.QueuedCommand
 						ShowBallon.show(LrdBallonMessage.AlreadyExistRegister);
 					}
 					else
-						ShowBallon.show(LrdBallonMessage.FinishImportFile, notSupportCount);
+						ShowBallon.show(LrdBallonMessage.FinishImport, new Tuple<string, ulong, ulong>(null, notSupportCount, successCount + nameConflictCount + notSupportCount));
 				}
 			}
 			}
