@@ -340,8 +340,8 @@ namespace Days.QueuedCommand
                         //完了時のメッセージは成功した件数/読み込んだ件数
                         ILrdRegisterResultsMap ResultMap = tcmd.GetRegisterResult();
                         // This is the total asset count. Only REGISTERED_NEW counts as a success,
-                        // so assets that were skipped or already existed lower the first number;
-                        // for example, 8 new out of 10 read shows 8/10.
+                        // so assets that were skipped or already existed count as not imported;
+                        // for example, 8 new out of 10 read shows 8 imported and 2 not.
                         ulong NumToReg = (UInt64)ResultMap.Count;
                         ulong NumRegSuc = 0;
                         if(ResultMap != null)
@@ -356,8 +356,8 @@ namespace Days.QueuedCommand
                             }
                         }
 
-                        Tuple<string, ulong, ulong> msg = new Tuple<string, ulong, ulong>(nodeName, NumRegSuc, NumToReg);
-                        ShowBallon.show(LrdBallonMessage.BULKIMPORT_COMPLETE, msg);
+                        Tuple<string, ulong, ulong> msg = new Tuple<string, ulong, ulong>(nodeName, NumToReg - NumRegSuc, NumToReg);
+                        ShowBallon.show(LrdBallonMessage.FinishImport, msg);
                     }
                 }
                 // Disposal is done under the lock so it cannot race with Cancel calling
