@@ -24,8 +24,5 @@ namespace Days.LrdConstant
     BulkImport,
     CancelBulkImport,
     CannotRegister,
-    BULKIMPORT_COMPLETE,
-    FinishImportFile,
-    NameConflictImportFile
   }
 }

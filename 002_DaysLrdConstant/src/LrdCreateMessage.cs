@@ -40,21 +40,15 @@ namespace Days.LrdConstant
     ErrorNotSupportVideoUpload,
     ErrorSameTag,
     Error,
-    CancelationSetGpsData,
     CAUSION_EJECT,
     CommonConfirm,
     CommonLoadingWithCancel,
     CommonOKWithoutClose,
     ConfirmConsistency,
     DirTag_ImportBarLabel,
-    EC_033,
     ErrorSetCustomTag,
-    HaveNotAboutPlayer,
     KEJScriptMessageWarnigAndSpace,
-    NoAccountName,
     REGISTERSEQUENCE_LARGE,
     REGISTERSEQUENCE_SMALL,
-    RepostDoubleMessage,
-    SetGpsDataNotify
   }
 }
