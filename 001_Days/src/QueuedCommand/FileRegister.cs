@@ -357,10 +357,10 @@ namespace Days.QueuedCommand
 					// conflicts gives the finish message with 2.
 					if (notSupportCount == 0 && nameConflictCount > 0)
 					{
-						ShowBallon.show(LrdBallonMessage.NameConflictImportFile);
+						ShowBallon.show(LrdBallonMessage.AlreadyExistRegister);
 					}
 					else
-						ShowBallon.show(LrdBallonMessage.FinishImportFile, notSupportCount);
+						ShowBallon.show(LrdBallonMessage.FinishImport, new Tuple<string, ulong, ulong>(null, notSupportCount, successCount + nameConflictCount + notSupportCount));
 				}
 			}
 			}
