@@ -74,7 +74,6 @@ namespace Days.LrdConstant
     /// The windows' and jobs' own keys number on from notify.
     /// </summary>
     advance_button_currentstate,
-    ALBUM_LOG_ID,
     AssetUI_Critical,
     CacheDataFolderPath,
     CdeInCancel,

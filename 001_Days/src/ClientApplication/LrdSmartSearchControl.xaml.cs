@@ -1281,9 +1281,9 @@ namespace Days.ClientApplication
                                 }
                                 else if (sideBar == LrdCurrentSideBar.Album)
                                 {
-                                    if (GD[LrdGlobalConst.ALBUM_LOG_ID] != null)
+                                    if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
                                     {
-                                        var albumID = GD[LrdGlobalConst.ALBUM_LOG_ID] as LrdAlbumID;
+                                        var albumID = GD[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                                         using (ILrdAssetCriteriaCreator c = GD.DB.GetAssetCriteriaCreator())
                                         {
                                             SideBarCriteria = c.AlbumID(albumID);
@@ -2340,9 +2340,9 @@ namespace Days.ClientApplication
                                 using (var tmpvec = new ILrdAlbumIDVector())
                                 {
                                     // 再収集モード中になるとnullになるので回避
-                                    if (GD[LrdGlobalConst.ALBUM_LOG_ID] != null)
+                                    if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
                                     {
-                                        var albumid = GD[LrdGlobalConst.ALBUM_LOG_ID] as LrdAlbumID;
+                                        var albumid = GD[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                                         if (albumid != null)
                                         {
                                             tmpvec.Add(albumid);
