@@ -135,7 +135,6 @@ namespace Days.LrdConstant
     MAINVIEWMODE,
     MOUNT_DEVICE_NODE,
     MOUNT_WATCH_FOLDER,
-    OBJECT_INFO_ID,
     PersistentFolder,
     PlugInList,
     POS_IMPORT_XML_TOP_RADIO,

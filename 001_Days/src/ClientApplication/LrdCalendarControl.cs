@@ -567,7 +567,7 @@ namespace Days.ClientApplication
 								// view mode changes.
 								ViewItemInfoHelper.SetSelectedItemInfo(null);
 
-								GD[LrdGlobalConst.OBJECT_INFO_ID] = item.Guid.id.ToString();
+								GD[LrdGlobalConst.ScrollTargetAssetId] = item.Guid.id.ToString();
 								main.UpdateViewMode(LrdConstant.LrdViewMode.modeThumbnail, item.DTime, false);
 							}
 							// Marking the click handled stops the ListBox's own selection from
