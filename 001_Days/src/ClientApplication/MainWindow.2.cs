@@ -343,7 +343,7 @@ namespace Days.ClientApplication
 			}
 			if(obj.Command == (LrdMessage)LrdMessage.BOOTfromEDIUS) {
 				var gd_params = obj.SendList;
-				// Expects exactly four entries: sidebar type, numeric id, shortcut string and
+				// Expects exactly four entries: sidebar type, numeric id, asset id and
 				// media type. Any other count is ignored.
 				if(gd_params == null || gd_params.Count != 4) {
 					return;
@@ -371,7 +371,7 @@ namespace Days.ClientApplication
 					GD[LrdGlobalConst.CurrentSideBar] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), gd_paramtype1, true);
 				}
 				if(gd_params[2] != String.Empty) {
-					GD[LrdGlobalConst.CURRENT_SIDEBAR_SHORTCUT_STRING] = gd_params[2];
+					GD[LrdGlobalConst.ScrollTargetAssetId] = gd_params[2];
 					ViewItemInfoHelper.SetSelectedItemInfo(null);
 				}
 				Application.Current.Dispatcher.BeginInvoke(new Action(() => {
