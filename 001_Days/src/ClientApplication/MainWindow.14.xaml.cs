@@ -358,11 +358,11 @@ namespace Days.ClientApplication
                     // Folder選択状態
                     if (!bError)
                     {
-                        if ((GD[LrdGlobalConst.SelectedNode] != null) &&
+                        if ((GD[LrdGlobalConst.CurrentItem] != null) &&
                             ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FileSystem))
                         {
                             // Folder_selectedNode
-                            var folder_selectgop = GD[LrdGlobalConst.SelectedNode];
+                            var folder_selectgop = GD[LrdGlobalConst.CurrentItem];
                             if (folder_selectgop != null)
                             {
                                 Days.JalveRio.FolderTreeViewModel.TreeNode folder_select = folder_selectgop as Days.JalveRio.FolderTreeViewModel.TreeNode;
