@@ -50,7 +50,6 @@ namespace Days.LrdConstant
     OneYearPhotos,
     PersonRoot,
     PLAYBOX,
-    ProdocutLog,
     Question,
     Search,
     SearchSmart,

@@ -1272,7 +1272,7 @@ namespace Days.ClientApplication
                             if (GD[LrdGlobalConst.CurrentSideBar] != null)
                             {
                                 var sideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
-                                if (sideBar == LrdCurrentSideBar.ProdocutLog)
+                                if (sideBar == LrdCurrentSideBar.Favorite)
                                 {
                                     using (ILrdAssetCriteriaCreator c = GD.DB.GetAssetCriteriaCreator())
                                     {
@@ -2312,7 +2312,7 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Persists all rows to catalog cid. For the product log and album sidebars, the sidebar
+        /// Persists all rows to catalog cid. For the favourites and album sidebars, the sidebar
         /// scope is first added under key -1 so that it is saved ahead of every row.
         /// </summary>
         public static void SmartCatalogCriteriaSave(LrdSmartCatalogID cid)
@@ -2326,7 +2326,7 @@ namespace Days.ClientApplication
                     int tmp_key;
                     switch (tmp_currentSC)
                     {
-                        case LrdCurrentSideBar.ProdocutLog:
+                        case LrdCurrentSideBar.Favorite:
                             {
                                 // 62 sets bits 1 through 5 of the rating mask that FavoriteList
                                 // builds, and leaves bit 0 (the "-" item) clear.
