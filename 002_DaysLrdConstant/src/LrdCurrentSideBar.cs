@@ -60,7 +60,6 @@ namespace Days.LrdConstant
     Sort,
     STORE,
     SYSTEM,
-    SystemSideBar,
     ThumbnailDetailView,
     ThumbnailView,
     Transfer,

@@ -773,7 +773,7 @@ namespace Days.ClientApplication
                     o = new Tuple<ILrdAssetCriteria, ILrdAssetCriteria>(aCriteria, NonDispCri);
                     SBMenu_exe = ShowThumbnail_ImportLog;
                     break;
-                case LrdCurrentSideBar.SystemSideBar:
+                case LrdCurrentSideBar.FileSystem:
                     // The system section needs its own content DB. Without one, no task is started
                     // and UpDateViewEvent stays reset.
                     if (GetCurrentDB() == null || GetCurrentDB().get == null) return;
