@@ -74,7 +74,6 @@ namespace Days.LrdConstant
     /// The windows' and jobs' own keys number on from notify.
     /// </summary>
     advance_button_currentstate,
-    ALBUM_LOG_ID,
     AssetUI_Critical,
     CacheDataFolderPath,
     CdeInCancel,
@@ -85,7 +84,6 @@ namespace Days.LrdConstant
     CURRENT_SIDEBAR_ITEM_FLAG,
     CURRENT_SIDEBAR_SHORTCUT_ALBUM,
     CURRENT_SIDEBAR_SHORTCUT_SMARTCATALOG,
-    CURRENT_SIDEBAR_SHORTCUT_STRING,
     CURRENT_SMARTALBUM,
     CurrentCancellationTokenSource,
     CurrentItem,
@@ -136,7 +134,6 @@ namespace Days.LrdConstant
     MAINVIEWMODE,
     MOUNT_DEVICE_NODE,
     MOUNT_WATCH_FOLDER,
-    OBJECT_INFO_ID,
     PersistentFolder,
     PlugInList,
     POS_IMPORT_XML_TOP_RADIO,

@@ -1272,7 +1272,7 @@ namespace Days.ClientApplication
                             if (GD[LrdGlobalConst.CurrentSideBar] != null)
                             {
                                 var sideBar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
-                                if (sideBar == LrdCurrentSideBar.ProdocutLog)
+                                if (sideBar == LrdCurrentSideBar.Favorite)
                                 {
                                     using (ILrdAssetCriteriaCreator c = GD.DB.GetAssetCriteriaCreator())
                                     {
@@ -1281,9 +1281,9 @@ namespace Days.ClientApplication
                                 }
                                 else if (sideBar == LrdCurrentSideBar.Album)
                                 {
-                                    if (GD[LrdGlobalConst.ALBUM_LOG_ID] != null)
+                                    if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
                                     {
-                                        var albumID = GD[LrdGlobalConst.ALBUM_LOG_ID] as LrdAlbumID;
+                                        var albumID = GD[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                                         using (ILrdAssetCriteriaCreator c = GD.DB.GetAssetCriteriaCreator())
                                         {
                                             SideBarCriteria = c.AlbumID(albumID);
@@ -2312,7 +2312,7 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Persists all rows to catalog cid. For the product log and album sidebars, the sidebar
+        /// Persists all rows to catalog cid. For the favourites and album sidebars, the sidebar
         /// scope is first added under key -1 so that it is saved ahead of every row.
         /// </summary>
         public static void SmartCatalogCriteriaSave(LrdSmartCatalogID cid)
@@ -2326,7 +2326,7 @@ namespace Days.ClientApplication
                     int tmp_key;
                     switch (tmp_currentSC)
                     {
-                        case LrdCurrentSideBar.ProdocutLog:
+                        case LrdCurrentSideBar.Favorite:
                             {
                                 // 62 sets bits 1 through 5 of the rating mask that FavoriteList
                                 // builds, and leaves bit 0 (the "-" item) clear.
@@ -2340,9 +2340,9 @@ namespace Days.ClientApplication
                                 using (var tmpvec = new ILrdAlbumIDVector())
                                 {
                                     // 再収集モード中になるとnullになるので回避
-                                    if (GD[LrdGlobalConst.ALBUM_LOG_ID] != null)
+                                    if (GD[LrdGlobalConst.LbName_ActiveAlbumID] != null)
                                     {
-                                        var albumid = GD[LrdGlobalConst.ALBUM_LOG_ID] as LrdAlbumID;
+                                        var albumid = GD[LrdGlobalConst.LbName_ActiveAlbumID] as LrdAlbumID;
                                         if (albumid != null)
                                         {
                                             tmpvec.Add(albumid);
