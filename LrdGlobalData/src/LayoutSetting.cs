@@ -60,9 +60,9 @@ namespace Days.LrdGlobalDataName
         [XmlIgnore]
         public List<Tuple<string, string>> FavoriteFolderItems = new List<Tuple<string, string>>();
         [XmlIgnore]
-        public List<Tuple<LrdDetailColumnID, double>> DetailColumn;
+        public List<Tuple<LrdDetailColumnID, double>> DetailColumn = new List<Tuple<LrdDetailColumnID, double>>();
         [XmlIgnore]
-        public List<Tuple<LrdDetailColumnID, double>> DetailColumnDevice;
+        public List<Tuple<LrdDetailColumnID, double>> DetailColumnDevice = new List<Tuple<LrdDetailColumnID, double>>();
 
         [XmlIgnore]
         public WindowState winState
