@@ -338,7 +338,7 @@ namespace Days.ClientApplication
             LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-            if (sidabar == LrdCurrentSideBar.Trash || sidabar == LrdCurrentSideBar.FileSystem)
+            if (sidabar == LrdCurrentSideBar.Trash || sidabar == LrdCurrentSideBar.ImportLog)
             {
                 // These commands are disabled in calendar and timeline views even when the sidebar
                 // matches.
@@ -373,7 +373,7 @@ namespace Days.ClientApplication
             LrdCurrentSideBar sidabar = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar];
             LrdViewMode viewMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
 
-            if (sidabar == LrdCurrentSideBar.FileSystem)
+            if (sidabar == LrdCurrentSideBar.ImportLog)
             {
                 if (viewMode != LrdViewMode.modeCalendar && viewMode != LrdViewMode.modeTimeline)
                 {
