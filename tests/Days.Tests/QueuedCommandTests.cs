@@ -105,5 +105,13 @@ namespace Days.Tests
             File.Delete(copy);
             Assert.Equal(1, Run(new BulkImportVerify("verify", info), null));
         }
+
+        // Without an import log nothing is verified: the job ends with an empty result, not an error.
+        [Fact]
+        public void VerifyWithoutALogFindsNothing()
+        {
+            LrdGlobalData.GetInstance().DB = Library(out var none);
+            Assert.Equal(0, Run(new BulkImportVerify("verify", new Dictionary<LrdCopyParamType, object>()), null));
+        }
     }
 }
