@@ -319,14 +319,15 @@ namespace Days.ClientApplication
 
         private void ShowThumbnail_System(object arg, CancellationToken ct)
         {
-            var cri = arg as shared_ref<ILrdAssetCriteria>;
+            // (criteria, the folder's own DB, bExistCheck), as UpdateThumbnailViewSub passes it.
+            var cri = arg as Tuple<ILrdAssetCriteria, ILrdContentDB, bool>;
             if (cri == null || ct.IsCancellationRequested)
             {
                 return;
             }
-            using (var _cri = cri.Value.CreateCopy())
+            using (var _cri = cri.Item1.CreateCopy())
             {   
-                MakeAssetView(_cri, ct, GD.DB, bSystem:true);
+                MakeAssetView(_cri, ct, cri.Item2, bSystem:true);
                 UpDateViewEvent.Set();
             }
         }
