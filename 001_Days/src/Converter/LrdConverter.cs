@@ -99,7 +99,7 @@ namespace Days.Converter
             if (string.IsNullOrEmpty(mediaType))
                 return Resources.defUri;
 
-            if (mediaType == "MediaVideo" || mediaType == "MediaAudio")
+            if (mediaType == "Movie" || mediaType == "Audio")
             {
                 var IMediaAsset = values[1] as ILrdMediaAsset;
                 if (IMediaAsset == null)
@@ -129,7 +129,7 @@ namespace Days.Converter
 
             }
 
-            else if (mediaType == "MediaStill")
+            else if (mediaType == "Picture")
             {
                 return Resources.stillUri;
             }
