@@ -36,6 +36,15 @@ namespace Days.ClientApplication
         {
             InitializeComponent();
             hideTimer.Tick += (s, e) => HidePopup(false);
+            DataContextChanged += (s, e) => FullScreenPreviewFrame_LoadCompleted(s, null);
+        }
+
+        /// <summary>The page in the frame takes the window's item: a frame does not hand its DataContext on.</summary>
+        private void FullScreenPreviewFrame_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
+            FrameworkElement page = FullScreenPreviewFrame.Content as FrameworkElement;
+            if (page != null)
+                page.DataContext = DataContext;
         }
 
         /// <summary>Fits a frame of width by height to the screen; size is the frame's display size.</summary>
