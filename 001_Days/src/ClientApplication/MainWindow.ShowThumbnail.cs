@@ -706,7 +706,7 @@ namespace Days.ClientApplication
 
         internal async void SetNumberOfAssetAlbumFromItem(LrdAlbumID _id)
         {
-            using (var cri = AlbumMakeCriteria(tup: null,id: _id))
+            using (var cri = AlbumMakeCriteria(tup: new ShowTask(null, ChangeNonDispCriteria()), id: _id))
             {
                 var assetCount = await GD.DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
 
