@@ -751,7 +751,7 @@ namespace Days.ClientApplication
         }
         internal async Task SetNumberOfAssetSmart(ulong id)
         {
-            using (var cri = SmartAlbumMakeCriteria(null, new LrdSmartCatalogID(id)))
+            using (var cri = SmartAlbumMakeCriteria(new ShowTask(null, ChangeNonDispCriteria()), new LrdSmartCatalogID(id)))
             {
                 var count = await GD.DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
 
