@@ -258,8 +258,8 @@ namespace Days.ClientApplication
                     // gets a fixed set of items.
                     tpRet = await GD.TaskStart(Task.Factory.StartNew(object2 => RegisterGPXImp(object2), vecEnumerabe.ToArray()), string.Empty);
 
-                    // Item2 is the failure flag: true means an error, which also triggers the
-                    // warning below.
+                    // Item2 is RegisterGPXImp's result: true when a clip lost its GPX tag, which
+                    // also shows the GPX-deleted notice below.
                     if (tpRet != null && tpRet.Item2)
                     {
                         SetNumberOfAsset(128);
@@ -273,7 +273,7 @@ namespace Days.ClientApplication
                 }
                 finally
                 {
-                    //--- エラーの場合 ---//
+                    // A GPX tag was removed (Item2)
                     if (tpRet != null && tpRet.Item2)
                     {
                         //--- ロケーションマップを選択した場合 ---//
@@ -284,7 +284,7 @@ namespace Days.ClientApplication
                                 tempImg.ResetHaveGPS();
                             }
                         }
-                        LrdCreateMessagebox.createMessagebox(LrdCreateMessage.KEJScriptMessageWarnigAndSpace, null);
+                        LrdCreateMessagebox.createMessagebox(LrdCreateMessage.GPXDataDelete, null);
                     }
                     LoadingMarker.Finish();
                 }
