@@ -225,8 +225,8 @@ namespace Days.ClientApplication
             IEnumerable<Dictionary<LrdPluginEnum, Object>> plist = PIM.GetPlugIns(LrdPlugInType.UpLoader);
 
             // Indexed by (int)LrdAssetType for Image, Video and Audio, so those values must fall
-            // in 0 to 2.
-            int[] assetCntArray = new int[3];
+            // in 0 to 3 (Video 1, Image 2, AUDIO 3).
+            int[] assetCntArray = new int[4];
             // Taken before entries without a media source are removed, so those entries still
             // count here and in the type counts.
             int totalCnt = list.Count;
