@@ -26,9 +26,9 @@ namespace Days.ClientApplication
         public string UploaderName { get; set; }
         public string SettingName { get; set; }
         /// <summary>The tag that uploaded assets get: the service's name.</summary>
-        public string TagName { get { return TitleText.Text; } }
+        public string TagName { get; private set; }
 
-        public string TitleDesc { set { TitleText.Text = value; } }
+        public string TitleDesc { set { TitleText.Text = value; TagName = value; } }
         public string Description { set { DescriptionText.Text = value; } }
         public ImageSource Thumbanil { set { UpThumbanil.Source = value; } }
         public string Progress { set { ProgressText.Text = value; } }
