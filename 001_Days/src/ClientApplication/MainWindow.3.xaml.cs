@@ -522,7 +522,7 @@ namespace Days.ClientApplication
             ulong ul = 0;
             Loading.Visibility = Visibility.Visible;
 
-            if (cmd.GetMedia() != null)
+            if (cmd != null && cmd.GetMedia() != null)
             {
                 hajoki1.Text = DaysCore.ConvertMediaIDToMediaString(cmd.GetMedia().GetType());
                 hajoki1.ToolTip = cmd.GetMedia().GetMeidaIDURI();
