@@ -1625,9 +1625,9 @@ namespace Days.Commnad
 				main.RegisterImporting(dict);
 
 				object treeNode = null;
-				if (dict.ContainsKey(LrdCopyParamType.Node))
+				if (dict.ContainsKey(LrdCopyParamType.Taglist))
 				{
-					treeNode = dict[LrdCopyParamType.Node] as object;
+					treeNode = dict[LrdCopyParamType.Taglist] as object;
 				}
 
 				//ニューフォルダーの時のスタートの独自バー表示
@@ -1667,9 +1667,9 @@ namespace Days.Commnad
 			//レジストの判定のため。
 			main.RegisterImporting(dict);
 			object treeNode = null;
-			if (dict.ContainsKey(LrdCopyParamType.Node))
+			if (dict.ContainsKey(LrdCopyParamType.Taglist))
 			{
-				treeNode = dict[LrdCopyParamType.Node] as object;
+				treeNode = dict[LrdCopyParamType.Taglist] as object;
 			}
 
 			//ニューフォルダーの時のスタートの独自バー表示
@@ -1707,9 +1707,9 @@ namespace Days.Commnad
             //レジストの判定のため。
             main.RegisterImporting(dict);
             object treeNode = null;
-            if (dict.ContainsKey(LrdCopyParamType.Node))
+            if (dict.ContainsKey(LrdCopyParamType.Taglist))
             {
-                treeNode = dict[LrdCopyParamType.Node] as object;
+                treeNode = dict[LrdCopyParamType.Taglist] as object;
             }
 
             //ニューフォルダーの時のスタートの独自バー表示
