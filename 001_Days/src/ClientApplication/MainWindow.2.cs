@@ -510,7 +510,7 @@ namespace Days.ClientApplication
 						}
 						continue;
 					}
-					if(one.Item1 == LrdImportTag.CREATE_KEYWORD_DATE) {
+					if(one.Item1 == LrdImportTag.Favorites) {
 						// The rating shows as a star count, e.g. "★ x 3", with no trailing comma.
 						res += "  " + tagNames[FieldIndex++] + " : " + "★" + " x " + one.Item2;
 						continue;
@@ -609,10 +609,10 @@ namespace Days.ClientApplication
 		internal void UpdateLibrary_CopyRegister_ForImportBar2(object argo, EventArgs e) {
 			Application.Current.Dispatcher.BeginInvoke((Action<object>)((object arg) => {
 				var args = argo as Tuple<string, uint, uint>;
-				if(GD[LrdGlobalConst.CdeInCancel] != null) {
-					var stat = GD[LrdGlobalConst.CdeStatus] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+				if(GD[LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] != null) {
+					var stat = GD[LrdGlobalConst.WPF_IMPORTED_CACHE] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
 
-					var target = GD[LrdGlobalConst.CdeInCancel] as shared_ref<ILrdMediaDeviceNode>; 
+					var target = GD[LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] as shared_ref<ILrdMediaDeviceNode>; 
 					if(target == null || target.get == null)
 						return;
 					string hash = target.get.GetURI();
@@ -653,8 +653,8 @@ namespace Days.ClientApplication
 						// Released so late progress callbacks find it null and return.
 						progress = null;
 					}
-					if(GD[LrdGlobalConst.CdeInCancel] != null) {
-						var target = GD[LrdGlobalConst.CdeInCancel] as shared_ref<ILrdMediaDeviceNode>;
+					if(GD[LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] != null) {
+						var target = GD[LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] as shared_ref<ILrdMediaDeviceNode>;
 						// The transfer controls come back only when the finished import belongs to
 						// the device currently shown.
 						if(target != null && target.get.GetURI() == device_node.GetURI()) {

@@ -287,7 +287,7 @@ namespace Days.ClientApplication
                         try
                         {
                             // 登録中フォルダのリストで、対象ノードを登録中にする
-                            var registerlist = GD[LrdGlobalConst.REGISTER_FOLDER_LIST] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                            var registerlist = GD[LrdGlobalConst.WPF_IMPORTED_CACHE] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
                             FolderTreeViewModel.TreeNode node = options[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
                             if (node != null && registerlist != null)
                             {
