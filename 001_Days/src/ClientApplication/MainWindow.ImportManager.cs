@@ -254,7 +254,7 @@ namespace Days.ClientApplication
                     }
 
                     string treeURI = item.thisNode.GetURI();
-                    ILrdOperation oper = oTask.FindLrdOperation( treeURI );
+                    ILrdOperation oper = oTask_copy.FindLrdOperation( treeURI );
                     if( oper == null ) { return; }
                     Nullable< bool > result_cancel = new Nullable<bool>( false );
                     string operName = oper.GetOperationName();
