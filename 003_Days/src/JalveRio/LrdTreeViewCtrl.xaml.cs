@@ -356,7 +356,7 @@ namespace Days.JalveRio
             {
                 // The Root type falls to the final branch of GetDeviceNode, which returns the
                 // computer node.
-                var removableDeviceNode = GetDeviceNode(LrdTreeNode.device);
+                var removableDeviceNode = GetDeviceNode(LrdTreeNode.computer);
                 if (removableDeviceNode == null)
                     return;
                 ClearSelection(removableDeviceNode.Items, TreeView.ItemContainerGenerator);
