@@ -863,7 +863,7 @@ namespace Days.ClientApplication
                         // NullReferenceException and is swallowed below.
                         MainWindow main = System.Windows.Application.Current.MainWindow as MainWindow;
 
-                        TreeViewItem item = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.computer);
+                        TreeViewItem item = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.favorite);
                         if (item == null)
                             return;
                         FolderTreeViewModel.TreeNode treeItem = item.DataContext as FolderTreeViewModel.TreeNode;

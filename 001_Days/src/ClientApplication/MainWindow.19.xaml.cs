@@ -156,7 +156,7 @@ namespace Days.ClientApplication
                             if (node == null)
                                 return;
 
-                            var item = sender_obj.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.computer);
+                            var item = sender_obj.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.favorite);
                             if (item == null)
                                 return;
 
