@@ -224,11 +224,11 @@ namespace Days.LrdImageItem
             set { alreadyImport = value == Visibility.Visible; Notify("AlreadyImport"); }
         }
 
-        /// <summary>Hidden (Visibility.Hidden) when the asset is a hidden clip.</summary>
+        /// <summary>The hidden mark: Visible when the asset is a hidden clip, Hidden for a shown one.</summary>
         public Visibility bNonDisplay
         {
-            get { return nonDisplay ? Visibility.Hidden : Visibility.Visible; }
-            set { nonDisplay = value == Visibility.Hidden; Notify("bNonDisplay"); }
+            get { return nonDisplay ? Visibility.Visible : Visibility.Hidden; }
+            set { nonDisplay = value == Visibility.Visible; Notify("bNonDisplay"); }
         }
 
         /// <summary>The thumbnail the thumbnail thread made; bound by the item templates.</summary>
