@@ -687,7 +687,7 @@ namespace Days.ClientApplication
         internal void GotoNextPage()
         {
             // 無いページの処理はしない
-            if (this.TotalCount < (this.CurrentPage + 1) * this.AssetCountOf1Page)
+            if (this.TotalCount <= (this.CurrentPage + 1) * this.AssetCountOf1Page)
             {
                 return;
             }
