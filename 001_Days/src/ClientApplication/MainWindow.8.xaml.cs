@@ -756,6 +756,7 @@ namespace Days.ClientApplication
                 {
                     if (icol.Count() != 1)
                     {
+                        LoadingMarker.Finish();
                         return;
                     }
                 }
@@ -763,6 +764,7 @@ namespace Days.ClientApplication
                 {
                     if (icol.Count() == 1)
                     {
+                        LoadingMarker.Finish();
                         return;
                     }
                 }
