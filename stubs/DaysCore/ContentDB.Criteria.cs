@@ -48,9 +48,35 @@ internal partial class DaysCorePINVOKE {
     public Criteria DurationSec(ulong sec, AssetCompareFlag flag) { return Is(a => Compare(a.duration, sec, flag)); }
     public Criteria FrameRate(uint flags) { return Is(a => (a.FrameRateFlag & flags) != 0); }
 
-    /// <summary>The text in the name, comment, path or a tag value of the asset.</summary>
+    /// <summary>
+    /// Every word of the text holds: a plain word is in the name, comment, path or a tag value of
+    /// the asset; "tag:", "album:", "comment:" and "file:" look for the rest of the word in that
+    /// field alone, "gps:" takes the assets with a location and "date:" a shooting day or a range
+    /// of days (y/m/d or y/m/d-y/m/d), the keywords the search bar and the smart search write.
+    /// </summary>
     public Criteria Search(string text) {
-      return Is(a => Has(a.name, text) || Has(a.comment, text) || Has(a.path, text) || TagValues(a).Any(v => Has(v, text)));
+      string[] words = (text ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+      return Is(a => words.All(w => SearchWord(a, w)));
+    }
+
+    bool SearchWord(Asset a, string word) {
+      int colon = word.IndexOf(':');
+      string key = colon < 0 ? "" : word.Substring(0, colon + 1).ToLowerInvariant(), value = word.Substring(colon + 1);
+      switch (key) {
+        case "gps:": return a.gps;
+        case "tag:": return TagValues(a).Any(v => Has(v, value));
+        case "album:": lock (db) return db.albums.Any(al => al.assets.Contains(a.id) && Has(al.name, value));
+        case "comment:": return Has(a.comment, value);
+        case "file:": return Has(a.name, value);
+        case "date:": {
+          string[] days = value.Split('-');
+          DateTime from, to;
+          if (!DateTime.TryParse(days[0], out from)) return Has(a.shoot.ToString("yyyy/MM/dd"), value);
+          if (days.Length < 2 || !DateTime.TryParse(days[1], out to)) to = from;
+          return a.shoot >= from.Date && a.shoot < to.Date.AddDays(1);
+        }
+        default: return Has(a.name, word) || Has(a.comment, word) || Has(a.path, word) || TagValues(a).Any(v => Has(v, word));
+      }
     }
 
     public Criteria Extension(Vec extensions) {
