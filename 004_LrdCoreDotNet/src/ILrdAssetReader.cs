@@ -142,4 +142,11 @@ public class ILrdAssetReader : IDisposable {
     return ret;
   }
 
+  /// <summary>Whether the asset is a hidden clip (SetNonDisplay).</summary>
+  public virtual bool IsNonDisplay() {
+    bool ret = DaysCorePINVOKE.ILrdAssetReader_IsNonDisplay(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

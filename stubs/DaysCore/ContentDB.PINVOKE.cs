@@ -1014,6 +1014,10 @@ internal partial class DaysCorePINVOKE {
     return Call(() => Get<Asset>(self).HaveGpsLocation());
   }
 
+  internal static bool ILrdAssetReader_IsNonDisplay(HandleRef self) {
+    return Call(() => Get<Asset>(self).hidden);
+  }
+
   internal static void delete_ILrdAsset(HandleRef jarg1) {
     Delete(jarg1);
   }
