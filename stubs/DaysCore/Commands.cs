@@ -11,8 +11,21 @@ using System.Runtime.InteropServices;
 
 internal partial class DaysCorePINVOKE {
 
-  /// <summary>The folder that transfers and bulk imports copy into (one subfolder per device and day).</summary>
+  /// <summary>The folder that transfers and bulk imports copy into (one subfolder per device and day)
+  /// when the program's settings beside the content database name none.</summary>
   internal static string ImportFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "Days");
+
+  /// <summary>The import folder of the settings that the program writes beside the content database
+  /// (LrdDaysCoreSettings.UpdateImportFolderPath: Settings.xml, ImportPage's strImportFolder), else ImportFolder.</summary>
+  static string ImportFolderOf(ContentDB db) {
+    string settings = Path.Combine(Path.GetDirectoryName(db.GetPath()) ?? "", "Settings.xml");
+    try {
+      string folder = File.Exists(settings) ? System.Xml.Linq.XDocument.Load(settings).Descendants("strImportFolder").Select(e => e.Value).FirstOrDefault() : null;
+      return string.IsNullOrEmpty(folder) ? ImportFolder : folder;
+    } catch (Exception e) when (e is IOException || e is System.Xml.XmlException) {
+      return ImportFolder;
+    }
+  }
 
   /// <summary>The outcome of registering one file.</summary>
   internal class Result {
@@ -209,11 +222,12 @@ internal partial class DaysCorePINVOKE {
   }
 
   /// <summary>Copies the targets' media files, verifies the copies if asked, and registers them in a
-  /// new import log. Target folders go to the import folder; target files go to the command's folder.</summary>
+  /// new import log. Target folders, and target files of the command's own folder (the import bar's
+  /// selection), go to the import folder; target files from elsewhere go to the command's folder.</summary>
   static bool Transfer(DeviceCommand c, Listener listener) {
     List<string> files = c.Files();
-    string folder = c.assets.Count > 0 ? c.node.path
-      : Path.Combine(ImportFolder, string.Join("_", (c.deviceName ?? "Import").Split(Path.GetInvalidFileNameChars())), DateTime.Now.ToString("yyyy-MM-dd"));
+    string folder = c.assets.Count > 0 && !c.assets.All(f => string.Equals(Path.GetDirectoryName(f), c.node.path, StringComparison.OrdinalIgnoreCase)) ? c.node.path
+      : Path.Combine(ImportFolderOf(c.db), string.Join("_", (c.deviceName ?? "Import").Split(Path.GetInvalidFileNameChars())), DateTime.Now.ToString("yyyy-MM-dd"));
     Directory.CreateDirectory(folder);
     List<string> copies = new List<string>();
     for (int i = 0; i < files.Count; i++) {
