@@ -261,7 +261,7 @@ namespace Days.ClientApplication
             }
             // The view always goes back to the normal list, whether or not a search window
             // existed.
-            CurrentSideBarItem = LrdCurrentSideBar.Normal;
+            CurrentSideBarItem = LrdCurrentSideBar.All;
             CheckOrderParameter();
             UpdateThumbnail.Update();
 
@@ -293,7 +293,7 @@ namespace Days.ClientApplication
                 {
                     searchString = "MyFaivorite";
                 }
-                else if (cSideBarItem == LrdCurrentSideBar.Normal)
+                else if (cSideBarItem == LrdCurrentSideBar.All)
                 {
                     searchString = "AllItems";
                 }
