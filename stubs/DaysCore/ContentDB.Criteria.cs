@@ -98,7 +98,8 @@ internal partial class DaysCorePINVOKE {
     public Criteria NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType type) {
       switch (type) {
         case ILrdAssetCriteriaCreator.NonDisplayFilterType.NON_DISPLAY: return Is(a => a.hidden);
-        case ILrdAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_VOLUME_DELETED: return Is(a => !a.Exists && !DriveThere(a));
+        // A clip moved to the trash is deleted from the library, whether or not its file is there, so the trash view (ShowThumbnail_Trash) lists it.
+        case ILrdAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_VOLUME_DELETED: return Is(a => a.trashed || (!a.Exists && !DriveThere(a)));
         case ILrdAssetCriteriaCreator.NonDisplayFilterType.AI_NONDISP_BECAUSE_PHYSICALLY_DELETED: return Is(a => !a.Exists && DriveThere(a));
         default: return Is(a => !a.hidden && a.Exists);
       }
