@@ -116,7 +116,7 @@ namespace Days.ClientApplication
             {
                 this.OpenCloseDuplicateSearchBar(false);
             }
-            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.config_registered_keyword))
+            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.ImportBar))
             {
                 this.RegisteredCheckBox.Visibility = System.Windows.Visibility.Collapsed;
                 this.UnChecked_ImportBar(sender, null);
