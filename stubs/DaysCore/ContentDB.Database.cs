@@ -301,7 +301,7 @@ internal partial class DaysCorePINVOKE {
       Changed(AssetChangeType.kLrsdMACTAssetUpdated, ids.Ids().ToArray());
       return new Id(tag.id);
     }
-    public Id CreateMetaTag(CtsMetaDataId id, string value, Vec ids) { return CreateTag(id.ToString(), value, ids); }
+    public Id CreateMetaTag(CtsMetaDataId id, string value, Vec ids) { return CreateTag("CtsMetaDataId_" + (int)id, value, ids); }
     public Vec GetTagCategoryNames() { lock (this) return new Vec(tags.Select(t => t.category).Where(c => c != "").Distinct()); }
     public bool IncludeNotSetAssetTag(string category, Criteria c, Filter f) {
       var list = Query(c, f);
