@@ -439,7 +439,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void EditPropeties(object sender, RoutedEventArgs e)
         {
-            var metaIDs = new[] { CtsMetaDataId.CtsMetaDataId_PKRepresentativeThumbnail,CtsMetaDataId.CtsMetaDataId_PKOriginalRepresentativeThumbnail,CtsMetaDataId.CtsMetaDataId_DCTitle };
+            var metaIDs = new[] { CtsMetaDataId.CtsMetaDataId_DeviceMakerName,CtsMetaDataId.CtsMetaDataId_DeviceModelName,CtsMetaDataId.CtsMetaDataId_Creator };
 
             var IDList = Tag as Dictionary<string, LrdAssetID>;
             if (IDList == null || IDList.Count == 0)
