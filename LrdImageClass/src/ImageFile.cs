@@ -48,7 +48,8 @@ namespace Days.LrdImageItem
         /// </summary>
         public ImageFile(LrdAssetID id, DateTime time, ILrdContentDB db)
         {
-            Guid = id;
+            // A copy: the callers that list the item dispose their ID (using) once it is built.
+            Guid = new LrdAssetID(id.id);
             this.db = db;
             using (ILrdAssetReader reader = db.GetAssetReader(id))
             {
