@@ -27,5 +27,17 @@ namespace Days.Tests
             Assert.Equal(new DateTime(2016, 1, 1), header.DTime);
             Assert.Equal(new DateTime(2016, 5, 3), ImageFile.CreateDateTimeHeader(new DateTime(2016, 5, 3, 14, 0, 0)).DTime);
         }
+
+        // The live insert builds an item inside using(LrdAssetID): the item keeps its asset after that.
+        [Fact]
+        public void AnItemOutlivesTheIDItWasBuiltFrom()
+        {
+            var db = QueuedCommandTests.Library(out var ids, "a.jpg");
+            ImageFile item;
+            using (var id = new LrdAssetID(ids[0].id))
+                item = new ImageFile(id, DateTime.MinValue, db);
+            Assert.Equal(ids[0].id, item.Guid.id);
+            Assert.Equal("a.jpg", item.FileName);
+        }
     }
 }
