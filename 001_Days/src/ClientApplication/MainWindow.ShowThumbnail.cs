@@ -647,6 +647,8 @@ namespace Days.ClientApplication
                     { 
                         this.Sidebinding.album.txtTotalCountAll.Text = assetCount.ToString();
                         this.Sidebinding.album.txtTotalCountAllMask.Visibility = Visibility.Hidden; 
+                        // Each album's entry shows its own count (UpdateAlbumCountData, which disposes cri).
+                        UpdateAlbumCountData(cri, DB);
                     });
                 },
                 async (cri, DB) =>
@@ -661,6 +663,8 @@ namespace Days.ClientApplication
                     {
                         this.Sidebinding.smart.txtTotalCountAll.Text = count.ToString();
                         this.Sidebinding.smart.txtTotalCountAllMask.Visibility = Visibility.Hidden;
+                        // Each smart catalog's entry shows its own count (UpdateSmartCatalogCountData, which disposes cri).
+                        UpdateSmartCatalogCountData(cri, DB);
                     });
                 },
             };
