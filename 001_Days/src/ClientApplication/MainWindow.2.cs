@@ -413,6 +413,8 @@ namespace Days.ClientApplication
 
 						ChangeCurrentSidebarItem();
 						GD[LrdGlobalConst.CURRENT_GRIDVIEW_MODE] = LrdCurrentSideBar.Null;
+						// No current page, so UpdateViewMode builds the view anew even in the mode it shows, and its Loaded fills it with the new section.
+						uPage = null;
 						// InitView is restored before the single view update below.
 						InitView = true;
 						UpdateViewMode(LrdViewMode.modeThumbnail);
