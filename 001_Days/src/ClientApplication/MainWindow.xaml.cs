@@ -311,6 +311,8 @@ namespace Days.ClientApplication
                 return false;
             }
 
+            // Coming from another section, the album shown last is opened anew (as makeSideBar does at start).
+            if (CurrentSideBarItem != LrdCurrentSideBar.Album) GD[LrdGlobalConst.LbName_ActiveAlbumID] = null;
             // This updates CurrentSideBarItem even when the same album is clicked again.
             CheckToNeedClearPreview(LrdCurrentSideBar.Album);
 
@@ -351,6 +353,7 @@ namespace Days.ClientApplication
                 return false;
             }
 
+            if (CurrentSideBarItem != LrdCurrentSideBar.Smart) GD[LrdGlobalConst.SmartCatalogID] = null;
             CheckToNeedClearPreview(LrdCurrentSideBar.Smart);
 
             CheckOrderParameter();
