@@ -230,6 +230,8 @@ namespace Days.ClientApplication
             if (GD[LrdGlobalConst.MOUNT_WATCH_FOLDER] == null)
             {
                 # region "Set the currentside bar as when we closed previous(the same sidebar category)."
+                // Already in all clips or favourites, their handlers below do nothing, so the entry is marked selected here.
+                if (LastSideBar == CurrentSideBarItem && (LastSideBar == LrdCurrentSideBar.All || LastSideBar == LrdCurrentSideBar.Favorite)) PrepareNewSidebarItem(LastSideBar == LrdCurrentSideBar.All ? back : myfav, false);
                 if (LastSideBar == LrdCurrentSideBar.Favorite)
                 {
                     ChangeThumbnailToMyFavoriteOnly(myfav, null);
