@@ -341,6 +341,8 @@ namespace Days.ClientApplication
             {
                 //If there are not data, perform 2:1 
                 distWidth = PreviewGrid.ColumnDefinitions[0].ActualWidth * 2 / 3;
+                // The thumbnails keep their width as the other weight (none was recorded either: a 0 weight would leave them no room).
+                distWidthOrig[3] = PreviewGrid.ColumnDefinitions[0].ActualWidth;
             }
             else
             {
