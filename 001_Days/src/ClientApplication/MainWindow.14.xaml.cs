@@ -146,6 +146,11 @@ namespace Days.ClientApplication
 
             }
 
+            // The preview pane as finalSerialize saved it: its and the thumbnails' widths, and shown or not (Checked_Preview sizes it).
+            distWidthOrig[1] = Lay.Preview_Width;
+            distWidthOrig[3] = Lay.ThumbView_Width;
+            if (Lay.Preview_Opened == "true") ToolbarPreview.IsChecked = "true";
+
             // ページ採用クリップ数 
             LrdGlobalDataName.ViewPageDlg Page = (LrdGlobalDataName.ViewPageDlg)GD[LrdGlobalConst.ViewPage];
             AssetCountOf1Page = Page.TheNumberOfClipsin1Page;
