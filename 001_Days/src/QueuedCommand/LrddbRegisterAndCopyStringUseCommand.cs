@@ -377,7 +377,8 @@ namespace Days.QueuedCommand
                     {
                         // totalSourcesCount counts every asset in the result map,
                         // storedSourcesCount only those with REGISTER_SUCCESS; with 10 entries of
-                        // which 7 succeeded the end notice gets (nodeName, 7, 10).
+                        // which 7 succeeded the end notice gets (nodeName, 3, 10): the failed and
+                        // the total count, as ShowBallon's FinichCopy reads them.
                         totalSourcesCount = (UInt64)map.Count<KeyValuePair<ILrdMediaAsset, ILrdRegisterResult>>();
                     }
 
@@ -393,7 +394,7 @@ namespace Days.QueuedCommand
                             }
                         }
                     }
-                    Tuple<string, UInt64, UInt64> param = new Tuple<string, UInt64, UInt64>(nodeName, storedSourcesCount, totalSourcesCount);
+                    Tuple<string, UInt64, UInt64> param = new Tuple<string, UInt64, UInt64>(nodeName, totalSourcesCount - storedSourcesCount, totalSourcesCount);
                     ShowBallon.show(LrdBallonMessage.FinichCopy, param);
                 }
 
