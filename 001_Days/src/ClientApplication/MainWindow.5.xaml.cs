@@ -578,9 +578,8 @@ namespace Days.ClientApplication
         {
             try
             {
-                // The sender carries the log ID as a uint; any other sender type throws
-                // InvalidCastException and leaves the event unhandled.
-                uint id = (uint)sender;
+                // The sender is a row's name box (HistoryName); its row's LrdImportedHistory carries the log ID.
+                uint id = ((LrdImportedHistory)((FrameworkElement)sender).DataContext).ID;
                 if (GD[LrdGlobalConst.ImportLogID] != null)
                 {
                     LrdImportLogID current = GD[LrdGlobalConst.ImportLogID] as LrdImportLogID;
