@@ -86,7 +86,7 @@ namespace Days.ClientApplication
         }
 
 
-        private async void ImageFileCreateAlbum(object sender, RoutedEventArgs e)
+        internal async void ImageFileCreateAlbum(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -1116,6 +1116,8 @@ namespace Days.ClientApplication
 			{
 				var mainWindow = Application.Current.MainWindow as MainWindow;
 				mainWindow?.Checked_ImportBar();
+				// The check marks the selected clips to import and enables Import (ImageFileCreateAlbum).
+				mainWindow?.ImageFileCreateAlbum(sender, e);
 			}
 		}
 
