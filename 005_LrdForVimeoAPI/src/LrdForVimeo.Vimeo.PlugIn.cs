@@ -78,9 +78,8 @@ namespace LrdForVimeoAPI
                 if (dpsetting.IsDefined("downloadable"))
                     download_svalue = dpsetting.downloadable;
 
-            // The stored value is compared to lowercase "true", while SectedChanged writes
-            // bool?.ToString(), which gives "True", so a saved checked box reloads unchecked.
-            Downloadable.IsChecked = download_svalue == "true";
+            // SectedChanged writes bool?.ToString(), which gives "True", so the case is ignored.
+            Downloadable.IsChecked = string.Equals(download_svalue, "true", StringComparison.OrdinalIgnoreCase);
 
 
             this.Filename.Text = Properties.Resources.RES_strFileName;
