@@ -91,6 +91,10 @@ namespace Days.ClientApplication
 
                             break;
                         case AssetChangeType.kLrsdMACTAssetDeleted:
+                            // Clips moved to the trash, removed from the library or deleted from
+                            // the trash leave the sidebar counts (All, Favorites, Trash, albums,
+                            // catalogs), which are read again as a restore (Created) reads them.
+                            Application.Current.Dispatcher.BeginInvoke(new Action(() => main.SetNumberOfAsset(223u)));
                             // Deleted assets are checked against the selected smart album. Any
                             // that no longer match are removed from the shown list.
                             AssetUpdate_InsertAssetToSmartAlbum(list);
