@@ -102,6 +102,8 @@ internal partial class DaysCorePINVOKE {
       ILookup<string, string> found = Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).ToLookup(f => Path.GetFileName(f), StringComparer.OrdinalIgnoreCase);
       foreach (ulong asset in r.assets) {
         string to = found[Path.GetFileName(r.db.GetAsset(new Id(asset)).path)].OrderBy(f => r.db.FindAsset(f) != null).FirstOrDefault();
+        // An asset whose file is not there is told too (its path stays as it was), as the window counts one notice per row.
+        if (to == null) r.notifier?.Call(0, Put(new Id(asset)));
         if (to == null) continue;
         r.to[asset] = to;
         r.notifier?.Call(0, Put(new Id(asset)));
