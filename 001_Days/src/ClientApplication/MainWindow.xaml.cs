@@ -248,7 +248,9 @@ namespace Days.ClientApplication
             {
                 CheckToNeedClearPreview(LrdCurrentSideBar.Trash);
                 bRunningMove2PrevAsync = true;
-                // The trash keeps its own sort in Reserve_Order, separate from PreOrder.
+                // The other sections' order (PreOrder) is kept in Reserve_Order while the trash shows its own
+                // (delete date, CheckOrderParameter); leaving the trash puts it back (CheckToNeedClearPreview).
+                this.Reserve_Order = this.PreOrder;
                 this.Order = this.Reserve_Order;
                 CheckOrderParameter();
                 PrepareNewSidebarItem(sender as UIElement, true);
