@@ -907,6 +907,9 @@ namespace Days.ClientApplication
                     FullScreenWindow.WindowSize = new Size(scr.Bounds.Width, scr.Bounds.Height);
                     FullScreenWindow.StartPos = startPosition;
                     FullScreenWindow.Owner = this;
+                    // The keys (Enter, Space, …) and the player commands work in full screen too, as in the player control.
+                    FullScreenWindow.InputBindings.AddRange(InputBindings);
+                    FullScreenWindow.CommandBindings.AddRange(CommandBindings);
                     FullScreenWindow.SetNumberOfAsset += new LrdFullScreenWindow.SetNumberOfAssetHandler(SetNumberOfAsset);
                     FullScreenWindow.SetNoImage += new LrdFullScreenWindow.SetNoImageHandler(SetNoImage);
                     FullScreenWindow.Closed += new EventHandler(FullScreenClosed);
