@@ -1108,7 +1108,10 @@ namespace Days.ClientApplication
             try
             {
                 ImageFile ifile = GetPreviewImage();
+                Uri pageSource = this.PreviewPane.Source;
                 this.PreviewPane.DataContext = ifile;
+                // An item of the same kind keeps the page (no navigation, no LoadCompleted): the page takes it here.
+                if (this.PreviewPane.Source == pageSource) PreviewFrame_Loaded(null, null);
                 // FullScreenが開いていたら、そちらも更新する
                 if (FullScreenWindow != null)
                 {
