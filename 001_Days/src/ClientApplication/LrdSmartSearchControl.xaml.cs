@@ -2880,7 +2880,8 @@ namespace Days.ClientApplication
                 InitEvent2.Wait();
                 foreach (LrdAssetType item in vec)
                 {
-                    var tmp_tagClass = TagList.Items.OfType<TagClass>().FirstOrDefault(p => p.TagID == (ulong)(int)item);
+                    // The type list's TagIDs are LrdAssetType minus 1 (Movie 0, Photo 1, Audio 2).
+                    var tmp_tagClass = TagList.Items.OfType<TagClass>().FirstOrDefault(p => p.TagID == (ulong)(int)item - 1);
                     if (tmp_tagClass != null)
                     {
                         list.Add(tmp_tagClass);
@@ -2949,6 +2950,7 @@ namespace Days.ClientApplication
 
             // The first row with the asset-type category decides. The mask uses 2 for video, 1 for
             // image and 4 for audio.
+            // Its TagIDs are LrdAssetType minus 1, as the type list builds them.
             foreach (LrdSmartSearchControl item in items)
             {
                 if (item.GetCurrentCategory() == LrdSmartCategory.Type)
@@ -2956,15 +2958,15 @@ namespace Days.ClientApplication
                     var tags = item.TagList.SelectedItems.OfType<TagClass>();
                     foreach (var tag in tags)
                     {
-                        if (tag.TagID == (ulong)LrdAssetType.Video)
+                        if (tag.TagID == (ulong)LrdAssetType.Video - 1)
                         {
                             ret |= 2;
                         }
-                        else if (tag.TagID == (ulong)LrdAssetType.Image)
+                        else if (tag.TagID == (ulong)LrdAssetType.Image - 1)
                         {
                             ret |= 1;
                         }
-                        else if (tag.TagID == (ulong)LrdAssetType.AUDIO)
+                        else if (tag.TagID == (ulong)LrdAssetType.AUDIO - 1)
                         {
                             ret |= 4;
                         }
