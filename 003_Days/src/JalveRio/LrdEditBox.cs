@@ -94,7 +94,8 @@ namespace Days.JalveRio
         {
             if (editing)
             {
-                _textBox.Text = Value;
+                // Editing starts from the bare name, as the owners keep it (Value shows it with the count).
+                _textBox.Text = AlbumName ?? Value;
                 _textBox.Visibility = Visibility.Visible;
                 _textBlock.Visibility = Visibility.Hidden;
                 _textBox.Focus();
