@@ -210,7 +210,9 @@ namespace Days.ClientApplication
             catch(NullReferenceException)
             {
                 Init_error = true;
-                ap.initTask.Wait();
+                // A database that did not open ends App_startup before it starts initTask.
+                if (ap.initTask != null)
+                    ap.initTask.Wait();
                 Application.Current.Shutdown();
                 return;
             }
