@@ -2239,7 +2239,7 @@ namespace Days.JalveRio
         private void DelFavoriteClick(object sender, RoutedEventArgs e)
         {
             Image image = sender as Image;
-            if (image == null)
+            if (image == null && !(sender is Button))
                 return;
             DelFavoriteClick_Sub();
         }
