@@ -28,6 +28,7 @@ internal partial class DaysCorePINVOKE {
     public int TotalFrames;         // length of a movie at FrameRate; a still is one frame
     public uint Channels, SamplesPerSec;
     public long TotalSamples;
+    public double[] Gps;            // the asset's stored location (latitude, longitude), null when it has none
     public string Uri { get { return new System.Uri(Path).AbsoluteUri; } }
   }
 
@@ -218,7 +219,12 @@ internal partial class DaysCorePINVOKE {
 
   // DaysCore.CreateMedia: the media of an asset's file.
   static IntPtr CreateMediaOfAsset(HandleRef asset) {
-    return Call(() => Put(OpenMedia(MediaPath(Get<Asset>(asset).GetURI()))));
+    return Call(() => Put(WithGps(OpenMedia(MediaPath(Get<Asset>(asset).GetURI())), Get<Asset>(asset))));
+  }
+  // The asset's location, as the latitude array the property pane reads its latitude and longitude from.
+  static Media WithGps(Media m, Asset a) {
+    if (m != null && a.gps) m.Gps = new double[] { a.latitude, a.longitude, 0 };
+    return m;
   }
   internal static IntPtr CreateMedia__SWIG_0(HandleRef asset, HandleRef tm, HandleRef settings) { return CreateMediaOfAsset(asset); }
   internal static IntPtr CreateMedia__SWIG_1(HandleRef asset, HandleRef tm) { return CreateMediaOfAsset(asset); }
@@ -345,6 +351,8 @@ internal partial class DaysCorePINVOKE {
   internal static IntPtr ILrdMedia_GetThumbnailPix(HandleRef h, int frame, int width, int height, bool quick) { return NewPix(M(h), width, height); }
   internal static IntPtr ILrdMedia_GetMetadata(HandleRef h, int id) {
     Media m = M(h);
+    if (id == (int)CtsMetaDataId.CtsMetaDataId_LatitudeArray && m.Gps != null)
+      return Put(new MetaItem { Id = id, Type = (int)CtsMetaDataType.CtsMetaDataType_ArrayDouble, Value = m.Gps });
     if (id != (int)CtsMetaDataId.CtsMetaDataId_FrameSize || m.Width == 0) return IntPtr.Zero;
     return Put(new MetaItem { Id = id, Type = (int)CtsMetaDataType.CtsMetaDataType_SIZE, Value = new int[] { m.Width, m.Height } });
   }
@@ -390,7 +398,7 @@ internal partial class DaysCorePINVOKE {
   internal static uint ICtsPix_GetImageBufferSize(HandleRef h) { return (uint)Get<Pix>(h).Data.Length; }
   internal static int ICtsPix_GetImageStride(HandleRef h) { return Get<Pix>(h).Width * 4; }
 
-  // CtsMetaData: a frame size is the only item read here.
+  // CtsMetaData: a frame size and an asset's latitude array (its stored location) are the items read here.
   static MetaItem Meta(HandleRef h) { return Get<MetaItem>(h); }
   internal static void delete_CtsMetaData(HandleRef h) { Delete(h); }
   internal static int CtsMetaData_id_get(HandleRef h) { return Meta(h).Id; }
