@@ -418,7 +418,7 @@ namespace Days
 
         #region loaded、Exit
 
-        private void Loaded_Complete(object sender, NavigationEventArgs e)
+        internal void Loaded_Complete(object sender, NavigationEventArgs e)
         {
             // Culture is applied once, even if LoadCompleted fires again.
             if (bInitCulture) return;

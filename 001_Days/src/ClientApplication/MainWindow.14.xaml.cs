@@ -53,6 +53,10 @@ namespace Days.ClientApplication
                 ap.mainEnableEvent.Set();
             }
 
+            // The start culture (strLanguage) and the strings' provider the sidebar binds: App's
+            // LoadCompleted is raised only by navigations, not for the StartupUri window.
+            ap.Loaded_Complete(null, null);
+
             // Tablet 対応。マウスのリードボードエミュレーション機能をオフ
             HwndSource mainWinSource = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
 
