@@ -96,7 +96,6 @@ namespace Days.ClientApplication
             {
                 cbLanguage.Items.Add(uiCultureName.Key);
             }
-            cbLanguage.SelectionChanged += this.OnSelectionChangedLanguage;
 
             GenericPageDlg gpDlg = GD[LrdGlobalConst.GenericPage] as GenericPageDlg;
 
@@ -135,6 +134,7 @@ namespace Days.ClientApplication
             string strCurrentLanguage = GetLanguageName(strLanguage);
 
             cbLanguage.SelectedItem = strCurrentLanguage;
+            cbLanguage.SelectionChanged += this.OnSelectionChangedLanguage;
 
             LayoutSetting lsDlg;
             if ((GD[LrdGlobalConst.LayoutSetting] as Object) != null)
