@@ -354,8 +354,7 @@ namespace Days.JalveRio
         {
             try
             {
-                // The Root type falls to the final branch of GetDeviceNode, which returns the
-                // computer node.
+                // The computer node, whose children the Computer refresh rebuilds.
                 var removableDeviceNode = GetDeviceNode(LrdTreeNode.computer);
                 if (removableDeviceNode == null)
                     return;
