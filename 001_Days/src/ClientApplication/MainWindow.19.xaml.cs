@@ -213,7 +213,7 @@ namespace Days.ClientApplication
                                     return;
 
                                 // Set before the tree is rebuilt so that child creation already in
-                                // progress under the Finder node is cancelled.
+                                // progress under the favourites root is cancelled.
                                 tvit.ChildrenCreateCancel = true;
                                 // お気に入りフォルダ登録をし、リストに表示する
                                 if (node.thisNode == null)
