@@ -207,7 +207,7 @@ namespace Days.QueuedCommand
                                     }
                                     continue;
                                 case LrdCopyParamType.Recursive:
-                                    // Unboxed directly; a NODE_OPTION value that is not a bool
+                                    // Unboxed directly; a Recursive value that is not a bool
                                     // throws InvalidCastException, which none of the catch clauses
                                     // in Do handle.
                                     bNodeOption = (bool)data.Value;
