@@ -397,7 +397,7 @@ namespace Days.ClientApplication
                     {
                         // ShowItem is a bit mask of media types: 0x1 image, 0x2 video, 0x4 audio.
                         // -1 or 0x7 means all three, so the file is added without checking its
-                        // type. For example, ShowItem 0x5 adds videos and audio but not images.
+                        // type. For example, ShowItem 0x5 adds images and audio but not videos.
                         if (ShowItem == -1 || ShowItem == 0x7)  // All or Image/Video/Audio
                             GD.PL.baseAdd(newFile);
                         else
