@@ -138,7 +138,6 @@ namespace Days.LrdConstant
     PlugInList,
     POS_IMPORT_XML_TOP_RADIO,
     ReadUIError,
-    REGISTER_FOLDER_LIST,
     RemoveSmartCatalogOperation,
     RootFolder,
     ScrollTargetAssetId,

@@ -99,15 +99,13 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// The caches that the import and register callbacks read: imported files per device and
-        /// folders being registered.
+        /// The cache that the import and register callbacks read: the imports per device (ProgressbarStart
+        /// marks a running one, UnregisterImporting ends it).
         /// </summary>
         private void AddFormatCacheRegeist()
         {
             if (!(GD[LrdGlobalConst.WPF_IMPORTED_CACHE] is List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>))
                 GD[LrdGlobalConst.WPF_IMPORTED_CACHE] = new List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>();
-            if (!(GD[LrdGlobalConst.REGISTER_FOLDER_LIST] is List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>))
-                GD[LrdGlobalConst.REGISTER_FOLDER_LIST] = new List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>();
         }
 
         /// <summary>The user chose another language: the sidebar, the panes and the import history.</summary>
@@ -131,9 +129,6 @@ namespace Days.ClientApplication
                     node = options[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
                 if (node != null)
                 {
-                    var registerlist = GD[LrdGlobalConst.REGISTER_FOLDER_LIST] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
-                    if (registerlist != null)
-                        registerlist.RemoveAll(k => k.Key == node.thisNode.GetURI());
                     // The hold a task took with AddRefNode is given back; the tree's own stays.
                     if (node.nodeRefCount > 1)
                         node.SubRefNode();
