@@ -41,6 +41,27 @@ namespace Days.ClientApplication
             ProgressBar.Value = total > 0 ? current / total * 100 : 0;
         }
 
+        private bool ending;
+
+        /// <summary>The job's own close (the upload's or copy's end, the copy's cancel) ends the window.</summary>
+        public new void Close()
+        {
+            ending = true;
+            base.Close();
+        }
+
+        /// <summary>The user's close (the title bar's x) only hides the window, so the tray's Open status
+        /// (UploaderClass.Open, GarsavelFileCopyClass.Open) can show it again while the job runs.</summary>
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            if (!ending)
+            {
+                e.Cancel = true;
+                Hide();
+            }
+        }
+
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
             CancelClicked?.Invoke(this, e);
