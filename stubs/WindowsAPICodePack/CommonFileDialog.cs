@@ -2,7 +2,8 @@
 // dialogs the program uses as file and folder pickers, with only the members it calls. The picking is
 // done by the framework's own dialogs: a folder picker is a WinForms FolderBrowserDialog, a file picker
 // or a save dialog is Microsoft.Win32.OpenFileDialog or SaveFileDialog. The extra controls of a save
-// dialog (Dialogs.Controls) can't be shown there: they keep the values the caller set.
+// dialog (Dialogs.Controls) can't be shown there: after the file is chosen they are shown in a small
+// window of their own (check box, label, combo box), whose OK keeps the values chosen and Cancel the dialog.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -143,7 +144,42 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
             var save = new Microsoft.Win32.SaveFileDialog();
             Prepare(save);
             if (save.ShowDialog(owner) != true) return false;
+            if (Controls.Count > 0 && !ShowControls(owner)) return false;
             fileNames.Add(save.FileName);
+            return true;
+        }
+
+        /// <summary>Shows the extra controls, each with the value the caller set; OK writes the chosen ones back.</summary>
+        private bool ShowControls(Window owner)
+        {
+            var panel = new System.Windows.Controls.StackPanel { Margin = new Thickness(10), MinWidth = 260 };
+            var apply = new List<Action>();
+            foreach (CommonFileDialogControl c in Controls)
+            {
+                if (c is CommonFileDialogCheckBox chk)
+                {
+                    var box = new System.Windows.Controls.CheckBox { Content = chk.Text, IsChecked = chk.IsChecked, Margin = new Thickness(0, 0, 0, 6) };
+                    panel.Children.Add(box);
+                    apply.Add(() => chk.IsChecked = box.IsChecked == true);
+                }
+                else if (c is CommonFileDialogComboBox cb)
+                {
+                    var combo = new System.Windows.Controls.ComboBox { ItemsSource = cb.Items.Select(i => i.Text).ToList(), SelectedIndex = cb.SelectedIndex, Margin = new Thickness(0, 0, 0, 6) };
+                    panel.Children.Add(combo);
+                    apply.Add(() => cb.SelectedIndex = combo.SelectedIndex);
+                }
+                else
+                {
+                    panel.Children.Add(new System.Windows.Controls.TextBlock { Text = c.Text, Margin = new Thickness(0, 0, 0, 2) });
+                }
+            }
+            var w = new Window { Title = Title ?? string.Empty, Content = panel, SizeToContent = SizeToContent.WidthAndHeight, ResizeMode = ResizeMode.NoResize, WindowStartupLocation = owner == null ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner, Owner = owner };
+            var ok = new System.Windows.Controls.Button { Content = "OK", IsDefault = true, Padding = new Thickness(16, 2, 16, 2), HorizontalAlignment = HorizontalAlignment.Right };
+            ok.Click += (s, e) => w.DialogResult = true;
+            panel.Children.Add(ok);
+            w.KeyDown += (s, e) => { if (e.Key == System.Windows.Input.Key.Escape) w.DialogResult = false; };
+            if (w.ShowDialog() != true) return false;
+            foreach (Action a in apply) a();
             return true;
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.WindowsAPICodePack.Dialogs.Controls (Windows API Code Pack): the extra
-// controls a caller adds to a save dialog. The framework's dialogs can't show them, so each one only
-// keeps the values the caller set and reads back.
+// controls a caller adds to a save dialog. The framework's dialogs can't show them, so each one keeps
+// the values the caller set, which the save dialog's own window of controls shows and writes back.
 using System.Collections.ObjectModel;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
