@@ -195,6 +195,8 @@ namespace Days.ClientApplication {
             tc.SpanChanged += SpanChanged;
             tc.Margin = new Thickness(0, 10, 10, 10);
             tc.HideCalendarButtton();
+            // The control sits right of the Search button, in the popup grid's second column.
+            Grid.SetColumn(tc, 1);
 
             bool exist = false;
             // The popup comes from a shared resource and keeps its children, so the time control
