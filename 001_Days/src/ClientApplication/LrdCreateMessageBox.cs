@@ -179,7 +179,7 @@ namespace Days.ClientApplication
                             mbox.SetTitle(Resources.RES_v03_strBulkImportStart);
                             mbox.SetDescription(Resources.RES_v03_strBulkImportComfirm);
                             mbox.SetOkButtonText(Resources.RES_v03_strStart);
-                            mbox.SetButtonEnable(true);
+                            mbox.LoadingEnd();
                         }
                         // Returning here skips the creation step below, so mbox and the dialog it
                         // holds stay as they are.
@@ -195,7 +195,7 @@ namespace Days.ClientApplication
                             mbox.SetTitle(Resources.RES_v03_strBulkImportStart);
                             mbox.SetDescription(Resources.RES_v03_strBulkImportExistDesc);
                             mbox.SetOkButtonText(Resources.RES_v03_strStart);
-                            mbox.SetButtonEnable(true);
+                            mbox.LoadingEnd();
                         }
                         return null;
                     }
@@ -446,13 +446,13 @@ namespace Days.ClientApplication
             mbox = new LrdMessageBox(captionStrKey, titleStrKey, descriptionFormatStrKey, icon, yesNo, descriptionKey, Resources.Culture, (List<string>)null, imageSource, canCloseButton);
             // showTwice is passed through to the dialog, and the same flag decides below whether
             // the reference is kept.
-            mbox.Show(showTwice);
             if (isLoading)
             {
-                // Loading begins only after Show has returned, and this step is applied only to
+                // Loading begins before the Show below, so a modal box shows it too; applied only to
                 // the two loading cases.
                 mbox.LoadingStart();
             }
+            mbox.Show(showTwice);
             // The result is read before mbox may be cleared, so it is still available when the
             // reference is dropped.
             bool? ret = mbox.DialogResult;
