@@ -191,6 +191,7 @@ namespace Days.ClientApplication
                 // This is deferred to the dispatcher so the view is laid out first and ItemViewer
                 // has a real size for the grid layout.
                 UpdateView(update, num[(int)sl.Value]);
+                UpdateCalendarPhotos(StartDate);
             }));
         }
         void ChangeCultureInfo(CultureInfo info)
