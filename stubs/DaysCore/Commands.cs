@@ -63,7 +63,7 @@ internal partial class DaysCorePINVOKE {
   /// <summary>The command a node offers for an id, or IntPtr.Zero where it has none.</summary>
   static IntPtr NewDeviceCommand(Node node, int id) {
     LrdMediaDeviceCommandID cid = (LrdMediaDeviceCommandID)id;
-    if ((cid == LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport || cid == LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject) && !Removable(node))
+    if (cid == LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_BulkImport && !Removable(node))
       return IntPtr.Zero;
     return Put(new DeviceCommand { id = cid, node = node, deviceName = DisplayName(node) });
   }
@@ -96,7 +96,7 @@ internal partial class DaysCorePINVOKE {
   public static bool ILrdMediaDeviceCommand_CanExecute(HandleRef self) {
     DeviceCommand c = Get<DeviceCommand>(self);
     switch (c.id) {
-      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject: return false;
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject: return Removable(c.node) && Directory.Exists(c.node.device.root);
       case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer: return c.assets.Any(File.Exists);
       case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_ContainsDirTag: return c.nodes.Concat(new[] { c.node }).Any(n => Directory.Exists(Path.Combine(n.path, "DCIM")));
       default: return Directory.Exists(c.node.path);
@@ -206,12 +206,38 @@ internal partial class DaysCorePINVOKE {
           NotifyNodeChanged(ConvertFilePathToURI(nodes[i].path));
         }
         return true;
+      case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Eject:
+        return Eject(c.node.device);
       case LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_OpenPlayer:
         c.opened = c.assets.FirstOrDefault(File.Exists);
         return c.opened != null;
       default:
         return false;
     }
+  }
+
+  [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+  static extern Microsoft.Win32.SafeHandles.SafeFileHandle CreateFile(string name, uint access, uint share, IntPtr security, uint creation, uint flags, IntPtr template);
+  [DllImport("kernel32.dll", SetLastError = true)]
+  static extern bool DeviceIoControl(Microsoft.Win32.SafeHandles.SafeFileHandle device, uint code, byte[] input, int inputSize, IntPtr output, int outputSize, out int returned, IntPtr overlapped);
+
+  /// <summary>Ejects a removable drive's medium or disc (the volume locked, dismounted, its removal allowed, then
+  /// ejected) and tells the device listeners that it went (RefreshDevices: Detach); false when the volume is in
+  /// use or cannot be ejected.</summary>
+  static bool Eject(Device device) {
+    const uint LockVolume = 0x00090018, DismountVolume = 0x00090020, MediaRemoval = 0x002D4804, EjectMedia = 0x002D4808;
+    using (Microsoft.Win32.SafeHandles.SafeFileHandle volume = CreateFile(@"\\.\" + device.root.TrimEnd('\\'), 0xC0000000, 3, IntPtr.Zero, 3, 0, IntPtr.Zero)) {
+      if (volume.IsInvalid) return false;
+      int returned;
+      if (!DeviceIoControl(volume, LockVolume, null, 0, IntPtr.Zero, 0, out returned, IntPtr.Zero)
+          || !DeviceIoControl(volume, DismountVolume, null, 0, IntPtr.Zero, 0, out returned, IntPtr.Zero))
+        return false;
+      DeviceIoControl(volume, MediaRemoval, new byte[] { 0 }, 1, IntPtr.Zero, 0, out returned, IntPtr.Zero);
+      if (!DeviceIoControl(volume, EjectMedia, null, 0, IntPtr.Zero, 0, out returned, IntPtr.Zero))
+        return false;
+    }
+    ILrdMediaDeviceManager_RefreshDevices(new HandleRef());
+    return true;
   }
 
   /// <summary>A free name for a copy in a folder: name, name (2), name (3) ...</summary>
