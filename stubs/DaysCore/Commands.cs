@@ -216,27 +216,15 @@ internal partial class DaysCorePINVOKE {
     }
   }
 
-  [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-  static extern Microsoft.Win32.SafeHandles.SafeFileHandle CreateFile(string name, uint access, uint share, IntPtr security, uint creation, uint flags, IntPtr template);
-  [DllImport("kernel32.dll", SetLastError = true)]
-  static extern bool DeviceIoControl(Microsoft.Win32.SafeHandles.SafeFileHandle device, uint code, byte[] input, int inputSize, IntPtr output, int outputSize, out int returned, IntPtr overlapped);
-
-  /// <summary>Ejects a removable drive's medium or disc (the volume locked, dismounted, its removal allowed, then
-  /// ejected) and tells the device listeners that it went (RefreshDevices: Detach); false when the volume is in
-  /// use or cannot be ejected.</summary>
+  /// <summary>The stand-in's eject (no device is driven here): the drive leaves the known devices and the device
+  /// listeners hear that it went (Detach); the next RefreshDevices reads the drives again.</summary>
   static bool Eject(Device device) {
-    const uint LockVolume = 0x00090018, DismountVolume = 0x00090020, MediaRemoval = 0x002D4804, EjectMedia = 0x002D4808;
-    using (Microsoft.Win32.SafeHandles.SafeFileHandle volume = CreateFile(@"\\.\" + device.root.TrimEnd('\\'), 0xC0000000, 3, IntPtr.Zero, 3, 0, IntPtr.Zero)) {
-      if (volume.IsInvalid) return false;
-      int returned;
-      if (!DeviceIoControl(volume, LockVolume, null, 0, IntPtr.Zero, 0, out returned, IntPtr.Zero)
-          || !DeviceIoControl(volume, DismountVolume, null, 0, IntPtr.Zero, 0, out returned, IntPtr.Zero))
-        return false;
-      DeviceIoControl(volume, MediaRemoval, new byte[] { 0 }, 1, IntPtr.Zero, 0, out returned, IntPtr.Zero);
-      if (!DeviceIoControl(volume, EjectMedia, null, 0, IntPtr.Zero, 0, out returned, IntPtr.Zero))
-        return false;
+    Listener[] listeners;
+    lock (deviceLock) {
+      if (knownDevices != null) knownDevices.RemoveAll(d => d.root == device.root);
+      listeners = deviceListeners.ToArray();
     }
-    ILrdMediaDeviceManager_RefreshDevices(new HandleRef());
+    foreach (Listener l in listeners) l.Call(0, (int)ILrdMediaDeviceChangeListener.ChangeType.Detach, ConvertFilePathToURI(device.root));
     return true;
   }
 
