@@ -94,6 +94,8 @@ namespace Days
                 GD[LrdGlobalConst.LibraryInteractionType] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_SIDEBAR];
                 GD[LrdGlobalConst.LibraryInteractionIDString] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_CATALOG];
                 GD[LrdGlobalConst.LibraryInteractionM] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_TYPE];
+                // -ASSET goes under the scroll target, which the first view's load pages to and scrolls to, as a second launch's does.
+                GD[LrdGlobalConst.ScrollTargetAssetId] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_ASSET];
                 LrdGlobalDataName.LrdSerialize bk = new LrdSerialize();
                 var tsk = bk.ReadXml();
 
