@@ -37,6 +37,7 @@ namespace Days.ClientApplication
 
                     otb.ContextMenu = cm;
                     otb.MouseLeftDownBridge += AlbumTagClickedHook;
+                    otb.SelectedChanged += ChangeSelectSidebarItem;
 
                     LrdAlbumID albumid = null;
                     // The album is created empty. Its contents come from ExecuteSmartCatalog on a

@@ -653,6 +653,7 @@ namespace Days.ClientApplication
             ContextMenu cm = this.Resources["AlbumContextMenu"] as ContextMenu;
             e.ContextMenu = cm;
             e.MouseLeftDownBridge += AlbumTagClickedHook;
+            e.SelectedChanged += ChangeSelectSidebarItem;
             try
             {
                 using (ILrdAssetIDVector avec = new ILrdAssetIDVector())
@@ -702,6 +703,7 @@ namespace Days.ClientApplication
             ContextMenu cm = this.Resources["SmartContextMenu"] as ContextMenu;
             e.ContextMenu = cm;
             e.MouseLeftDownBridge += SmartAlbumTagClickedHook;
+            e.SelectedChanged += ChangeSelectSidebarItem;
 
 
 

@@ -400,6 +400,7 @@ namespace Days.ClientApplication
                     var menu = this.Resources["SmartContextMenu"] as ContextMenu;
                     newItem.ContextMenu = menu;
                     newItem.MouseLeftDownBridge += SmartAlbumTagClickedHook;
+                    newItem.SelectedChanged += ChangeSelectSidebarItem;
 
                     LrdSmartCatalogID id = this.GD.DB.CreateSmartCatalog(PresetText.Text);
 
