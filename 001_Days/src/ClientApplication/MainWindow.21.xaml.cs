@@ -62,6 +62,9 @@ namespace Days.ClientApplication
 
                     otb.SetCount((uint)albumNumber.Item2);
                     ChangeCurrentSidebarItem();
+                    // The new album is now the shown section, so the view is filled with it (as a click on the entry does).
+                    ClearPreview(true);
+                    UpdateThumbnailView(AssetCriteria);
 
                     if (Sidebinding != null && Sidebinding.album != null)
                     {
