@@ -626,6 +626,8 @@ namespace Days.ClientApplication
                 },
                 async (cri, DB) =>
                 {
+                    // Favourites count the clips the favourites view shows (MyFavoriteMakeCriteria: rated 1 or higher).
+                    cri = MyFavoriteMakeCriteria(new ShowTask(null, cri));
                     var assetCount = await DB.GetCountOfAssetAsync(cri, ILrdContentDB.AssetStateFilter.AI_FILTER_DISP_ONLY);
                     BeginInvokeMethod(() =>
                     { 
