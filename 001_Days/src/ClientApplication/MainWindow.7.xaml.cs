@@ -427,6 +427,8 @@ namespace Days.ClientApplication
 			setting.SetFullScreenPosition = SetFullScreenPosition;
 
 			ShowSetting(ref setting);
+			// Tags renamed or deleted on the Tag page (TagPage) leave the properties pane: it shows the selected clips again.
+			RefreshTagsAfterUpdate();
 			// フルスクリーン表示があった場合、最前面に置く
 			if (FullScreenWindow != null)
 			{
