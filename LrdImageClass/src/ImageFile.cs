@@ -91,7 +91,9 @@ namespace Days.LrdImageItem
             mediaType = type;
         }
 
-        public LrdAssetID Guid { get; set; }
+        /// <summary>The asset's id; setting it (even to itself) tells the views bound to it, so the still preview loads the asset again.</summary>
+        public LrdAssetID Guid { get { return guid; } set { guid = value; Notify("Guid"); } }
+        private LrdAssetID guid;
         public LrdAssetType AssetType { get; private set; }
         public MediaType mediaType { get; private set; }
 
