@@ -219,7 +219,12 @@ internal partial class DaysCorePINVOKE {
 
   // DaysCore.CreateMedia: the media of an asset's file.
   static IntPtr CreateMediaOfAsset(HandleRef asset) {
-    return Call(() => Put(WithGps(OpenMedia(MediaPath(Get<Asset>(asset).GetURI())), Get<Asset>(asset))));
+    return Call(() => Put(Rotated(WithGps(OpenMedia(MediaPath(Get<Asset>(asset).GetURI())), Get<Asset>(asset)), Get<Asset>(asset))));
+  }
+  // A still turned a quarter (RotateLeft) is a picture of swapped sides, so its thumbnail and preview come out turned.
+  static Media Rotated(Media m, Asset a) {
+    if (m != null && a.rotation % 180 != 0) { int w = m.Width; m.Width = m.Height; m.Height = w; }
+    return m;
   }
   // The asset's location, as the latitude array the property pane reads its latitude and longitude from.
   static Media WithGps(Media m, Asset a) {
