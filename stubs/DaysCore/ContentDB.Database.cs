@@ -157,6 +157,7 @@ internal partial class DaysCorePINVOKE {
         case "COMMENT": key = a => a.comment; break;
         case "GPS": key = a => a.gps; break;
         case "HIDDEN_CLIP": key = a => a.hidden; break;
+        case "DUPGROUPID": key = a => a.dupGroup; break;
         case "DELETE_DATE": case "DELETED_DATE": key = a => a.trashDate; break;
         default: key = a => a.id; break;
       }

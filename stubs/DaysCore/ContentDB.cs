@@ -124,6 +124,7 @@ internal partial class DaysCorePINVOKE {
     public int favorite, rotation, cx, cy;
     public Fraction rate = new Fraction();
     public bool interlaced, hidden, trashed, gps, gpx;
+    public int dupGroup;   // the group (1 on) the last duplicate search put it in, 0 none: ORDER_DUPGROUPID sorts by it
     public double latitude, longitude;
     public Dictionary<string, AdditionalInfo> infos = new Dictionary<string, AdditionalInfo>();
     public List<Asset> stills = new List<Asset>();   // the stills a still sequence stands for

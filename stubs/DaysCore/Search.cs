@@ -208,6 +208,7 @@ internal partial class DaysCorePINVOKE {
         s.notifier?.Call(0);
       }
       List<ulong[]> groups = keys.GroupBy(k => k.Key, k => k.Value).Select(g => g.ToArray()).Where(g => g.Length > 1 && g.Any(i => target.Any(a => a.id == i))).ToList();
+      lock (s.db) { foreach (Asset a in s.db.assets.Values) a.dupGroup = 0; for (int g = 0; g < groups.Count; g++) foreach (ulong i in groups[g]) s.db.assets[i].dupGroup = g + 1; }
       s.phase = ILrdDuplicateSearchProgress.DuplicateSearchProgressType.Compare;
       s.total = (uint)groups.Count;
       for (s.current = 0; s.current < groups.Count; s.current++) {
