@@ -1026,7 +1026,7 @@ namespace Days.ClientApplication
 						return LrdDetailColumnID.FileName;
 					case LrdAssetOrderSetting.ORDER_USER_DELETE_DATE:
 					case LrdAssetOrderSetting.ORDER_DELETE_DATE:
-						return LrdDetailColumnID.DeletedDate;
+						return LrdDetailColumnID.RemovedDate;
 					case LrdAssetOrderSetting.ORDER_COMMENT:
 					case LrdAssetOrderSetting.ORDER_USER_COMMENT:
 						return LrdDetailColumnID.Comment;
@@ -1074,7 +1074,7 @@ namespace Days.ClientApplication
 						return LrdDetailColumnID.ImportedDate;
 					case LrdAssetOrderSetting.ORDER_DELETED_DATE:
 					case LrdAssetOrderSetting.ORDER_USER_DELETED_DATE:
-						return LrdDetailColumnID.RemovedDate;
+						return LrdDetailColumnID.DeletedDate;
 					case LrdAssetOrderSetting.ORDER_CHANNELS:
 					case LrdAssetOrderSetting.ORDER_USER_CHANNELS:
 						return LrdDetailColumnID.Channel;
