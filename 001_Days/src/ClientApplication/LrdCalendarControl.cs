@@ -390,6 +390,8 @@ namespace Days.ClientApplication
 
 			// CancellationToken.None lets the placeholders be added even after Cancel, so the grid
 			// never stays half built.
+			// The month's earlier days go first: the placeholders replace them, one per day.
+			_PhotoList.NoNotifyClear();
 			await _PhotoList.AddRangeAsync(result.Item2, CancellationToken.None, false);
 
 			EventCleanUp.Set();
