@@ -149,4 +149,11 @@ public class ILrdAssetReader : IDisposable {
     return ret;
   }
 
+  /// <summary>The duplicate group the last duplicate search put the asset in (1 on), 0 for none.</summary>
+  public virtual int GetDupGroupID() {
+    int ret = DaysCorePINVOKE.ILrdAssetReader_GetDupGroupID(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

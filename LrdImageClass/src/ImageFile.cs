@@ -42,7 +42,7 @@ namespace Days.LrdImageItem
         }
 
         /// <summary>
-        /// Reads name, path, comment, size, favourite, GPS and hidden state, frame rate, type and shooting
+        /// Reads name, path, comment, size, favourite, GPS and hidden state, duplicate group, frame rate, type and shooting
         /// date of the asset; a date given here (not MinValue) stands instead of the shooting
         /// date. While the offline thread runs, it then looks whether the file exists.
         /// </summary>
@@ -60,6 +60,7 @@ namespace Days.LrdImageItem
                 favorite = reader.GetFavorite();
                 HaveGPS = reader.HaveGpsLocation();
                 nonDisplay = reader.IsNonDisplay();
+                DupGroupID = reader.GetDupGroupID();
                 AssetType = reader.GetAssetType();
                 using (CtsFraction rate = reader.GetFrameRate())
                 {

@@ -1018,6 +1018,10 @@ internal partial class DaysCorePINVOKE {
     return Call(() => Get<Asset>(self).hidden);
   }
 
+  internal static int ILrdAssetReader_GetDupGroupID(HandleRef self) {
+    return Call(() => Get<Asset>(self).dupGroup);
+  }
+
   internal static void delete_ILrdAsset(HandleRef jarg1) {
     Delete(jarg1);
   }
