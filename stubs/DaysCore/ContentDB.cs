@@ -237,7 +237,8 @@ internal partial class DaysCorePINVOKE {
     public string GetName() { return name; }
     public void SetName(string name) { this.name = name; }
     public Time GetImportDate() { return new Time(date); }
-    public Time GetDeletedDate() { return new Time(deleted); }
+    // A log whose files were never deleted has no deleted date (null), which the history's Deleted-date column leaves blank.
+    public Time GetDeletedDate() { return deleted == default(DateTime) ? null : new Time(deleted); }
     public string GetFormatName() { return format; }
     public string GetImportDestinationURI() { return destination; }
     public ILrdImportLog.LrdImportLogProcessType GetImportType() { return type; }
