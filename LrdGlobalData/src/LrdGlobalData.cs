@@ -104,7 +104,9 @@ namespace Days.LrdGlobalDataName
             AddTask(task, name);
             try
             {
-                return Tuple.Create(false, await task);
+                // Resumed off the caller's context, so a caller that waits on the result on the UI
+                // thread (the import history's search, UpdateHistorySearchCondition) is not blocked for ever.
+                return Tuple.Create(false, await task.ConfigureAwait(false));
             }
             catch (Exception)
             {
