@@ -108,7 +108,7 @@ namespace Days.ClientApplication
         /// </summary>
         private async void ImportHistory_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.ImportSearchBar))
+            if (this.CheckOpenedSmartSearchBar(Days.LrdConstant.LrdViewRowDefine.SmartSearchBar))
             {
                 this.CloseSearchBar(true);
             }
