@@ -68,6 +68,7 @@ internal partial class DaysCorePINVOKE {
         Asset first = stills[0];
         seq = new Asset { db = this, id = NewId(), path = first.path, name = first.name, type = LrdAssetType.Video, clip = LrdClipType.ClipType_Still_Sequence,
           shoot = first.shoot, lastWrite = first.lastWrite, size = (ulong)stills.Sum(a => (decimal)a.size), cx = first.cx, cy = first.cy, stills = stills };
+        seq.rate.num = Media.FrameRate;   // a new sequence plays at the media layer's rate until the properties pane sets another
         foreach (Asset a in stills) assets.Remove(a.id);
         assets[seq.id] = seq;
       }

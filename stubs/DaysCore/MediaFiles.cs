@@ -29,6 +29,7 @@ internal partial class DaysCorePINVOKE {
     public uint Channels, SamplesPerSec;
     public long TotalSamples;
     public double[] Gps;            // the asset's stored location (latitude, longitude), null when it has none
+    public Fraction Rate;           // a still sequence's frame rate (its asset's), null for a file of its own
     public string Uri { get { return new System.Uri(Path).AbsoluteUri; } }
   }
 
@@ -219,7 +220,12 @@ internal partial class DaysCorePINVOKE {
 
   // DaysCore.CreateMedia: the media of an asset's file.
   static IntPtr CreateMediaOfAsset(HandleRef asset) {
-    return Call(() => Put(Rotated(WithGps(OpenMedia(MediaPath(Get<Asset>(asset).GetURI())), Get<Asset>(asset)), Get<Asset>(asset))));
+    return Call(() => Put(Sequenced(Rotated(WithGps(OpenMedia(MediaPath(Get<Asset>(asset).GetURI())), Get<Asset>(asset)), Get<Asset>(asset)), Get<Asset>(asset))));
+  }
+  // A still sequence plays as a movie of its stills, one frame each, at the rate set on the sequence.
+  static Media Sequenced(Media m, Asset a) {
+    if (m != null && a.clip == LrdClipType.ClipType_Still_Sequence) { m.Kind = MediaKind.Video; m.TotalFrames = a.stills.Count; m.Rate = a.GetFrameRate(); }
+    return m;
   }
   // A still turned a quarter (RotateLeft) is a picture of swapped sides, so its thumbnail and preview come out turned.
   static Media Rotated(Media m, Asset a) {
@@ -381,7 +387,7 @@ internal partial class DaysCorePINVOKE {
   internal static void delete_ICtsVideoInfo(HandleRef h) { Delete(h); }
   internal static string ICtsVideoInfo_GetVideoFormat(HandleRef h) { return Path.GetExtension(M(h).Path).TrimStart('.').ToUpperInvariant(); }
   internal static int ICtsVideoInfo_GetFieldOrder(HandleRef h) { return 2; } // progressive
-  internal static IntPtr ICtsVideoInfo_GetFrameRate(HandleRef h) { return NewFraction((M(h).Kind == MediaKind.Still) ? 0 : Media.FrameRate, 1); }
+  internal static IntPtr ICtsVideoInfo_GetFrameRate(HandleRef h) { return M(h).Rate != null ? NewFraction(M(h).Rate.num, M(h).Rate.den) : NewFraction((M(h).Kind == MediaKind.Still) ? 0 : Media.FrameRate, 1); }
   internal static int ICtsVideoInfo_GetTotalFrames(HandleRef h) { return M(h).TotalFrames; }
   internal static IntPtr ICtsVideoInfo_GetFrameSize(HandleRef h) { return NewSize(M(h).Width, M(h).Height); }
   internal static void delete_ICtsAudioInfo(HandleRef h) { Delete(h); }
