@@ -218,24 +218,21 @@ internal partial class DaysCorePINVOKE {
   static IntPtr Video(Media m) { return (m.Kind != MediaKind.Audio) ? Put(m) : IntPtr.Zero; } // a still is a picture without a rate
   static IntPtr Audio(Media m) { return (m.Channels > 0) ? Put(m) : IntPtr.Zero; }
 
-  // DaysCore.CreateMedia: the media of an asset's file.
+  // DaysCore.CreateMedia: the media of an asset's file, as the asset has changed it. A still turned a quarter
+  // (RotateLeft) is a picture of swapped sides, so its thumbnail and preview come out turned; the asset's location
+  // is the latitude array the property pane reads its latitude and longitude from; a still sequence plays as a
+  // movie of its stills, one frame each, at the rate set on the sequence.
   static IntPtr CreateMediaOfAsset(HandleRef asset) {
-    return Call(() => Put(Sequenced(Rotated(WithGps(OpenMedia(MediaPath(Get<Asset>(asset).GetURI())), Get<Asset>(asset)), Get<Asset>(asset)), Get<Asset>(asset))));
-  }
-  // A still sequence plays as a movie of its stills, one frame each, at the rate set on the sequence.
-  static Media Sequenced(Media m, Asset a) {
-    if (m != null && a.clip == LrdClipType.ClipType_Still_Sequence) { m.Kind = MediaKind.Video; m.TotalFrames = a.stills.Count; m.Rate = a.GetFrameRate(); }
-    return m;
-  }
-  // A still turned a quarter (RotateLeft) is a picture of swapped sides, so its thumbnail and preview come out turned.
-  static Media Rotated(Media m, Asset a) {
-    if (m != null && a.rotation % 180 != 0) { int w = m.Width; m.Width = m.Height; m.Height = w; }
-    return m;
-  }
-  // The asset's location, as the latitude array the property pane reads its latitude and longitude from.
-  static Media WithGps(Media m, Asset a) {
-    if (m != null && a.gps) m.Gps = new double[] { a.latitude, a.longitude, 0 };
-    return m;
+    return Call(() => {
+      Asset a = Get<Asset>(asset);
+      Media m = OpenMedia(MediaPath(a.GetURI()));
+      if (m != null) {
+        if (a.rotation % 180 != 0) { int w = m.Width; m.Width = m.Height; m.Height = w; }
+        if (a.gps) m.Gps = new double[] { a.latitude, a.longitude, 0 };
+        if (a.clip == LrdClipType.ClipType_Still_Sequence) { m.Kind = MediaKind.Video; m.TotalFrames = a.stills.Count; m.Rate = a.GetFrameRate(); }
+      }
+      return Put(m);
+    });
   }
   internal static IntPtr CreateMedia__SWIG_0(HandleRef asset, HandleRef tm, HandleRef settings) { return CreateMediaOfAsset(asset); }
   internal static IntPtr CreateMedia__SWIG_1(HandleRef asset, HandleRef tm) { return CreateMediaOfAsset(asset); }
