@@ -15,5 +15,6 @@ namespace Days.LrdImageItem
         Unknown,
         AnalyzeFailed,
         eDocumentType,
+        LIBRARY,
     }
 }

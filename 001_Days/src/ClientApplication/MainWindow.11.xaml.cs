@@ -136,6 +136,7 @@ namespace Days.ClientApplication
         {
 #pragma warning restore 1998
 
+            UIElement_OnMouseMove(sender, e);
             return;
         }
 

@@ -38,11 +38,11 @@ namespace Days.ClientApplication
                 try
                 {
 
-                    // Under the person sidebar the drop is read as folder ids and sent to the
+                    // Under the folder sidebar the drop is read as folder ids and sent to the
                     // copy-or-register prompt; in every other sidebar it is read as asset ids and
                     // added to the album directly.
                     if ((LrdCurrentSideBar) this.GD[LrdGlobalConst.CurrentSideBar] ==
-                        LrdCurrentSideBar.PersonRoot)
+                        LrdCurrentSideBar.FileSystem)
                     {
 
                         var dataFav = e.Data.GetData("AssetsFolder") as IEnumerable<ulong>;
