@@ -19,7 +19,7 @@ namespace Days.LrdGlobalDataName
         public double Window_Size_Width = 1280;
         public double Window_Size_Height = 800;
         public int WindowStateValue = 0;
-        public double ZoomSlider = 0;
+        public double ZoomSlider = 1;
         public double CalendarSlider = 0;
         public string CurrentView = "modeThumbnail";
         public string CurrentSelectedSideItem = "All";
