@@ -188,12 +188,13 @@ internal partial class DaysCorePINVOKE {
       return new Vec(Sort(Query(c, f), o).Skip((int)offset).Take((int)limit).Select(IdTime));
     }
 
-    /// <summary>The days that have assets, newest first, each with its assets in shooting order.</summary>
-    IEnumerable<DayGroup> Days(Criteria c, Filter f) {
-      return Query(c, f).GroupBy(a => a.shoot.Date).OrderByDescending(g => g.Key)
-        .Select(g => new DayGroup { times = new Vec(g.OrderBy(a => a.shoot).ThenBy(a => a.id).Select(IdTime)) });
+    /// <summary>The days that have assets, newest first, each with its assets in shooting order. offset
+    /// and limit count assets, as the timeline's pages do (AssetCountOf1Page, TotalCount).</summary>
+    IEnumerable<DayGroup> Days(Criteria c, Filter f, uint offset = 0, uint limit = int.MaxValue) {
+      return Query(c, f).OrderByDescending(a => a.shoot.Date).ThenBy(a => a.shoot).ThenBy(a => a.id).Skip((int)offset).Take((int)limit)
+        .GroupBy(a => a.shoot.Date).Select(g => new DayGroup { times = new Vec(g.Select(IdTime)) });
     }
-    public Vec GetAssetIDTimeDayGroups(uint offset, uint limit, Criteria c, Filter f) { return new Vec(Days(c, f).Skip((int)offset).Take((int)limit)); }
+    public Vec GetAssetIDTimeDayGroups(uint offset, uint limit, Criteria c, Filter f) { return new Vec(Days(c, f, offset, limit)); }
     public Vec GetCalendarDay(Criteria c, Filter f) { return new Vec(Days(c, f)); }
 
     IEnumerable<Asset> Of(Vec ids) { lock (this) return ids.Ids().Where(assets.ContainsKey).Select(i => assets[i]).ToList(); }
