@@ -428,7 +428,7 @@ namespace Days.ClientApplication
             SetNumberOfAsset(147u);
         }
 
-        private async void SetFavoriteAsset(IEnumerable<ulong> ids, int level)
+        internal async void SetFavoriteAsset(IEnumerable<ulong> ids, int level)
         {
             LoadingMarker.Begin();
 

@@ -1412,6 +1412,17 @@ namespace Days.ClientApplication
 
 		private void MyfavoriteClick(object sender, MouseButtonEventArgs e)
 		{
+			// The star's place among the five is the rating (1-5). A row outside the selection is
+			// selected first, as Favorite_Click does; the selection is rated.
+			Image star = sender as Image;
+			ImageFile file = star?.DataContext as ImageFile;
+			MainWindow mainWindow = Application.Current.MainWindow as MainWindow;
+			if (file == null || mainWindow == null)
+				return;
+			e.Handled = true;
+			if (!DetailView.SelectedItems.Contains(file))
+				DetailView.SelectedItem = file;
+			mainWindow.SetFavoriteAsset(GetSelectedList(), ((Panel)star.Parent).Children.IndexOf(star) + 1);
 		}
 
 		#region ContextMenu EventHandler
