@@ -220,8 +220,7 @@ namespace Days.ClientApplication
 
                 GVC.Header = GVCH;
                 GVC.Width = funcTable.DefaultWidth;
-                // The column ID is stored in the header's Tag so the click handler can tell which
-                // column was pressed.
+                // The column ID is stored in the header's Tag; the click handler sorts by the column's cell binding.
                 GVCH.Tag = l.Key;
                 if (funcTable.Template != null)
                 {
@@ -381,6 +380,17 @@ namespace Days.ClientApplication
 
         protected void HistoryItem_Click(object sender, RoutedEventArgs e)
         {
+            // The list's view is sorted by the path its cell template binds (the name's TextBox,
+            // the others' TextBlock); a second click on the same header reverses the order.
+            FrameworkElement cell = (sender as GridViewColumnHeader)?.Column?.CellTemplate?.LoadContent() as FrameworkElement;
+            if (cell == null)
+                return;
+            string path = System.Windows.Data.BindingOperations.GetBinding(cell, cell is TextBox ? TextBox.TextProperty : TextBlock.TextProperty).Path.Path;
+            SortDescriptionCollection sorts = ImportHistroyView.Items.SortDescriptions;
+            ListSortDirection direction = sorts.Count > 0 && sorts[0].PropertyName == path && sorts[0].Direction == ListSortDirection.Ascending
+                ? ListSortDirection.Descending : ListSortDirection.Ascending;
+            sorts.Clear();
+            sorts.Add(new SortDescription(path, direction));
         }
 
         /// <summary>
