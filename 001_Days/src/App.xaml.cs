@@ -96,6 +96,8 @@ namespace Days
                 GD[LrdGlobalConst.LibraryInteractionM] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_TYPE];
                 // -ASSET goes under the scroll target, which the first view's load pages to and scrolls to, as a second launch's does.
                 GD[LrdGlobalConst.ScrollTargetAssetId] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_ASSET];
+                // "/import <path>" goes under the watch folder, whose device the sidebar's folder tree opens at (MakeTreeView).
+                GD[LrdGlobalConst.MOUNT_WATCH_FOLDER] = GD[LrdGlobalConst.LRD_GLOBAL_COMMANDLINE_ARG_IMPORT1];
                 LrdGlobalDataName.LrdSerialize bk = new LrdSerialize();
                 var tsk = bk.ReadXml();
 
