@@ -270,7 +270,7 @@ namespace Days.ClientApplication
 
         }
 
-        // MakeAlbumPane and SetNumberOfAssetAllSmart: their only caller was the other version's NewAlbumFromSmart; they count a 'new create' entry (SideBind.newCreate) that the sidebar does not have (the smart catalogs are counted by CalcNumberofAssetItemForAlbumDisp).
+        // MakeAlbumPane and SetNumberOfAssetAllSmart: their only caller was the other version's NewAlbumFromSmart; they count a 'new create' entry (SideBind.newCreate) that the sidebar does not have (the smart catalogs are counted by SetNumberOfAssetSmart).
         /// <summary>
         /// 新規アルバムを作成する
         /// </summary>

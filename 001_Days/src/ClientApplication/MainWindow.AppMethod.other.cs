@@ -3,7 +3,7 @@ namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // sSetAlbumCount: no caller; another version's album tree (LrdCustomTreeViewItem exists nowhere); the album counts come from SetNumberOfAssetAllSmart.
+        // sSetAlbumCount: no caller; another version's album tree (LrdCustomTreeViewItem exists nowhere); the sidebar's counts come from SetNumberOfAssetAlbumFromItem (albums) and SetNumberOfAssetSmart (smart catalogs).
         /// <summary>
         /// Counts run on SetNumberTF off the UI thread. SetCount is applied only when bUpdate is
         /// true, and the counts are still returned either way. Returns null when the smart sidebar
