@@ -220,7 +220,8 @@ namespace Days.ClientApplication
 
                 GVC.Header = GVCH;
                 GVC.Width = funcTable.DefaultWidth;
-                // The column ID is stored in the header's Tag; the click handler sorts by the column's cell binding.
+                // The column ID is stored in the header's Tag so the click handler can tell which
+                // column was pressed.
                 GVCH.Tag = l.Key;
                 if (funcTable.Template != null)
                 {
