@@ -37,6 +37,14 @@ using Days.LrdGlobalDataName;namespace Days.ClientApplication
             this.SearchPanel = sp;
             popUpSearch = popUp;
 
+            favoriteMenu.Text = Properties.Resources.RES_v03_strRating;
+            TagText.Text = Properties.Resources.RES_strTags;
+            AlbumText.Text = Properties.Resources.RES_strAlbum;
+            CommentText.Text = Properties.Resources.RES_strComment;
+            GPStext.Text = Properties.Resources.RES_strSearchGps;
+            DupText.Text = Properties.Resources.RES_v07_strSearchDup;
+            lsSelectSearch.SelectionChanged += lsSelectSearch_SelectionChanged;
+
             // In the favorites management side bar the album entry is removed from the search
             // choices.
             if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.FAV_MANAGE)
@@ -61,6 +69,65 @@ using Days.LrdGlobalDataName;namespace Days.ClientApplication
             text.TextChanged += TextChange;
 
             SearchPanel.Children.Add(text);
+        }
+
+        /// <summary>
+        /// A chosen entry puts its chip or field at the end of the search area: Rating a
+        /// favourite chip at one star followed by a new search box (NewItemCreate), as a box after
+        /// a chip is what Backspace and a click on the area expect; Tags, Album and Comment a
+        /// "tag:", "album:" or "comment:" box followed by a box for the value, suggesting the
+        /// library's tag values or album names; GPS a "gps:" box. The choice is then cleared, the
+        /// popup closes and the search runs. The duplicates entry adds nothing: no search reads
+        /// it.
+        /// </summary>
+        private void lsSelectSearch_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            object item = lsSelectSearch.SelectedItem;
+            if (item == null || item == DupText)
+                return;
+
+            if (item == favoriteMenu)
+            {
+                LrdSearchFavorite fav = new LrdSearchFavorite();
+                fav.SetFavoriteLevel(1);
+                fav.ChangeEvent = favoriteControlChangeValue;
+                SearchPanel.Children.Add(fav);
+                if (NewItemCreate != null)
+                {
+                    NewItemCreate();
+                }
+            }
+            else if (item == GPStext)
+            {
+                AddSearch(new TextBox() { Text = Properties.Resources.RES_strSearchGps_tag });
+            }
+            else
+            {
+                string type = item == TagText ? Properties.Resources.RES_strSearchTag_tag :
+                    item == AlbumText ? Properties.Resources.RES_strSearchTag_ablum : Properties.Resources.RES_strSearchTag_comment;
+                AddSearch(new TextBox() { Text = type });
+
+                LrdAutoCompleteBox value = new LrdAutoCompleteBox(true);
+                value.KeyUp += NewInputKey;
+                ILrdContentDB db = LrdGlobalData.GetInstance().DB;
+                SortedSet<string> list = new SortedSet<string>();
+                if (item == TagText)
+                {
+                    foreach (LrdTagID id in db.GetTagIDs())
+                        list.Add(db.GetTag(id).GetValue());
+                }
+                else if (item == AlbumText)
+                {
+                    foreach (LrdAlbumID id in db.GetAlbumIDs())
+                        list.Add(db.GetAlbum(id).GetName());
+                }
+                value.ItemsSource = list;
+                SearchPanel.Children.Add(value);
+            }
+
+            lsSelectSearch.SelectedItem = null;
+            popUpSearch.IsOpen = false;
+            favoriteControlChangeValue();
         }
 
         /// <summary>

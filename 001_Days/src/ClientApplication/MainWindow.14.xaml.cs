@@ -46,7 +46,7 @@ namespace Days.ClientApplication
         void Loaded_mainWindow(object sender, RoutedEventArgs e)
         {
             // Sidebarの検索パネルのイベント登録
-            SearchGrid.MouseLeftButtonDown += SerchMouseLeftDown;
+            SearchGrid.MouseLeftButtonDown += SearchGrid_MouseLeftButtonDown;
 
             if (ap.mainEnableEvent != null)
             {

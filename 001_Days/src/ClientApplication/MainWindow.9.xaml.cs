@@ -496,6 +496,36 @@ namespace Days.ClientApplication
             }
         }
 
+        /// <summary>
+        /// A click on the search area does what SerchMouseLeftDown does, then opens the list of
+        /// search choices (favourite, tag, album, comment, GPS) under the area. The popup and its
+        /// page are made at the first click.
+        /// </summary>
+        private void SearchGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            SerchMouseLeftDown(sender, e);
+
+            if (popSearch == null)
+            {
+                popSearch = new Popup();
+
+                Frame frame = new Frame();
+                popSearch.Child = frame;
+                popSearch.AllowsTransparency = true;
+                popSearch.StaysOpen = false;
+
+                SearchListPage page = new SearchListPage(frame, SearchTextArea, popSearch);
+                page.TextKeyUp += SerchBox_KeyUp;
+                page.PreviewTextKeyDown += SerchBox_PreviewKeyDown;
+                page.TextChange += TextChangedEvent;
+                page.NewItemCreate = AddNewSearchItem;
+
+                frame.Navigate(page);
+                popSearch.PlacementTarget = SearchTextArea;
+            }
+            popSearch.IsOpen = true;
+        }
+
         internal void AddNewSearchItem()
         {
             TextBox newItem = new TextBox();
