@@ -499,7 +499,8 @@ namespace Days.ClientApplication
         /// <summary>
         /// A click on the search area does what SerchMouseLeftDown does, then opens the list of
         /// search choices (favourite, tag, album, comment, GPS) under the area. The popup and its
-        /// page are made at the first click.
+        /// page are made at the first click. The popup stays open until the page loses focus or
+        /// the window takes the mouse (Mainwindow_GetMousecapture).
         /// </summary>
         private void SearchGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -512,7 +513,6 @@ namespace Days.ClientApplication
                 Frame frame = new Frame();
                 popSearch.Child = frame;
                 popSearch.AllowsTransparency = true;
-                popSearch.StaysOpen = false;
 
                 SearchListPage page = new SearchListPage(frame, SearchTextArea, popSearch);
                 page.TextKeyUp += SerchBox_KeyUp;
