@@ -76,9 +76,9 @@ using Days.LrdGlobalDataName;namespace Days.ClientApplication
         /// favourite chip at one star followed by a new search box (NewItemCreate), as a box after
         /// a chip is what Backspace and a click on the area expect; Tags, Album and Comment a
         /// "tag:", "album:" or "comment:" box followed by a box for the value, suggesting the
-        /// library's tag values or album names; GPS a "gps:" box. The choice is then cleared, the
-        /// popup closes and the search runs. The duplicates entry adds nothing: no search reads
-        /// it.
+        /// library's tag values (as the tag editor does, LrdTagLabel.GetTagList) or album names;
+        /// GPS a "gps:" box. The choice is then cleared, the popup closes and the search runs. The
+        /// duplicates entry adds nothing: no search reads it.
         /// </summary>
         private void lsSelectSearch_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -110,13 +110,8 @@ using Days.LrdGlobalDataName;namespace Days.ClientApplication
                 LrdAutoCompleteBox value = new LrdAutoCompleteBox(true);
                 value.KeyUp += NewInputKey;
                 ILrdContentDB db = LrdGlobalData.GetInstance().DB;
-                SortedSet<string> list = new SortedSet<string>();
-                if (item == TagText)
-                {
-                    foreach (LrdTagID id in db.GetTagIDs())
-                        list.Add(db.GetTag(id).GetValue());
-                }
-                else if (item == AlbumText)
+                SortedSet<string> list = item == TagText ? LrdTagLabel.GetTagList() : new SortedSet<string>();
+                if (item == AlbumText)
                 {
                     foreach (LrdAlbumID id in db.GetAlbumIDs())
                         list.Add(db.GetAlbum(id).GetName());

@@ -148,7 +148,7 @@ namespace Days.JalveRio
         /// Only tags with an empty category name contribute their value. Tags whose lookup throws
         /// ILrdCoreException are skipped, and the set removes duplicates.
         /// </summary>
-        private SortedSet<string> GetTagList()
+        public static SortedSet<string> GetTagList()
         {
             ILrdContentDB db = LrdGlobalData.GetInstance().DB;
             ILrdTagIDVector ids = db.GetTagIDs();
@@ -346,7 +346,7 @@ namespace Days.JalveRio
 
                         this.auText.TextFilter += this.ContainedFilter;
 
-                        this.SetItemSource(this.GetTagList());
+                        this.SetItemSource(GetTagList());
                         this.auText.Text = this.Tex;
                         this.auText.Tag = this.Tag;
 
