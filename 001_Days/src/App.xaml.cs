@@ -168,7 +168,7 @@ namespace Days
                             // finish here, because the culture passed to LrdCoreInitialize comes
                             // from it.
                             tsk.Wait();
-                            CultureInfo hoge = GetCultureInfoFromXML();
+                            CultureInfo hoge = GetCultureInfoFromXML() ?? Days.Properties.Resources.Culture ?? CultureInfo.CurrentUICulture;
                             DaysCore.LrdCoreInitialize(hoge.ToString());
 
                             LrdDaysCoreSettings.UpdateAllSettings();
