@@ -100,7 +100,7 @@ namespace Days.ClientApplication
 				{
 					List<double> datForTrack_ = new List<double>();
 
-					using (var stream = new FileStream(path, FileMode.Open))
+					using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read))
 					{
 						bool bGpx11 = false;
 						var readerSettings = new XmlReaderSettings() { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
