@@ -168,7 +168,12 @@ namespace Days.ClientApplication
         private void LrdCalendarView_Loaded(object sender, RoutedEventArgs e)
         {
             CultureResources.UpdateCultureInfo += this.ChangeCultureInfo;
-            GD.PL.CollectionChanged += PL_CollectionChanged;
+            if (GD.PL != null)
+            {
+                GD.PL.CollectionChanged += PL_CollectionChanged;
+                if (GD.PL.Count > 0)
+                    MinimumDate = GD.PL.Min(p => p.DTime.Date);
+            }
             
             var sl = GetZoomSlider();
             if (sl != null)
