@@ -149,7 +149,7 @@ namespace Days.ClientApplication {
                 // the default web browser instead. With six decimal places, 35.6812345 becomes
                 // "35.681235".
                 if (this.WebB.Width == 0) {
-                    string url = linkRes.latitude.ToString("0.######") + "," + linkRes.longitude.ToString("0.######");
+                    string url = linkRes.latitude.ToString("0.######", System.Globalization.CultureInfo.InvariantCulture) + "," + linkRes.longitude.ToString("0.######", System.Globalization.CultureInfo.InvariantCulture);
                     Process.Start(new System.Diagnostics.ProcessStartInfo("http://maps.google.com/maps?q=" + url));
                 }
                 else {
@@ -288,12 +288,13 @@ namespace Days.ClientApplication {
                 await log.SaveResultToDB();
 
             } catch {
+                return;
             } finally {
                 GPXLoading.Finish();
             }
 
-            // The dialog closes with true even when saving threw, because the exception is
-            // swallowed above.
+            // The dialog closes with true only when saving completed; if saving threw, it stays
+            // open.
             DialogResult = true;
         }
 
