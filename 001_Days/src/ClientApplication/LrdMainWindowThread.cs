@@ -491,12 +491,16 @@ namespace Days.ClientApplication
 						// header 5/2, 5/2 09:00] and a new 5/3 12:00 item lands at index 2.
 						ImageFile retValue = PL.FirstOrDefault( p => ( p.mediaType != MediaType.Header_Date && p.DTime < iFile.DTime ) || ( p.mediaType == MediaType.Header_Date &&  p.DTime.Date < iFile.DTime.Date) );
 						
-						// Nothing older exists, so the item and a header for its date are appended
-						// at the end.
+						// Nothing older exists, so the item is appended at the end, after a header
+						// for its date unless the last item already has that date.
 						if (retValue == null)
 						{
-							ImageFile itemDT = ImageFile.CreateDateTimeHeader( iFile.DTime, 1, 1 );
-							GD.PL.baseAdd( itemDT );
+							ImageFile lastItem = PL.LastOrDefault();
+							if (lastItem == null || lastItem.DTime.Date != iFile.DTime.Date)
+							{
+								ImageFile itemDT = ImageFile.CreateDateTimeHeader( iFile.DTime, 1, 1 );
+								GD.PL.baseAdd( itemDT );
+							}
 							GD.PL.baseAdd( iFile );
 						}
 						else
