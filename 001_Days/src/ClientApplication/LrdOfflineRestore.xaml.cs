@@ -238,8 +238,16 @@ namespace Days.ClientApplication
                         // can also enable it through SetOKButtonEnable.
                         OKButton.IsEnabled = true;
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        var failed = List.FirstOrDefault(p => p.AssetID == assetid);
+                        if (failed != null)
+                        {
+                            failed.LoadingConsistency = false;
+                            failed.LoadingPath = false;
+                        }
+                        OKButton.IsEnabled = true;
+                        System.Windows.MessageBox.Show(this, ex.Message);
                     }
                 }
             }
@@ -423,17 +431,21 @@ namespace Days.ClientApplication
 
                 await GD.TaskStart(Task.Run(() => restoreOffline.Execute()), "").ConfigureAwait(true);
             }
-            catch (System.ApplicationException )
+            catch (System.ApplicationException ex)
             {
+                System.Windows.MessageBox.Show(this, ex.Message);
             }
-            catch (System.NullReferenceException )
+            catch (System.NullReferenceException ex)
             {
+                System.Windows.MessageBox.Show(this, ex.Message);
             }
-            catch (System.InvalidOperationException )
+            catch (System.InvalidOperationException ex)
             {
+                System.Windows.MessageBox.Show(this, ex.Message);
             }
-            catch (System.AggregateException )
+            catch (System.AggregateException ex)
             {
+                System.Windows.MessageBox.Show(this, ex.Message);
             }
             finally
             {
