@@ -283,6 +283,7 @@ namespace Days.ClientApplication
             // the listener. The previous player is unregistered only when null is passed.
             if (m_pListenner != null)
             {
+                m_pListenner.NotifyPlayer -= notify;
                 m_pListenner.NotifyPlayer += notify;
             }
             if (player != null)
