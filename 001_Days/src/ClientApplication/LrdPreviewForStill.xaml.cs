@@ -82,6 +82,7 @@ namespace Days.ClientApplication
                 // Unregistration uses the popup's owner, the same window the handlers were
                 // registered on.
                 RegisterPopupControls(_popupMenu.Owner, false);
+                _popupMenu = null;
             }
         }
 
