@@ -229,6 +229,7 @@ namespace Days.ClientApplication
             {
                 _popupControl.Close();
                 RegisterPopupControls(_popupControl.Owner, false);
+                _popupControl = null;
             }
 
             this.Dispose();
@@ -243,6 +244,13 @@ namespace Days.ClientApplication
                 MainWindow mainwindow = System.Windows.Application.Current.MainWindow as MainWindow;
                 if (mainwindow == null)
                     return;
+
+                if (_playerControl == null)
+                {
+                    _playerControl = new LrdPlayerControl();
+                    _playerControl.Margin = new Thickness(10);
+                    disposed = false;
+                }
 
                 Player = mainwindow.GetPlayerInstance();
 				// If the main window returns no player, the NullReferenceException ends setup
@@ -762,11 +770,11 @@ namespace Days.ClientApplication
             }
             catch(NullReferenceException)
             {
-
+                LoadingMarker.Finish();
             }
             catch (ILrdCoreException)
             {
-
+                LoadingMarker.Finish();
             }
             
         }
