@@ -127,7 +127,7 @@ namespace Days.ClientApplication
             }
             catch (CultureNotFoundException)
             {
-                var cultureInfo = CultureInfo.CurrentUICulture;
+                strLanguage = CultureInfo.CurrentUICulture.Name;
             }
             // Shows the stored language's own display name; the combo box only has a match if that
             // name was added to the list above.
