@@ -70,6 +70,7 @@ namespace Days.ClientApplication
         /// </summary>
         public LrdThumbnailViewBase()
         {
+            this.Loaded += new RoutedEventHandler(load);
             this.Unloaded += new RoutedEventHandler(unload);
             this.PreviewKeyDown += new KeyEventHandler(ThumnailListBox_KeyDown);
             this.Drop += new DragEventHandler(ListBox_DropItems);
@@ -91,6 +92,21 @@ namespace Days.ClientApplication
             this.Drop -= new DragEventHandler(ListBox_DropItems);
             this.MouseDoubleClick -= new MouseButtonEventHandler(ThumbNail_MouseDoubleClick);
             this.DragOver -= new DragEventHandler(ThumbNail_DragMove);
+        }
+
+        /// <summary>
+        /// イベント登録.
+        /// </summary>
+        /// <param name="sender"> 呼出しもと </param>
+        /// <param name="e">引数</param>
+        private void load(object sender, RoutedEventArgs e)
+        {
+            this.unload(sender, e);
+            this.Unloaded += new RoutedEventHandler(unload);
+            this.PreviewKeyDown += new KeyEventHandler(ThumnailListBox_KeyDown);
+            this.Drop += new DragEventHandler(ListBox_DropItems);
+            this.MouseDoubleClick += new MouseButtonEventHandler(ThumbNail_MouseDoubleClick);
+            this.DragOver += new DragEventHandler(ThumbNail_DragMove);
         }
 
         /// <summary>
