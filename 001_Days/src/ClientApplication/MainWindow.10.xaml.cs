@@ -624,8 +624,7 @@ namespace Days.ClientApplication
         /// <param name="addheight"></param>
         internal void AddHeightImportBar(double addheight)
         {
-            // The row grows from its current height by addheight. The end value is a star length,
-            // so its meaning depends on the other rows in the grid.
+            // The row grows from its current height by addheight. The end value is a pixel length.
             ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[1].ActualHeight,
             ThumbnailViewPane.RowDefinitions[1].ActualHeight + addheight, 1);
         }
@@ -779,7 +778,7 @@ namespace Days.ClientApplication
         {
             GridLengthAnimation animation = new GridLengthAnimation();
             // Only row 2 gets the Stop fill and the Completed handler. Other rows keep the
-            // star-valued end of the animation, held by the animation itself.
+            // pixel-valued end of the animation, held by the animation itself.
             if (RowNo == 2)
             {
                 animation.Completed += AnimiationCompletedHeigth;
@@ -788,7 +787,7 @@ namespace Days.ClientApplication
             }
 
             animation.From = new GridLength(origHeigh, GridUnitType.Pixel);
-            animation.To = new GridLength(_distHegiht, GridUnitType.Star);
+            animation.To = new GridLength(_distHegiht, GridUnitType.Pixel);
             Timeline.SetDesiredFrameRate(animation, 60);
             animation.Duration = new Duration(TimeSpan.FromMilliseconds(200));
             rowtarget = grid.RowDefinitions[RowNo];
