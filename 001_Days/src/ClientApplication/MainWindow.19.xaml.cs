@@ -46,6 +46,11 @@ namespace Days.ClientApplication
                     {
 
                         var dataFav = e.Data.GetData("AssetsFolder") as IEnumerable<ulong>;
+                        if (dataFav == null)
+                        {
+                            return;
+                        }
+
                         var option =
                             new Dictionary<LrdCopyParamType, object>();
                         option.Add(LrdCopyParamType.Catalog, id);
@@ -55,6 +60,11 @@ namespace Days.ClientApplication
                     else
                     {
                         var data = e.Data.GetData("Assets") as IEnumerable<ulong>;
+                        if (data == null)
+                        {
+                            return;
+                        }
+
                         // The asset ids are copied to an array and passed as the task state, so
                         // the worker never enumerates the drag payload itself.
                         bool ret =
