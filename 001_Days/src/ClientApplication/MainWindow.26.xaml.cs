@@ -345,7 +345,7 @@ namespace Days.ClientApplication
             }
             else
             {
-                if (retList.Count > 0)
+                if (retList != null && retList.Count > 0)
                 {
                     // The temporary key is disposed once the lookup is done.
                     using (LrdAssetID tempKey = new LrdAssetID(retList.ElementAt(0).Value.id))
