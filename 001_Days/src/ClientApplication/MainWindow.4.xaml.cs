@@ -422,7 +422,8 @@ namespace Days.ClientApplication
                 item = db.GetAssetIDTimeDayGroups(AssetCountOf1Page * CurrentPage, AssetCountOf1Page, cri, stateFilter);
                 if (CheckIncludingWantedItem(item)) break;
                 // The do-while always loads at least one page, even when TotalCount is 0.
-                nextPage = ++CurrentPage;
+                nextPage = CurrentPage + 1;
+                if (nextPage < loop) CurrentPage = nextPage;
             } while (nextPage < loop);
             UpdatePageNumber(TotalCount, true);
             return item;
@@ -453,7 +454,7 @@ namespace Days.ClientApplication
                 for (int i = 0; i < loop; i++)
                 {
                     item = db.GetAssetIDTimes(AssetCountOf1Page * CurrentPage, AssetCountOf1Page, cri, stateFilter, Order);
-                    if (CheckIncludingWantedItem(item)) break;
+                    if (CheckIncludingWantedItem(item) || CurrentPage + 1 >= loop) break;
                     ++CurrentPage;
                 }
             }
