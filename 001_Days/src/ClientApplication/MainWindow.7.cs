@@ -160,7 +160,7 @@ namespace Days.ClientApplication
                            {
                                // The adorner label shows the number of file paths, which can
                                // differ from the number of selected items.
-                               dragGhost = new DragAdorner(ImageListView, lbi, 0.7, dragStartPos, fileList.Count.ToString());
+                               dragGhost = new DragAdorner(ImageListView, lbi, 0.7, dragStartPos, (fileList != null ? fileList.Count : 0).ToString());
                                if (fileList != null)
                                    fileList.Dispose();
                            }
@@ -185,7 +185,16 @@ namespace Days.ClientApplication
                     }
                     e.Handled = true;
                 }
-                catch (System.NullReferenceException) { }   // 複数画像装填(Shift+選択で複数選択後にドラッグ等でたまに発生する）
+                catch (System.NullReferenceException)   // 複数画像装填(Shift+選択で複数選択後にドラッグ等でたまに発生する）
+                {
+                    if (dragGhost != null)
+                    {
+                        var ghostLayer = AdornerLayer.GetAdornerLayer(dragGhost.AdornedElement);
+                        if (ghostLayer != null) ghostLayer.Remove(dragGhost);
+                        dragGhost = null;
+                    }
+                    bDragStarted = false;
+                }
             }
         }
 
