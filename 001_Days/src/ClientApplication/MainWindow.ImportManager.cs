@@ -381,8 +381,14 @@ namespace Days.ClientApplication
             // throws earlier and never gets here.
             if( ( lst == null ) && ( !importInfo.Item1 ) ){ return; }
 
-            // The task receives the entry's database copy through its state tuple, so it queries
-            // the database registered for this import, not the one currently shown.
+            // The task receives its own copy of the entry's database through its state tuple, so it
+            // queries the database registered for this import, not the one currently shown.
+            shared_db dbCopy;
+            lock( dblockobj )
+            {
+                if( !lst.Contains( result ) ) { return; }
+                dbCopy = result.Value.Item5.shared_copy();
+            }
             GD.TaskStart(CheckTaskFactory.StartNew( (object argo ) =>
             {
                 var p = argo as Tuple<string, string, string, shared_db>;
@@ -391,6 +397,7 @@ namespace Days.ClientApplication
                 var nodeName = p.Item2;
                 var filePath = p.Item3;
 
+                try {
                 var dat = p.Item4.get;
                 if( dat != null ) {
                     // Check thumbnail exists or not.
@@ -444,7 +451,11 @@ namespace Days.ClientApplication
                         } ), id );
                     }
                 }
-            }, new Tuple<string, string, string, shared_db>( deviceHash, sourceNodeName, sourceFilePath, result.Value.Item5 ) ), MethodBase.GetCurrentMethod().Name );
+                }
+                finally {
+                    p.Item4.Dispose();
+                }
+            }, new Tuple<string, string, string, shared_db>( deviceHash, sourceNodeName, sourceFilePath, dbCopy ) ), MethodBase.GetCurrentMethod().Name );
         }
 
         /// <summary>
@@ -776,8 +787,8 @@ namespace Days.ClientApplication
             InitializeCommandBinding();
             InitializeInputBindings(true);
 
-            // Gesture text is cleared in clamshell mode and filled from the binding table
-            // otherwise.
+            // Gesture text is filled from the binding table in clamshell (desktop) mode and
+            // cleared otherwise, in tablet mode, as the context menus do.
             UpdateInputGestureText(!IsClamshellMode());
         }
     }
