@@ -292,7 +292,14 @@ namespace Days.ClientApplication
             TagList.Items.Clear();
             if (TagIndex != -1)
             {
-                CategoryName.SelectedIndex = TagIndex;
+                if (CategoryName.SelectedIndex == TagIndex)
+                {
+                    TagCateSettng_SelectionChanged(CategoryName, new SelectionChangedEventArgs(ComboBox.SelectionChangedEvent, new object[0], new object[] { CategoryName.SelectedItem }));
+                }
+                else
+                {
+                    CategoryName.SelectedIndex = TagIndex;
+                }
             }
         }
 
