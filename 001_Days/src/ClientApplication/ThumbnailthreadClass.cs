@@ -187,6 +187,7 @@ namespace Days.ClientApplication
 					{
 						if (ifile.GetLockObject() == null)
 						{
+							ThumbnailEvent.Set();
 							return;
 						}
 						// The upgradeable read lock lets the write lock below be taken without
