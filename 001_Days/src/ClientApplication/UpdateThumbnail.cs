@@ -198,8 +198,12 @@ namespace Days.ClientApplication
                         // under its own day header.
                         if (tmpItem == null)
                         {
-                            var newitem = ImageFile.CreateDateTimeHeader(iFile.DTime);
-                            GD.PL.baseAdd(newitem);
+                            var last = GD.PL.LastOrDefault();
+                            if (last == null || last.DTime.Date != iFile.DTime.Date)
+                            {
+                                var newitem = ImageFile.CreateDateTimeHeader(iFile.DTime);
+                                GD.PL.baseAdd(newitem);
+                            }
                             GD.PL.baseAdd(ifile);
                         }
                         else
