@@ -1451,8 +1451,8 @@ namespace Days.ClientApplication
 				int index = DetailGridView.Columns.IndexOf(gvc);
 				if (index == -1) return;
 				// Matches the menu Tag against the enum name as a string. A Tag whose text differs
-				// from the enum name (for example "ThumbNail" or "gps") finds no entry and inserts
-				// nothing.
+				// from the enum name finds no entry and inserts nothing; the menu's Tags
+				// ("ThumbNail", "gps" …) are the enum names.
 				KeyValuePair<LrdDetailColumnID, DetailFunction> dPair = dict.FirstOrDefault(p => p.Key.ToString() == (string) mi.Tag);
 
 				if (dPair.Value != null)
@@ -1697,11 +1697,12 @@ namespace Days.ClientApplication
 					return;
 
 				// Removes every shrink adorner whose storyboard has finished, not just the
-				// sender's, so leaves that overlapped are cleaned up together. The entries stay in
-				// shrinkStoryBoard after removal.
+				// sender's, so leaves that overlapped are cleaned up together. The entries are then
+				// taken out of shrinkStoryBoard.
 				var all = shrinkStoryBoard.Where(p =>
-					p.Item1.GetCurrentState() == ClockState.Filling || p.Item1.GetCurrentState() == ClockState.Stopped);
+					p.Item1.GetCurrentState() == ClockState.Filling || p.Item1.GetCurrentState() == ClockState.Stopped).ToList();
 				all.ForEach(p => { layer.Remove(p.Item2); });
+				shrinkStoryBoard.RemoveAll(p => all.Contains(p));
 			}
 			catch
 			{
