@@ -1844,13 +1844,13 @@ namespace Days.Commnad
 						return;
 					}
 
-					// This peeks until a BulkImportDelete is found or the queue is empty. A
-					// non-matching head with a nonzero count keeps the loop running.
+					// This peeks at the queue head once. A non-matching head or an empty queue
+					// leaves importDelete null.
 					BulkImportDelete importDelete = null;
-					do
+					if (queue.Count != 0)
 					{
 						importDelete = queue.PeekLrdOperation() as BulkImportDelete;
-					} while (importDelete == null && queue.Count != 0);
+					}
 
 					if(importDelete != null)
 					{
