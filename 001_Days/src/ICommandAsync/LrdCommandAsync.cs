@@ -72,7 +72,8 @@ namespace Days.ICommandAsync
 		{
 			if (canTask == null)
 			{
-				if (cancelSource == null) cancelSource = new CancellationTokenSource();
+				if (cancelSource == null || cancelSource.IsCancellationRequested) cancelSource = new CancellationTokenSource();
+				var checkToken = cancelSource.Token;
 
                 // The continuation runs on the UI thread whether the check succeeded, failed or
                 // was cancelled, and clears the busy flag.
@@ -100,7 +101,7 @@ namespace Days.ICommandAsync
                             // canCommnad receives the token and should observe it, so that a
                             // superseded check ends early.
                             if (this.canCommnad != null)
-                            { if (needBool) { CanExecuteBool = this.canCommnad(stparam.Item2, this.cancelSource.Token); } }
+                            { if (needBool) { CanExecuteBool = this.canCommnad(stparam.Item2, checkToken); } }
 
                             return needBool;
                         }
@@ -116,6 +117,9 @@ namespace Days.ICommandAsync
 				if (canTask.IsCompleted) { canTask = null; }
                 else
                 {
+                    var runTask = canTask;
+                    var runSource = cancelSource;
+                    var uiScheduler = TaskScheduler.FromCurrentSynchronizationContext();
                     Task.Factory.StartNew((
                         object __param) =>
 
@@ -124,26 +128,29 @@ namespace Days.ICommandAsync
                         // cancelled.
                         bool needBool = false;
                         if (this.needCommnad != null) { needBool = this.needCommnad(__param); }
-                        if (cancelSource != null)
+                        if (runSource != null)
                         {
-                            if (needBool && (!cancelSource.IsCancellationRequested))
+                            if (needBool && (!runSource.IsCancellationRequested))
                             {
                                 // Supersedes the running check and waits up to 30 s for it. The
                                 // source is then dropped, so the next check gets a new token.
-                                cancelSource.Cancel();
+                                runSource.Cancel();
                                 try
                                 {
-                                    canTask.Wait(30000);
-                                    canTask = null;
+                                    runTask.Wait(30000);
                                 }
                                 catch (OperationCanceledException)
                                 {
                                 }
                                 finally
                                 {
-                                    if (cancelSource != null) cancelSource.Dispose();
-                                    cancelSource = null;
-                                    RaiseCanExecuteChanged();
+                                    Task.Factory.StartNew(() =>
+                                    {
+                                        if (canTask == runTask) canTask = null;
+                                        if (cancelSource == runSource) cancelSource = null;
+                                        runSource.Dispose();
+                                        RaiseCanExecuteChanged();
+                                    }, CancellationToken.None, TaskCreationOptions.None, uiScheduler);
                                 }
                             }
                         }
