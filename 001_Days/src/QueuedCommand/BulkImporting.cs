@@ -310,15 +310,15 @@ namespace Days.QueuedCommand
             }
             finally
             {
-                // Whenever a tag object has been set, ERROR_COPY is added, whatever the result.
-                // Dictionary.Add throws if the key is already present, for example when the same
-                // UserInfo is run twice.
+                // Whenever a tag object has been set (the user cancelled the import), ERROR_COPY is
+                // set, whatever the result. The entry is overwritten if the key is already present,
+                // for example when the same UserInfo is run twice.
                 if (this.tag != null)
                 {
                     Dictionary<LrdCopyParamType, object> dic = UserInfo as Dictionary<LrdCopyParamType, object>;
                     if (dic != null)
                     {
-                        dic.Add(LrdCopyParamType.ERROR_COPY, true);
+                        dic[LrdCopyParamType.ERROR_COPY] = true;
                     }
                 }
                 if (this.UIEnd != null)
@@ -342,7 +342,7 @@ namespace Days.QueuedCommand
                         // This is the total asset count. Only REGISTERED_NEW counts as a success,
                         // so assets that were skipped or already existed count as not imported;
                         // for example, 8 new out of 10 read shows 8 imported and 2 not.
-                        ulong NumToReg = (UInt64)ResultMap.Count;
+                        ulong NumToReg = ResultMap != null ? (UInt64)ResultMap.Count : 0;
                         ulong NumRegSuc = 0;
                         if(ResultMap != null)
                         {
