@@ -516,6 +516,7 @@ namespace Days.QueuedCommand
 
 		public void Do(object arg)
 		{
+			bool failed = false;
 			try{
 			
 			// Returning here still runs finally, so UIEnd is raised and the node reference is
@@ -562,11 +563,13 @@ namespace Days.QueuedCommand
 			}
 			catch (ILrdCoreException e)
 			{
+				failed = true;
 
 			}
 
 			catch (System.NullReferenceException e)
 			{
+				failed = true;
 
 			}
 			finally
@@ -574,7 +577,7 @@ namespace Days.QueuedCommand
 				lock (lockObj)
 				{
 					if (UIEnd != null)
-						UIEnd(new Tuple<bool?, shared_ref<ILrdContentDB>>(!bCancel, db));
+						UIEnd(new Tuple<bool?, shared_ref<ILrdContentDB>>(!bCancel && !failed, db));
 
 					// The command is disposed and cleared under the lock, so Cancel never reaches
 					// a disposed command.
