@@ -313,8 +313,8 @@ namespace Days.QueuedCommand
                             }
                         }
                         #region 例外処理
-                        catch (NullReferenceException) { }
-                        catch (ILrdCoreException) { }
+                        catch (NullReferenceException) { return; }
+                        catch (ILrdCoreException) { return; }
                         #endregion
                     }
                     // Checked again after the lock is released because Cancel may have run while
