@@ -284,6 +284,7 @@ namespace Days.JalveRio
 				Storyboard.SetTargetProperty(animWidth, new PropertyPath(WidthProperty));
 				storyboard.Children.Add(animWidth);
 				storyboard.FillBehavior = FillBehavior.Stop;
+				storyboard.Completed -= AnimiationCompleted1;
 				storyboard.Completed += AnimiationCompleted2;
 				// The 24 px MinWidth left by a finished expand must be cleared first, or the
 				// shrink would stop at 24 instead of 0.
