@@ -84,10 +84,6 @@ namespace Days.JalveRio
 
         private void GarsavelVirtualizingTilePanel_Unloaded(object sender, RoutedEventArgs e)
         {
-            Loaded -= GarsavelVirtualizingTilePanel_Loaded;
-            Unloaded -= GarsavelVirtualizingTilePanel_Unloaded;
-            IsVisibleChanged -= GarsavelVirtualizingTilePanel_IsVisibleChanged;
-
             ScrollViewer scrollViewer = GetScrollViewer();
             if (scrollViewer != null)
             {
@@ -105,7 +101,7 @@ namespace Days.JalveRio
             {
                 // Reference comparison on List; assigning the same list instance after editing it
                 // in place does not clear the extent cache or remeasure.
-                if (!_groupedInfo.Equals(value))
+                if (!object.Equals(_groupedInfo, value))
                 {
                     // Extents cached under the old grouping would give wrong heights, so they are
                     // dropped before remeasuring.
@@ -333,7 +329,6 @@ namespace Days.JalveRio
         // 测量布局
         protected override Size MeasureOverride(Size availableSize)
         {
-            UpdateScrollInfo(availableSize);
             // Infinite sizes come from a scrolling parent measuring without limits; the last
             // extent is used instead so columns can be computed.
             if (double.IsInfinity(availableSize.Width))
@@ -344,6 +339,7 @@ namespace Days.JalveRio
             {   // 当 ListBoxItem 上下滚动时 Height 无效, 需要修正
                 availableSize.Height = ExtentHeight;
             }
+            UpdateScrollInfo(availableSize);
 
             int first, last;
             GetVisibleRange(out first, out last, availableSize);
@@ -1269,7 +1265,7 @@ namespace Days.JalveRio
             }
 
             // A width change clears the whole cache since tile sizes may depend on width; the
-            // cache is static and shared by every instance.
+            // cache belongs to this instance.
             if (_prevAvaSize.Width != availableSize.Width)
             {
                 _dicItemSize.Clear();
@@ -1501,7 +1497,7 @@ namespace Days.JalveRio
         private Size _viewport = new Size(0, 0);
         private Point _offset = new Point(0, 0);
 
-        private static System.Collections.IDictionary _dicItemSize = new System.Collections.Hashtable();
+        private System.Collections.IDictionary _dicItemSize = new System.Collections.Hashtable();
 
         private ListBox _listbox = null;
         private ScrollViewer _scrollViewer = null;
