@@ -211,7 +211,10 @@ namespace Days.JalveRio
 			CalendarPopup.IsOpen = false;
 			// Only the date fields are replaced; the hour, minute and second fields keep their
 			// values.
-			UpdateDateValue(CalendarControl.SelectedDate.Value);
+			if (CalendarControl.SelectedDate.HasValue)
+			{
+				UpdateDateValue(CalendarControl.SelectedDate.Value);
+			}
 		}
 
 		/// <summary>
@@ -274,12 +277,12 @@ namespace Days.JalveRio
 			// Time-span mode: year and month are hidden, the day field holds whole days from 0 to
 			// 365, and the sign comes from the toggle. TextChanged is not subscribed here, so only
 			// SpanChanged is raised, from the sign toggle.
+			bDefault = f;
 			if (!f)
 			{
 				return;
 			}
 
-			bDefault = f;
 			InitializeComponent();
 			InitControlsState2(sp);
 
