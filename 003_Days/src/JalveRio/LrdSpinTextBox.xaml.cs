@@ -269,8 +269,8 @@ namespace Days.JalveRio
 			{
 				int val = GetValue();
 
-				this.ButtonUp.IsEnabled = IsReverse ? val < _max : val > _min;
-				this.ButtonDown.IsEnabled = IsReverse ? val > _min : val < _max;
+				this.ButtonUp.IsEnabled = IsReverse ? val > _min : val < _max;
+				this.ButtonDown.IsEnabled = IsReverse ? val < _max : val > _min;
 			}
 			else
 			{
