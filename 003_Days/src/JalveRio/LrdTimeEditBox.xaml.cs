@@ -188,7 +188,7 @@ namespace Days.JalveRio
         {
             string text = e.DataObject.GetData(typeof(string)) as string;
             int i = 0;
-            bool isNum = int.TryParse(text, out i);
+            bool isNum = int.TryParse(text, out i) && text.All(char.IsDigit);
 
             if (!isNum)
                 e.CancelCommand();
@@ -251,7 +251,7 @@ namespace Days.JalveRio
                 {
                     // init is false until the constructor finishes, so no focus is taken while the
                     // initial text is being set.
-                    if (init)
+                    if (init && tb.IsKeyboardFocused)
                     {
                         SecText.Focus();
                         SecText.SelectionStart = newIndex;
