@@ -358,7 +358,7 @@ namespace Days.JalveRio
                 var removableDeviceNode = GetDeviceNode(LrdTreeNode.computer);
                 if (removableDeviceNode == null)
                     return;
-                ClearSelection(removableDeviceNode.Items, TreeView.ItemContainerGenerator);
+                ClearSelection(removableDeviceNode.Items, removableDeviceNode.ItemContainerGenerator);
             }
             catch (NullReferenceException)
             {
