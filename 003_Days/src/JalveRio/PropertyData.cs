@@ -26,7 +26,7 @@ namespace Days.JalveRio
 		/// Notification is queued with BeginInvoke, so handlers run later on this control's
 		/// dispatcher, not inside the setter, and never when nobody has subscribed.
 		/// </summary>
-		void NotifyChanged(string prop) { if (cn != null) Dispatcher.BeginInvoke(new System.Action(() => { cn(this, new PropertyChangedEventArgs(prop)); })); }
+		void NotifyChanged(string prop) { if (cn != null) Dispatcher.BeginInvoke(new System.Action(() => { var h = cn; if (h != null) h(this, new PropertyChangedEventArgs(prop)); })); }
 
 		#region FileData
 		#region BitmapFrame
