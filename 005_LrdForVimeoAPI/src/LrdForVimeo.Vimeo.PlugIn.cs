@@ -123,6 +123,7 @@ namespace LrdForVimeoAPI
 
         string oauth_token = string.Empty;
         string oauth_token_secret = string.Empty;
+        bool uploadFailed = false;
 
         public bool Execute()
         {
@@ -139,7 +140,7 @@ namespace LrdForVimeoAPI
                 timer.Stop();
                 timer = null;
             }
-            return true;
+            return !uploadFailed;
         }
 
 
@@ -240,7 +241,7 @@ namespace LrdForVimeoAPI
             req.AllowAutoRedirect = false;
             // With buffering off the body is sent as it is written, so the progress timer sees the
             // file position advance during the upload rather than all at once.
-            req.AllowReadStreamBuffering = false;
+            req.AllowWriteStreamBuffering = false;
             timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(100);
             timer.Tick += new EventHandler(Timer_tick_Progress);
@@ -355,6 +356,9 @@ namespace LrdForVimeoAPI
                     // On an HTTP error status the response is kept here, and the completion, title
                     // and privacy calls for that attempt are skipped.
                     wr = (HttpWebResponse)we.Response;
+                    uploadFailed = true;
+                    if (video_id == string.Empty)
+                        VideoInsert_RespsonseReceived(null);
                 }
             }, param, tokenSource.Token);
 
