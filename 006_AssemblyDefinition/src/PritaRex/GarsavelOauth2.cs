@@ -92,8 +92,10 @@ namespace PritaRex
         public void Oauth2(String service_name,string preset_name)
         {
             // Holds syncObj for the whole sign-in so two calls cannot run the browser flow or
-            // token renewal at the same time. The lock is released only on the final line.
+            // token renewal at the same time. The lock is released in the finally block.
             System.Threading.Monitor.Enter(syncObj);
+            try
+            {
 
             InitializeServiceInfo();
 
@@ -206,8 +208,11 @@ namespace PritaRex
             }
 
             GetCredential(service_name);
-
+            }
+            finally
+            {
             System.Threading.Monitor.Exit(syncObj);
+            }
         }
 
         static IAuthenticator credi;
