@@ -1593,7 +1593,7 @@ namespace Days.JalveRio
                         m_btn2.ToolTip = global::JalveRio.Properties.Resources.RES_v02_strGoogleMap;
                         // Six decimal places with invariant-style format. Example: 35.1234567
                         // becomes "35.123457".
-                        m_btn2.Tags = lat.ToString("0.######") + "," + ver.ToString("0.######");
+                        m_btn2.Tags = lat.ToString("0.######", CultureInfo.InvariantCulture) + "," + ver.ToString("0.######", CultureInfo.InvariantCulture);
                         // Only GPX-sourced locations get the delete menu, because Delete_GPXData
                         // removes just the GPX coordinate.
                         if (tryRslt.Item5)
@@ -1747,7 +1747,7 @@ namespace Days.JalveRio
                 // calls stack up extra click handlers.
                 m_btn2.Clicked += new FlatButton.ClickedHandler(this.GPSbuttonClicked);
                 m_btn2.ToolTip = global::JalveRio.Properties.Resources.RES_v02_strGoogleMap;
-                m_btn2.Tags = dLat.ToString("0.######") + "," + dVer.ToString("0.######");
+                m_btn2.Tags = dLat.ToString("0.######", CultureInfo.InvariantCulture) + "," + dVer.ToString("0.######", CultureInfo.InvariantCulture);
                 m_btn2.ContextMenu = this.TryFindResource("GpsContextMenu") as ContextMenu;
                 if (!bEx)
                     this.ShareColumn.Children.Add(m_btn2);
