@@ -22,7 +22,7 @@ namespace Days.Tests
             return DaysCore.ConvertURIToFilePath(db.GetAsset(id).GetURI());
         }
 
-        // J32: move to the library trash and restore (LMC.RemoveAsset / RestoreAsset).
+        // Move to the library trash and restore (LMC.RemoveAsset / RestoreAsset).
         [Fact]
         public void TrashAndRestore()
         {
@@ -41,7 +41,7 @@ namespace Days.Tests
             }
         }
 
-        // J32: "remove from library" (LMC.RemoveContents) drops the asset but leaves its file.
+        // "Remove from library" (LMC.RemoveContents) drops the asset but leaves its file.
         [Fact]
         public void RemoveFromLibraryKeepsTheFile()
         {
@@ -57,7 +57,7 @@ namespace Days.Tests
             Assert.True(File.Exists(file));
         }
 
-        // J32: emptying the trash (LMC.TrashCleanCommand) takes the trashed assets' files and assets;
+        // Emptying the trash (LMC.TrashCleanCommand) takes the trashed assets' files and assets;
         // none is pending, so no forced second pass is asked for.
         [Fact]
         public void EmptyTrashDeletesTheFiles()
@@ -104,7 +104,7 @@ namespace Days.Tests
             return heard.groups;
         }
 
-        // J33: two clips of the same size are one group when size is compared (0x02), none by name (0x01).
+        // Two clips of the same size are one group when size is compared (0x02), none by name (0x01).
         [Fact]
         public void DuplicatesFollowTheChosenFields()
         {
@@ -121,7 +121,7 @@ namespace Days.Tests
             public override void Update() { }
         }
 
-        // J34: a clip whose file went away is found offline; restore from a folder relinks it to the
+        // A clip whose file went away is found offline; restore from a folder relinks it to the
         // file found there (LrdOfflineRestore.SelectFolder_Click, Start_Click).
         [Fact]
         public void OfflineClipIsFoundAndRestoredFromAFolder()
@@ -156,7 +156,7 @@ namespace Days.Tests
             Assert.Equal(moved, PathOf(db, ids[0]));
         }
 
-        // J31: deleting an import as BulkImportDelete does after the user confirms: the copies are
+        // Deleting an import as BulkImportDelete does after the user confirms: the copies are
         // gone, their assets too, and the log is dated deleted.
         [Fact]
         public void ImportLogDeleteRemovesTheImport()
@@ -177,7 +177,7 @@ namespace Days.Tests
             Assert.Equal(DateTime.Now.Year, db.GetImportLog(log).GetDeletedDate().GetYear());
         }
 
-        // J18: a saved smart catalog shows what its criteria match; the "rated" criterion of
+        // A saved smart catalog shows what its criteria match; the "rated" criterion of
         // SmartCatalogCriteriaSave (mask 62) leaves unrated clips out.
         [Fact]
         public void SmartCatalogShowsWhatItsCriteriaMatch()

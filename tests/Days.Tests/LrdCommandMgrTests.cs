@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Days.Tests
 {
-    // J44: the undo manager's history rules.
+    // The undo manager's history rules.
     public class LrdCommandMgrTests
     {
         class Step : IUnRedoCommand

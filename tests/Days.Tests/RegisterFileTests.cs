@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Days.Tests
 {
-    // J29: the register queue's LrddbRegisterFile, run against the core stand-in with its own library.
+    // The register queue's LrddbRegisterFile, run against the core stand-in with its own library.
     public class RegisterFileTests
     {
         static string Photo(string folder, string name)

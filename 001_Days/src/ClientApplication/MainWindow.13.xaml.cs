@@ -70,7 +70,6 @@ namespace Days.ClientApplication
         #region SetNumberofAsset
         TaskFactory SetNumberTF = new TaskFactory(SetNumberTS);
 
-        //QS8722
         CancellationTokenSource TmpCTS = new CancellationTokenSource();
 
 
@@ -619,7 +618,7 @@ namespace Days.ClientApplication
                         //アンマネージのインスタンスを破棄する記述
                         tf1 = null;
 
-                        #region QS8722
+                        #region TmpCTS
                         if (TmpCTS != null)
                             TmpCTS.Dispose();
                         #endregion

@@ -250,7 +250,7 @@ namespace Days.QueuedCommand
                         {
                             // A STRING_VECTOR entry switches to registering local paths directly;
                             // otherwise the tree node itself is registered remotely.
-                            using (ILrdMediaDeviceCommand cmd = ///mod #9283
+                            using (ILrdMediaDeviceCommand cmd =
                                 issmart
                                 ? targetnode.GetCommand(LrdMediaDeviceCommandID.kLrdMediaDeviceCommand_Register,
                                         LrdMediaDeviceCommandSource.kLrdMediaDeviceCommandSource_LocalDirectly)
@@ -398,7 +398,6 @@ namespace Days.QueuedCommand
                     ShowBallon.show(LrdBallonMessage.FinichCopy, param);
                 }
 
-                ///mod #10932
                 bool bLock2 = false;
                 try
                 {
@@ -454,7 +453,7 @@ namespace Days.QueuedCommand
             }
             finally
             {
-                if (bLock) Monitor.Exit(lockObj); ///mod #10932
+                if (bLock) Monitor.Exit(lockObj);
             }
         }
 
