@@ -168,8 +168,8 @@ namespace Days
                             // finish here, because the culture passed to LrdCoreInitialize comes
                             // from it.
                             tsk.Wait();
-                            CultureInfo hoge = GetCultureInfoFromXML() ?? Days.Properties.Resources.Culture ?? CultureInfo.CurrentUICulture;
-                            DaysCore.LrdCoreInitialize(hoge.ToString());
+                            CultureInfo culture = GetCultureInfoFromXML() ?? Days.Properties.Resources.Culture ?? CultureInfo.CurrentUICulture;
+                            DaysCore.LrdCoreInitialize(culture.ToString());
 
                             LrdDaysCoreSettings.UpdateAllSettings();
                         }

@@ -331,11 +331,11 @@ namespace Days.ClientApplication {
         private void SetEvent() {
             // Queued rather than run at once, so the rebinding happens after the current script
             // call or popup close has finished.
-            System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)agu);
+            System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)HookMapMouseEvents);
         }
 
         // Binds the map page's mouse moves and releases to the drag handlers, once per document.
-        private void agu() {
+        private void HookMapMouseEvents() {
             HTMLDocumentEvents2_Event doc = WebB.Document as HTMLDocumentEvents2_Event;
             if (doc == null)
                 return;

@@ -187,7 +187,7 @@ namespace Days.ClientApplication
                 // SM_DIGITIZER
                 // ゼロ以外の値はタッチ・ペン入力デバイスが存在する
                 // 0 は入力デバイスが存在しない
-                bTouchDeviceExist = NativeMethods.GetSystemMetrics(94);
+                bTouchDeviceExist = NativeMethods.GetSystemMetrics((int)SystemMetrics.SM_DIGITIZER);
                 if (bTouchDeviceExist == 0)
                 {
                     bPCTypes = true;
@@ -196,7 +196,7 @@ namespace Days.ClientApplication
                 {
                     //タブレットタイプのPCでのオンスクリーンキーボードの制御方法としてキーボードモードを調べてSystem.bool_touchOpenKeybord_existを切替ます
                     // SM_CONVERTIBLESLATEMODE
-                    var flag = NativeMethods.GetSystemMetrics(0x2003);
+                    var flag = NativeMethods.GetSystemMetrics((int)SystemMetrics.SM_CONVERTABLESLATEMODE);
 
                     if (flag == 0)
                     {
