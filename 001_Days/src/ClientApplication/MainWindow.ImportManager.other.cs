@@ -3,7 +3,7 @@ namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // SetImportedItemVisible: another version's marking of imported items (ILrdMediaDeviceNode.GetElement, CreateAndOpenDB, TREENODE/ASSETKIND criteria, PhotoList.SelectedRange exist nowhere); the list marks them when it reads a device (PhotoList.RefreshDevice), and its callers show or hide them with ChangeNonDisplayToImported (MainWindow.16.xaml.cs).
+        // SetImportedItemVisible: another version's marking of imported items (ILrdMediaDeviceNode.GetElement, CreateAndOpenDB, TREENODE/ASSETKIND criteria, PhotoList.SelectedRange exist nowhere); the list marks them when it reads a device (PhotoList.RefreshDevice), and its callers show or hide them with ChangeNonDisplayToImported (MainWindow.BackgroundTasks.cs).
         /// <summary>
         /// import中のサムネイルを表示する.
         /// </summary>

@@ -3,7 +3,7 @@ namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // TreeView_SelectedChanged of an album group tree (TreeViewItemx, which exists nowhere): the folder tree that Sidebar.cs hooks is handled by MainWindow.18.xaml.cs's copy.
+        // TreeView_SelectedChanged of an album group tree (TreeViewItemx, which exists nowhere): the folder tree that Sidebar.cs hooks is handled by MainWindow.SidebarNavigation.cs's copy.
         /// <summary>
         /// TreeView change event handler
         /// </summary>

@@ -1,4 +1,4 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.3.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.CommandHandlers.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
@@ -203,7 +203,7 @@ namespace Days.ClientApplication
             return await loadAssetTree.AsynShowDialog();
         }
 
-        // UploadFileClick_Command and UploadFileClick_Command2: another version's upload (Flickr, an empty body); Ctrl+U runs UploadCurrentSelection (MainWindow.23.xaml.cs).
+        // UploadFileClick_Command and UploadFileClick_Command2: another version's upload (Flickr, an empty body); Ctrl+U runs UploadCurrentSelection (MainWindow.Upload.cs).
         private async void UploadFileClick_Command(object sender, RoutedEventArgs e)
         {
             (GD["FLICKR_LOGOUT"] as LrdNetwork.LrdFlickrUploader).Logout();

@@ -1,9 +1,9 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.10.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.Panes.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // CreateSelectedItemDictironay keyed by file name and filled on the dispatcher after it returns: the build keeps MainWindow.26.xaml.cs's, whose keys ("true", "0"..) LrdMenuCommand reads.
+        // CreateSelectedItemDictironay keyed by file name and filled on the dispatcher after it returns: the build keeps MainWindow.ContextMenu.cs's, whose keys ("true", "0"..) LrdMenuCommand reads.
         /// <summary>
         /// Processing that adds to dictionary the ID of the movie that was selected
         /// </summary>
@@ -56,7 +56,7 @@ namespace Days.ClientApplication
             return dicDats;
         }
 
-        // OpenOperationPopupProcess, a context menu over HighLevelImageFile and Masters (which exist nowhere): the key, the thumbnail's menu icon and the preview's menu button open the main line's menu, SpecifiedContextEvent (MainWindow.26.xaml.cs).
+        // OpenOperationPopupProcess, a context menu over HighLevelImageFile and Masters (which exist nowhere): the key, the thumbnail's menu icon and the preview's menu button open the main line's menu, SpecifiedContextEvent (MainWindow.ContextMenu.cs).
         /// <summary>
         /// Display processing of pop-up operation
         /// </summary>
@@ -109,7 +109,7 @@ namespace Days.ClientApplication
             }
         }
 
-        // EndOfTextChanged: another version's tag edit (Days.Reality, GetMetaEditor, LrdString exist nowhere); the property pane's tags are saved by UpdateUserTag (MainWindow.25.xaml.cs).
+        // EndOfTextChanged: another version's tag edit (Days.Reality, GetMetaEditor, LrdString exist nowhere); the property pane's tags are saved by UpdateUserTag (MainWindow.ImportLogList.cs).
         /// <summary>
         /// When the properties text fucos is lost
         /// </summary>

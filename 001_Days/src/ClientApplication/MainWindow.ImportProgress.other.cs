@@ -1,9 +1,9 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.2.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.ImportProgress.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // ImportClick: another version's import wizard (GD.UIDot, LrdCommonUIObjects exist nowhere); the detail view's import check box and the duplicate notifier open the import bar with Checked_ImportBar (MainWindow.10.xaml.cs).
+        // ImportClick: another version's import wizard (GD.UIDot, LrdCommonUIObjects exist nowhere); the detail view's import check box and the duplicate notifier open the import bar with Checked_ImportBar (MainWindow.Panes.cs).
 		internal async void ImportClick(object sender, RoutedEventArgs e) {
 			TransferGrid.Visibility = Visibility.Hidden;
 			TransferProgressGrid.Visibility = Visibility.Visible;

@@ -1,4 +1,4 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.5.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.SidebarSwitch.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow

@@ -1,4 +1,4 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.20.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.DeviceImport.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow

@@ -1,9 +1,9 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.9.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.SearchBox.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // Button_Click_SearchMenu: another version's smart search bar (SmartSearchField, LrdSearchCriteria, ToggleView exist nowhere); the bar is opened and closed by SetSmartView (MainWindow.24.xaml.cs).
+        // Button_Click_SearchMenu: another version's smart search bar (SmartSearchField, LrdSearchCriteria, ToggleView exist nowhere); the bar is opened and closed by SetSmartView (MainWindow.SmartSearch.cs).
         private async void Button_Click_SearchMenu(object sender, System.Windows.RoutedEventArgs e)
         {
             var f = this.FindName("SmartSearch") as ListBox;
@@ -52,7 +52,7 @@ namespace Days.ClientApplication
             }
         }
 
-        // MakeDeviceImportLogList: another version's import history (drives with serial numbers, LrdDailyID, LrdImportLogControl, history_device exist nowhere); the sidebar's import history is built by SetImportLogSelletedFromRect (MainWindow.25.xaml.cs).
+        // MakeDeviceImportLogList: another version's import history (drives with serial numbers, LrdDailyID, LrdImportLogControl, history_device exist nowhere); the sidebar's import history is built by SetImportLogSelletedFromRect (MainWindow.ImportLogList.cs).
         public async Task MakeDeviceImportLogList()
         {
             // The drive list and InitItem run off the UI thread. The sidebar controls are then

@@ -1,9 +1,9 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from Mainwindow.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.FolderRegister.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // EnumRemoveFromList that removes as it yields: its only callers (MainWindow.18.xaml.cs) pass the result to GD.PL.RemoveRange, which removes by itself; the build keeps 18's copy.
+        // EnumRemoveFromList that removes as it yields: its only callers (MainWindow.SidebarNavigation.cs) pass the result to GD.PL.RemoveRange, which removes by itself; the build keeps MainWindow.SidebarNavigation.cs's copy.
         /// <summary>
         /// 退避リストから、各Viewのコレクションを削除していく
         /// </summary>
@@ -24,7 +24,7 @@ namespace Days.ClientApplication
             }
         }
 
-        // TrashBoxDrop: another version's trash drop (slot exclusion drives, LogicalDriveInfo, DeleteInfoExclude exist nowhere); the sidebar's trash takes drops with OnTrashDrop (MainWindow.18.xaml.cs).
+        // TrashBoxDrop: another version's trash drop (slot exclusion drives, LogicalDriveInfo, DeleteInfoExclude exist nowhere); the sidebar's trash takes drops with OnTrashDrop (MainWindow.SidebarNavigation.cs).
         /// <summary>
         /// Slot Assignの除外ドライブイベントハンドラ ドラッグアンドドロップ
         /// </summary>
@@ -76,7 +76,7 @@ namespace Days.ClientApplication
             }
         }
 
-        // AlbumDropItems: another version's album drop (playlist tab, CDB, GD.SDIRI, DeleteInfoExclude exist nowhere); the sidebar's albums take drops with ImageViewTrash_OnDrop (MainWindow.19.xaml.cs).
+        // AlbumDropItems: another version's album drop (playlist tab, CDB, GD.SDIRI, DeleteInfoExclude exist nowhere); the sidebar's albums take drops with ImageViewTrash_OnDrop (MainWindow.Favorites.cs).
         /// <summary>
         /// アルバムDrop処理
         /// </summary>
@@ -299,7 +299,7 @@ namespace Days.ClientApplication
             FileSystemWatcherHelper.StopService();
         }
 
-        // AddfavoriteFolder: LrddbRegisterNodeAndUpdate exists nowhere; AddFavoriteFolderif adds or removes the favourite folder with AddRemoveFavoriteNode (MainWindow.19.xaml.cs).
+        // AddfavoriteFolder: LrddbRegisterNodeAndUpdate exists nowhere; AddFavoriteFolderif adds or removes the favourite folder with AddRemoveFavoriteNode (MainWindow.Favorites.cs).
         /// <summary>
         /// Favoriteフォルダ追加コマンドハンドラ
         /// </summary>

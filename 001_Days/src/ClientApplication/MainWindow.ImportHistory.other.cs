@@ -1,9 +1,9 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.3.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.ImportHistory.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // TreeView_SelectedChanged_sub: another version's folder selection (server, network-storage and cache nodes, MediaDeviceStore, ETreeViewNodeType exist nowhere); the folder tree's selection opens the folder with ChangeSidebarSource (MainWindow.20.xaml.cs).
+        // TreeView_SelectedChanged_sub: another version's folder selection (server, network-storage and cache nodes, MediaDeviceStore, ETreeViewNodeType exist nowhere); the folder tree's selection opens the folder with ChangeSidebarSource (MainWindow.DeviceImport.cs).
         /// <summary>
         /// フォルダ内の画像をスライドビューに表示する(フォルダツリーのイベント)
         /// </summary>

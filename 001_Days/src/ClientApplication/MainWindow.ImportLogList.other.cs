@@ -1,4 +1,4 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.25.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.ImportLogList.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
@@ -23,7 +23,7 @@ namespace Days.ClientApplication
 			}
 		}
 
-        // ReopenPlayerAfterTextChanged: no caller (the property pane saves frame rates with UpdateFrameRate, MainWindow.10.xaml.cs).
+        // ReopenPlayerAfterTextChanged: no caller (the property pane saves frame rates with UpdateFrameRate, MainWindow.Panes.cs).
 		/// <summary>
 		/// The text change is awaited first, so the player reopens on the updated video.
 		/// </summary>

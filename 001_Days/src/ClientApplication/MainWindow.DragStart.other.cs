@@ -1,9 +1,9 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.7.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.DragStart.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
     {
-        // GetDragIDList: the build keeps MainWindow.11.xaml.cs's copy.
+        // GetDragIDList: the build keeps MainWindow.ListSelection.cs's copy.
         // C#ぽくないんでほんとはやりたくなかったんですが…。
         System.Collections.Generic.IEnumerable<ulong> GetDragIDList(System.Collections.IList list)
         {

@@ -1,4 +1,4 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.14.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.Closing.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow

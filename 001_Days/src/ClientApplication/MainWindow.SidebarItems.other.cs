@@ -1,4 +1,4 @@
-// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.5.xaml.cs.
+// Left out of the build (Days.csproj builds no *.other.cs): members moved unchanged from MainWindow.SidebarItems.cs.
 namespace Days.ClientApplication
 {
     public partial class MainWindow
@@ -159,7 +159,7 @@ namespace Days.ClientApplication
 
         }
 
-        // NewAlbumFromSmart: another version's album from a smart catalog (Swmr_ValueWrapper, Calculate_SmartHyoji, LrdAssetSmartSearch exist nowhere); the smart catalog's menu makes the album with AlbumCreateTagClicked_Local (MainWindow.21.xaml.cs).
+        // NewAlbumFromSmart: another version's album from a smart catalog (Swmr_ValueWrapper, Calculate_SmartHyoji, LrdAssetSmartSearch exist nowhere); the smart catalog's menu makes the album with AlbumCreateTagClicked_Local (MainWindow.AlbumCommands.cs).
         /// <summary>
         /// スマートカタログから新しいスマートアルバムを作る
         /// </summary>
@@ -245,7 +245,7 @@ namespace Days.ClientApplication
 
         }
 
-        // (see MainWindow.15.xaml.other.cs)
+        // (see MainWindow.BulkImportSize.other.cs)
         /// <summary>
         /// SystemFolderが作成されァイルシステムに反映されたときの処理
         /// </summary>
