@@ -1,6 +1,6 @@
 // Stand-in for the native core: the content database, kept in memory. Assets, albums, tags,
 // favourites, smart catalogs, the trash box and import logs live in managed objects; the handles
-// that 004's proxies hold lead to them (ContentDB.PINVOKE.cs). IDs come from one counter, so they
+// that LrdCoreDotNet's proxies hold lead to them (ContentDB.PINVOKE.cs). IDs come from one counter, so they
 // stay unique. Criteria are predicates that really test the assets, lists are ordered by the order
 // setting, and every change is told to the registered change listeners.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the native core library (DaysCore) that the SWIG binding in 004_LrdCoreDotNet calls.
+// Stand-in for the native core library (DaysCore) that the SWIG binding in LrdCoreDotNet calls.
 // The real library is a native DLL that can't be had here; this class keeps managed objects behind the
 // handles that the proxies hold and does plain work: an in-memory content database, this machine's drives
 // and folders as devices, file copy and register, a player that keeps its state, blank pictures.

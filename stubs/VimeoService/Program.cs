@@ -12,7 +12,7 @@
 //   beside the program, whose files the quota's free space is counted from; "complete" names it
 //   "<new video id>-<file name>" and gives the id; title, description, tags, download and privacy are
 //   kept with the video for the run (and shown here).
-// Start: dotnet run --project stubs/VimeoService [port]; the default port 8380 is the one in 001's App.config.
+// Start: dotnet run --project stubs/VimeoService [port]; the default port 8380 is the one in Days' App.config.
 using System.Collections.Specialized;
 using System.Net;
 using System.Security.Cryptography;

@@ -10,7 +10,7 @@ using Properties = LrdForVimeo.Properties;
 namespace LrdForVimeoAPI
 {
     /// <summary>
-    /// The uploader handler that 007 lists and the host creates: it keeps what the host sets
+    /// The uploader handler that Days.LrdPlugIn lists and the host creates: it keeps what the host sets
     /// (preset, file, thumbnail, comment, duration) and hands the upload to LrdVimeoUploader.
     /// It has the members of ILrdPlugInInterface and ILrdPlugInUploader under their names, as the
     /// host calls them through dynamic and reflection, but does not declare those two interfaces:
