@@ -305,8 +305,8 @@ namespace Days.ClientApplication
 			Action syncAction = delegate {
 				try
 				{
-					IEnumerable<mw<double, int>> collection;
-					mw<double, int> tmp;
+					IEnumerable<IndexedDifference<double, int>> collection;
+					IndexedDifference<double, int> tmp;
 					Tuple<double, double, string, string> item2;
 					DateTime item3;
 					foreach (var imageGpx in ResList)
@@ -318,7 +318,7 @@ namespace Days.ClientApplication
 							// the photo time, after shifting the GPS time by adSpan. For example,
 							// with a point at 10:00:00, adSpan +5 minutes and a photo at 10:05:20,
 							// the score is 20.
-							collection = dat.Select((p, index) => new mw<double, int>(Math.Abs((p.Key + adSpan - imageFile.DTime).TotalSeconds), index));
+							collection = dat.Select((p, index) => new IndexedDifference<double, int>(Math.Abs((p.Key + adSpan - imageFile.DTime).TotalSeconds), index));
 							// Min throws on an empty dat. The surrounding catch then silently
 							// stops syncing the remaining photos.
 							var mindif = collection.Min(p2 => p2.dif);
@@ -451,7 +451,7 @@ namespace Days.ClientApplication
 			var timeSpan = param.Item2;
 			// Uses the same nearest-time rule as DataSync but with an explicit offset, and throws
 			// when no GPS points are loaded.
-			var ret = dat.Select((p, index) => new mw<double, int>(Math.Abs((p.Key + timeSpan - dateTime).TotalSeconds), index));
+			var ret = dat.Select((p, index) => new IndexedDifference<double, int>(Math.Abs((p.Key + timeSpan - dateTime).TotalSeconds), index));
 			var mindif = ret.Min(p2 => p2.dif);
 			var tmp = ret.FirstOrDefault(p => p.dif == mindif);
 			var result = dat.Values.ElementAt(tmp.index);
