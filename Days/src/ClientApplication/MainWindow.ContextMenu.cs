@@ -57,7 +57,7 @@ namespace Days.ClientApplication
             {
                 GD[LrdConstant.LrdGlobalConst.POS_IMPORT_XML_TOP_RADIO] = 165f;
                 // The search-menu handler is called only while row 2 has a non-zero height.
-                if (ThumbnailViewPane.RowDefinitions[2].ActualHeight != 0)
+                if (ThumbnailViewPane.RowDefinitions[(int)LrdConstant.LrdViewRowDefine.SmartSearchBar].ActualHeight != 0)
                 {
                     SetSmartView(null, null);
                 }
@@ -70,9 +70,9 @@ namespace Days.ClientApplication
                 UpdateImportdestinationLabel();
 
                 ApplyGridLengthh(ThumbnailViewPane,
-                    ThumbnailViewPane.RowDefinitions[1].ActualHeight,
+                    ThumbnailViewPane.RowDefinitions[(int)LrdConstant.LrdViewRowDefine.ImportBar].ActualHeight,
                     distHegiht,
-                    1);
+                    (int)LrdConstant.LrdViewRowDefine.ImportBar);
 
                 // 必要なTagの初期化
                 if (Application.Current != null)

@@ -552,12 +552,12 @@ namespace Days.ClientApplication
 					historyCalenderShowButton.IsEnabled = true;
 					ImportHistroy_textBox.IsEnabled = true;
 					ImportHistroyCnacel.IsEnabled = true;
-					ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[3].ActualHeight, 250, 3);
+					ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportSearchBar].ActualHeight, 250, (int)LrdViewRowDefine.ImportSearchBar);
 					CultureResources.UpdateCultureInfo += ImportHistrory_ChangeCultureInfo;
 				}
 				else
 				{
-					ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[3].ActualHeight, 0, 3);
+					ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportSearchBar].ActualHeight, 0, (int)LrdViewRowDefine.ImportSearchBar);
 					CultureResources.UpdateCultureInfo -= ImportHistrory_ChangeCultureInfo;
 
 					// 有効か無効
@@ -568,7 +568,7 @@ namespace Days.ClientApplication
 			}
 			else
 			{
-				ThumbnailViewPane.RowDefinitions[3].Height = new GridLength(0, GridUnitType.Pixel);
+				ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportSearchBar].Height = new GridLength(0, GridUnitType.Pixel);
 
 				// フィルター無し時に無効化
 				historyCalenderShowButton.IsEnabled = false;
@@ -581,11 +581,11 @@ namespace Days.ClientApplication
 		{
 			if (f == true)
 			{
-				ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[4].ActualHeight, 70, 4);
+				ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.DuplicateBar].ActualHeight, 70, (int)LrdViewRowDefine.DuplicateBar);
 			}
 			else
 			{
-				ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[4].ActualHeight, 0, 4);
+				ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.DuplicateBar].ActualHeight, 0, (int)LrdViewRowDefine.DuplicateBar);
 			}
 		}
 

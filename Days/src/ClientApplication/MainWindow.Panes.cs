@@ -625,8 +625,8 @@ namespace Days.ClientApplication
         internal void AddHeightImportBar(double addheight)
         {
             // The row grows from its current height by addheight. The end value is a pixel length.
-            ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[1].ActualHeight,
-            ThumbnailViewPane.RowDefinitions[1].ActualHeight + addheight, 1);
+            ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportBar].ActualHeight,
+            ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportBar].ActualHeight + addheight, (int)LrdViewRowDefine.ImportBar);
         }
         /// <summary>
         /// Change the import control bar to visible.
@@ -642,7 +642,7 @@ namespace Days.ClientApplication
             // target height of the animation. The column header is set both before and after the
             // wait.
             await Task.Delay(200);
-            ApplyGridLengthh(ThumbnailViewPane, 0, importInfoParam.ActualHeight, 1);
+            ApplyGridLengthh(ThumbnailViewPane, 0, importInfoParam.ActualHeight, (int)LrdViewRowDefine.ImportBar);
             if (GD.PL.Count > 0)
             {
                 Task.Factory.StartNew(ChangeNonDisplayToImported, importInfoParam.bCheckedToggleImortItem);
@@ -713,11 +713,11 @@ namespace Days.ClientApplication
             }
             // When the row is already 0 high, the method returns before the last button operation
             // is cleared.
-            if (ThumbnailViewPane.RowDefinitions[1].ActualHeight == 0)
+            if (ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportBar].ActualHeight == 0)
                 return;
             distHegiht = 0;
 
-            ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[1].ActualHeight, distHegiht, 1);
+            ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportBar].ActualHeight, distHegiht, (int)LrdViewRowDefine.ImportBar);
 
         }
         #endregion
@@ -777,9 +777,9 @@ namespace Days.ClientApplication
         private void ApplyGridLengthh(Grid grid, double origHeigh, double _distHegiht, int RowNo)
         {
             GridLengthAnimation animation = new GridLengthAnimation();
-            // Only row 2 gets the Stop fill and the Completed handler. Other rows keep the
-            // pixel-valued end of the animation, held by the animation itself.
-            if (RowNo == 2)
+            // Only the smart search bar's row gets the Stop fill and the Completed handler. Other
+            // rows keep the pixel-valued end of the animation, held by the animation itself.
+            if (RowNo == (int)LrdViewRowDefine.SmartSearchBar)
             {
                 animation.Completed += AnimiationCompletedHeigth;
                 animation.FillBehavior = System.Windows.Media.Animation.FillBehavior.Stop;

@@ -344,7 +344,7 @@ namespace Days.ClientApplication
             // at once.
             if (!f)
             {
-                ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[2].ActualHeight, 0d, 2);
+                ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSearchBar].ActualHeight, 0d, (int)LrdViewRowDefine.SmartSearchBar);
                 ClearSearchItem();
                 SmartSearch.Items.Clear();
                 SearchTextArea.IsEnabled = true;
@@ -353,7 +353,7 @@ namespace Days.ClientApplication
                 return;
             }
 
-            ThumbnailViewPane.RowDefinitions[2].Height = new GridLength(0, GridUnitType.Pixel);
+            ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSearchBar].Height = new GridLength(0, GridUnitType.Pixel);
             ClearSearchItem();
             SmartSearch.Items.Clear();
             SearchTextArea.IsEnabled = true;
@@ -561,7 +561,7 @@ namespace Days.ClientApplication
             }
             ExpandSearch(false);
             this.SearchTextArea.IsEnabled = true;
-            ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[2].ActualHeight, 0d, 2);
+            ApplyGridLengthh(ThumbnailViewPane, ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.SmartSearchBar].ActualHeight, 0d, (int)LrdViewRowDefine.SmartSearchBar);
             SmartSearch.Items.Clear();
             ClearSearchItem();
             ClearPreview(true);

@@ -753,7 +753,7 @@ namespace Days.ClientApplication
                 // すぐに編集モードに移るが、画面更新タスクが起動するまで待つ。
                 Task.Run(() =>
                 {
-                    while (ThumbnailViewPane.RowDefinitions[1].ActualHeight != 0) Task.Delay(30).Wait();
+                    while (ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportBar].ActualHeight != 0) Task.Delay(30).Wait();
                     // The condition editor opens on the UI thread only after row 1 of the
                     // thumbnail pane has collapsed to zero height, meaning the view refresh has
                     // run.

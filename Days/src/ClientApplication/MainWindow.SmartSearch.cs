@@ -36,7 +36,7 @@ namespace Days.ClientApplication
         async private void SetSmartView(object sender, RoutedEventArgs e) {
             // Row 1 of the thumbnail pane has a height only while another bar occupies it. In that
             // case the request is ignored, so two bars never open at once.
-            if( ThumbnailViewPane.RowDefinitions[1].ActualHeight > 0 ) return;
+            if( ThumbnailViewPane.RowDefinitions[(int)LrdViewRowDefine.ImportBar].ActualHeight > 0 ) return;
             ClearSearchItem();
             SmartRegister.Visibility = Visibility.Visible;
             CatalogText.Visibility = Visibility.Visible;
