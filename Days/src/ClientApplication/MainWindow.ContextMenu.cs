@@ -56,7 +56,7 @@ namespace Days.ClientApplication
             if (oo == null || (float)oo != 165f)
             {
                 GD[LrdConstant.LrdGlobalConst.POS_IMPORT_XML_TOP_RADIO] = 165f;
-                // The search-menu handler is called only while row 2 has a non-zero height.
+                // The search-menu handler is called only while the smart search bar is open.
                 if (ThumbnailViewPane.RowDefinitions[(int)LrdConstant.LrdViewRowDefine.SmartSearchBar].ActualHeight != 0)
                 {
                     SetSmartView(null, null);
