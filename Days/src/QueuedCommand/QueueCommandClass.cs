@@ -107,7 +107,9 @@ namespace Days.QueuedCommand
             }
             catch (ILrdCoreException)
             {
-
+                // A failed copy closes the status window and ends the job; below, every file is reported failed.
+                Application.Current.Dispatcher.BeginInvoke(new Action(this.CloseStatus));
+                if( null != this.UIEnd) {  UIEnd(null, null);  }
             }
             finally {
                 
@@ -128,6 +130,8 @@ namespace Days.QueuedCommand
                 }
                 else if (null != xx) {
                     ShowBallon.show(LrdBallonMessage.FinichCopy, new Tuple<string, ulong, ulong>(this.stored_path, xx.GetNumberOfFailedFile(), xx.GetNumberOfFile())); }
+                else {
+                    ShowBallon.show(LrdBallonMessage.FinichCopy, new Tuple<string, ulong, ulong>(this.stored_path, (ulong)cnt, (ulong)cnt)); }
                 if( null != xx) { xx.Dispose(); }
                 if (null != arr) { foreach (LrdAssetID each in arr) { each.Dispose(); } }
             }
@@ -138,6 +142,7 @@ namespace Days.QueuedCommand
             lock(this.lockObj) {
                 if (null != this.exe) {
                     i = (int)this.exe.GetNumberOfProcessedFile();
+                    name = this.exe.GetCurrentCopiedFileName();
                 }
                 else { return; }
             }
@@ -206,7 +211,7 @@ namespace Days.QueuedCommand
                     }
                 }
                 catch(ILrdCoreException) { }                
-            }), this.bip, this.exe.GetCurrentCopiedFileName(),i);
+            }), this.bip, name, i);
         }
 
         public void Cancel() {
