@@ -148,7 +148,7 @@ namespace Days.QueuedCommand
 				}} // using
 
 				// Blocks the worker until UIButtonPressed or Cancel; Cancel cancels the token,
-				// which makes Wait throw OperationCanceledException.
+				// which makes Wait throw OperationCanceledException, caught below.
 				eventFlag.Wait(csource.Token);
 				
 				if(bCancel || csource.IsCancellationRequested) return;
@@ -169,6 +169,7 @@ namespace Days.QueuedCommand
 					{
 						resExe = dcmd.Execute(this); 
 					}
+					else return;
 
 					// UIEnd is raised only after a successful delete, carrying the deleted log id.
 					if( resExe==true && _OnEndHandler != null)
@@ -185,6 +186,9 @@ namespace Days.QueuedCommand
 				    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorBulkImportDelete, ex.Message);
 				}
 				));	
+			}
+			catch(OperationCanceledException)
+			{
 			}
 			finally
 			{
