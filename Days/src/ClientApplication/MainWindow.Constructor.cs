@@ -338,9 +338,14 @@ namespace Days.ClientApplication
                 }
                 else
                 {
-                    // An unknown type string throws ArgumentException here, outside any try block,
-                    // so it escapes the constructor.
-                    GD[LrdGlobalConst.CurrentSideBar] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), strType, true);
+                    // An unknown type string leaves the sidebar as it is, as a bad catalog ID does above.
+                    try
+                    {
+                        GD[LrdGlobalConst.CurrentSideBar] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), strType, true);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
 
                 try
