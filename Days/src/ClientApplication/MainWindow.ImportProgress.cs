@@ -366,9 +366,10 @@ namespace Days.ClientApplication
 						}
 					} catch(Exception) { }
 				} else {
-					// The name is matched without regard to case; an unknown name throws out of
-					// this method.
-					GD[LrdGlobalConst.CurrentSideBar] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), gd_paramtype1, true);
+					// The name is matched without regard to case; an unknown name leaves the sidebar as it is.
+					try {
+						GD[LrdGlobalConst.CurrentSideBar] = (LrdCurrentSideBar)Enum.Parse(typeof(LrdCurrentSideBar), gd_paramtype1, true);
+					} catch(Exception) { }
 				}
 				if(gd_params[2] != String.Empty) {
 					GD[LrdGlobalConst.ScrollTargetAssetId] = gd_params[2];
@@ -376,7 +377,7 @@ namespace Days.ClientApplication
 				}
 				Application.Current.Dispatcher.BeginInvoke(new Action(() => {
 					// Topmost is set briefly so the window comes in front, then cleared at the end
-					// even when a step above throws.
+					// even when a step below throws or returns early.
 					Topmost = true;
 					try {
 						if(GD[LrdGlobalConst.SELECTED_ASSET_CRITERIA] == null)
@@ -442,8 +443,9 @@ namespace Days.ClientApplication
 								}
 							}
 						}
-					} catch { }
-					Topmost = false;
+					} catch { } finally {
+						Topmost = false;
+					}
 				}));
 				return;
 			}
@@ -643,7 +645,8 @@ namespace Days.ClientApplication
 				FolderTreeViewModel.TreeNode source_node = null;
 				try {
 					ILrdMediaDeviceNode device_node = null;
-					var copy_params = arg as Dictionary<LrdCopyParamType, object>;
+					// Without parameters (the import wizard started nothing) the device shown is meant.
+					var copy_params = arg as Dictionary<LrdCopyParamType, object> ?? new Dictionary<LrdCopyParamType, object>();
 					if(copy_params.ContainsKey(LrdCopyParamType.Node)) {
 						source_node = copy_params[LrdCopyParamType.Node] as FolderTreeViewModel.TreeNode;
 					}
@@ -659,7 +662,7 @@ namespace Days.ClientApplication
 						var target = GD[LrdGlobalConst.LRD_MEDIA_DEVICE_NODE_SHARED_BACUP] as shared_ref<ILrdMediaDeviceNode>;
 						// The transfer controls come back only when the finished import belongs to
 						// the device currently shown.
-						if(target != null && target.get.GetURI() == device_node.GetURI()) {
+						if(target != null && (device_node == null || target.get.GetURI() == device_node.GetURI())) {
 							TransferProgressGrid.Visibility = Visibility.Hidden;
 							TransferGrid.Visibility = Visibility.Visible;
 						}
