@@ -25,12 +25,13 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Assumes the settings object exists; a missing entry throws here. Stores the choice in
-        /// memory and persists it through the user setting.
+        /// Stores the choice in memory when a settings object is stored, as Initialize reads it,
+        /// and persists it through the user setting.
         /// </summary>
         private void Button_Checked_HW(object sender, RoutedEventArgs e)
         {
-            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware = true;
+            if (GD[LrdConstant.LrdGlobalConst.PerformancePage] != null)
+                ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware = true;
             // Setting IsChecked in Initialize also raises this handler, so opening the page writes
             // the stored value back.
             MainWindow.state.SetQSVFlag(true);
@@ -38,7 +39,8 @@ namespace Days.ClientApplication
 
         private void Button_Unchecked_HW(object sender, RoutedEventArgs e)
         {
-            ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware = false;
+            if (GD[LrdConstant.LrdGlobalConst.PerformancePage] != null)
+                ((PerformanceDlg)GD[LrdConstant.LrdGlobalConst.PerformancePage]).UseHardware = false;
             MainWindow.state.SetQSVFlag(false);
         }
     }
