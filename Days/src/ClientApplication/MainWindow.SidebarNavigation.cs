@@ -55,9 +55,8 @@ namespace Days.ClientApplication
             CheckToNeedClearPreview(LrdCurrentSideBar.ThumbnailView);
             CheckOrderParameter();
             await PrepareNewSidebarItem(sender, false);
-            // The previous mode is recorded before any switch; this cast assumes CurrentViewMode
-            // is already set even though the next line checks it for null.
-            PrevView = ((LrdViewMode)GD[LrdGlobalConst.CurrentView]).ToString();
+            // The previous mode is recorded before any switch; null while no mode is stored yet.
+            PrevView = GD[LrdGlobalConst.CurrentView]?.ToString();
             if ((GD[LrdGlobalConst.CurrentView] != null) && ((LrdViewMode)GD[LrdGlobalConst.CurrentView] != LrdViewMode.modeThumbnail))
             {
                 // Switching mode refreshes the view itself; only when already in Thumbnail mode
