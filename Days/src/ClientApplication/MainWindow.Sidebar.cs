@@ -191,7 +191,7 @@ namespace Days.ClientApplication
                 smartalbumID2 = GD[LrdGlobalConst.SmartCatalogID] as LrdSmartCatalogID;
             }
 
-            if (field != null)
+            if (smartfield != null)
             {
                 foreach (var smartalbumID in smartfield)
                 {
@@ -216,7 +216,7 @@ namespace Days.ClientApplication
                 // items.
                 if (itemsmartEdit == null && LastSideBar == LrdCurrentSideBar.Smart)
                     LastSideBar = LrdCurrentSideBar.All;
-                field.Dispose();
+                field?.Dispose();
             }
             
             // The device import log list is built only when import history is enabled in the view
