@@ -189,7 +189,8 @@ namespace Days.ClientApplication
 
             SN.Remove(item);
 
-            (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum.RemoveAt(selectedIndex);
+            // The stored entry is found by ID: accounts whose plug-in is missing are stored but not listed.
+            (GD[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg).lsSnsAlbum.RemoveAll(p => p.ID == item.Id);
 
             if (SN.Count == 0)
             {
@@ -450,9 +451,10 @@ namespace Days.ClientApplication
             }
 
             // The visible list is refreshed from the stored display name so that a rename made in
-            // the plug-in's panel shows up.
+            // the plug-in's panel shows up; during a new account's setup it is not listed yet.
             SnsAlbumListItem target = SN.FirstOrDefault(p => p.Id == updateParameter.ID);
-            target.VisibleName = index.DisplayName;
+            if (target != null)
+                target.VisibleName = index.DisplayName;
         }
         #endregion
     }
