@@ -219,12 +219,13 @@ namespace Days.JalveRio
 		}
 
 		/// <summary>
-		/// Pasting is cancelled in every case, even when IsNumeric is false. Numeric text that
-		/// parses replaces the whole text instead of being inserted at the caret.
+		/// While IsNumeric is true pasting is cancelled: numeric text that parses replaces the
+		/// whole text instead of being inserted at the caret. Otherwise the paste goes ahead.
 		/// </summary>
 		static void TextBoxPastingEventHandler(object sender, DataObjectPastingEventArgs e)
 		{
 			LrdTextBox tb = sender as LrdTextBox;
+			if (tb != null && tb.IsNumeric == false) return;
 
 			if (tb != null && tb.IsNumeric == true)
 			{
