@@ -93,10 +93,9 @@ namespace Days.JalveRio
                 {
                     keys = _NodeDictionary.Keys.ToArray();
                 }
-                // Prefix match on the key string: an address and every key that starts with it are
-                // returned, so a search for "C:\A" also returns "C:\AB". An empty url matches
-                // every key.
-                var Query = from p in keys where p.IndexOf(url, 0) == 0 select p;
+                // The address and every key below it are returned: a search for "C:/A" returns
+                // "C:/A/B" but not the sibling "C:/AB".
+                var Query = from p in keys where p == url || p.StartsWith(url.TrimEnd('/') + "/", StringComparison.Ordinal) select p;
 
                 if (Query.Count() == 0)
                 {
