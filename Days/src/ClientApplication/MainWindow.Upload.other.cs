@@ -45,11 +45,11 @@ namespace Days.ClientApplication
                         break;
 
                     case Days.LrdProgramInfoTypeAssets.Assets.LrdNameSpaceDefine.LrdConstantMenuName.View_GOTO_FIRSTSELECTEDITEM.Value:
-                        ctx.SlideShow_GoTo(ctx, new SlideShowEventArgs(item), SideBarName.SideBarCommand.CurrentIndexClick.LAST);
+                        ctx.SlideShow_GoTo(ctx, new SlideShowEventArgs(item), SideBarName.SideBarCommand.CurrentIndexClick.FIRST);
                         break;
 
                     case Days.LrdProgramInfoTypeAssets.Assets.LrdNameSpaceDefine.LrdConstantMenuName.View_GOTO_LASTSELECTEDITEM.Value:
-                        ctx.SlideShow_GoTo(ctx, new SlideShowEventArgs(item), SideBarName.SideBarCommand.CurrentIndexClick.FIRST);
+                        ctx.SlideShow_GoTo(ctx, new SlideShowEventArgs(item), SideBarName.SideBarCommand.CurrentIndexClick.LAST);
                         break;
 
                     case Days.LrdProgramInfoTypeAssets.Assets.LrdNameSpaceDefine.LrdConstantMenuName.View_IMCPROFILE_EMBEDDED.Value:
@@ -65,7 +65,7 @@ namespace Days.ClientApplication
                         break;
 
                     case Days.LrdProgramInfoTypeAssets.Assets.LrdNameSpaceDefine.LrdConstantMenuName.View_LUTPROFILE_EMBEDDED.Value:
-                        ctx.SwitchingMetaData(ctx, new SlideShowEventArgs(item), "ICCPROFILE", "EMBEDDED");
+                        ctx.SwitchingMetaData(ctx, new SlideShowEventArgs(item), "HSDPROFILE", "EMBEDDED");
                         break;
 
                     case Days.LrdProgramInfoTypeAssets.Assets.LrdNameSpaceDefine.LrdConstantMenuName.View_LUTPROFILE_ASSIGN.Value:
