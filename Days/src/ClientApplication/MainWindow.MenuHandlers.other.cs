@@ -373,11 +373,9 @@ namespace Days.ClientApplication
 										//Type＝Offlineで再登録
 										BatV4Info infoCur = umidInfo[0];
 										int nNum = 0;
-										// Scans forward from the first record; when every
-										// candidate fails, the first URL is converted to its
-										// original and stored with type 12. If that conversion
-										// fails the loop keeps spinning, since nNum no longer
-										// grows past Count.
+										// Scans forward from the first record and stops at the
+										// first that passes; when every candidate fails, the first
+										// URL is converted to its original and stored with type 12.
 										while (nNum < umidInfo.Count)
 										{
 											Debug.Print("---" + Thread.CurrentThread.ManagedThreadId);
@@ -391,6 +389,7 @@ namespace Days.ClientApplication
 												&& Common.Variable.CAcceptMedia.IsUseSaveInfoAssetThum(GetMediaTypeFromFullpath(infoCur.URL)))
 												{
 													infoCur.strTypeNumber = "1";
+													break;
 												}
 												else
 												{
@@ -412,11 +411,10 @@ namespace Days.ClientApplication
 													}
 												}
 
-												// umidInfo[nNum] is read after nNum may have reached
-												// Count in the else branch.
+												// nNum may have reached Count in the else branch.
 												if (Dbmanager.DbIsFile(infoCur.URL) == 1
 													&& 0 == Common.Util.CHelper.ChangeURLType(infoCur.URL, false)
-													&& int.Parse(umidInfo[nNum].strTypeNumber) == 12)
+													&& nNum < umidInfo.Count && int.Parse(umidInfo[nNum].strTypeNumber) == 12)
 												{
 													break;
 												}
