@@ -17,9 +17,10 @@ namespace Days.ClientApplication
 
                 if (null != this.CurrentViewCriteria)
                 {
-                    // The previous criteria are disposed before being replaced. When args.Item1 is
-                    // null, CurrentViewCriteria keeps pointing at the disposed instance.
+                    // The previous criteria are disposed before being replaced; without new ones
+                    // the field is left empty.
                     this.CurrentViewCriteria.Dispose();
+                    this.CurrentViewCriteria = null;
                 }
                 if (null != args.Item1)
                 {
