@@ -373,9 +373,9 @@ namespace Days.ClientApplication
 										//Type＝Offlineで再登録
 										BatV4Info infoCur = umidInfo[0];
 										int nNum = 0;
-										// Scans forward from the first record and stops at the
-										// first that passes; when every candidate fails, the first
-										// URL is converted to its original and stored with type 12.
+										// Ends once the record passes; when nNum has counted past
+										// every record, the first URL is converted to its
+										// original and stored with type 12.
 										while (nNum < umidInfo.Count)
 										{
 											Debug.Print("---" + Thread.CurrentThread.ManagedThreadId);
