@@ -1734,11 +1734,13 @@ namespace Days.Commnad
 
 		/// <summary>
 		/// sender is the verify result. When there are differences, the open box lists the added,
-		/// deleted and updated files; otherwise it shows the no-difference message.
+		/// deleted and updated files; when the core failed (sender is its error) it shows the
+		/// error; otherwise it shows the no-difference message.
 		/// </summary>
 		internal void BulkImportVerifyResultUI(Object sender, EventArgs e)
 		{
 			var result = sender as ILrdImportLogVerifyResult;
+			var error = sender as ILrdCoreException;
 			if (result != null && result.HasDifference())
 			{
                 List<string> fileNameList = CreateDiifferenceList(result);
@@ -1772,8 +1774,8 @@ namespace Days.Commnad
 						if (window != null)
 						{
 							window.LoadingEnd();
-							window.SetTitle(Properties.Resources.RES_v03_strVeriyResult);
-							window.SetDescription(Properties.Resources.RES_v03_BulkNoDifferent);
+							window.SetTitle(error != null ? Properties.Resources.RES_strError : Properties.Resources.RES_v03_strVeriyResult);
+							window.SetDescription(error != null ? error.Message : Properties.Resources.RES_v03_BulkNoDifferent);
 						}
 					}));
 				}

@@ -104,20 +104,22 @@ namespace Days.QueuedCommand
                 {
                     return;
                 }
-                lock (lockObj)
+                // vcmd is used after cmd's using block ends, to read the result and to be
+                // disposed.
+                using (ILrdMediaCommand cmd = DaysCore.CreateMediaCommand(LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID))
                 {
-                    // vcmd is used after cmd's using block ends, to read the result and to be
-                    // disposed.
-                    using (ILrdMediaCommand cmd = DaysCore.CreateMediaCommand(LrdMediaCommandID.kLrdMediaImportLogVerifyCommandID))
+                    // Assigned under the lock so Cancel either sees no verify command yet or sees
+                    // a ready one, which it cancels while it runs.
+                    lock (lockObj)
                     {
                         vcmd = DaysCore.QueryImportLogVerifyCommandInterface(cmd);
                         vcmd.SetImportLogID(GD.DB, id);
-                        if (vcmd.CanExecute())
-                        {
-                            // When CanExecute is false nothing runs, but the result is still read
-                            // and passed to UIEnd.
-                            resExe = vcmd.Execute(this);
-                        }
+                    }
+                    if (vcmd.CanExecute())
+                    {
+                        // When CanExecute is false nothing runs, but the result is still read
+                        // and passed to UIEnd.
+                        resExe = vcmd.Execute(this);
                     }
                 }
                 // キャンセル判定
@@ -125,8 +127,9 @@ namespace Days.QueuedCommand
                 {
                     return;
                 }
-                // UIEnd is raised only on a run that was not cancelled and threw nothing. The
-                // result is disposed once the handlers return, so they must not keep it.
+                // UIEnd is raised on a run that was not cancelled, with the result, or with the
+                // core's error below. The result is disposed once the handlers return, so they
+                // must not keep it.
                 using (ILrdImportLogVerifyResult res = vcmd.GetVerifyImportLogResult())
                 {
                     if (this.UIEnd != null)
@@ -135,8 +138,13 @@ namespace Days.QueuedCommand
                     }
                 }
             }
-            catch (ILrdCoreException)
+            catch (ILrdCoreException ex)
             {
+                // The open box is told of the failure, so it stops waiting and shows it.
+                if (this.UIEnd != null)
+                {
+                    this.UIEnd(ex, null);
+                }
             }
             finally
             {
