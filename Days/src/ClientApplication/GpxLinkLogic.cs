@@ -73,7 +73,8 @@ namespace Days.ClientApplication
 		private async void ReadGpxFile()
 		{
 			// Files are parsed off the UI thread. The result list, track data and sync steps then
-			// run in sequence, and EndOfSearch fires only after all of them.
+			// run in sequence, and EndOfSearch fires after all of them, or at once when a file
+			// can't be read.
 			bool sc2 = await Task.Factory.StartNew<bool>(new Func<bool>(LoadGpxFiles));
 
             if (sc2 == true)
@@ -88,8 +89,8 @@ namespace Days.ClientApplication
                 await CreateLinkResListAndSet();
                 await Task.Factory.StartNew<Task>(new Func<Task>(SendTrackData));
                 await DataSync(resList);
-                if (EndOfSearch != null) EndOfSearch();
             }
+            if (EndOfSearch != null) EndOfSearch();
 		}
 
 		private bool LoadGpxFiles()
