@@ -1050,7 +1050,8 @@ namespace Days.ClientApplication
         private void ChekUpdateThumbanil()
         {
             var ifile = GetPreviewImage();
-            if (ifile == null)
+            // An item that has media but no asset ID is in no catalog, so there is nothing to check.
+            if (ifile == null || ifile.Guid == null)
             {
                 return;
             }
