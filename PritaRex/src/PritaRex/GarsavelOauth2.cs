@@ -86,8 +86,9 @@ namespace PritaRex
 
         /// <summary>
         /// If the host has stored data for preset_name, the tokens are loaded and checked, and
-        /// renewed from the refresh token when the check fails. Otherwise the browser consent flow
-        /// runs. Either way the Google authenticator is rebuilt at the end.
+        /// renewed from the refresh token when the check fails. Otherwise, or when the refresh
+        /// token is refused, the browser consent flow runs. Either way the Google authenticator is
+        /// rebuilt at the end.
         /// </summary>
         public void Oauth2(String service_name,string preset_name)
         {
@@ -136,6 +137,7 @@ namespace PritaRex
                 // are present.
                 OauthFlg = true;
             }
+            SignIn:
             if (!OauthFlg)
             {
                 // All failures in the consent flow are swallowed. Nothing is passed to
@@ -203,6 +205,10 @@ namespace PritaRex
                     }
                     catch
                     {
+                        // The refresh token was refused (revoked or expired): the user signs in
+                        // again through the consent window.
+                        OauthFlg = false;
+                        goto SignIn;
                     }
                 }
             }
